@@ -1,0 +1,1 @@
+-- Rows a fresh install needs.

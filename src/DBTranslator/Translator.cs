@@ -1,0 +1,390 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace DBTranslator
+{
+    /// <summary>
+    /// Rewrites the SQL Server statements of the suite into what PostgreSQL takes. Only what PostgreSQL cannot
+    /// take is rewritten; functions and operators that db/schema.sql defines (GETDATE, ISNULL, LEN, CHARINDEX,
+    /// DATEADD, DATEDIFF, + on text, ...) are left to the database.
+    /// </summary>
+    public static class Translator
+    {
+        private enum Kind { Space, Word, Number, Text, QuotedName, Symbol }
+
+        private sealed class Token
+        {
+            public Kind Kind;
+            public string Value;
+            public Token(Kind k, string v) { Kind = k; Value = v; }
+            public bool Is(string s) { return (Kind == Kind.Word || Kind == Kind.Symbol) && string.Equals(Value, s, StringComparison.OrdinalIgnoreCase); }
+            public override string ToString() { return Value; }
+        }
+
+        private static readonly HashSet<string> oStatementWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "SELECT", "INSERT", "UPDATE", "DELETE", "WITH", "CREATE", "DROP", "ALTER", "TRUNCATE", "BEGIN", "COMMIT",
+            "ROLLBACK", "SET", "DECLARE", "IF", "MERGE", "VALUES", "GRANT", "REVOKE", "(", "EXEC", "EXECUTE", "DO"
+        };
+
+        private static readonly Dictionary<string, string> oTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "NVARCHAR", "VARCHAR" }, { "NCHAR", "CHAR" }, { "NTEXT", "TEXT" }, { "DATETIME", "TIMESTAMP" },
+            { "SMALLDATETIME", "TIMESTAMP" }, { "DATETIME2", "TIMESTAMP" }, { "BIT", "INT" }, { "TINYINT", "SMALLINT" },
+            { "UNIQUEIDENTIFIER", "UUID" }, { "FLOAT", "DOUBLE PRECISION" }, { "MONEY", "NUMERIC(19,4)" }
+        };
+
+        // CONVERT(varchar, date, style) styles and their to_char patterns.
+        private static readonly Dictionary<int, string> oDateStyles = new Dictionary<int, string>
+        {
+            { 100, "Mon DD YYYY HH12:MIAM" }, { 101, "MM/DD/YYYY" }, { 102, "YYYY.MM.DD" }, { 103, "DD/MM/YYYY" },
+            { 104, "DD.MM.YYYY" }, { 105, "DD-MM-YYYY" }, { 106, "DD Mon YYYY" }, { 107, "Mon DD, YYYY" },
+            { 108, "HH24:MI:SS" }, { 110, "MM-DD-YYYY" }, { 111, "YYYY/MM/DD" }, { 112, "YYYYMMDD" },
+            { 113, "DD Mon YYYY HH24:MI:SS:MS" }, { 114, "HH24:MI:SS:MS" }, { 120, "YYYY-MM-DD HH24:MI:SS" },
+            { 121, "YYYY-MM-DD HH24:MI:SS.MS" }, { 126, "YYYY-MM-DD\"T\"HH24:MI:SS.MS" }, { 23, "YYYY-MM-DD" }, { 3, "DD/MM/YY" },
+            { 1, "MM/DD/YY" }, { 5, "DD-MM-YY" }, { 6, "DD Mon YY" }
+        };
+
+        public static string Translate(string sSql)
+        {
+            if (string.IsNullOrEmpty(sSql)) return sSql;
+            List<Token> oTokens = Tokenise(sSql);
+            oTokens = RewriteNamesAndLiterals(oTokens);
+            oTokens = RewriteExec(oTokens);
+            oTokens = RewriteConvert(oTokens);
+            oTokens = RewriteDateUnits(oTokens);
+            oTokens = RewriteTop(oTokens);
+            StringBuilder oSb = new StringBuilder();
+            foreach (Token t in oTokens) oSb.Append(t.Value);
+            return oSb.ToString();
+        }
+
+        private static List<Token> Tokenise(string s)
+        {
+            List<Token> oList = new List<Token>();
+            int i = 0;
+            while (i < s.Length)
+            {
+                char c = s[i];
+                int j = i + 1;
+                if (char.IsWhiteSpace(c))
+                {
+                    while (j < s.Length && char.IsWhiteSpace(s[j])) j++;
+                    oList.Add(new Token(Kind.Space, s.Substring(i, j - i)));
+                }
+                else if (c == '-' && j < s.Length && s[j] == '-')
+                {
+                    while (j < s.Length && s[j] != '\n') j++;
+                    oList.Add(new Token(Kind.Space, " "));
+                }
+                else if (c == '/' && j < s.Length && s[j] == '*')
+                {
+                    int e = s.IndexOf("*/", j + 1, StringComparison.Ordinal);
+                    j = e < 0 ? s.Length : e + 2;
+                    oList.Add(new Token(Kind.Space, " "));
+                }
+                else if (c == '\'' || ((c == 'N' || c == 'n') && j < s.Length && s[j] == '\''))
+                {
+                    int k = c == '\'' ? i : i + 1;
+                    j = k + 1;
+                    while (j < s.Length)
+                    {
+                        if (s[j] == '\'') { if (j + 1 < s.Length && s[j + 1] == '\'') { j += 2; continue; } j++; break; }
+                        j++;
+                    }
+                    oList.Add(new Token(Kind.Text, s.Substring(k, j - k)));
+                }
+                else if (c == '[')
+                {
+                    int e = s.IndexOf(']', j);
+                    j = e < 0 ? s.Length : e + 1;
+                    oList.Add(new Token(Kind.QuotedName, s.Substring(i, j - i)));
+                }
+                else if (c == '"')
+                {
+                    int e = s.IndexOf('"', j);
+                    j = e < 0 ? s.Length : e + 1;
+                    oList.Add(new Token(Kind.QuotedName, s.Substring(i, j - i)));
+                }
+                else if (char.IsLetter(c) || c == '_' || c == '@' || c == '#')
+                {
+                    while (j < s.Length && (char.IsLetterOrDigit(s[j]) || s[j] == '_' || s[j] == '@' || s[j] == '#' || s[j] == '$')) j++;
+                    oList.Add(new Token(Kind.Word, s.Substring(i, j - i)));
+                }
+                else if (char.IsDigit(c))
+                {
+                    while (j < s.Length && (char.IsDigit(s[j]) || s[j] == '.')) j++;
+                    oList.Add(new Token(Kind.Number, s.Substring(i, j - i)));
+                }
+                else
+                {
+                    oList.Add(new Token(Kind.Symbol, c.ToString()));
+                }
+                i = j;
+            }
+            return oList;
+        }
+
+        private static bool IsPlainName(string s)
+        {
+            if (s.Length == 0 || !(char.IsLetter(s[0]) || s[0] == '_')) return false;
+            foreach (char c in s) if (!(char.IsLetterOrDigit(c) || c == '_')) return false;
+            return true;
+        }
+
+        /// <summary>[name] and "NAME" lose their quotes where plain; WITH (NOLOCK) and dbo. go; type names map.</summary>
+        private static List<Token> RewriteNamesAndLiterals(List<Token> oIn)
+        {
+            List<Token> oOut = new List<Token>();
+            for (int i = 0; i < oIn.Count; i++)
+            {
+                Token t = oIn[i];
+                if (t.Kind == Kind.QuotedName)
+                {
+                    string sName = t.Value.Substring(1, Math.Max(0, t.Value.Length - 2));
+                    if (IsPlainName(sName) && (t.Value[0] == '[' || sName == sName.ToUpperInvariant()))
+                        oOut.Add(new Token(Kind.Word, sName));
+                    else
+                        oOut.Add(new Token(Kind.QuotedName, "\"" + sName.Replace("\"", "\"\"") + "\""));
+                    continue;
+                }
+                if (t.Is("dbo") && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
+                if (t.Is("WITH") || t.Is("("))
+                {
+                    // WITH (NOLOCK) / (NOLOCK)
+                    int k = t.Is("WITH") ? Next(oIn, i) : i;
+                    if (k < oIn.Count && oIn[k].Is("("))
+                    {
+                        int n = Next(oIn, k);
+                        int close = n < oIn.Count ? Next(oIn, n) : n;
+                        if (n < oIn.Count && oIn[n].Is("NOLOCK") && close < oIn.Count && oIn[close].Is(")")) { i = close; continue; }
+                    }
+                }
+                if (t.Kind == Kind.Word && oTypes.ContainsKey(t.Value) && IsTypeContext(oOut))
+                {
+                    // VARCHAR(MAX) -> TEXT
+                    int k = Next(oIn, i);
+                    if (k + 2 < oIn.Count && oIn[k].Is("(") && oIn[k + 1].Is("MAX") && oIn[k + 2].Is(")"))
+                    { oOut.Add(new Token(Kind.Word, "TEXT")); i = k + 2; continue; }
+                    oOut.Add(new Token(Kind.Word, oTypes[t.Value]));
+                    continue;
+                }
+                if ((t.Is("VARCHAR") || t.Is("CHAR")) && IsTypeContext(oOut))
+                {
+                    int k = Next(oIn, i);
+                    if (k + 2 < oIn.Count && oIn[k].Is("(") && oIn[k + 1].Is("MAX") && oIn[k + 2].Is(")"))
+                    { oOut.Add(new Token(Kind.Word, "TEXT")); i = k + 2; continue; }
+                }
+                oOut.Add(t);
+            }
+            return oOut;
+        }
+
+        /// <summary>A type name follows AS (in CAST) or the first argument of CONVERT.</summary>
+        private static bool IsTypeContext(List<Token> oOut)
+        {
+            int k = Prev(oOut, oOut.Count);
+            if (k < 0) return false;
+            if (oOut[k].Is("AS")) return true;
+            if (oOut[k].Is("("))
+            {
+                int f = Prev(oOut, k);
+                return f >= 0 && oOut[f].Is("CONVERT");
+            }
+            return false;
+        }
+
+        private static int Next(List<Token> l, int i)
+        {
+            int k = i + 1;
+            while (k < l.Count && l[k].Kind == Kind.Space) k++;
+            return k;
+        }
+
+        private static int Prev(List<Token> l, int i)
+        {
+            int k = i - 1;
+            while (k >= 0 && l[k].Kind == Kind.Space) k--;
+            return k;
+        }
+
+        /// <summary>Index of the ")" closing the "(" at iOpen.</summary>
+        private static int Close(List<Token> l, int iOpen)
+        {
+            int iDepth = 0;
+            for (int k = iOpen; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")") && --iDepth == 0) return k;
+            }
+            return l.Count - 1;
+        }
+
+        /// <summary>Splits the tokens between iFrom and iTo (exclusive) at top-level commas.</summary>
+        private static List<List<Token>> SplitArgs(List<Token> l, int iFrom, int iTo)
+        {
+            List<List<Token>> oArgs = new List<List<Token>> { new List<Token>() };
+            int iDepth = 0;
+            for (int k = iFrom; k < iTo; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+                if (iDepth == 0 && l[k].Is(",")) { oArgs.Add(new List<Token>()); continue; }
+                oArgs[oArgs.Count - 1].Add(l[k]);
+            }
+            return oArgs;
+        }
+
+        private static string Join(List<Token> l)
+        {
+            StringBuilder oSb = new StringBuilder();
+            foreach (Token t in l) oSb.Append(t.Value);
+            return oSb.ToString().Trim();
+        }
+
+        /// <summary>EXEC name a, b (or a bare "name a, b" statement) becomes SELECT * FROM name(a, b).</summary>
+        private static List<Token> RewriteExec(List<Token> oIn)
+        {
+            int iFirst = Next(oIn, -1);
+            if (iFirst >= oIn.Count || oIn[iFirst].Kind != Kind.Word) return oIn;
+            int iName = iFirst;
+            if (oIn[iFirst].Is("EXEC") || oIn[iFirst].Is("EXECUTE")) iName = Next(oIn, iFirst);
+            else if (oStatementWords.Contains(oIn[iFirst].Value)) return oIn;
+            if (iName >= oIn.Count || oIn[iName].Kind != Kind.Word) return oIn;
+            int iEnd = oIn.Count;
+            for (int k = iName + 1; k < oIn.Count; k++) if (oIn[k].Is(";")) { iEnd = k; break; }
+            List<List<Token>> oArgs = SplitArgs(oIn, iName + 1, iEnd);
+            StringBuilder oSb = new StringBuilder("SELECT * FROM " + oIn[iName].Value + "(");
+            bool bFirst = true;
+            foreach (List<Token> oArg in oArgs)
+            {
+                // @name = value -> value
+                int e = oArg.FindIndex(t => t.Is("="));
+                string sArg = Join(e > 0 && oArg[Next(oArg, -1)].Value.StartsWith("@") ? oArg.GetRange(e + 1, oArg.Count - e - 1) : oArg);
+                if (sArg.Length == 0) continue;
+                if (!bFirst) oSb.Append(", ");
+                oSb.Append(sArg);
+                bFirst = false;
+            }
+            oSb.Append(")");
+            List<Token> oOut = new List<Token> { new Token(Kind.Space, oSb.ToString()) };
+            if (iEnd < oIn.Count) oOut.AddRange(RewriteExec(oIn.GetRange(iEnd + 1, oIn.Count - iEnd - 1)).InsertSemicolon());
+            return oOut;
+        }
+
+        private static List<Token> InsertSemicolon(this List<Token> l)
+        {
+            l.Insert(0, new Token(Kind.Symbol, ";"));
+            return l;
+        }
+
+        /// <summary>CONVERT(type, x) becomes CAST(x AS type); CONVERT(varchar, x, style) becomes to_char(x, pattern).</summary>
+        private static List<Token> RewriteConvert(List<Token> oIn)
+        {
+            List<Token> l = oIn;
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!l[i].Is("CONVERT")) continue;
+                int iOpen = Next(l, i);
+                if (iOpen >= l.Count || !l[iOpen].Is("(")) continue;
+                int iClose = Close(l, iOpen);
+                List<List<Token>> oArgs = SplitArgs(l, iOpen + 1, iClose);
+                if (oArgs.Count < 2) continue;
+                string sType = Join(oArgs[0]);
+                string sExpr = Join(RewriteConvert(oArgs[1]));
+                string sNew;
+                int iStyle;
+                bool bText = sType.StartsWith("VARCHAR", StringComparison.OrdinalIgnoreCase) || sType.StartsWith("CHAR", StringComparison.OrdinalIgnoreCase)
+                    || sType.StartsWith("TEXT", StringComparison.OrdinalIgnoreCase);
+                if (oArgs.Count > 2 && int.TryParse(Join(oArgs[2]), NumberStyles.Integer, CultureInfo.InvariantCulture, out iStyle) && oDateStyles.ContainsKey(iStyle))
+                {
+                    string sPattern = oDateStyles[iStyle];
+                    if (bText) sNew = "to_char(CAST(" + sExpr + " AS TIMESTAMP), '" + sPattern + "')";
+                    else sNew = "CAST(to_timestamp(CAST(" + sExpr + " AS TEXT), '" + sPattern + "') AS " + sType + ")";
+                }
+                else if (bText)
+                    sNew = "CAST(" + sExpr + " AS TEXT)";
+                else
+                    sNew = "CAST(" + sExpr + " AS " + sType + ")";
+                List<Token> oNew = new List<Token>(l.GetRange(0, i)) { new Token(Kind.Space, sNew) };
+                oNew.AddRange(l.GetRange(iClose + 1, l.Count - iClose - 1));
+                l = oNew;
+            }
+            return l;
+        }
+
+        /// <summary>DATEADD(day, ...), DATEDIFF(dd, ...), DATEPART(mm, ...): the unit becomes a text argument.</summary>
+        private static List<Token> RewriteDateUnits(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!(l[i].Is("DATEADD") || l[i].Is("DATEDIFF") || l[i].Is("DATEPART") || l[i].Is("DATENAME"))) continue;
+                int iOpen = Next(l, i);
+                if (iOpen >= l.Count || !l[iOpen].Is("(")) continue;
+                int iUnit = Next(l, iOpen);
+                if (iUnit < l.Count && l[iUnit].Kind == Kind.Word) l[iUnit] = new Token(Kind.Text, "'" + l[iUnit].Value.ToLowerInvariant() + "'");
+            }
+            return l;
+        }
+
+        /// <summary>SELECT [DISTINCT] TOP n ... becomes SELECT [DISTINCT] ... LIMIT n, at the end of that SELECT's level.</summary>
+        private static List<Token> RewriteTop(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>();
+            // Per open level: the LIMIT waiting for its level to close.
+            Stack<string> oPending = new Stack<string>();
+            oPending.Push(null);
+            for (int i = 0; i < l.Count; i++)
+            {
+                Token t = l[i];
+                if (t.Is("("))
+                {
+                    oPending.Push(null);
+                    oOut.Add(t);
+                    continue;
+                }
+                if (t.Is(")") || t.Is(";"))
+                {
+                    string sLimit = t.Is(")") ? (oPending.Count > 1 ? oPending.Pop() : null) : oPending.Pop();
+                    if (t.Is(";")) oPending.Push(null);
+                    if (sLimit != null) oOut.Add(new Token(Kind.Space, " LIMIT " + sLimit + " "));
+                    oOut.Add(t);
+                    continue;
+                }
+                if (t.Is("TOP"))
+                {
+                    int p = Prev(oOut, oOut.Count);
+                    if (p >= 0 && (oOut[p].Is("SELECT") || oOut[p].Is("DISTINCT") || oOut[p].Is("ALL")))
+                    {
+                        int n = Next(l, i);
+                        string sCount = null;
+                        int iLast = n;
+                        if (n < l.Count && l[n].Kind == Kind.Number) sCount = l[n].Value;
+                        else if (n < l.Count && l[n].Is("("))
+                        {
+                            int c = Close(l, n);
+                            sCount = Join(l.GetRange(n + 1, c - n - 1));
+                            iLast = c;
+                        }
+                        if (sCount != null)
+                        {
+                            int k = Next(l, iLast);
+                            if (k < l.Count && l[k].Is("PERCENT")) { sCount = null; iLast = k; }
+                            else if (k < l.Count && l[k].Is("WITH") && Next(l, k) < l.Count && l[Next(l, k)].Is("TIES")) iLast = Next(l, k);
+                            oPending.Pop();
+                            oPending.Push(sCount);
+                            i = iLast;
+                            continue;
+                        }
+                    }
+                }
+                oOut.Add(t);
+            }
+            string sEnd = oPending.Count > 0 ? oPending.Pop() : null;
+            if (sEnd != null) oOut.Add(new Token(Kind.Space, " LIMIT " + sEnd));
+            return oOut;
+        }
+    }
+}

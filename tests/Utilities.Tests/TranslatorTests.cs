@@ -1,0 +1,33 @@
+using System.Data;
+using Shared;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    public class TranslatorTests
+    {
+        [Theory]
+        [InlineData("SELECT TOP 1 NAME FROM [USER_MSTR] WHERE LOGIN_NAME = N'O''Brien'", "SELECT  NAME FROM USER_MSTR WHERE LOGIN_NAME = 'O''Brien' LIMIT 1")]
+        [InlineData("SELECT * FROM USER_MSTR WITH (NOLOCK) WHERE ID IN (SELECT TOP 2 ID FROM dbo.T)", "SELECT * FROM USER_MSTR  WHERE ID IN (SELECT  ID FROM T LIMIT 2 )")]
+        [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
+        [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
+        [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
+        {
+            Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
+        }
+
+        [Fact]
+        public void GetDataNamesTablesAndKeepsTheQuerysSpelling()
+        {
+            Tools oTools = new Tools();
+            DataSet oDs = new DataSet();
+            string sErr = null;
+            Assert.Equal(1, oTools.GetData(oTools.Native, new[] { "ONE, SELECT 1 AS Doc_No, COUNT(*) AS CNT", "*,SELECT TOP 1 ISNULL(NULL, N'a') + 'b' AS TXT" }, ref oDs, ref sErr));
+            Assert.Equal("ONE", oDs.Tables[0].TableName);
+            Assert.Equal("Doc_No", oDs.Tables[0].Columns[0].ColumnName);
+            Assert.Equal(typeof(int), oDs.Tables[0].Columns["CNT"].DataType);
+            Assert.Equal("ab", oDs.Tables[1].Rows[0]["TXT"]);
+        }
+    }
+}
