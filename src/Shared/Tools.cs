@@ -49,7 +49,7 @@ namespace Shared
             {
                 Host = Setting("DATABASE", "HOST", "127.0.0.1"),
                 Port = ConvertToInt(Setting("DATABASE", "PORT", "5432")),
-                Database = Setting("DATABASE", "NAME", "dms"),
+                Database = Environment.GetEnvironmentVariable("DMS_DB") ?? Setting("DATABASE", "NAME", "dms"),
                 Username = Setting("DATABASE", "USER", "dms"),
                 Password = Setting("DATABASE", "PASSWORD", "dms"),
                 Pooling = true
@@ -167,6 +167,45 @@ namespace Shared
         public int ExecuteSQL(string sNative, string sSql, ref string[] rsaResults, ref string rsErr)
         {
             return ExecuteSQL(sNative, new[] { sSql }, ref rsaResults, ref rsErr);
+        }
+
+        /// <summary>
+        /// Runs one PostgreSQL query of the suite's own new code, its values handed in as parameters @p0, @p1, ...
+        /// (joins the transaction DBTransaction began). Throws on failure.
+        /// </summary>
+        public DataTable Query(string sSql, params object[] oaValues)
+        {
+            NpgsqlConnection oCon = OpenConnection();
+            try
+            {
+                using (NpgsqlCommand oCmd = Command(sSql, oCon, oaValues))
+                using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(oCmd))
+                {
+                    DataTable oDt = new DataTable();
+                    oDa.Fill(oDt);
+                    NormaliseColumns(oDt, sSql);
+                    return oDt;
+                }
+            }
+            finally { CloseConnection(oCon); }
+        }
+
+        /// <summary>As Query, for a statement: returns the rows it touched.</summary>
+        public int Execute(string sSql, params object[] oaValues)
+        {
+            NpgsqlConnection oCon = OpenConnection();
+            try
+            {
+                using (NpgsqlCommand oCmd = Command(sSql, oCon, oaValues)) return oCmd.ExecuteNonQuery();
+            }
+            finally { CloseConnection(oCon); }
+        }
+
+        private NpgsqlCommand Command(string sSql, NpgsqlConnection oCon, object[] oaValues)
+        {
+            NpgsqlCommand oCmd = new NpgsqlCommand(sSql, oCon, oTransaction);
+            for (int i = 0; i < oaValues.Length; i++) oCmd.Parameters.AddWithValue("p" + i, oaValues[i] ?? DBNull.Value);
+            return oCmd;
         }
 
         /// <summary>"B" begins a transaction that later GetData/ExecuteSQL calls join, "C" commits, "R" rolls back.</summary>
