@@ -106,9 +106,23 @@ namespace Shared
                     using (NpgsqlCommand oCmd = new NpgsqlCommand(DBTranslator.Translator.Translate(sSql), oCon, oTransaction))
                     using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(oCmd))
                     {
-                        oDa.Fill(oDt);
+                        // A query of several statements ("SELECT ...; SELECT ...") gives one table per result, in order.
+                        DataSet oSets = new DataSet();
+                        oDa.Fill(oSets);
+                        string sTableName = oDt.TableName;
+                        roDs.Tables.Remove(oDt);
+                        if (oSets.Tables.Count == 0) oSets.Tables.Add();
+                        while (oSets.Tables.Count > 0)
+                        {
+                            DataTable oSet = oSets.Tables[0];
+                            oSets.Tables.Remove(oSet);
+                            if (sTableName == null) { sTableName = roDs.Tables.Add().TableName; roDs.Tables.Remove(sTableName); }
+                            oSet.TableName = sTableName;
+                            sTableName = null;
+                            roDs.Tables.Add(oSet);
+                            NormaliseColumns(oSet, sSql);
+                        }
                     }
-                    NormaliseColumns(oDt, sSql);
                 }
                 return 1;
             }
@@ -204,7 +218,12 @@ namespace Shared
         private NpgsqlCommand Command(string sSql, NpgsqlConnection oCon, object[] oaValues)
         {
             NpgsqlCommand oCmd = new NpgsqlCommand(sSql, oCon, oTransaction);
-            for (int i = 0; i < oaValues.Length; i++) oCmd.Parameters.AddWithValue("p" + i, oaValues[i] ?? DBNull.Value);
+            for (int i = 0; i < oaValues.Length; i++)
+            {
+                NpgsqlParameter oParam = oCmd.Parameters.AddWithValue("p" + i, oaValues[i] ?? DBNull.Value);
+                // Text goes untyped, so the database takes it as the column's type (citext compares case-insensitively).
+                if (oaValues[i] is string) oParam.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
+            }
             return oCmd;
         }
 
