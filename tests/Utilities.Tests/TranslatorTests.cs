@@ -12,6 +12,9 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("Security_Tools_GetAdminAccess  N'ADMIN',0,0,N''", "SELECT * FROM Security_Tools_GetAdminAccess('ADMIN', 0, 0, '')")]
+        [InlineData("SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE convert (datetime,substring( convert( varchar, LOG_DATE,102),1,10)) =N'2024-01-15'",
+            "SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE CAST(substring( to_char(CAST(LOG_DATE AS TIMESTAMP), 'YYYY.MM.DD'),1,10) AS TIMESTAMP) ='2024-01-15'")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
