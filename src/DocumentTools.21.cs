@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Data;
 using System.Windows.Forms;
-using AutoVueX1Lib;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraPrinting;

@@ -1,19 +1,10 @@
 using System;
 using System.Data;
-using EXCEL = Microsoft.Office.Interop.Excel;
-using WORD2 =Ly.Word;
-using WORD = Microsoft.Office.Interop.Word;
 using AutoVue;
 using System.Windows.Forms;
 using WTransaction;
-using CABINETLib;
-using COMDEDIALOGLib;
-using CADVIEWERLib;
 using Shared;
 using WSecurity;
-using Autodesk.AutoCAD.DatabaseServices;
-using A = Autodesk.AutoCAD;
-using Microsoft.Office.Interop.PowerPoint;
 using Utilities;
 
 namespace Utilities

@@ -13,7 +13,6 @@ using Shared.NucleusEnumerators;
 using FileManager;
 using AutoVue;
 using System.Net.NetworkInformation;
-using PDFViewerDLL;
 
 #endregion
 

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Globalization;
-using O2S.Components.PDF4NET.PDFFile;
-using O2S.Components.PDF4NET.Annotation;
 using O2S.Components.PDF4NET;
 using O2S.Components.PDF4NET.Graphics;
 

@@ -8,8 +8,6 @@ using WMsg;
 using System.Drawing.Printing;
 using Nucleus_GateWay;
 using O2S.Components.PDF4NET;
-using O2S.Components.PDF4NET.PDFFile;
-using O2S.Components.PDF4NET.PDFFont;
 
 namespace Utilities
 {
