@@ -7,6 +7,7 @@ namespace Utilities
     using WSecurity;
 
     using Shared;
+    using Tools = Shared.Tools;
 
     public partial class frmExternalLinksOverwritePrompt : Form
     {
