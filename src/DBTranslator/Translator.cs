@@ -56,6 +56,7 @@ namespace DBTranslator
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteTop(oTokens);
+            oTokens = RewriteIf(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
             return oSb.ToString();
@@ -385,6 +386,82 @@ namespace DBTranslator
             string sEnd = oPending.Count > 0 ? oPending.Pop() : null;
             if (sEnd != null) oOut.Add(new Token(Kind.Space, " LIMIT " + sEnd));
             return oOut;
+        }
+
+        /// <summary>
+        /// A batch with IF [NOT] EXISTS (...) stmt [ELSE stmt] (BEGIN ... END blocks allowed) becomes a DO block of
+        /// PL/pgSQL: DO $dms$ BEGIN IF ... THEN ...; ELSE ...; END IF; END $dms$.
+        /// </summary>
+        private static List<Token> RewriteIf(List<Token> l)
+        {
+            int iFirst = Next(l, -1);
+            if (iFirst >= l.Count || !l[iFirst].Is("IF")) return l;
+            StringBuilder oSb = new StringBuilder("DO $dms$ BEGIN ");
+            int i = iFirst;
+            while (i < l.Count) i = Statement(l, i, l.Count, oSb);
+            oSb.Append(" END $dms$");
+            return new List<Token> { new Token(Kind.Space, oSb.ToString()) };
+        }
+
+        /// <summary>Writes the statement starting at or after i (up to iEnd) as PL/pgSQL; returns where the next one starts.</summary>
+        private static int Statement(List<Token> l, int i, int iEnd, StringBuilder oSb)
+        {
+            i = Next(l, i - 1);
+            while (i < iEnd && l[i].Is(";")) i = Next(l, i);
+            if (i >= iEnd) return iEnd;
+            if (l[i].Is("BEGIN"))
+            {
+                int iClose = BlockEnd(l, i, iEnd);
+                int k = i + 1;
+                while (k < iClose) k = Statement(l, k, iClose, oSb);
+                return iClose + 1;
+            }
+            if (l[i].Is("IF"))
+            {
+                int iThen = i + 1, iDepth = 0;
+                for (; iThen < iEnd; iThen++)
+                {
+                    if (l[iThen].Is("(")) iDepth++;
+                    else if (l[iThen].Is(")")) iDepth--;
+                    else if (iDepth == 0 && l[iThen].Kind == Kind.Word && oStatementWords.Contains(l[iThen].Value) && !l[iThen].Is("SELECT")) break;
+                }
+                oSb.Append("IF " + Join(l.GetRange(i + 1, iThen - i - 1)) + " THEN ");
+                int iNext = Statement(l, iThen, iEnd, oSb);
+                int e = Next(l, iNext - 1);
+                if (e < iEnd && l[e].Is("ELSE"))
+                {
+                    oSb.Append(" ELSE ");
+                    iNext = Statement(l, e + 1, iEnd, oSb);
+                }
+                oSb.Append(" END IF; ");
+                return iNext;
+            }
+            // A plain statement runs to a top-level ";", ELSE or END (CASE ... END aside).
+            int j = i, iParens = 0, iCase = 0;
+            for (; j < iEnd; j++)
+            {
+                if (l[j].Is("(")) iParens++;
+                else if (l[j].Is(")")) iParens--;
+                else if (l[j].Is("CASE")) iCase++;
+                else if (iParens == 0 && iCase > 0 && l[j].Is("END")) iCase--;
+                else if (iParens == 0 && iCase == 0 && (l[j].Is(";") || l[j].Is("ELSE") || l[j].Is("END"))) break;
+            }
+            string sStmt = Join(l.GetRange(i, j - i));
+            if (l[i].Is("SELECT")) sStmt = "PERFORM" + sStmt.Substring(6);
+            oSb.Append(sStmt + "; ");
+            return j < iEnd && l[j].Is(";") ? j + 1 : j;
+        }
+
+        /// <summary>Index of the END closing the BEGIN at iBegin (CASE ... END counted).</summary>
+        private static int BlockEnd(List<Token> l, int iBegin, int iEnd)
+        {
+            int iDepth = 0;
+            for (int k = iBegin; k < iEnd; k++)
+            {
+                if (l[k].Is("BEGIN") || l[k].Is("CASE")) iDepth++;
+                else if (l[k].Is("END") && --iDepth == 0) return k;
+            }
+            return iEnd;
         }
     }
 }
