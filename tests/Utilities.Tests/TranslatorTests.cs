@@ -12,6 +12,8 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("IF EXISTS (SELECT * FROM T WHERE A = N'x') BEGIN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x' END ELSE INSERT INTO T(A) VALUES ('x')",
+            "DO $dms$ BEGIN IF EXISTS (SELECT * FROM T WHERE A = 'x') THEN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x';  ELSE INSERT INTO T(A) VALUES ('x');  END IF;  END $dms$")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
