@@ -1,0 +1,12 @@
+namespace Shared
+{
+    /// <summary>Members of Tools that the project, part and BOM tools read.</summary>
+    public partial class Tools
+    {
+        /// <summary>1: status changes send no mail and ask for no recipients (bulk runs).</summary>
+        public int SuppressMails = 0;
+
+        /// <summary>The organisation (plant) the login works for; set at login.</summary>
+        public int OrganisationKey = 1;
+    }
+}
