@@ -56,6 +56,7 @@ namespace DBTranslator
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteTop(oTokens);
+            oTokens = SeparateNumbers(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
             return oSb.ToString();
@@ -326,6 +327,15 @@ namespace DBTranslator
                 int iUnit = Next(l, iOpen);
                 if (iUnit < l.Count && l[iUnit].Kind == Kind.Word) l[iUnit] = new Token(Kind.Text, "'" + l[iUnit].Value.ToLowerInvariant() + "'");
             }
+            return l;
+        }
+
+        /// <summary>"3AND" (a number written against the next word, which SQL Server reads as "3 AND") gets its space.</summary>
+        private static List<Token> SeparateNumbers(List<Token> l)
+        {
+            for (int i = l.Count - 2; i >= 0; i--)
+                if (l[i].Kind == Kind.Number && l[i + 1].Kind == Kind.Word && !System.Text.RegularExpressions.Regex.IsMatch(l[i + 1].Value, "^[eE][0-9]*$"))
+                    l.Insert(i + 1, new Token(Kind.Space, " "));
             return l;
         }
 

@@ -56,7 +56,7 @@ namespace Nucleus_GateWay
                     }
                     oOut.Tables[0].Rows.Add(oIn["PROCESS_ID"], iOrderId, oStatus);
                 }
-                return Answer(ref roDs, oOut);
+                return Answer(ref roDs, oOut, ref rsMsg);
             }
             catch (Exception ex)
             {
@@ -111,7 +111,7 @@ namespace Nucleus_GateWay
                                 oRow["CORR_ID"], PROJECT_OBJECT_TYPE, iOrderId);
                     oOut.Tables[0].Rows.Add(oIn["PROCESS_ID"], iOrderId, DBNull.Value);
                 }
-                return Answer(ref roDs, oOut);
+                return Answer(ref roDs, oOut, ref rsErr);
             }
             catch (Exception ex)
             {
@@ -134,11 +134,14 @@ namespace Nucleus_GateWay
             return oOut;
         }
 
-        private static ReturnCode_Nucleus Answer(ref DataSet roDs, DataSet oOut)
+        /// <summary>The output as the answer; on Failure rsMsg gets the validation errors too.</summary>
+        private static ReturnCode_Nucleus Answer(ref DataSet roDs, DataSet oOut, ref string rsMsg)
         {
             oOut.AcceptChanges();
             roDs = oOut;
-            return oOut.Tables[1].Rows.Count > 0 ? ReturnCode_Nucleus.Failure : ReturnCode_Nucleus.Success;
+            if (oOut.Tables[1].Rows.Count == 0) return ReturnCode_Nucleus.Success;
+            foreach (DataRow oRow in oOut.Tables[1].Rows) rsMsg = (string.IsNullOrEmpty(rsMsg) ? "" : rsMsg + "\n") + oRow["ERROR_MESSAGE"];
+            return ReturnCode_Nucleus.Failure;
         }
     }
 }

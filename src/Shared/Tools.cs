@@ -88,7 +88,8 @@ namespace Shared
 
         /// <summary>
         /// Runs each query ("NAME, SELECT ...": the part before the first comma names the table, "*" gives
-        /// the default name) into one DataTable of roDs, in order. Returns 1, or -1 with rsErr set.
+        /// the default name) into one DataTable of roDs (one per result where it has several), in order.
+        /// Returns 1, or -1 with rsErr set.
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
@@ -102,13 +103,22 @@ namespace Shared
                     if (sQuery == null) continue;
                     string sName, sSql;
                     SplitQuery(sQuery, out sName, out sSql);
-                    DataTable oDt = sName == "*" ? roDs.Tables.Add() : roDs.Tables.Add(sName);
+                    // A query of several statements gives a table per result, the first one named.
+                    DataSet oResults = new DataSet();
                     using (NpgsqlCommand oCmd = new NpgsqlCommand(DBTranslator.Translator.Translate(sSql), oCon, oTransaction))
                     using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(oCmd))
                     {
-                        oDa.Fill(oDt);
+                        oDa.Fill(oResults);
                     }
-                    NormaliseColumns(oDt, sSql);
+                    if (oResults.Tables.Count == 0) oResults.Tables.Add();
+                    for (int i = 0; oResults.Tables.Count > 0; i++)
+                    {
+                        DataTable oDt = oResults.Tables[0];
+                        oResults.Tables.Remove(oDt);
+                        oDt.TableName = i == 0 && sName != "*" ? sName : string.Empty;
+                        roDs.Tables.Add(oDt);
+                        NormaliseColumns(oDt, sSql);
+                    }
                 }
                 return 1;
             }

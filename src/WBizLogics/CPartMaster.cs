@@ -166,8 +166,8 @@ namespace WBizLogics
                 riChangeCount = 0;
                 DataTable oDt = WBizLogics.CAccessGateway.moTools.Query("SELECT DM.DCN_ID, PM.PART_STATUS, (SELECT COUNT(*) FROM DCN_REQUEST_DET DR "
                     + "WHERE DR.DCN_ID = DM.DCN_ID AND DR.OBJECT_ID = @p0 AND DR.OBJECT_TYPE = @p1) AS CHANGE_COUNT FROM DCN_MST DM "
-                    + "INNER JOIN DCN_OBJECTS DO ON DO.DCN_ID = DM.DCN_ID INNER JOIN PART_MASTER PM ON PM.PART_ID = DO.OBJECT_ID "
-                    + "WHERE DO.OBJECT_ID = @p0 AND DO.OBJECT_TYPE = @p1 AND DM.DCN_STATUS <> @p2 ORDER BY DM.DCN_ID DESC LIMIT 1",
+                    + "INNER JOIN DCN_OBJECTS DOB ON DOB.DCN_ID = DM.DCN_ID INNER JOIN PART_MASTER PM ON PM.PART_ID = DOB.OBJECT_ID "
+                    + "WHERE DOB.OBJECT_ID = @p0 AND DOB.OBJECT_TYPE = @p1 AND DM.DCN_STATUS <> @p2 ORDER BY DM.DCN_ID DESC LIMIT 1",
                     iPartId, (int)CEnum.ChangeGeneric.ChangedPart, (int)CEnum.EntityStatus.Released);
                 if (oDt.Rows.Count == 0) return 0;
                 riCCSID = Convert.ToInt32(oDt.Rows[0]["DCN_ID"]);

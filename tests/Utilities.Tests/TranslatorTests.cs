@@ -12,6 +12,7 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
