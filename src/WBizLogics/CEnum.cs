@@ -1,57 +1,32 @@
+// Enumerations of the business-logic layer (WBizLogics.CEnum.*), with the members the library uses.
+// Every success code is 1, failures -1, "no data" 0, as the callers compare them.
+
 namespace WBizLogics
 {
-    /// <summary>Enumerations of the business-logic classes (members as their callers use them).</summary>
-    public partial class CEnum
+    public static class CEnum
     {
         public enum ReturnCodes
         {
-            FAILURE = -1,
             Failed = -1,
+            FAILURE = -1,
             NO_DATA = 0,
+            Success = 1,
             SUCCESS = 1,
-            Success = 1
+            success = 1,
+            RETSUCCESS = 1,
+            CODES_COUNT_SUCCESSFULL = 1,
+            OK = 1
         }
 
-        /// <summary>Status of a part or change notice; the same values as Shared.Enumerators.EntityStatus.</summary>
-        public enum EntityStatus
-        {
-            New = 0,
-            Approved = 1,
-            Released = 2,
-            Inactive = 3,
-            Obsolete = 4
-        }
-
-        /// <summary>Object types of custom characteristics (CUSTOM_OBJECT_TYPE_CHAR_LINK.OBJECT_TYPE).</summary>
-        public enum Entities
-        {
-            PartMaster = 2
-        }
-
-        /// <summary>GENEALOGY.OBJECT values.</summary>
         public enum Objects
         {
             BOM = 4
         }
 
-        /// <summary>BOM_HDR.BOM_CATEGORY_ID; also GENEALOGY.OBJECT_CATEGORY of a BOM tree.</summary>
         public enum BOMCategory
         {
             STANDARD = 1,
             CONFIG = 2
-        }
-
-        /// <summary>BOM.ITEM_INDICATOR (0: a plain item).</summary>
-        public enum BOMItemType
-        {
-            UPGRADE = 1,
-            UPGRADENEWINDEX = 2
-        }
-
-        public enum BOM_Status
-        {
-            NEW = 0,
-            RELEASED = 1
         }
 
         public enum Selection
@@ -66,16 +41,50 @@ namespace WBizLogics
             CHECKED = 1
         }
 
-        /// <summary>DCN_REQUEST_DET.REQUEST_STATUS.</summary>
+        public enum BOMItemType
+        {
+            UPGRADE = 1,
+            UPGRADENEWINDEX = 2
+        }
+
+        public enum BOM_Status
+        {
+            NEW = 0
+        }
+
+        /// <summary>PART_STATUS (and DCN_STATUS) values.</summary>
+        public enum EntityStatus
+        {
+            New = 0,
+            Approved = 1,
+            Released = 2,
+            Inactive = 3,
+            Obsolete = 4
+        }
+
         public enum ChangeRequestStatus
         {
             Changed = 0
         }
 
-        /// <summary>Object type of a change request / change notice object (DCN_OBJECTS, DCN_REQUEST_DET).</summary>
         public enum ChangeGeneric
         {
             ChangedPart = 0
+        }
+
+        public enum Entities
+        {
+            PartMaster = 2
+        }
+
+        public enum RevisionSeries
+        {
+            BOM = 0
+        }
+
+        public enum AppLocation
+        {
+            Application = 0
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Shared;
 using WBizLogics;
+using Enumerators = Shared.Enumerators;
 using Xunit;
 
 namespace Utilities.Tests
