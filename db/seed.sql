@@ -22,3 +22,7 @@ ALTER SEQUENCE SERVER_MST_SERVER_ID_SEQ RESTART WITH 100;
 
 -- pickers: the document origin types (ids as the code maps them: C 0, V 1, O 2, I 3)
 INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR, IS_DEFAULT) VALUES (0, 'C', 'Customer', 0), (1, 'V', 'Vendor', 0), (2, 'O', 'Other Unit', 0), (3, 'I', 'Internal', 1);
+
+-- Part "tools13": part and project settings (one row each). A part is released when its linked document is.
+INSERT INTO CONFIG_PART (REL_PART_ON_DOC_REL) VALUES (1);
+INSERT INTO CONFIG_ORDER (PROJ_REVISE_ON_LINE_ITEM_REVISION) VALUES (0);

@@ -52,9 +52,14 @@ namespace WBizLogics
             NEW = 0
         }
 
+        /// <summary>PART_STATUS (and DCN_STATUS) values.</summary>
         public enum EntityStatus
         {
-            Released = 2
+            New = 0,
+            Approved = 1,
+            Released = 2,
+            Inactive = 3,
+            Obsolete = 4
         }
 
         public enum ChangeRequestStatus

@@ -17,6 +17,7 @@ namespace Utilities.Tests
             "SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE CAST(substring( to_char(CAST(LOG_DATE AS TIMESTAMP), 'YYYY.MM.DD'),1,10) AS TIMESTAMP) ='2024-01-15'")]
         [InlineData("IF EXISTS (SELECT * FROM T WHERE A = N'x') BEGIN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x' END ELSE INSERT INTO T(A) VALUES ('x')",
             "DO $dms$ BEGIN IF EXISTS (SELECT * FROM T WHERE A = 'x') THEN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x';  ELSE INSERT INTO T(A) VALUES ('x');  END IF;  END $dms$")]
+        [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
