@@ -5,8 +5,5 @@ namespace Shared
     {
         /// <summary>1: status changes send no mail and ask for no recipients (bulk runs).</summary>
         public int SuppressMails = 0;
-
-        /// <summary>The organisation (plant) the login works for; set at login.</summary>
-        public int OrganisationKey = 1;
     }
 }

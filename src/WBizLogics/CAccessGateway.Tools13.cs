@@ -8,12 +8,6 @@ namespace WBizLogics
     /// </summary>
     public static partial class CAccessGateway
     {
-        /// <summary>The Tools of the logged-in session.</summary>
-        public static Shared.Tools moTools;
-
-        /// <summary>The login name of the session.</summary>
-        public static string msLoginName = string.Empty;
-
         /// <summary>The database server's date and time ("yyyy-MM-dd HH:mm:ss") in rsDate.</summary>
         public static CEnum.ReturnCodes GetDate(ref string rsDate, ref string rsErr)
         {
