@@ -8,7 +8,7 @@ namespace Nucleus_GateWay
     /// <summary>
     /// The suite's web API, carried out in-process on the same database. Post("Area/Name", request) runs the endpoint
     /// method Area_Name(request) of this partial class (one file per area: cWebAPI.AccessControl.cs, ...), so an
-    /// endpoint is added by adding one method. A request with a Token field is answered only for an open session
+    /// endpoint is added by adding one method. A request with a Token is answered only for an open session
     /// (a LOGIN_DETAILS row with that token); otherwise the answer carries an empty token and a failed process detail.
     /// An endpoint marked [NoSession] (a login, a forgotten password) is answered without one.
     /// </summary>
@@ -26,7 +26,9 @@ namespace Nucleus_GateWay
             MethodInfo oEndpoint = GetType().GetMethod(sRoute.Replace('/', '_'), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             if (oEndpoint == null) throw new InvalidOperationException("The gateway has no endpoint " + sRoute);
             FieldInfo oTokenField = typeof(TReq).GetField("Token");
-            string sToken = oTokenField == null ? null : Convert.ToString(oTokenField.GetValue(oRequest));
+            PropertyInfo oTokenProperty = typeof(TReq).GetProperty("Token");
+            string sToken = oTokenField != null ? Convert.ToString(oTokenField.GetValue(oRequest))
+                : oTokenProperty != null ? Convert.ToString(oTokenProperty.GetValue(oRequest)) : null;
             object oResp;
             if (oEndpoint.IsDefined(typeof(NoSessionAttribute), false)) sToken = null;
             if (sToken != null && !IsSessionOpen(sToken))

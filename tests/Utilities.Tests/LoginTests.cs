@@ -1,5 +1,10 @@
+using System;
 using System.Data;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Shared;
 using Xunit;
@@ -76,6 +81,57 @@ namespace Utilities.Tests
             }
             Assert.Equal(0, oForm.LoginStatus);
             oForm.Dispose();
+        }
+
+        [Fact]
+        public void ForgottenPasswordIsMailedAsTheNewPassword()
+        {
+            Tools oTools = new Tools();
+            string sLogin = "FORGOT_" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_ID, USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID, DEFAULT_SERVER_ID) VALUES (2, 2, @p0, 'Forgot', 'x', @p1, 1)",
+                sLogin, sLogin + "@example.com");
+            TcpListener oSmtp = new TcpListener(IPAddress.Loopback, 0);
+            oSmtp.Start();
+            oTools.MailPort = ((IPEndPoint)oSmtp.LocalEndpoint).Port;
+            string sMail = string.Empty;
+            Thread oServer = new Thread(() => sMail = ReceiveOneMail(oSmtp)) { IsBackground = true };
+            oServer.Start();
+            frmLogin oForm = Fill(oTools, sLogin, "");
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                typeof(frmLogin).GetMethod("lnkForgotPwd_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oForm, new object[] { oForm, null });
+                Assert.Equal(new[] { "M_9407" }, oBoxes.Texts);
+            }
+            oServer.Join(5000);
+            oSmtp.Stop();
+            string sPassword = string.Empty, sErr = string.Empty;
+            Cryptography.Decrypt_String(Convert.ToString(oTools.Query("SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0][0]), ref sPassword, ref sErr);
+            Assert.NotEmpty(sPassword);
+            Assert.Contains(sPassword, sMail);
+            oForm.Dispose();
+        }
+
+        /// <summary>A mail server for one mail: answers the SMTP dialogue and gives back what was sent.</summary>
+        private static string ReceiveOneMail(TcpListener oListener)
+        {
+            using (TcpClient oClient = oListener.AcceptTcpClient())
+            using (StreamReader oIn = new StreamReader(oClient.GetStream()))
+            using (StreamWriter oOut = new StreamWriter(oClient.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+            {
+                string sAll = string.Empty, sLine;
+                oOut.WriteLine("220 test");
+                while ((sLine = oIn.ReadLine()) != null)
+                {
+                    if (sLine.StartsWith("DATA", StringComparison.OrdinalIgnoreCase))
+                    {
+                        oOut.WriteLine("354 go on");
+                        while ((sLine = oIn.ReadLine()) != null && sLine != ".") sAll += sLine + "\n";
+                    }
+                    else if (sLine.StartsWith("QUIT", StringComparison.OrdinalIgnoreCase)) { oOut.WriteLine("221 bye"); break; }
+                    oOut.WriteLine("250 ok");
+                }
+                return sAll;
+            }
         }
     }
 }
