@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 
-// Forms and message boxes share one UI thread's state: the tests run one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Utilities.Tests
 {
     /// <summary>
