@@ -11,6 +11,13 @@ namespace Nucleus_GateWay
     /// </summary>
     public partial class cUtilities
     {
+        private Shared.Tools oTools;
+
+        public cUtilities(ref Shared.Tools roTools)
+        {
+            oTools = roTools;
+        }
+
         /// <summary>
         /// The input of CreateCache: table INPUT_MAIN, one row per setting (PROCESS_ID, CACHE_TYPE, CACHE_ITEM_TYPE,
         /// CACHE_ITEM_ID, CACHE_VALUE).
