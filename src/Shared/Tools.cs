@@ -214,7 +214,12 @@ namespace Shared
         private NpgsqlCommand Command(string sSql, NpgsqlConnection oCon, object[] oaValues)
         {
             NpgsqlCommand oCmd = new NpgsqlCommand(sSql, oCon, oTransaction);
-            for (int i = 0; i < oaValues.Length; i++) oCmd.Parameters.AddWithValue("p" + i, oaValues[i] ?? DBNull.Value);
+            for (int i = 0; i < oaValues.Length; i++)
+            {
+                NpgsqlParameter oParam = oCmd.Parameters.AddWithValue("p" + i, oaValues[i] ?? DBNull.Value);
+                // Text goes untyped, so the database takes it as the column's type (citext compares case-insensitively).
+                if (oaValues[i] is string) oParam.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
+            }
             return oCmd;
         }
 
