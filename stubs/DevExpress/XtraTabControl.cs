@@ -1,0 +1,19 @@
+// Stands in for DevExpress.XtraTab.XtraTabControl and XtraTabPage as the first commit's files use them:
+// a Windows Forms tab control and its pages.
+using System.Windows.Forms;
+
+namespace DevExpress.XtraTab
+{
+    public class XtraTabControl : TabControl
+    {
+        public XtraTabPage SelectedTabPage
+        {
+            get { return SelectedTab as XtraTabPage; }
+            set { SelectedTab = value; }
+        }
+    }
+
+    public class XtraTabPage : TabPage
+    {
+    }
+}
