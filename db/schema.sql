@@ -48,3 +48,7 @@ CREATE FUNCTION month(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT
 CREATE FUNCTION day(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT date_part('day', $1)::int $$;
 
 -- Tables, by the part that brought them in -----------------------------------------------------------
+
+-- Plants (frmAssignPlantToUser, the grid stand-in's test dialog)
+CREATE TABLE PLANT_MASTER (PLANT_ID serial PRIMARY KEY, PLANT_CODE citext, PLANT_DESC citext);
+CREATE TABLE USER_PLANTS (LOGIN_NAME citext, PLANT_ID int, IS_DEFAULT int DEFAULT 0);

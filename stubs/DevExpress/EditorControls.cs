@@ -29,7 +29,7 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ButtonPressedEventArgs : EventArgs
     {
-        public ButtonPressedEventArgs(EditorButton button) { Button = button; }
+        internal ButtonPressedEventArgs(EditorButton button) { Button = button; }
         public EditorButton Button { get; private set; }
     }
 
@@ -40,13 +40,13 @@ namespace DevExpress.XtraEditors.Controls
     {
         public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
 
+        /// <summary>The image index is not drawn by this stand-in.</summary>
         public ImageComboBoxItem(string description, object value, int imageIndex)
         {
-            Description = description; Value = value; ImageIndex = imageIndex;
+            Description = description; Value = value;
         }
-        public string Description { get; set; }
-        public object Value { get; set; }
-        public int ImageIndex { get; set; }
+        internal string Description { get; private set; }
+        internal object Value { get; private set; }
         public override string ToString() { return Description; }
     }
 
@@ -56,7 +56,7 @@ namespace DevExpress.XtraEditors.Controls
     public class ComboBoxItem
     {
         public ComboBoxItem(object value) { Value = value; }
-        public object Value { get; set; }
+        internal object Value { get; private set; }
         public override string ToString() { return Value == null ? string.Empty : Value.ToString(); }
     }
 
@@ -66,8 +66,8 @@ namespace DevExpress.XtraEditors.Controls
     public class RadioGroupItem
     {
         public RadioGroupItem(object value, string description) { Value = value; Description = description; }
-        public object Value { get; set; }
-        public string Description { get; set; }
+        internal object Value { get; private set; }
+        internal string Description { get; private set; }
     }
 
     public class RadioGroupItemCollection : List<RadioGroupItem> { }

@@ -77,7 +77,7 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class TextEdit : BaseEdit
+    internal class TextEdit : BaseEdit
     {
         protected readonly TextBox txtInner = new TextBox();
 
@@ -107,7 +107,7 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class ButtonEdit : TextEdit
+    internal class ButtonEdit : TextEdit
     {
         internal ButtonEdit() { }
 
@@ -226,7 +226,7 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>Radio buttons, one per item; picking one takes its value.</summary>
-    public class RadioGroup : BaseEdit
+    internal class RadioGroup : BaseEdit
     {
         private readonly FlowLayoutPanel pnlInner = new FlowLayoutPanel();
 

@@ -17,14 +17,13 @@ namespace DevExpress.XtraGrid.Columns
 
     public class OptionsColumn
     {
-        public OptionsColumn() { AllowEdit = true; AllowFocus = true; }
+        internal OptionsColumn() { AllowEdit = true; AllowFocus = true; }
         public bool AllowEdit { get; set; }
         public bool AllowFocus { get; set; }
         public bool ReadOnly { get; set; }
         public DefaultBoolean AllowGroup { get; set; }
         public DefaultBoolean AllowSort { get; set; }
         public bool AllowMove { get; set; }
-        public bool AllowMoveToCustomizationForm { get; set; }
         public bool AllowShowHide { get; set; }
         public bool AllowSize { get; set; }
         public bool FixedWidth { get; set; }
@@ -194,8 +193,8 @@ namespace DevExpress.XtraGrid.Columns
     public class GridColumnSortInfo
     {
         public GridColumnSortInfo(GridColumn column, ColumnSortOrder sortOrder) { Column = column; SortOrder = sortOrder; }
-        public GridColumn Column { get; private set; }
-        public ColumnSortOrder SortOrder { get; private set; }
+        internal GridColumn Column { get; private set; }
+        internal ColumnSortOrder SortOrder { get; private set; }
     }
 
     public class GridColumnSortInfoCollection

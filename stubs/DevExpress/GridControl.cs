@@ -27,10 +27,7 @@ namespace DevExpress.XtraGrid
             dgvRows.ReadOnly = true;
             dgvRows.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             dgvRows.BackgroundColor = System.Drawing.SystemColors.Window;
-            dgvRows.MouseUp += delegate (object sender, MouseEventArgs e) { OnMouseUp(e); };
-            dgvRows.Click += delegate { OnClick(System.EventArgs.Empty); };
-            dgvRows.DoubleClick += delegate { OnDoubleClick(System.EventArgs.Empty); };
-            dgvRows.KeyDown += delegate (object sender, KeyEventArgs e) { OnKeyDown(e); };
+            dgvRows.MouseDoubleClick += delegate (object sender, MouseEventArgs e) { OnMouseDoubleClick(e); OnDoubleClick(e); };
             Controls.Add(dgvRows);
         }
 

@@ -58,11 +58,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class FocusedRowChangedEventArgs : EventArgs
     {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
-        {
-            PrevFocusedRowHandle = prevFocusedRowHandle; FocusedRowHandle = focusedRowHandle;
-        }
-        public int PrevFocusedRowHandle { get; private set; }
+        internal FocusedRowChangedEventArgs(int focusedRowHandle) { FocusedRowHandle = focusedRowHandle; }
         public int FocusedRowHandle { get; private set; }
     }
 
@@ -70,23 +66,17 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class FocusedColumnChangedEventArgs : EventArgs
     {
-        public FocusedColumnChangedEventArgs(GridColumn prevFocusedColumn, GridColumn focusedColumn)
-        {
-            PrevFocusedColumn = prevFocusedColumn; FocusedColumn = focusedColumn;
-        }
-        public GridColumn PrevFocusedColumn { get; private set; }
-        public GridColumn FocusedColumn { get; private set; }
+        internal FocusedColumnChangedEventArgs() { }
     }
 
     public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
 
     public class CellValueChangedEventArgs : EventArgs
     {
-        public CellValueChangedEventArgs(int rowHandle, GridColumn column, object value)
+        internal CellValueChangedEventArgs(GridColumn column, object value)
         {
-            RowHandle = rowHandle; Column = column; Value = value;
+            Column = column; Value = value;
         }
-        public int RowHandle { get; private set; }
         public GridColumn Column { get; private set; }
         public object Value { get; private set; }
     }
@@ -98,20 +88,19 @@ namespace DevExpress.XtraGrid.Views.Grid
 {
     public class GridOptionsView
     {
-        public GridOptionsView() { ShowColumnHeaders = true; ShowIndicator = true; ColumnAutoWidth = true; }
+        internal GridOptionsView() { ShowColumnHeaders = true; ShowIndicator = true; ColumnAutoWidth = true; }
         public bool ShowColumnHeaders { get; set; }
         public bool ShowIndicator { get; set; }
         public bool ColumnAutoWidth { get; set; }
         public bool ShowGroupPanel { get; set; }
         public bool ShowAutoFilterRow { get; set; }
-        public bool ShowFocusedFrame { get; set; }
         public bool ShowGroupExpandCollapseButtons { get; set; }
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
     }
 
     public class GridOptionsBehavior
     {
-        public GridOptionsBehavior() { Editable = true; }
+        internal GridOptionsBehavior() { Editable = true; }
         public bool Editable { get; set; }
         public bool ReadOnly { get; set; }
         public DefaultBoolean AllowAddRows { get; set; }
@@ -163,7 +152,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class InitNewRowEventArgs : EventArgs
     {
-        public InitNewRowEventArgs(int rowHandle) { RowHandle = rowHandle; }
+        internal InitNewRowEventArgs(int rowHandle) { RowHandle = rowHandle; }
         public int RowHandle { get; private set; }
     }
 
@@ -171,7 +160,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class CustomRowCellEditEventArgs : EventArgs
     {
-        public CustomRowCellEditEventArgs(int rowHandle, GridColumn column, RepositoryItem repositoryItem)
+        internal CustomRowCellEditEventArgs(int rowHandle, GridColumn column, RepositoryItem repositoryItem)
         {
             RowHandle = rowHandle; Column = column; RepositoryItem = repositoryItem;
         }
@@ -185,7 +174,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public class RowStyleEventArgs : EventArgs
     {
         private readonly AppearanceObject oAppearance = new AppearanceObject();
-        public RowStyleEventArgs(int rowHandle) { RowHandle = rowHandle; }
+        internal RowStyleEventArgs(int rowHandle) { RowHandle = rowHandle; }
         public int RowHandle { get; private set; }
         public AppearanceObject Appearance { get { return oAppearance; } }
     }
@@ -355,7 +344,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             return rowHandle >= 0 && rowHandle < lstRows.Count ? lstRows[rowHandle] : null;
         }
 
-        public object GetRowCellValue(int rowHandle, GridColumn column)
+        internal object GetRowCellValue(int rowHandle, GridColumn column)
         {
             if (column == null) return null;
             GroupRow oGroup;
@@ -392,7 +381,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             DataRow oRow = GetDataRow(rowHandle);
             if (oRow == null || !oRow.Table.Columns.Contains(fieldName)) return;
             oRow[fieldName] = value ?? DBNull.Value;
-            if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs(rowHandle, column, value));
+            if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs(column, value));
         }
 
         public void SetFocusedRowCellValue(GridColumn column, object value)
@@ -531,7 +520,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             if (!lstDisplay.Contains(iHandle) && ExpandParents(iHandle)) RebuildRows();
             else SyncGrid();
-            if (FocusedRowChanged != null) FocusedRowChanged(this, new FocusedRowChangedEventArgs(iPrev, iFocused));
+            if (FocusedRowChanged != null) FocusedRowChanged(this, new FocusedRowChangedEventArgs(iFocused));
             if (bSelectionChanged && oOptionsSelection.MultiSelect) RaiseSelectionChanged();
         }
 
@@ -610,7 +599,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             oActiveEditor = oEditor;
             oEditor.UserChanged += delegate
             {
-                if (CellValueChanging != null) CellValueChanging(this, new CellValueChangedEventArgs(iEditHandle, oEditColumn, oEditor.EditValue));
+                if (CellValueChanging != null) CellValueChanging(this, new CellValueChangedEventArgs(oEditColumn, oEditor.EditValue));
             };
             oEditor.Leave += delegate
             {
@@ -685,12 +674,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             DataGridView.HitTestInfo oHit = oGrid.Grid.HitTest(pt.X, pt.Y);
             if (oHit.ColumnIndex >= 0) oInfo.Column = (GridColumn)oGrid.Grid.Columns[oHit.ColumnIndex].Tag;
             oInfo.InColumn = oHit.Type == DataGridViewHitTestType.ColumnHeader;
-            if (oHit.RowIndex >= 0 && oHit.RowIndex < lstDisplay.Count)
-            {
-                oInfo.RowHandle = lstDisplay[oHit.RowIndex];
-                oInfo.InRow = true;
-                oInfo.InRowCell = oHit.Type == DataGridViewHitTestType.Cell;
-            }
+            oInfo.InRowCell = oHit.Type == DataGridViewHitTestType.Cell && oHit.RowIndex >= 0 && oHit.RowIndex < lstDisplay.Count;
             return oInfo;
         }
 
@@ -868,7 +852,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (oFocusedRow != null && lstRows.Contains(oFocusedRow)) iNew = lstRows.IndexOf(oFocusedRow);
             else if (sFocusedGroup != null && dicGroups.Values.Any(g => g.Key == sFocusedGroup)) iNew = dicGroups.Values.First(g => g.Key == sFocusedGroup).Handle;
             else if (lstDisplay.Count == 0) iNew = InvalidRowHandle;
-            else if (iPrev >= 0 && iPrev < lstRows.Count && lstDisplay.Contains(iPrev)) iNew = iPrev;
+            else if (iPrev >= 0 && lstDisplay.Contains(Math.Min(iPrev, lstRows.Count - 1))) iNew = Math.Min(iPrev, lstRows.Count - 1);
             else iNew = lstDisplay[0];
             iFocused = iNew;
             if (!oOptionsSelection.MultiSelect)
@@ -881,7 +865,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             FillGrid();
             if (oActiveEditor != null && GetDataRow(iEditHandle) == null) HideEditor();
             if ((iNew != iPrev || GetDataRow(iNew) != oFocusedRow) && FocusedRowChanged != null)
-                FocusedRowChanged(this, new FocusedRowChangedEventArgs(iPrev, iNew));
+                FocusedRowChanged(this, new FocusedRowChangedEventArgs(iNew));
         }
 
         private void BuildGroups()
@@ -994,7 +978,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 RowStyleEventArgs e = new RowStyleEventArgs(iHandle);
                 RowStyle(this, e);
                 if (!e.Appearance.BackColor.IsEmpty) oRow.DefaultCellStyle.BackColor = e.Appearance.BackColor;
-                if (!e.Appearance.ForeColor.IsEmpty) oRow.DefaultCellStyle.ForeColor = e.Appearance.ForeColor;
             }
         }
 
@@ -1048,7 +1031,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 CloseEditor();
                 GridColumn oPrev = oFocusedColumn;
                 oFocusedColumn = oColumn;
-                if (FocusedColumnChanged != null) FocusedColumnChanged(this, new FocusedColumnChangedEventArgs(oPrev, oColumn));
+                if (FocusedColumnChanged != null) FocusedColumnChanged(this, new FocusedColumnChangedEventArgs());
             }
         }
 
@@ -1114,11 +1097,9 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     /// <summary>What lies under a point of the grid: a column header, a row.</summary>
     public class GridHitInfo
     {
-        internal GridHitInfo() { RowHandle = int.MinValue; }
+        internal GridHitInfo() { }
         public bool InColumn { get; internal set; }
-        public bool InRow { get; internal set; }
         public bool InRowCell { get; internal set; }
         public GridColumn Column { get; internal set; }
-        public int RowHandle { get; internal set; }
     }
 }

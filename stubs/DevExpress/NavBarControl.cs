@@ -26,8 +26,7 @@ namespace DevExpress.XtraNavBar
 
     public class NavBarLinkEventArgs : EventArgs
     {
-        public NavBarLinkEventArgs(NavBarItemLink link) { Link = link; }
-        public NavBarItemLink Link { get; private set; }
+        internal NavBarLinkEventArgs() { }
     }
 
     public delegate void NavBarLinkEventHandler(object sender, NavBarLinkEventArgs e);
@@ -74,9 +73,9 @@ namespace DevExpress.XtraNavBar
 
         public event NavBarLinkEventHandler LinkClicked;
 
-        internal void RaiseLinkClicked(NavBarItemLink oLink)
+        internal void RaiseLinkClicked()
         {
-            if (LinkClicked != null) LinkClicked(this, new NavBarLinkEventArgs(oLink));
+            if (LinkClicked != null) LinkClicked(this, new NavBarLinkEventArgs());
         }
 
         private void Changed()
@@ -88,7 +87,7 @@ namespace DevExpress.XtraNavBar
     public class NavBarItemLink
     {
         public NavBarItemLink(NavBarItem item) { Item = item; }
-        public NavBarItem Item { get; private set; }
+        internal NavBarItem Item { get; private set; }
         public NavBarGroup Group { get; internal set; }
         public string ItemName { get { return Item.Name; } }
         public string Caption { get { return Item.Caption; } }
@@ -227,8 +226,6 @@ namespace DevExpress.XtraNavBar
 
         internal NavItemCollection(NavBarControl navBar) { oNavBar = navBar; }
 
-        public NavBarItem this[int index] { get { return lstItems[index]; } }
-
         /// <summary>The item of that name, or null.</summary>
         public NavBarItem this[string name] { get { return lstItems.Find(i => i.Name == name); } }
 
@@ -344,7 +341,7 @@ namespace DevExpress.XtraNavBar
                     lnkItem.Text = oLink.Item.Caption;
                     lnkItem.AutoSize = true;
                     lnkItem.Margin = new Padding(16, 2, 2, 2);
-                    lnkItem.LinkClicked += delegate { oPressed.Item.RaiseLinkClicked(oPressed); };
+                    lnkItem.LinkClicked += delegate { oPressed.Item.RaiseLinkClicked(); };
                     pnlContent.Controls.Add(lnkItem);
                 }
             }

@@ -30,7 +30,7 @@ namespace DevExpress.XtraTreeList.Columns
 {
     public class TreeListOptionsColumn
     {
-        public TreeListOptionsColumn() { AllowEdit = true; AllowFocus = true; }
+        internal TreeListOptionsColumn() { AllowEdit = true; AllowFocus = true; }
         public bool AllowEdit { get; set; }
         public bool AllowFocus { get; set; }
         public bool ReadOnly { get; set; }
@@ -181,7 +181,7 @@ namespace DevExpress.XtraTreeList.Nodes
         /// <summary>The index of the node's record in the data source.</summary>
         public int Id { get; private set; }
 
-        public TreeListNodes Nodes { get { return oNodes; } }
+        internal TreeListNodes Nodes { get { return oNodes; } }
 
         internal int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
 
@@ -232,7 +232,7 @@ namespace DevExpress.XtraTreeList
 
     public class TreeListOptionsView
     {
-        public TreeListOptionsView() { ShowRoot = true; ShowIndicator = true; ShowColumns = true; AutoWidth = true; }
+        internal TreeListOptionsView() { ShowRoot = true; ShowIndicator = true; ShowColumns = true; AutoWidth = true; }
         public bool ShowRoot { get; set; }
         public bool ShowIndicator { get; set; }
         public bool ShowColumns { get; set; }
@@ -242,7 +242,7 @@ namespace DevExpress.XtraTreeList
 
     public class TreeListOptionsBehavior
     {
-        public TreeListOptionsBehavior() { Editable = true; }
+        internal TreeListOptionsBehavior() { Editable = true; }
         public bool Editable { get; set; }
         public bool PopulateServiceColumns { get; set; }
     }
@@ -280,40 +280,34 @@ namespace DevExpress.XtraTreeList
 
         public int Count { get { return Nodes.Count; } }
         public TreeListNode this[int index] { get { return Nodes[index]; } }
-        public bool Contains(TreeListNode node) { return Nodes.Contains(node); }
+        internal bool Contains(TreeListNode node) { return Nodes.Contains(node); }
         public void Clear() { oTreeList.ClearSelection(); }
     }
 
     public class NodeEventArgs : EventArgs
     {
-        public NodeEventArgs(TreeListNode node) { Node = node; }
-        public TreeListNode Node { get; private set; }
+        internal NodeEventArgs() { }
     }
 
     public delegate void NodeEventHandler(object sender, NodeEventArgs e);
 
     public class FocusedNodeChangedEventArgs : NodeEventArgs
     {
-        public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
-        public TreeListNode OldNode { get; private set; }
+        internal FocusedNodeChangedEventArgs() { }
     }
 
     public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
 
     public class FocusedColumnChangedEventArgs : EventArgs
     {
-        public FocusedColumnChangedEventArgs(TreeListColumn oldColumn, TreeListColumn column) { OldColumn = oldColumn; Column = column; }
-        public TreeListColumn OldColumn { get; private set; }
-        public TreeListColumn Column { get; private set; }
+        internal FocusedColumnChangedEventArgs() { }
     }
 
     public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
 
     public class CellValueChangedEventArgs : NodeEventArgs
     {
-        public CellValueChangedEventArgs(TreeListNode node, TreeListColumn column, object value) : base(node) { Column = column; Value = value; }
-        public TreeListColumn Column { get; private set; }
-        public object Value { get; private set; }
+        internal CellValueChangedEventArgs() { }
     }
 
     public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
@@ -366,10 +360,7 @@ namespace DevExpress.XtraTreeList
             dgvRows.CellMouseClick += OnCellMouseClick;
             dgvRows.CellPainting += OnCellPainting;
             dgvRows.Scroll += delegate { CloseEditor(); };
-            dgvRows.MouseUp += delegate (object sender, MouseEventArgs e) { OnMouseUp(e); };
             dgvRows.MouseDoubleClick += delegate (object sender, MouseEventArgs e) { OnMouseDoubleClick(e); OnDoubleClick(e); };
-            dgvRows.Click += delegate { OnClick(EventArgs.Empty); };
-            dgvRows.KeyDown += delegate (object sender, KeyEventArgs e) { OnKeyDown(e); };
             Controls.Add(dgvRows);
         }
 
@@ -457,8 +448,8 @@ namespace DevExpress.XtraTreeList
             }
             if (node != null && !lstDisplay.Contains(node)) MakeNodeVisible(node);
             else SyncGrid();
-            if (FocusedNodeChanged != null) FocusedNodeChanged(this, new FocusedNodeChangedEventArgs(oOld, node));
-            if (node != null && AfterFocusNode != null) AfterFocusNode(this, new NodeEventArgs(node));
+            if (FocusedNodeChanged != null) FocusedNodeChanged(this, new FocusedNodeChangedEventArgs());
+            if (node != null && AfterFocusNode != null) AfterFocusNode(this, new NodeEventArgs());
             if (bSelectionChanged && SelectionChanged != null) SelectionChanged(this, EventArgs.Empty);
         }
 
@@ -547,7 +538,7 @@ namespace DevExpress.XtraTreeList
         {
             CloseEditor();
             FillGrid();
-            if (node.Expanded && AfterExpand != null) AfterExpand(this, new NodeEventArgs(node));
+            if (node.Expanded && AfterExpand != null) AfterExpand(this, new NodeEventArgs());
         }
 
         private IEnumerable<TreeListNode> AllNodes()
@@ -628,7 +619,7 @@ namespace DevExpress.XtraTreeList
                 if (oFocusedNode != null) lstSelected.Add(oFocusedNode);
             }
             FillGrid();
-            if (oFocusedNode != oOld && FocusedNodeChanged != null) FocusedNodeChanged(this, new FocusedNodeChangedEventArgs(oOld, oFocusedNode));
+            if (oFocusedNode != oOld && FocusedNodeChanged != null) FocusedNodeChanged(this, new FocusedNodeChangedEventArgs());
         }
 
         #endregion
@@ -820,7 +811,7 @@ namespace DevExpress.XtraTreeList
             }
             oEditor.Modified = false;
             oEditNode[oEditColumn] = value;
-            if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs(oEditNode, oEditColumn, value));
+            if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs());
         }
 
         private void CloseEditor()
@@ -855,7 +846,7 @@ namespace DevExpress.XtraTreeList
             CloseEditor();
             TreeListColumn oOld = oFocusedColumn;
             oFocusedColumn = oColumn;
-            if (FocusedColumnChanged != null) FocusedColumnChanged(this, new FocusedColumnChangedEventArgs(oOld, oColumn));
+            if (FocusedColumnChanged != null) FocusedColumnChanged(this, new FocusedColumnChangedEventArgs());
         }
 
         private void OnGridSelectionChanged(object sender, EventArgs e)

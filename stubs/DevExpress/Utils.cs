@@ -23,7 +23,6 @@ namespace DevExpress.Utils
     {
         public bool UseBackColor { get; set; }
         public bool UseFont { get; set; }
-        public bool UseForeColor { get; set; }
         public bool UseTextOptions { get; set; }
     }
 
@@ -38,7 +37,6 @@ namespace DevExpress.Utils
         private readonly AppearanceOptions oOptions = new AppearanceOptions();
         private readonly TextOptions oTextOptions = new TextOptions();
         public Color BackColor { get; set; }
-        public Color ForeColor { get; set; }
         public Font Font { get; set; }
         public AppearanceOptions Options { get { return oOptions; } }
         public TextOptions TextOptions { get { return oTextOptions; } }
@@ -59,7 +57,7 @@ namespace DevExpress.Utils.Drawing
     public class GraphicsCache : IDisposable
     {
         public GraphicsCache(Graphics graphics) { Graphics = graphics; }
-        public Graphics Graphics { get; private set; }
+        internal Graphics Graphics { get; private set; }
         public void Dispose() { }
     }
 }
