@@ -1052,7 +1052,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void OnCellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || e.RowIndex < 0 || e.RowIndex >= lstDisplay.Count || e.ColumnIndex < 0) return;
+            if (e.Button != MouseButtons.Left || e.RowIndex < 0 || e.RowIndex >= lstDisplay.Count || oGrid.Grid.Columns.Count == 0) return;
+            // A click on the row indicator focuses the row.
+            if (e.ColumnIndex < 0) { oGrid.Grid.CurrentCell = oGrid.Grid.Rows[e.RowIndex].Cells[0]; return; }
             int iHandle = lstDisplay[e.RowIndex];
             GroupRow oGroup;
             if (dicGroups.TryGetValue(iHandle, out oGroup))

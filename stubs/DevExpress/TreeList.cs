@@ -864,7 +864,9 @@ namespace DevExpress.XtraTreeList
 
         private void OnCellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || e.RowIndex < 0 || e.RowIndex >= lstDisplay.Count || e.ColumnIndex < 0) return;
+            if (e.Button != MouseButtons.Left || e.RowIndex < 0 || e.RowIndex >= lstDisplay.Count || dgvRows.Columns.Count == 0) return;
+            // A click on the row indicator focuses the node.
+            if (e.ColumnIndex < 0) { dgvRows.CurrentCell = dgvRows.Rows[e.RowIndex].Cells[0]; return; }
             TreeListNode oNode = lstDisplay[e.RowIndex];
             int iMark = IndentOf(oNode) - iIndent;
             if (e.ColumnIndex == 0 && oNode.Nodes.Count > 0 && e.X >= iMark && e.X < iMark + iIndent)
