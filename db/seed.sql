@@ -1,1 +1,28 @@
 -- Rows a fresh install needs.
+
+-- Login: system settings (LIC_MODE stays empty: a fresh install with no licence runs as the demo version),
+-- this machine as the one server, the administrator ADMIN (password Admin@123, stored encrypted by
+-- Shared.Cryptography) in the group ADMIN, the password policy (not enforced while IS_STRONG_PWD is 0).
+INSERT INTO SYS_CONFIG (ALLOW_SEL_CONNECTION, ALLOW_LOGIN_WITH_EMAIL, ALLOW_LOGIN_WITH_MOBILE_NO, TASK_SECURITY, ENABLE_ERR_LOG,
+  DISABLE_PRINT_SCREEN, IS_STRONG_PWD, MAINTENANCE_MODE) VALUES (0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO SERVER_MST (SERVER_ID, SERVER_DESC, SERVER_URL, WEB_API_SERVER_URL, DISABLED) VALUES (1, 'localhost', 'http://localhost/', 'http://localhost/', 0);
+INSERT INTO USER_MSTR (LOGIN_ID, USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, ORIGIN_CODE, DEFAULT_SERVER_ID, MAIL_INTERVEL, PWD_LAST_EDITED_ON)
+  VALUES (1, 1, 'ADMIN', 'Administrator', 'dP16ZPVEUcDRO3sF1SV26A==', 'I', 1, 0, GETDATE());
+INSERT INTO USER_PLANTS (LOGIN_NAME, PLANT_ID) VALUES ('ADMIN', 1);
+INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (1, 'ADMIN');
+INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES (1, 'ADMIN');
+INSERT INTO PASSWORD_POLICIES (PWD_EXPIRY_DAYS, MIN_PWD_LENGTH, MIN_UPPER_CASE, MIN_LOWER_CASE, MIN_NUMERIC, MIN_SPECIAL_CHAR, DISPLAY_POLICIES)
+  VALUES (0, 8, 1, 1, 1, 1, 'At least 8 characters, with an upper-case and a lower-case letter, a digit and a special character.');
+INSERT INTO ORG_STRUCTURE (ORG_KEY) VALUES (1);
+INSERT INTO CONFIG_DOC (ENABLE_PUBLISHING, SHOW_UPLOAD_MANAGER) VALUES (0, 0);
+INSERT INTO CONFIG_INTEGRATION DEFAULT VALUES;
+INSERT INTO TIMESHEET_CONFIG (IS_DURATION_MANDATORY) VALUES (0);
+ALTER SEQUENCE USER_MSTR_USER_ID_SEQ RESTART WITH 100;
+ALTER SEQUENCE SERVER_MST_SERVER_ID_SEQ RESTART WITH 100;
+
+-- pickers: the document origin types (ids as the code maps them: C 0, V 1, O 2, I 3)
+INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR, IS_DEFAULT) VALUES (0, 'C', 'Customer', 0), (1, 'V', 'Vendor', 0), (2, 'O', 'Other Unit', 0), (3, 'I', 'Internal', 1);
+
+-- Part "tools13": part and project settings (one row each). A part is released when its linked document is.
+INSERT INTO CONFIG_PART (REL_PART_ON_DOC_REL) VALUES (1);
+INSERT INTO CONFIG_ORDER (PROJ_REVISE_ON_LINE_ITEM_REVISION) VALUES (0);

@@ -540,6 +540,7 @@ namespace Shared.Enumerators
 
     public enum ProcessStatus
     {
+        Failure = -1,
         Success = 1
     }
 
