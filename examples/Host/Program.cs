@@ -30,6 +30,8 @@ namespace Host
             oLogin.ShowDialog();
             if (oLogin.LoginStatus != 1) return 1;
             Console.WriteLine("Logged in: " + oTools.LoginName + " on server " + oTools.ServerID);
+            // The main window shows the suite's objects for the dialogs and tools (Shared.IShowObjects).
+            oTools.oIShowObj = new ShowObjects(ref oTools);
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;
             if (!oDialogs.TryGetValue(args[0], out oOpen))
