@@ -171,8 +171,6 @@ CREATE TABLE ALRARO_DETAILS (TASK_ID serial PRIMARY KEY, ALRARO_ID int, PARENT_I
 CREATE TABLE ALRARO_TASK_RULES (RULE_ID int NOT NULL, TASK_ID int NOT NULL, TASK_REV_NO int, STAGE_NAME citext, SL_NO int, RULE_DESCRIPTION citext);
 
 -- Part "tools13": projects (orders), parts, BOMs, custom characteristics ------------------------------
--- Users and groups as the project pools read them.
-
 -- Projects.
 CREATE TABLE ORDER_RESOURCES (ORDER_ID int NOT NULL, LOGIN_NAME citext NOT NULL, PRIMARY KEY (ORDER_ID, LOGIN_NAME));
 CREATE TABLE ORDER_VIEW_RESOURCES (ORDER_ID int NOT NULL, LOGIN_NAME citext NOT NULL, PRIMARY KEY (ORDER_ID, LOGIN_NAME));

@@ -196,15 +196,17 @@ namespace Utilities.Tests
         }
 
         [Fact]
-        public void ReleaseMailsThePartsUsersWhenTheDialogIsOff()
+        public void ReleaseMailsThePickedUsersAndRemembersTheAnswer()
         {
             string sCreator = NewUser();
             int iPart = NewPart(0, sCreator), iStatus = 0;
             string sComment = "ready", sMsg = "";
             oTools.SuppressMails = 0;
-            oTools.Execute("INSERT INTO MESSAGE_SETTING (LOGIN_NAME, PART_RELEASE_MAIL) VALUES ('ADMIN', 1) ON CONFLICT (LOGIN_NAME) DO UPDATE SET PART_RELEASE_MAIL = 1");
-            Assert.Equal(CEnum.ReturnCodes.SUCCESS, new PartTools(ref oTools).ChangeStatusPart(iPart, ref iStatus, Enumerators.Part_Actions.Release, ref sComment, ref sMsg));
+            oTools.LoginName = NewUser();
+            using (new Dialogs<frmSelectUsers>(f => { Dialogs.Find<CheckBox>(f, "chkDontShow").Checked = true; Dialogs.Click(f, "btnOK"); }))
+                Assert.Equal(CEnum.ReturnCodes.SUCCESS, new PartTools(ref oTools).ChangeStatusPart(iPart, ref iStatus, Enumerators.Part_Actions.Release, ref sComment, ref sMsg));
             Assert.Equal("ready", Str("SELECT MESSAGE FROM MAIL_BOX WHERE TO_USER = @p0 AND OBJECT_TYPE = 'PRT' AND OBJECT_ID = @p1", sCreator, iPart));
+            Assert.Equal(1, Int("SELECT PART_RELEASE_MAIL FROM MESSAGE_SETTING WHERE LOGIN_NAME = @p0", oTools.LoginName));
         }
 
         [Fact]
