@@ -48,3 +48,68 @@ CREATE FUNCTION month(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT
 CREATE FUNCTION day(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT date_part('day', $1)::int $$;
 
 -- Tables, by the part that brought them in -----------------------------------------------------------
+
+-- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
+-- A queued mail (the internal mail) and its recipients / attached documents; EXT_STATUS: 1 sent by SMTP, 0 no
+-- recipient with an address, -1 failed (EXT_REMARKS). Mails of one bulk call share BATCH_MAIL_ID.
+CREATE SEQUENCE MAIL_BATCH_SEQ;
+CREATE TABLE MAIL_BOX (MAIL_ID serial PRIMARY KEY, BATCH_MAIL_ID int, SUBJECT citext, MESSAGE citext, OBJECT_ID int, OBJECT_TYPE int,
+  PRIORITY int, OPERATION_ID int, EXT_MAIL_TYPE int, SENT_BY citext, SENT_ON timestamp, EXT_STATUS int, EXT_REMARKS citext, EXT_SENT_ON timestamp);
+CREATE TABLE MAIL_BOX_RECIPIENTS (RECIPIENT_ID serial PRIMARY KEY, MAIL_ID int NOT NULL, LOGIN_NAME citext, EXTERNAL_MAIL_ID citext,
+  MAIL_MODE int NOT NULL DEFAULT 0, READ_STATUS int NOT NULL DEFAULT 0);
+CREATE TABLE MAIL_BOX_ATTACHMENTS (MAIL_ID int NOT NULL, IDOC_ID int, REV_NO int, DOC_ASSODOC int);
+-- The system's mail switches (one row) and the font of mail bodies.
+CREATE TABLE CONFIG_MAIL (ALLOW_INTERNAL_MAIL int DEFAULT 1, ALLOW_EXTERNAL_MAIL int DEFAULT 1, ALLOW_SMS int DEFAULT 0,
+  SEND_MAIL_THROUGH_OUTLOOK int DEFAULT 0, SEND_OUTLOOK_MAIL_IMMEDIATELY int DEFAULT 0, SEND_OUTLOOK_MAIL_LATER int DEFAULT 0,
+  MAIL_FONT citext, MAIL_FONT_STYLE citext, MAIL_FONT_SIZE citext);
+-- Per sender and operation: may the user send external (SEND_MAIL_USER) and internal (SEND_INTR_MAIL_USER) mail.
+CREATE TABLE CONFIG_EXTERNAL_MAIL (LOGIN_NAME citext NOT NULL, OPERATION_ID int NOT NULL, SEND_MAIL_USER int DEFAULT 1, SEND_INTR_MAIL_USER int DEFAULT 1);
+-- External mail per operation: system-wide and per user.
+CREATE TABLE MAIL_SETTINGS_SYS (OPERATION_ID int PRIMARY KEY, ENABLE_EXT_MAIL int DEFAULT 1);
+CREATE TABLE MAIL_SETTINGS_USR (LOGIN_NAME citext NOT NULL, OPERATION_ID int NOT NULL, ENABLE_EXT_MAIL int DEFAULT 1);
+-- Fixed mail texts (11290021: the mail to a new user).
+CREATE TABLE MAIL_TEMPLATE_DEFAULT (TEMPLATE_DEFAULT_ID int PRIMARY KEY, SUBJECT citext, MESSAGE citext);
+-- Mail templates of transmittals, submittals and correspondence: subject and header text with <<placeholders>>, and
+-- the fields (<<Insert Table>>) of the document table, in SLNO order; which template a transmittal type and
+-- operation use, per type or per project; the sort fields of the document table.
+CREATE TABLE TRANS_MAIL_TMPL_MSTR (TRANS_MAIL_TMPL_ID serial PRIMARY KEY, CODE citext, DESCRIPTION citext, SUBJECT citext, HEADER_MESSGE citext, CATEGORY int);
+CREATE TABLE TRANS_MAIL_TMPL_FIELD_DTLS (FIELD_ID serial PRIMARY KEY, FIELD_CAPTION citext, FIELD_NAME citext, COLUMN_LENGTH int);
+CREATE TABLE TRANS_MAIL_TMPL_DTLS (TRANS_MAIL_TMPL_ID int NOT NULL, FIELD_ID int NOT NULL, SLNO int, ALIGNMENT int);
+CREATE TABLE TYPE_MAIL_TEMP_DTLS (TRANS_TYPE_ID int NOT NULL, OPERATION_ID int NOT NULL, MAIL_TMPL_ID int);
+CREATE TABLE ORDER_TRANS_TYPE_MAIL_TMPL (ORDER_ID int NOT NULL, TRANS_TYPE_CODE citext NOT NULL, OPERATION_ID int NOT NULL, MAIL_TMPL_ID int);
+CREATE TABLE MAIL_TEMP_MAPP_ORDER (TEMPLATE_ID int NOT NULL, FIELD_NAME citext NOT NULL, SORT_ORDER int);
+-- A task plan's own mail on an event (MAIL_EVENT 0: task scheduled).
+CREATE TABLE ALRARO_NOTIFICATION_CONTENTS (ALRARO_ID int NOT NULL, MAIL_EVENT int NOT NULL, MAIL_SUBJECT citext, MAIL_MESSAGE citext);
+
+-- The logins of a list "A,B,C" (split at the separator) with their place in it.
+CREATE FUNCTION fnGetCustomTableUserName(p_list text, p_separator text) RETURNS TABLE (ITEM citext, SLNO int) LANGUAGE sql IMMUTABLE AS $$
+  SELECT trim(t.item)::citext, t.n::int FROM unnest(string_to_array(p_list, p_separator)) WITH ORDINALITY AS t(item, n) WHERE trim(t.item) <> '' $$;
+
+-- The text with its <<placeholders>> (also as the HTML editor writes them, &lt&lt...&gt&gt) filled with the properties
+-- of the object. MAPPING_MASTER names them: FIELD_NAME_DISPLAY is the placeholder, FIELD_NAME a column or expression
+-- over TABLE_NAME, read at the object's row (the routing's for WF_RUN_ROUTING_HISTORY). p_object_type is a table code
+-- (DOC, TSK, ...) or a number (Nucleus_Objects or MAPPING_MASTER's OBJECT_TYPE). Unknown placeholders stay.
+CREATE FUNCTION MAIL_MESSAGEINTERPRET(p_text text, p_object_id int, p_object_type text, p_kind text DEFAULT 'MESSAGE',
+  p_server_id int DEFAULT 0, p_routing_id int DEFAULT 0, p_routing_sub_id int DEFAULT 0) RETURNS TABLE (MESSAGE text) LANGUAGE plpgsql STABLE AS $$
+DECLARE
+  v_type int; v_text text := COALESCE(p_text, ''); r record; v_key text; v_value text;
+BEGIN
+  v_type := CASE upper(trim(p_object_type)) WHEN 'DOC' THEN 0 WHEN 'TSK' THEN 1 WHEN 'PRT' THEN 2 WHEN 'CR' THEN 3 WHEN 'DCR' THEN 3
+    WHEN 'BOM' THEN 8 WHEN 'TRN' THEN 13 ELSE NULL END;
+  IF v_type IS NULL AND trim(p_object_type) ~ '^-?[0-9]+$' THEN
+    v_type := CASE trim(p_object_type)::int WHEN 50 THEN 3 WHEN 52 THEN 8 WHEN 53 THEN 13 ELSE trim(p_object_type)::int END;
+  END IF;
+  FOR r IN SELECT DISTINCT TABLE_NAME::text AS TNAME, FIELD_NAME::text AS FNAME, FIELD_NAME_DISPLAY::text AS CAPTION FROM MAPPING_MASTER
+           WHERE OBJECT_TYPE = v_type AND COALESCE(FIELD_NAME_DISPLAY, '') <> '' LOOP
+    IF strpos(v_text, '<<' || r.CAPTION || '>>') = 0 AND strpos(v_text, '&lt&lt' || r.CAPTION || '&gt&gt') = 0 THEN CONTINUE; END IF;
+    v_key := CASE upper(r.TNAME) WHEN 'DOC_INFO' THEN 'IDOC_ID' WHEN 'ALRARO_DETAILS' THEN 'TASK_ID' WHEN 'ALRARO_HEADER' THEN 'ALRARO_ID'
+      WHEN 'PART_MASTER' THEN 'PART_ID' WHEN 'BOM_HDR' THEN 'BOM_ID' WHEN 'DCR_MST' THEN 'DCR_ID' WHEN 'DCN_MST' THEN 'DCN_ID'
+      WHEN 'CR_MST' THEN 'CR_ID' WHEN 'TRANSMITTAL_MST' THEN 'TRANS_ID' WHEN 'DOC_CORRESPONDENCE' THEN 'CORR_ID'
+      WHEN 'WF_RUN_ROUTING_HISTORY' THEN 'ROUTING_ID' ELSE NULL END;
+    IF v_key IS NULL THEN CONTINUE; END IF;
+    EXECUTE format('SELECT (%s)::text FROM %s WHERE %s = $1 LIMIT 1', r.FNAME, r.TNAME, v_key) INTO v_value
+      USING CASE WHEN upper(r.TNAME) = 'WF_RUN_ROUTING_HISTORY' THEN p_routing_id ELSE p_object_id END;
+    v_text := replace(replace(v_text, '<<' || r.CAPTION || '>>', COALESCE(v_value, '')), '&lt&lt' || r.CAPTION || '&gt&gt', COALESCE(v_value, ''));
+  END LOOP;
+  RETURN QUERY SELECT v_text;
+END $$;

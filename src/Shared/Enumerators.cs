@@ -289,7 +289,7 @@ namespace Shared.Enumerators
             BATCHED_GROUPED = 8,
             WORKFLOW_ESCALATION = 9,
             DOCUMENT_APPROVED = 10,
-            DOCUMENT_REJECTED = 11,
+            DOCUMENT_REJECTED = 36,
             SendMailToFeedback = 12,
             SendMailToSendFromStage = 13,
             SendMailToRoutingUser = 14,
@@ -305,7 +305,7 @@ namespace Shared.Enumerators
             PartObsolete = 24,
             PartUnReleased = 25,
             DOC_UPDT_MAIL = 26,
-            BULK_CLIENTCOMMENTS_MAIL = 27,
+            BULK_CLIENTCOMMENTS_MAIL = 52,
             WITH_ATTACHMENT = 28,
             Correspondence_Escalation_Mail = 29,
             Mom_Delayed = 30,
@@ -314,6 +314,19 @@ namespace Shared.Enumerators
             Workflow_Escalation_Alert = 33,
             Workflow_Alert_Guided = 34,
             Workflow_Alert_Unguided = 35
+        }
+
+        // The checks of MailTools.GetMail_Nucleus (escalations and alerts to mail).
+        public enum GetMailParameters
+        {
+            CheckEscalationForReplyDate = 0,
+            CheckMOMEscalation = 1,
+            Escalation = 2,
+            Workflow_Alert_Guided = 3,
+            Workflow_Alert_Unguided = 4,
+            ALRARONotification = 5,
+            MessageNotification = 6,
+            ACONotification = 7
         }
     }
 

@@ -596,7 +596,7 @@ namespace Shared.NucleusEnumerators
 
     public enum Nucleus_CommandIds
     {
-        Mails_OnTransmittalCreation = 0,
+        Mails_OnTransmittalCreation = 11,
         Mails_OnTaskScheduling = 1
     }
 
