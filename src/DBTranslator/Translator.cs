@@ -52,6 +52,8 @@ namespace DBTranslator
             if (string.IsNullOrEmpty(sSql)) return sSql;
             List<Token> oTokens = Tokenise(sSql);
             oTokens = RewriteNamesAndLiterals(oTokens);
+            oTokens = SeparateStatements(oTokens);
+            oTokens = RewriteApply(oTokens);
             oTokens = RewriteExec(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
@@ -271,6 +273,60 @@ namespace DBTranslator
             oSb.Append(")");
             List<Token> oOut = new List<Token> { new Token(Kind.Space, oSb.ToString()) };
             if (iEnd < oIn.Count) oOut.AddRange(RewriteExec(oIn.GetRange(iEnd + 1, oIn.Count - iEnd - 1)).InsertSemicolon());
+            return oOut;
+        }
+
+        /// <summary>
+        /// A batch of SELECTs written one after the other without ";" (SQL Server takes "SELECT ... SELECT ...") gets its
+        /// ";" before each SELECT that starts a new statement (a top-level SELECT after a statement that already had one).
+        /// </summary>
+        private static List<Token> SeparateStatements(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>();
+            int iDepth = 0;
+            bool bHadSelect = false;
+            for (int i = 0; i < l.Count; i++)
+            {
+                Token t = l[i];
+                if (t.Is("(")) iDepth++;
+                else if (t.Is(")")) iDepth--;
+                else if (t.Is(";") && iDepth == 0) bHadSelect = false;
+                else if (iDepth == 0 && t.Is("SELECT"))
+                {
+                    int p = Prev(oOut, oOut.Count);
+                    bool bContinues = p < 0 || oOut[p].Is("UNION") || oOut[p].Is("ALL") || oOut[p].Is("EXCEPT") || oOut[p].Is("INTERSECT") || oOut[p].Is("(") || oOut[p].Is(";");
+                    if (bHadSelect && !bContinues) oOut.Add(new Token(Kind.Symbol, ";"));
+                    bHadSelect = true;
+                }
+                oOut.Add(t);
+            }
+            return oOut;
+        }
+
+        /// <summary>OUTER APPLY (...) x becomes LEFT JOIN LATERAL (...) x ON TRUE; CROSS APPLY becomes CROSS JOIN LATERAL.</summary>
+        private static List<Token> RewriteApply(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>();
+            for (int i = 0; i < l.Count; i++)
+            {
+                int k = Next(l, i);
+                bool bOuter = l[i].Is("OUTER");
+                if ((bOuter || l[i].Is("CROSS")) && k < l.Count && l[k].Is("APPLY"))
+                {
+                    oOut.Add(new Token(Kind.Space, bOuter ? "LEFT JOIN LATERAL" : "CROSS JOIN LATERAL"));
+                    int iOpen = Next(l, k);
+                    if (!bOuter || iOpen >= l.Count || !l[iOpen].Is("(")) { i = k; continue; }
+                    int iClose = Close(l, iOpen);
+                    int iAlias = Next(l, iClose);
+                    if (iAlias < l.Count && l[iAlias].Is("AS")) iAlias = Next(l, iAlias);
+                    int iLast = iAlias < l.Count && l[iAlias].Kind == Kind.Word ? iAlias : iClose;
+                    oOut.AddRange(l.GetRange(k + 1, iLast - k));
+                    oOut.Add(new Token(Kind.Space, " ON TRUE"));
+                    i = iLast;
+                    continue;
+                }
+                oOut.Add(l[i]);
+            }
             return oOut;
         }
 

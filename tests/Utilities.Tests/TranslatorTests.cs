@@ -12,6 +12,8 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("SELECT A FROM T WHERE B = 1 SELECT C FROM U UNION SELECT D FROM V", "SELECT A FROM T WHERE B = 1 ;SELECT C FROM U UNION SELECT D FROM V")]
+        [InlineData("SELECT A FROM T OUTER APPLY (SELECT B FROM U WHERE U.A = T.A) L CROSS APPLY (SELECT 1 X) M", "SELECT A FROM T LEFT JOIN LATERAL (SELECT B FROM U WHERE U.A = T.A) L ON TRUE CROSS JOIN LATERAL (SELECT 1 X) M")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
