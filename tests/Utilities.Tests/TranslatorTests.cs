@@ -12,6 +12,9 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("Security_Tools_GetAdminAccess  N'ADMIN',0,0,N''", "SELECT * FROM Security_Tools_GetAdminAccess('ADMIN', 0, 0, '')")]
+        [InlineData("SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE convert (datetime,substring( convert( varchar, LOG_DATE,102),1,10)) =N'2024-01-15'",
+            "SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE CAST(substring( to_char(CAST(LOG_DATE AS TIMESTAMP), 'YYYY.MM.DD'),1,10) AS TIMESTAMP) ='2024-01-15'")]
         [InlineData("SELECT A FROM T WHERE B = 1 SELECT C FROM U UNION SELECT D FROM V", "SELECT A FROM T WHERE B = 1 ;SELECT C FROM U UNION SELECT D FROM V")]
         [InlineData("SELECT A FROM T OUTER APPLY (SELECT B FROM U WHERE U.A = T.A) L CROSS APPLY (SELECT 1 X) M", "SELECT A FROM T LEFT JOIN LATERAL (SELECT B FROM U WHERE U.A = T.A) L ON TRUE CROSS JOIN LATERAL (SELECT 1 X) M")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
