@@ -275,7 +275,7 @@ namespace Nucleus_GateWay
                 using (MailMessage oMessage = new MailMessage())
                 using (SmtpClient oSmtp = new SmtpClient(oTools.MailServer, oTools.MailPort))
                 {
-                    oMessage.From = new MailAddress(o.From.Length > 0 ? o.From : oTools.Setting("MAIL", "SENDER", "dms@localhost"));
+                    oMessage.From = new MailAddress(o.From.Length > 0 ? o.From : oTools.Setting("MAIL", "FROM", "dms@localhost"));
                     foreach (KeyValuePair<string, int> r in o.Recipients)
                     {
                         if (r.Value == 1) oMessage.CC.Add(r.Key);
@@ -286,6 +286,7 @@ namespace Nucleus_GateWay
                     oMessage.Body = o.Body;
                     oMessage.IsBodyHtml = Regex.IsMatch(o.Body, @"<\s*(br|p|div|table|a|b|span|html)\b", RegexOptions.IgnoreCase);
                     oMessage.SubjectEncoding = oMessage.BodyEncoding = Encoding.UTF8;
+                    oMessage.BodyTransferEncoding = System.Net.Mime.TransferEncoding.QuotedPrintable;
                     oSmtp.DeliveryMethod = SmtpDeliveryMethod.Network;
                     oSmtp.Send(oMessage);
                 }
