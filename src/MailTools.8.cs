@@ -253,7 +253,7 @@ namespace Utilities
                         {
                             DataRow newRow = oDsMailDetails.Tables[0].NewRow();
 
-                            newRow["LOGIN_NAME"] = newRow["LOGIN_NAME"];
+                            newRow["LOGIN_NAME"] = dr["LOGIN_NAME"];
                             newRow["CC"] = 1;
 
                             oDsMailDetails.Tables[0].Rows.Add(newRow); 

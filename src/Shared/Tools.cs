@@ -349,7 +349,8 @@ namespace Shared
         private static void SplitQuery(string sQuery, out string sName, out string sSql)
         {
             int iComma = sQuery.IndexOf(',');
-            string sHead = iComma < 0 ? string.Empty : sQuery.Substring(0, iComma).Trim();
+            // "@*, SELECT ..." (a leading @ before the name) is read as "*, SELECT ...".
+            string sHead = iComma < 0 ? string.Empty : sQuery.Substring(0, iComma).Trim().TrimStart('@');
             if (iComma > 0 && (sHead == "*" || Regex.IsMatch(sHead, @"^[A-Za-z_][A-Za-z0-9_]*$")) && !IsSqlStart(sHead))
             {
                 sName = sHead;
