@@ -12,7 +12,7 @@ using Operations = Shared.NucleusEnumerators.Mail.Operations;
 namespace Nucleus_GateWay
 {
     /// <summary>
-    /// The suite's mail queue. A mail is queued into MAIL_BOX (with its MAIL_BOX_RECIPIENTS and MAIL_BOX_ATTACHMENTS):
+    /// The suite's mail queue. A mail is queued into MAIL_BOX (one row, FROM_USER the sender, with its MAIL_BOX_RECIPIENTS and MAIL_BOX_ATTACHMENTS):
     /// that is the internal mail the users read in the suite. The external mail goes out by SMTP (System.Net.Mail) to
     /// the server of the settings file (MAIL/SMTP_HOST, SMTP_PORT): internal recipients at their USER_MSTR.EXT_MAIL_ID,
     /// external ones at their address. The input of each operation is a DataSet whose tables GetSchema gives.
@@ -185,10 +185,10 @@ namespace Nucleus_GateWay
                     oBatch = iBatchId;
                 }
                 int iMailId = oTools.ConvertToInt(oTools.Query(
-                    "INSERT INTO MAIL_BOX (BATCH_MAIL_ID, SUBJECT, MESSAGE, OBJECT_ID, OBJECT_TYPE, PRIORITY, OPERATION_ID, EXT_MAIL_TYPE, SENT_BY, SENT_ON) " +
+                    "INSERT INTO MAIL_BOX (BATCH_MAIL_ID, SUBJECT, MESSAGE, OBJECT_ID, OBJECT_TYPE, PRIORITY, OPERATION_ID, EXT_MAIL_TYPE, FROM_USER, MAIL_DATE) " +
                     "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, LOCALTIMESTAMP(0)) RETURNING MAIL_ID",
                     oBatch, oRow["SUBJECT"].ToString(), oRow["MESSAGE"].ToString(), oTools.ConvertToInt(oRow["OBJECT_ID"]),
-                    oTools.ConvertToInt(oRow["OBJECT_TYPE"]), oTools.ConvertToInt(oRow["PRIORITY"]), iOperation,
+                    oTools.ConvertToInt(oRow["OBJECT_TYPE"]).ToString(), oTools.ConvertToInt(oRow["PRIORITY"]), iOperation,
                     oTools.ConvertToInt(oRow["EXT_MAIL_TYPE"]), oTools.LoginName).Rows[0][0]);
                 foreach (DataRow r in Rows(oDs, "INPUT_MAIL_RECIPIENTS_INTERNAL", iProcess))
                     oTools.Execute("INSERT INTO MAIL_BOX_RECIPIENTS (MAIL_ID, LOGIN_NAME, MAIL_MODE) VALUES (@p0, @p1, @p2)",
@@ -224,7 +224,7 @@ namespace Nucleus_GateWay
             foreach (int iMailId in liMailIds)
             {
                 DataTable oMail = oTools.Query("SELECT MB.MAIL_ID, MB.SUBJECT, MB.MESSAGE, UM.EXT_MAIL_ID AS SENDER_MAIL_ID FROM MAIL_BOX MB " +
-                    "LEFT JOIN USER_MSTR UM ON UM.LOGIN_NAME = MB.SENT_BY WHERE MB.MAIL_ID = @p0", iMailId);
+                    "LEFT JOIN USER_MSTR UM ON UM.LOGIN_NAME = MB.FROM_USER WHERE MB.MAIL_ID = @p0", iMailId);
                 if (oMail.Rows.Count == 0) continue;
                 Outgoing o = new Outgoing { MailIds = { iMailId }, Subject = oMail.Rows[0]["SUBJECT"].ToString(), Body = oMail.Rows[0]["MESSAGE"].ToString(),
                     From = oMail.Rows[0]["SENDER_MAIL_ID"].ToString().Trim() };
