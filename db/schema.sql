@@ -268,6 +268,11 @@ CREATE TABLE CUSTOM_OBJECT_TYPE_CHAR_LINK (CHAR_ID int NOT NULL, OBJECT_TYPE int
 -- CUSTOM_OBJECT_TYPE_CHAR_LINK.FIELD_NAME (OBJECT_TYPE 2), added when the characteristic is set up.
 CREATE TABLE CUSTOM_PART_CHAR_DETAILS (OBJECT_ID int NOT NULL, OBJECT_REV_NO int NOT NULL, OBJECT_TYPE int NOT NULL DEFAULT 2,
   PRIMARY KEY (OBJECT_ID, OBJECT_REV_NO, OBJECT_TYPE));
+
+-- Plants (frmAssignPlantToUser, the grid stand-in's test dialog) -------------------------------------------
+CREATE TABLE PLANT_MASTER (PLANT_ID serial PRIMARY KEY, PLANT_CODE citext, PLANT_DESC citext);
+-- The user's default plant (1) among the plants assigned to the login.
+ALTER TABLE USER_PLANTS ADD COLUMN IS_DEFAULT int DEFAULT 0;
 -- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
 -- A user who may get no external mail.
 ALTER TABLE USER_MSTR ADD COLUMN DENY_EXT_MAIL int DEFAULT 0;
