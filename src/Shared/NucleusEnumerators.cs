@@ -435,7 +435,8 @@ namespace Shared.NucleusEnumerators
 
         public enum Start_Complete
         {
-
+            Start = 0,
+            Complete = 1
         }
 
         public enum TaskControlType
