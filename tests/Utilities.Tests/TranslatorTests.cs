@@ -15,6 +15,9 @@ namespace Utilities.Tests
         [InlineData("Security_Tools_GetAdminAccess  N'ADMIN',0,0,N''", "SELECT * FROM Security_Tools_GetAdminAccess('ADMIN', 0, 0, '')")]
         [InlineData("SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE convert (datetime,substring( convert( varchar, LOG_DATE,102),1,10)) =N'2024-01-15'",
             "SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE CAST(substring( to_char(CAST(LOG_DATE AS TIMESTAMP), 'YYYY.MM.DD'),1,10) AS TIMESTAMP) ='2024-01-15'")]
+        [InlineData("IF EXISTS (SELECT * FROM T WHERE A = N'x') BEGIN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x' END ELSE INSERT INTO T(A) VALUES ('x')",
+            "DO $dms$ BEGIN IF EXISTS (SELECT * FROM T WHERE A = 'x') THEN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x';  ELSE INSERT INTO T(A) VALUES ('x');  END IF;  END $dms$")]
+        [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
