@@ -101,19 +101,24 @@ namespace Shared.NucleusEnumerators
         public enum CacheType
         {
             DOUBLE_CLICK_OPERATION = 103,
-            USER_CONFIGURATION = 104
+            USER_CONFIGURATION = 104,
+            TASK_SCHEDULE_START_COMBINED = 105
         }
 
         public enum CacheItemType
         {
-            TASK_DOUBLE_CLICK_OPERATION_PERFORM = 0
+            TASK_DOUBLE_CLICK_OPERATION_PERFORM = 0,
+            TASK_SCHEDULE_START_COMBINED_OPERATION = 1
         }
 
         public enum TaskDoubleClickSettings
         {
             NONE = 0,
             None = 0,
-            VIEW_TASK = 1
+            VIEW_TASK = 1,
+            VIEW_DOCUMENT = 2,
+            VIEW_DOCUMENT_TREE = 3,
+            VIEW_TASK_COMMENTS = 4
         }
 
         public enum MessageSetting
