@@ -172,7 +172,7 @@ namespace Utilities
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.tbnAddtoWrench = new System.Windows.Forms.ToolStripButton();
             this.tsbUpdateTsk = new System.Windows.Forms.ToolStripButton();
-            this.cmnuScheduleOpt = new System.Windows.Forms.ToolStripDropDownButton();
+            this.cmnuScheduleOpt = new System.Windows.Forms.ToolStripSplitButton();
             this.cmnuSchedule = new System.Windows.Forms.ToolStripMenuItem();
             this.cmnuSchAndStartWF = new System.Windows.Forms.ToolStripMenuItem();
             this.cmnuStartWF = new System.Windows.Forms.ToolStripMenuItem();
@@ -775,6 +775,7 @@ namespace Utilities
             this.cmnuScheduleOpt.Image = global::Utilities.Properties.Resources.bbiSchBaseline_Glyph;
             resources.ApplyResources(this.cmnuScheduleOpt, "cmnuScheduleOpt");
             this.cmnuScheduleOpt.Name = "cmnuScheduleOpt";
+            this.cmnuScheduleOpt.ButtonClick += new System.EventHandler(this.tbnSchAndStartWF_Click);
             // 
             // cmnuSchedule
             // 
@@ -872,7 +873,7 @@ namespace Utilities
 
         #endregion
         private System.Windows.Forms.ToolStripMenuItem tsmSchAndStartWF;
-        private System.Windows.Forms.ToolStripDropDownButton cmnuScheduleOpt;
+        private System.Windows.Forms.ToolStripSplitButton cmnuScheduleOpt;
         private System.Windows.Forms.ToolStripMenuItem cmnuSchAndStartWF;
         private System.Windows.Forms.ToolStripMenuItem cmnuSchedule;
         private System.Windows.Forms.ToolStripMenuItem cmnuStartWF;

@@ -574,32 +574,217 @@ namespace Utilities
 
         private void tbnAddtoWrench_Click(object sender, EventArgs e)
         {
+            try
+            {
+                ValidateAndLink();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
         }
 
+        /// <summary>
+        /// Adds the selected proposals: checks their documents and new tasks and the user's right on the task
+        /// genealogies, creates the tasks not yet there and links each document to its task. Each row's outcome is
+        /// written into its Comments, IS_SUCCESS and IS_PROCESSED in the grid.
+        /// </summary>
         private void ValidateAndLink()
         {
+            DataSet oDsSel = new DataSet();
+            string sErr = string.Empty;
+            this.gvMulTask.PostEditor();
+            if (GetSelectedRows(ref oDsSel, -1, ref sErr) == -1)
+                throw new Exception(sErr);
+            if (oDsSel == null || oDsSel.Tables.Count == 0 || oDsSel.Tables[0].Rows.Count == 0)
+            {
+                MessageBox.Show("Please select a task", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
+            }
+            DataTable oDtDocs = oDsSel.Tables[0];
+            foreach (DataTable oDt in new DataTable[] { oDtDocs, oDsDetails.Tables[0] })
+            {
+                if (!oDt.Columns.Contains("IS_SUCCESS")) oDt.Columns.Add("IS_SUCCESS", typeof(int));
+                if (!oDt.Columns.Contains("IS_PROCESSED")) oDt.Columns.Add("IS_PROCESSED", typeof(int));
+                if (!oDt.Columns.Contains("Comments")) oDt.Columns.Add("Comments", typeof(string));
+            }
+            foreach (DataRow oDr in oDtDocs.Rows)
+            {
+                oDr["IS_SUCCESS"] = 1;
+                oDr["Comments"] = string.Empty;
+            }
 
+            if (ValidateDocLinking(ref oDtDocs, ref sErr) == -1) throw new Exception(sErr);
+            if (ValidateTaskCreation(ref oDtDocs, ref sErr) == -1) throw new Exception(sErr);
+            if (CheckGenoRight(ref oDtDocs, "T_GENO_KEY", NucleusEnumerators.Nucleus_Objects.Task, CSecurity.SecurityAccess.CREATE, oTools.LoginName, ref sErr) == -1)
+                throw new Exception(sErr);
+            if (AutoCreateTask_WithDoc(ref oDtDocs, ref sErr) == -1) throw new Exception(sErr);
+            if (LinkDocToTask(ref oDtDocs, ref sErr) == -1) throw new Exception(sErr);
+
+            foreach (DataRow oDr in oDtDocs.Rows)
+            {
+                DataRow oDrGrid = oDsDetails.Tables[0].Rows.Find(oDr["TASK_ID"]);
+                if (oDrGrid == null) continue;
+                oDrGrid["Comments"] = oDr["Comments"];
+                oDrGrid["IS_SUCCESS"] = oDr["IS_SUCCESS"];
+                oDrGrid["IS_PROCESSED"] = oDr["IS_PROCESSED"];
+            }
+            oDsDetails.Tables[0].AcceptChanges();
+            gcComments.Visible = true;
+            gcComments.VisibleIndex = 0;
+            this.gvMulTask.RefreshData();
         }
+
+        /// <summary>
+        /// Each row still to be added needs a document (IDOC_ID) that exists; a document already linked to its task
+        /// marks the row processed, and one linked to another task stops the row. Returns 1, or -1 with sErr set.
+        /// </summary>
         private int ValidateDocLinking(ref DataTable oDtDocs, ref string sErr)
         {
-            return 0;
+            ALRAROPublicTools oTaskTools = new ALRAROPublicTools(ref oTools);
+            bool bLinked = false;
+            int iLinkedTaskId = 0;
+            if (!oDtDocs.Columns.Contains("IDOC_ID") || !oDtDocs.Columns.Contains("TASK_ID"))
+            {
+                sErr = "Please provide basic document details to proceed.";
+                return -1;
+            }
+            foreach (DataRow oDr in oDtDocs.Select("IS_SUCCESS = 1 AND (IS_PROCESSED IS NULL OR IS_PROCESSED <> 1)"))
+            {
+                int iDocId = oTools.ConvertToInt(oDr["IDOC_ID"]);
+                if (iDocId <= 0 || oTools.Query("SELECT 1 FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId).Rows.Count == 0)
+                {
+                    oDr["Comments"] = oDr["Comments"] + "The document does not exist.\r\n";
+                    oDr["IS_SUCCESS"] = 0;
+                    continue;
+                }
+                if (oTaskTools.IsDocTaskLinked(iDocId, ref bLinked, ref iLinkedTaskId, ref sErr) != 1)
+                    return -1;
+                if (bLinked && iLinkedTaskId == oTools.ConvertToInt(oDr["TASK_ID"]))
+                {
+                    oDr["Comments"] = oDr["Comments"] + "The document is already linked to the task.\r\n";
+                    oDr["IS_PROCESSED"] = 1;
+                }
+                else if (bLinked)
+                {
+                    oDr["Comments"] = oDr["Comments"] + "The document is already linked to another task.\r\n";
+                    oDr["IS_SUCCESS"] = 0;
+                }
+            }
+            return 1;
         }
 
+        /// <summary>
+        /// A row whose task does not exist yet must give what the new task needs: its id, name, genealogy and a
+        /// schedule (T_ALRARO_ID) that exists. Rows missing any are stopped with the reason. Returns 1, or -1 with
+        /// sErr set.
+        /// </summary>
         private int ValidateTaskCreation(ref DataTable oDtDocs, ref string sErr)
         {
-            return 0;
+            foreach (DataRow oDr in oDtDocs.Select("IS_SUCCESS = 1 AND (IS_PROCESSED IS NULL OR IS_PROCESSED <> 1)"))
+            {
+                int iTaskId = oTools.ConvertToInt(oDr["TASK_ID"]);
+                if (iTaskId > 0 && oTools.Query("SELECT 1 FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId).Rows.Count > 0)
+                    continue;
+                string sReasons = string.Empty;
+                if (iTaskId <= 0)
+                    sReasons += "The task has no id.\r\n";
+                if (oDr["T_TASK_NAME"].ToString().Trim().Length == 0)
+                    sReasons += "Enter the task name.\r\n";
+                if (oTools.ConvertToInt(oDr["T_GENO_KEY"]) <= 0)
+                    sReasons += "Select the task genealogy.\r\n";
+                if (oTools.Query("SELECT 1 FROM ALRARO_HEADER WHERE ALRARO_ID = @p0", oTools.ConvertToInt(oDr["T_ALRARO_ID"])).Rows.Count == 0)
+                    sReasons += "The schedule of the task does not exist.\r\n";
+                if (sReasons.Length > 0)
+                {
+                    oDr["Comments"] = oDr["Comments"] + sReasons;
+                    oDr["IS_SUCCESS"] = 0;
+                }
+            }
+            return 1;
         }
 
+        /// <summary>
+        /// The login must have the right on the genealogy (sFieldName) of each row still to be added; rows without it
+        /// are stopped with the reason. Returns 1, or -1 with sSecErr set.
+        /// </summary>
         private int CheckGenoRight(ref DataTable oDtDocs, string sFieldName, NucleusEnumerators.Nucleus_Objects eObject,
               CSecurity.SecurityAccess eRight, string sLogin, ref string sSecErr)
         {
-            return 0;
+            DataSet oDsRights = new DataSet();
+            DataTable oDtGenos = oDsRights.Tables.Add();
+            oDtGenos.Columns.Add("OBJECT_ID", typeof(int));
+            DataRow[] aoRows = oDtDocs.Select("IS_SUCCESS = 1 AND (IS_PROCESSED IS NULL OR IS_PROCESSED <> 1)");
+            foreach (DataRow oDr in aoRows)
+            {
+                int iGenoKey = oTools.ConvertToInt(oDr[sFieldName]);
+                if (iGenoKey > 0 && oDtGenos.Select("OBJECT_ID = " + iGenoKey).Length == 0)
+                    oDtGenos.Rows.Add(iGenoKey);
+            }
+            if (oDtGenos.Rows.Count == 0) return 1;
+            new CSecurity(ref oTools).SM_CheckSecurity(eObject, ref oDsRights, sLogin, eRight);
+            if (!oDsRights.Tables[0].Columns.Contains("OBJECT_PERMISSION"))
+            {
+                sSecErr = "Failed to check the rights on the task genealogies.";
+                return -1;
+            }
+            foreach (DataRow oDr in aoRows)
+            {
+                DataRow[] aoRight = oDsRights.Tables[0].Select("OBJECT_ID = " + oTools.ConvertToInt(oDr[sFieldName]));
+                if (aoRight.Length > 0 && oTools.ConvertToInt(aoRight[0]["OBJECT_PERMISSION"]) != 1)
+                {
+                    oDr["Comments"] = oDr["Comments"] + "'" + sLogin + "' does not have the " + eRight + " right on the task genealogy.\r\n";
+                    oDr["IS_SUCCESS"] = 0;
+                }
+            }
+            return 1;
         }
 
+        /// <summary>
+        /// Creates the tasks of the rows still to be added whose task does not exist yet (with the row's TASK_ID,
+        /// schedule, name and genealogy), as document tasks of the document's genealogy. A row whose task could not
+        /// be created is stopped with the reason. Returns 1, or -1 with sErr set.
+        /// </summary>
         private int AutoCreateTask_WithDoc(ref DataTable oDtDocs, ref string sErr)
         {
-
-            return 0;
+            DataSet oDsTasks = new DataSet();
+            System.Collections.Generic.List<DataRow> loNew = new System.Collections.Generic.List<DataRow>();
+            cWorkBreakdownStructure oALRARO = new cWorkBreakdownStructure(ref oTools);
+            if (oALRARO.GetSchema_Task(NucleusEnumerators.Task.Operations.CREATE, ref oDsTasks, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Success)
+                return -1;
+            foreach (DataRow oDr in oDtDocs.Select("IS_SUCCESS = 1 AND (IS_PROCESSED IS NULL OR IS_PROCESSED <> 1)"))
+            {
+                if (oTools.Query("SELECT 1 FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oTools.ConvertToInt(oDr["TASK_ID"])).Rows.Count > 0)
+                    continue;
+                loNew.Add(oDr);
+                DataRow oDrMain = oDsTasks.Tables["INPUT_MAIN"].NewRow();
+                oDrMain["PROCESS_ID"] = loNew.Count;
+                oDrMain["TASK_ID"] = oDr["TASK_ID"];
+                oDrMain["ALRARO_ID"] = oDr["T_ALRARO_ID"];
+                oDrMain["TASK_NAME"] = oDr["T_TASK_NAME"].ToString().Trim();
+                oDrMain["GENO_KEY"] = oDr["T_GENO_KEY"];
+                if (oTools.ConvertToInt(oDr["T_DOC_GENO_KEY"]) > 0)
+                    oDrMain["DOC_GENO_KEY"] = oDr["T_DOC_GENO_KEY"];
+                oDrMain["IS_DOCUMENTTASK"] = 1;
+                oDrMain["CUST_WEIGHTAGE"] = 1;
+                oDrMain["BUDGETED_DURATION"] = 1;
+                oDsTasks.Tables["INPUT_MAIN"].Rows.Add(oDrMain);
+            }
+            if (loNew.Count == 0) return 1;
+            oALRARO.ManageTask(NucleusEnumerators.Task.Operations.CREATE, ref oDsTasks, ref sErr);
+            for (int i = 0; i < loNew.Count; i++)
+            {
+                DataRow oDrMain = oDsTasks.Tables["INPUT_MAIN"].Rows[i];
+                if (oTools.ConvertToInt(oDrMain["_PROCESS_STATUS_"]) == 1)
+                {
+                    loNew[i]["T_TASK_STATUS"] = 0;
+                    continue;
+                }
+                loNew[i]["Comments"] = loNew[i]["Comments"] + oDrMain["_NUCLEUS_ERROR_MESSAGE_"].ToString() + "\r\n";
+                loNew[i]["IS_SUCCESS"] = 0;
+            }
+            sErr = string.Empty;
+            return 1;
         }
 
 
