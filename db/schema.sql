@@ -269,6 +269,11 @@ CREATE TABLE CUSTOM_OBJECT_TYPE_CHAR_LINK (CHAR_ID int NOT NULL, OBJECT_TYPE int
 CREATE TABLE CUSTOM_PART_CHAR_DETAILS (OBJECT_ID int NOT NULL, OBJECT_REV_NO int NOT NULL, OBJECT_TYPE int NOT NULL DEFAULT 2,
   PRIMARY KEY (OBJECT_ID, OBJECT_REV_NO, OBJECT_TYPE));
 
+-- Plants (frmAssignPlantToUser, the grid stand-in's test dialog) -------------------------------------------
+CREATE TABLE PLANT_MASTER (PLANT_ID serial PRIMARY KEY, PLANT_CODE citext, PLANT_DESC citext);
+-- The user's default plant (1) among the plants assigned to the login.
+ALTER TABLE USER_PLANTS ADD COLUMN IS_DEFAULT int DEFAULT 0;
+
 -- Tasks (ALRARO): plans (ALRARO_HEADER), their tasks (ALRARO_DETAILS), task links to documents, parts, BOMs and
 -- other tasks (ALRARO_OBJECTS; OBJECT_TYPE 0 document, 1 task, 2 part, 9 action item; LINK_TYPE 0 linked,
 -- 1 referred), each with its *_REV copy per revision. Task STATUS: 0 created, 1 scheduled, 2 sent to its
