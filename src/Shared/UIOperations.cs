@@ -26,5 +26,13 @@ namespace Shared
                 if (!f.Text.Contains(sSuffix)) f.Text = f.Text + " " + sSuffix;
             if (oForm != null && !oForm.Text.Contains(sSuffix)) oForm.Text = oForm.Text + " " + sSuffix;
         }
+
+        /// <summary>Raised when a window of the library closes (its title and the form); the main window drops it from its window list.</summary>
+        public static event Action<string, Form> WindowClosed;
+
+        public static void Close(string sTitle, Form oForm)
+        {
+            WindowClosed?.Invoke(sTitle, oForm);
+        }
     }
 }
