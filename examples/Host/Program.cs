@@ -18,6 +18,7 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            { "frmCheckoutOpen", (t, a) => new frmCheckoutOpen(ref t).ShowDialog() },
             { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
         };

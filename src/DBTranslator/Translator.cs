@@ -54,10 +54,12 @@ namespace DBTranslator
             oTokens = RewriteNamesAndLiterals(oTokens);
             oTokens = SeparateStatements(oTokens);
             oTokens = RewriteApply(oTokens);
+            oTokens = RewriteUnpivot(oTokens);
             oTokens = RewriteExec(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteTop(oTokens);
+            oTokens = RewriteSelectIf(oTokens);
             oTokens = RewriteIf(oTokens);
             oTokens = SeparateNumbers(oTokens);
             StringBuilder oSb = new StringBuilder();
@@ -332,6 +334,40 @@ namespace DBTranslator
             return oOut;
         }
 
+        /// <summary>
+        /// x UNPIVOT (V FOR C IN (a, b)) AS u becomes x CROSS JOIN LATERAL (SELECT * FROM (VALUES ('a', x.a), ('b', x.b))
+        /// AS dms_u (C, V) WHERE V IS NOT NULL) AS u: a row per column that is not NULL, its name in C and its value in V.
+        /// </summary>
+        private static List<Token> RewriteUnpivot(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!l[i].Is("UNPIVOT")) continue;
+                int iSource = Prev(l, i), iOpen = Next(l, i);
+                if (iSource < 0 || l[iSource].Kind != Kind.Word || iOpen >= l.Count || !l[iOpen].Is("(")) continue;
+                int iClose = Close(l, iOpen);
+                List<Token> oInner = l.GetRange(iOpen + 1, iClose - iOpen - 1).FindAll(t => t.Kind != Kind.Space);
+                if (oInner.Count < 6 || !oInner[1].Is("FOR") || !oInner[3].Is("IN") || !oInner[4].Is("(")) continue;
+                List<string> saValues = new List<string>();
+                for (int k = 5; k < oInner.Count && !oInner[k].Is(")"); k++)
+                    if (oInner[k].Kind == Kind.Word) saValues.Add("('" + oInner[k].Value + "', " + l[iSource].Value + "." + oInner[k].Value + ")");
+                int iAlias = Next(l, iClose), iLast = iClose;
+                string sAlias = "dms_unpivot";
+                if (iAlias < l.Count && l[iAlias].Is("AS")) iAlias = Next(l, iAlias);
+                if (iAlias < l.Count && l[iAlias].Kind == Kind.Word && !oStatementWords.Contains(l[iAlias].Value) && !l[iAlias].Is("END") && !l[iAlias].Is("WHERE"))
+                {
+                    sAlias = l[iAlias].Value;
+                    iLast = iAlias;
+                }
+                string sNew = "CROSS JOIN LATERAL (SELECT * FROM (VALUES " + string.Join(", ", saValues) + ") AS dms_u (" + oInner[2].Value + ", "
+                    + oInner[0].Value + ") WHERE " + oInner[0].Value + " IS NOT NULL) AS " + sAlias;
+                List<Token> oNew = new List<Token>(l.GetRange(0, i)) { new Token(Kind.Space, sNew) };
+                oNew.AddRange(l.GetRange(iLast + 1, l.Count - iLast - 1));
+                l = oNew;
+            }
+            return l;
+        }
+
         private static List<Token> InsertSemicolon(this List<Token> l)
         {
             l.Insert(0, new Token(Kind.Symbol, ";"));
@@ -467,6 +503,66 @@ namespace DBTranslator
             while (i < l.Count) i = Statement(l, i, l.Count, oSb);
             oSb.Append(" END $dms$");
             return new List<Token> { new Token(Kind.Space, oSb.ToString()) };
+        }
+
+        /// <summary>
+        /// A batch IF cond SELECT ... [ELSE SELECT ...] whose branches are one SELECT each (BEGIN ... END allowed) gives rows:
+        /// it becomes SELECT * FROM (a) dms_if WHERE cond UNION ALL SELECT * FROM (b) dms_else WHERE NOT (cond).
+        /// </summary>
+        private static List<Token> RewriteSelectIf(List<Token> l)
+        {
+            int i = Next(l, -1);
+            if (i >= l.Count || !l[i].Is("IF")) return l;
+            int iThen = i + 1, iDepth = 0;
+            for (; iThen < l.Count; iThen++)
+            {
+                if (l[iThen].Is("(")) iDepth++;
+                else if (l[iThen].Is(")")) iDepth--;
+                else if (iDepth == 0 && l[iThen].Kind == Kind.Word && (oStatementWords.Contains(l[iThen].Value) || l[iThen].Is("ELSE"))) break;
+            }
+            if (iThen >= l.Count || !(l[iThen].Is("SELECT") || l[iThen].Is("BEGIN"))) return l;
+            string sCond = Join(l.GetRange(i + 1, iThen - i - 1)), sThen, sElse = null;
+            int iNext = SelectBranch(l, iThen, out sThen);
+            if (sThen == null) return l;
+            int e = Next(l, iNext - 1);
+            if (e < l.Count && l[e].Is("ELSE"))
+            {
+                iNext = SelectBranch(l, e + 1, out sElse);
+                if (sElse == null) return l;
+            }
+            for (int k = iNext; k < l.Count; k++) if (l[k].Kind != Kind.Space && !l[k].Is(";")) return l;
+            string sNew = "SELECT * FROM (" + sThen + ") dms_if WHERE " + sCond;
+            if (sElse != null) sNew += " UNION ALL SELECT * FROM (" + sElse + ") dms_else WHERE NOT (" + sCond + ")";
+            return new List<Token> { new Token(Kind.Space, sNew) };
+        }
+
+        /// <summary>The one SELECT of an IF branch at i (plain or in BEGIN ... END) in rsSelect, null where the branch is anything else.</summary>
+        private static int SelectBranch(List<Token> l, int i, out string rsSelect)
+        {
+            rsSelect = null;
+            i = Next(l, i - 1);
+            int iEnd = l.Count, iAfter = -1;
+            if (i < l.Count && l[i].Is("BEGIN"))
+            {
+                iEnd = BlockEnd(l, i, l.Count);
+                iAfter = iEnd + 1;
+                i = Next(l, i);
+            }
+            while (i < iEnd && l[i].Is(";")) i = Next(l, i);
+            if (i >= iEnd || !l[i].Is("SELECT")) return iEnd;
+            int j = i, iParens = 0, iCase = 0;
+            for (; j < iEnd; j++)
+            {
+                if (l[j].Is("(")) iParens++;
+                else if (l[j].Is(")")) iParens--;
+                else if (l[j].Is("CASE")) iCase++;
+                else if (iParens == 0 && iCase > 0 && l[j].Is("END")) iCase--;
+                else if (iParens == 0 && iCase == 0 && (l[j].Is(";") || l[j].Is("ELSE") || l[j].Is("END"))) break;
+            }
+            if (iAfter >= 0)
+                for (int k = j; k < iEnd; k++) if (l[k].Kind != Kind.Space && !l[k].Is(";")) return iEnd;
+            rsSelect = Join(l.GetRange(i, j - i));
+            return iAfter >= 0 ? iAfter : j;
         }
 
         /// <summary>Writes the statement starting at or after i (up to iEnd) as PL/pgSQL; returns where the next one starts.</summary>

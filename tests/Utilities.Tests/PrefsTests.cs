@@ -37,6 +37,15 @@ namespace Utilities.Tests
             m.Invoke(o, m.GetParameters().Length == 2 && oaArgs.Length == 0 ? new object[] { o, EventArgs.Empty } : oaArgs);
         }
 
+        /// <summary>Presses the button as the user's click does: the focus moves to it first (an open cell editor posts).</summary>
+        internal static void Press(Form oForm, string sButton)
+        {
+            Button oButton = Field<Button>(oForm, sButton);
+            oButton.Focus();
+            Application.DoEvents();
+            oButton.PerformClick();
+        }
+
         internal static T Shown<T>(T oForm) where T : Form
         {
             oForm.Show();
@@ -54,6 +63,43 @@ namespace Utilities.Tests
             string[] saResults = null;
             Assert.Equal(1, fQuery(ref oSql, ref sErr));
             Assert.Equal(1, oTools.ExecuteSQL(oTools.Native, oSql.Cast<string>().Where(s => s.Length > 0).ToArray(), ref saResults, ref sErr));
+        }
+
+        /// <summary>A click on a cell of the grid's rows, as the user's mouse gives it.</summary>
+        internal static void ClickCell(DevExpress.XtraGrid.GridControl oGrid, int iRow, int iColumn)
+        {
+            DataGridView dgv = oGrid.Controls.OfType<DataGridView>().Single();
+            dgv.CurrentCell = dgv.Rows[iRow].Cells[iColumn];
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dgv,
+                new object[] { new DataGridViewCellMouseEventArgs(iColumn, iRow, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+        }
+
+        internal static int Row(DevExpress.XtraGrid.Views.Grid.GridView oView, string sColumn, string sValue)
+        {
+            for (int i = 0; i < oView.RowCount; i++)
+                if (string.Equals(Convert.ToString(oView.GetRowCellValue(i, sColumn)), sValue, StringComparison.OrdinalIgnoreCase)) return i;
+            return -1;
+        }
+
+        [Fact]
+        public void ApplicationsTickedToOpenAfterCheckOutShowOnReopening()
+        {
+            Tools oTools = Session("coopen");
+            frmCheckoutOpen oForm = Shown(new frmCheckoutOpen(ref oTools));
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvFilesToOpen");
+            Assert.Equal(8, gv.RowCount);
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdFilesToOpen"), Row(gv, "APPLICATIONS", "Word"), 0);
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdFilesToOpen"), Row(gv, "APPLICATIONS", "Excel"), 0);
+            Press(oForm, "btnSave");
+            Assert.True(oForm.IsDisposed);
+            DataRow oRow = oTools.Query("SELECT OPEN_WORD, OPEN_EXCEL, OPEN_VISIO FROM USER_CACHE WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows[0];
+            Assert.Equal(new[] { 1, 1, 0 }, oRow.ItemArray.Select(v => Convert.ToInt32(v)));
+            oForm = Shown(new frmCheckoutOpen(ref oTools));
+            gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvFilesToOpen");
+            Assert.Equal("1", Convert.ToString(gv.GetRowCellValue(Row(gv, "APPLICATIONS", "Word"), "CHECK_STATE")));
+            Assert.Equal("1", Convert.ToString(gv.GetRowCellValue(Row(gv, "APPLICATIONS", "Excel"), "CHECK_STATE")));
+            Assert.Equal("0", Convert.ToString(gv.GetRowCellValue(Row(gv, "APPLICATIONS", "Visio"), "CHECK_STATE")));
+            oForm.Dispose();
         }
 
         [Fact]

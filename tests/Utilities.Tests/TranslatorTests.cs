@@ -20,6 +20,10 @@ namespace Utilities.Tests
         [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
         [InlineData("SELECT A FROM T WHERE B = 1 SELECT C FROM U UNION SELECT D FROM V", "SELECT A FROM T WHERE B = 1 ;SELECT C FROM U UNION SELECT D FROM V")]
         [InlineData("SELECT A FROM T OUTER APPLY (SELECT B FROM U WHERE U.A = T.A) L CROSS APPLY (SELECT 1 X) M", "SELECT A FROM T LEFT JOIN LATERAL (SELECT B FROM U WHERE U.A = T.A) L ON TRUE CROSS JOIN LATERAL (SELECT 1 X) M")]
+        [InlineData("SELECT C AS APPS, V FROM (SELECT A1 X, A2 Y FROM T) AS S UNPIVOT ( V FOR C IN ( X, Y) ) AS OA",
+            "SELECT C AS APPS, V FROM (SELECT A1 X, A2 Y FROM T) AS S CROSS JOIN LATERAL (SELECT * FROM (VALUES ('X', S.X), ('Y', S.Y)) AS dms_u (C, V) WHERE V IS NOT NULL) AS OA")]
+        [InlineData("IF EXISTS(SELECT A FROM T) BEGIN SELECT A FROM T END ELSE BEGIN SELECT 0 AS A END",
+            "SELECT * FROM (SELECT A FROM T) dms_if WHERE EXISTS(SELECT A FROM T) UNION ALL SELECT * FROM (SELECT 0 AS A) dms_else WHERE NOT (EXISTS(SELECT A FROM T))")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
