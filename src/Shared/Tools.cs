@@ -93,7 +93,9 @@ namespace Shared
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
-            if (roDs == null) roDs = new DataSet();
+            // Each call hands back the results of its own queries only: callers read again into the same DataSet and take
+            // Tables[0] as the new result (frmConfigureDetails, frmConfigureOperations, frmLogin, DocumentTools.48).
+            roDs = new DataSet();
             NpgsqlConnection oCon = null;
             try
             {

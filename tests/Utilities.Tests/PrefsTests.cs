@@ -102,6 +102,48 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
+        /// <summary>The default layout (login WRENCH) of a caller's menu: its items in order, all shown.</summary>
+        internal static int DefaultMenu(Tools oTools, string sForm, string sMenu, string sProject, int iNavBar, params string[] saItems)
+        {
+            int iMenuId = 0;
+            string sErr = string.Empty;
+            oTools.GetNextID("NEXT_MENU_ID", "SYS_COUNTERS", ref iMenuId, ref sErr);
+            oTools.Execute("INSERT INTO FORM_MENU_MSTR (MENU_ID, FORM_NAME, MENU_NAME, PROJECT, LOGIN_NAME, OBJECT, IS_NAVBAR) VALUES (@p0, @p1, @p2, @p3, 'WRENCH', 0, @p4)",
+                iMenuId, sForm, sMenu, sProject, iNavBar);
+            for (int i = 0; i < saItems.Length; i++)
+                oTools.Execute("INSERT INTO MENU_ITEM_DETAILS (MENU_ID, MENU_ITEM_NAME, VISIBLE, SL_NO, MENU_ORDER, IS_DENIED) VALUES (@p0, @p1, 1, @p2, @p3, 0)",
+                    iMenuId, saItems[i], i, i + 1);
+            return iMenuId;
+        }
+
+        [Fact]
+        public void HiddenAndMovedItemsChangeTheCallersContextMenu()
+        {
+            Tools oTools = Session("ctxmenu");
+            string sForm = "frmCtx" + sRun, sMenu = "cmnuDocs", sProject = "Documents";
+            ContextMenuStrip oMenu = new ContextMenuStrip();
+            oMenu.Items.Add("&Open");
+            oMenu.Items.Add("Edit");
+            oMenu.Items.Add(new ToolStripSeparator());
+            oMenu.Items.Add("Delete");
+            oMenu.Items.Add("Print");
+            oMenu.Items.Add("Configure Menu");
+            object[] oItems = oMenu.Items.Cast<object>().ToArray();
+            DefaultMenu(oTools, sForm, sMenu, sProject, 0, "Open", "Edit", "Separator 1", "Delete", "Print");
+            frmConfigureDetails oForm = Shown(new frmConfigureDetails(ref oMenu, ref oItems, ref oTools, ref sProject, ref sMenu, ref sForm, Shared.Enumerators.ConfigureDetail.CONTEXT_MENU));
+            DevExpress.XtraGrid.GridControl oGrid = Field<DevExpress.XtraGrid.GridControl>(oForm, "grdDetails");
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvDetails");
+            Assert.Equal(5, gv.RowCount);
+            ClickCell(oGrid, Row(gv, "MENU_ITEM_NAME", "Edit"), 1);
+            ClickCell(oGrid, Row(gv, "MENU_ITEM_NAME", "Print"), 0);
+            Press(oForm, "btnUp");
+            Press(oForm, "btnSave");
+            Assert.Equal(DialogResult.OK, oForm.DialogResult);
+            Assert.Equal(new[] { "&Open", "-", "Print", "Delete", "Configure Menu" }, oMenu.Items.Cast<ToolStripItem>().Select(t => t is ToolStripSeparator ? "-" : t.Text));
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT MID.VISIBLE FROM MENU_ITEM_DETAILS MID INNER JOIN FORM_MENU_MSTR F ON F.MENU_ID = MID.MENU_ID "
+                + "WHERE F.LOGIN_NAME = @p0 AND F.FORM_NAME = @p1 AND MID.MENU_ITEM_NAME = 'Edit'", oTools.LoginName, sForm).Rows[0][0]));
+        }
+
         [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
