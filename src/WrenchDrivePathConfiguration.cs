@@ -494,6 +494,12 @@ namespace Utilities
         {
             try
             {
+                // A dynamic path is made of the properties listed in the grid; a fixed path uses none of them.
+                bool bDynamic = rbDynamicPath.Checked;
+                gpbSettings.Enabled = !ViewMode;
+                gbPath.Enabled = bDynamic && !ViewMode;
+                btnOk.Enabled = !ViewMode;
+                tcPathConfiguration.SelectedTab = bDynamic ? tPDynamicPath : tPFixedPath;
             }
             catch (Exception exp)
             {
@@ -509,11 +515,43 @@ namespace Utilities
         
         private void SavePath()
         {
+            string sErr = string.Empty;
             try
             {
+                gvDynamicPath.PostEditor();
+                // PATH_CREATION_TYPE 0 is a dynamic path, any other value the fixed one, as the load reads it.
+                int iCreationType = rbDynamicPath.Checked ? 0 : 1;
+                if (oTools.DBTransaction("B", ref sErr) != 1) throw new Exception(sErr);
+                if (OrderId > 0)
+                {
+                    oTools.Execute("DELETE FROM ORDER_CONFIG_WRENCH_DRIVE WHERE ORDER_ID = @p0", OrderId);
+                    oTools.Execute("INSERT INTO ORDER_CONFIG_WRENCH_DRIVE (ORDER_ID, GEN_DISP_STYLE, PATH_CREATION_TYPE, ORDER_ROOT_PATH) VALUES (@p0, @p1, @p2, @p3)",
+                        OrderId, cboDisplayFormat.SelectedIndex, iCreationType, OrderRootPath);
+                }
+                else
+                {
+                    oTools.Execute("DELETE FROM GEN_CONFIG_WRENCH_DRIVE");
+                    oTools.Execute("INSERT INTO GEN_CONFIG_WRENCH_DRIVE (GEN_DISP_STYLE, PATH_CREATION_TYPE) VALUES (@p0, @p1)", cboDisplayFormat.SelectedIndex, iCreationType);
+                }
+                // The properties of the dynamic path, in the grid's SL_NO order and numbered from 1; rows without a property are left out.
+                if (rbDynamicPath.Checked)
+                {
+                    oTools.Execute("DELETE FROM WRENCH_DRIVE_PATH_DYNAMIC_DET");
+                    int iSlNo = 1;
+                    foreach (DataRow oRow in PathConfiguration.Select("", "SL_NO ASC"))
+                    {
+                        if (oRow["PROPERTY_FIELD_NAME"].ToString().Trim().Length == 0) continue;
+                        oTools.Execute("INSERT INTO WRENCH_DRIVE_PATH_DYNAMIC_DET (SL_NO, FIELD_NAME, FIELD_MODULE_TYPE) VALUES (@p0, @p1, @p2)",
+                            iSlNo++, oRow["PROPERTY_FIELD_NAME"].ToString(), oTools.ConvertToInt(oRow["PROPERTY_TYPE"].ToString()));
+                    }
+                }
+                if (oTools.DBTransaction("C", ref sErr) != 1) throw new Exception(sErr);
+                this.DialogResult = DialogResult.OK;
+                this.Close();
             }
             catch (Exception exp)
             {
+                oTools.DBTransaction("R", ref sErr);
                 System.Windows.Forms.MessageBox.Show(exp.Message, oTools.ApplicationName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 try
                 {
@@ -527,6 +565,7 @@ namespace Utilities
         
         private void rbDynamicPath_CheckedChanged(object sender, EventArgs e)
         {
+            SetUIMode();
         }
         #endregion
 

@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Shared;
+using Utilities;
 
 namespace Host
 {
@@ -32,6 +34,50 @@ namespace Host
             string[] saResults = null;
             if (fQuery(ref oSql, ref sErr) != 1 || oTools.ExecuteSQL(oTools.Native, oSql.Cast<string>().Where(s => s.Length > 0).ToArray(), ref saResults, ref sErr) != 1)
                 MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+    
+        /// <summary>
+        /// A screen of the main window with a context menu (Open, Edit, Delete, Print) whose last item, Configure Menu,
+        /// opens frmConfigureDetails on it; the layout (login WRENCH) of a new menu is its items in order.
+        /// </summary>
+        internal static void ContextMenu(Tools oTools)
+        {
+            string sForm = "frmHostDocuments", sMenu = "cmnuDocuments", sProject = "Documents";
+            ContextMenuStrip oMenu = new ContextMenuStrip();
+            foreach (string sItem in new[] { "&Open", "&Edit", "-", "&Delete", "&Print", "Configure Menu" })
+                oMenu.Items.Add(sItem == "-" ? (ToolStripItem)new ToolStripSeparator() : new ToolStripMenuItem(sItem));
+            object[] oItems = oMenu.Items.Cast<object>().ToArray();
+            if (oTools.Query("SELECT MENU_ID FROM FORM_MENU_MSTR WHERE LOGIN_NAME = 'WRENCH' AND FORM_NAME = @p0 AND MENU_NAME = @p1", sForm, sMenu).Rows.Count == 0)
+            {
+                int iMenuId = 0;
+                string sErr = string.Empty;
+                oTools.GetNextID("NEXT_MENU_ID", "SYS_COUNTERS", ref iMenuId, ref sErr);
+                oTools.Execute("INSERT INTO FORM_MENU_MSTR (MENU_ID, FORM_NAME, MENU_NAME, PROJECT, LOGIN_NAME, OBJECT, IS_NAVBAR) VALUES (@p0, @p1, @p2, @p3, 'WRENCH', 0, 0)",
+                    iMenuId, sForm, sMenu, sProject);
+                int iSeparator = 0;
+                for (int i = 0; i < oItems.Length - 1; i++)
+                    oTools.Execute("INSERT INTO MENU_ITEM_DETAILS (MENU_ID, MENU_ITEM_NAME, VISIBLE, SL_NO, MENU_ORDER, IS_DENIED) VALUES (@p0, @p1, 1, @p2, @p3, 0)",
+                        iMenuId, oItems[i] is ToolStripSeparator ? "Separator " + (++iSeparator) : ((ToolStripItem)oItems[i]).Text.Replace("&", ""), i, i + 1);
+            }
+            Form oScreen = new Form { Text = "Documents (right-click for the menu)", Width = 400, Height = 300 };
+            ListBox lstDocuments = new ListBox { Dock = DockStyle.Fill, ContextMenuStrip = oMenu };
+            lstDocuments.Items.Add("Right-click here");
+            oScreen.Controls.Add(lstDocuments);
+            ((ToolStripItem)oItems[oItems.Length - 1]).Click += (s, e) =>
+                new frmConfigureDetails(ref oMenu, ref oItems, ref oTools, ref sProject, ref sMenu, ref sForm, Shared.Enumerators.ConfigureDetail.CONTEXT_MENU).ShowDialog(oScreen);
+            oScreen.ShowDialog();
+        }
+
+        /// <summary>The nav-bar groups of the user's document register, as frmConfigureOperations opens frmCustomNavBar.</summary>
+        internal static void NavBarGroups(Tools oTools)
+        {
+            DataSet oDs = new DataSet();
+            string sErr = string.Empty;
+            oTools.GetData(oTools.Native, new[] { "*,SELECT DISTINCT NAVBAR_ID, NAVBAR_GROUP_NAME ,NAVBAR_GROUP_NAME as NAVBAR_GROUP_CAPTION  FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME=N'"
+                + oTools.CompileSQL(oTools.LoginName) + "' AND OBJECT_TYPE=3" }, ref oDs, ref sErr);
+            oDs.Tables[0].Columns.Add("IS_NEW", typeof(int));
+            DevExpress.XtraNavBar.NavBarControl oNavBar = new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocuments" };
+            new frmCustomNavBar(ref oTools, oNavBar, "frmHostDocuments", "Documents", 3) { iObjectType = 3, oDs_GroupDetails = oDs }.ShowDialog();
         }
     }
 }

@@ -19,6 +19,9 @@ namespace Host
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
             { "frmCheckoutOpen", (t, a) => new frmCheckoutOpen(ref t).ShowDialog() },
+            { "WrenchDrivePathConfiguration", (t, a) => new WrenchDrivePathConfiguration(ref t).ShowDialog() },
+            { "frmCustomNavBar", (t, a) => PrefsHost.NavBarGroups(t) },
+            { "frmConfigureDetails", (t, a) => PrefsHost.ContextMenu(t) },
             { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
         };

@@ -55,6 +55,7 @@ namespace DBTranslator
             oTokens = SeparateStatements(oTokens);
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteUnpivot(oTokens);
+            oTokens = RewriteUnionOrderBy(oTokens);
             oTokens = RewriteExec(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
@@ -364,6 +365,33 @@ namespace DBTranslator
                 List<Token> oNew = new List<Token>(l.GetRange(0, i)) { new Token(Kind.Space, sNew) };
                 oNew.AddRange(l.GetRange(iLast + 1, l.Count - iLast - 1));
                 l = oNew;
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// The ORDER BY of a UNION names the result's columns: "... UNION ... ORDER BY T.SL_NO" (which SQL Server takes)
+        /// becomes "ORDER BY SL_NO".
+        /// </summary>
+        private static List<Token> RewriteUnionOrderBy(List<Token> l)
+        {
+            int iDepth = 0;
+            bool bUnion = false;
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (l[i].Is("(")) iDepth++;
+                else if (l[i].Is(")")) iDepth--;
+                else if (iDepth == 0 && l[i].Is(";")) bUnion = false;
+                else if (iDepth == 0 && l[i].Is("UNION")) bUnion = true;
+                else if (iDepth == 0 && bUnion && l[i].Is("ORDER"))
+                {
+                    for (int k = i + 1; k < l.Count && !l[k].Is(";") && !l[k].Is(")"); k++)
+                        if (l[k].Kind == Kind.Word && k + 2 < l.Count && l[k + 1].Is(".") && l[k + 2].Kind == Kind.Word)
+                        {
+                            l.RemoveRange(k, 2);
+                        }
+                    bUnion = false;
+                }
             }
             return l;
         }

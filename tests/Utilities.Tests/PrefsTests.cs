@@ -144,6 +144,94 @@ namespace Utilities.Tests
                 + "WHERE F.LOGIN_NAME = @p0 AND F.FORM_NAME = @p1 AND MID.MENU_ITEM_NAME = 'Edit'", oTools.LoginName, sForm).Rows[0][0]));
         }
 
+        /// <summary>frmCustomNavBar as frmConfigureOperations opens it: the user's groups of the object type, with IS_NEW.</summary>
+        private static frmCustomNavBar NavBarGroups(Tools oTools, DevExpress.XtraNavBar.NavBarControl oNavBar, int iObjectType)
+        {
+            DataSet oDs = new DataSet();
+            string sErr = string.Empty;
+            oTools.GetData(oTools.Native, new[] { "*,SELECT DISTINCT NAVBAR_ID, NAVBAR_GROUP_NAME ,NAVBAR_GROUP_NAME as NAVBAR_GROUP_CAPTION  FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME=N'"
+                + oTools.CompileSQL(oTools.LoginName) + "' AND OBJECT_TYPE=" + iObjectType }, ref oDs, ref sErr);
+            oDs.Tables[0].Columns.Add("IS_NEW", typeof(int));
+            frmCustomNavBar oForm = new frmCustomNavBar(ref oTools, oNavBar, "frmNav" + sRun, "Documents", iObjectType) { iObjectType = iObjectType, oDs_GroupDetails = oDs };
+            return Shown(oForm);
+        }
+
+        [Fact]
+        public void NavBarGroupIsAddedRenamedAndDeleted()
+        {
+            Tools oTools = Session("navgrp");
+            DevExpress.XtraNavBar.NavBarControl oNavBar = new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocs" };
+            frmCustomNavBar oForm = NavBarGroups(oTools, oNavBar, 3);
+            Field<TextBox>(oForm, "txtGroupName").Text = "My group";
+            Press(oForm, "btnSave");
+            Func<DataTable> fGroups = () => oTools.Query("SELECT NAVBAR_ID, NAVBAR_GROUP_NAME FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME = @p0 AND OBJECT_TYPE = 3", oTools.LoginName);
+            Assert.Equal("My group", fGroups().Rows.Cast<DataRow>().Single()["NAVBAR_GROUP_NAME"]);
+            oForm.Dispose();
+
+            oForm = NavBarGroups(oTools, oNavBar, 3);
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "grvNavBar");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdNavBar"), Row(gv, "NAVBAR_GROUP_NAME", "My group"), 0);
+            Field<TextBox>(oForm, "txtGroupName").Text = "Our group";
+            Press(oForm, "btnRename");
+            Assert.Equal("Our group", fGroups().Rows[0]["NAVBAR_GROUP_NAME"]);
+            Press(oForm, "btnDelete");
+            Assert.Equal(0, fGroups().Rows.Count);
+            Assert.Equal(1, oForm.RemovedNavbarGroupIds.Count);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void EmptyNavBarGroupNameIsRefused()
+        {
+            Tools oTools = Session("navempty");
+            frmCustomNavBar oForm = NavBarGroups(oTools, new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocs" }, 3);
+            Field<TextBox>(oForm, "txtGroupName").Text = "  ";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnSave");
+                Assert.Equal(new[] { "Please provide a Group name." }, oBoxes.Texts);
+            }
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows[0][0]));
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void FixedAndDynamicStoragePathsShowOnReopening()
+        {
+            Tools oTools = Session("wdpath", true);
+            string sLevel = "Discipline " + sRun, sField = "DISC" + sRun;
+            oTools.Execute("INSERT INTO LEVEL_MASTER (OBJECT, LEVEL_NUMBER, LEVEL_NAME, LEVEL_FIELD_NAME) VALUES (0, 2, @p0, @p1)", sLevel, sField);
+
+            // A fixed path, levels shown by description.
+            WrenchDrivePathConfiguration oForm = Shown(new WrenchDrivePathConfiguration(ref oTools));
+            Field<RadioButton>(oForm, "rbFixedPath").Checked = true;
+            Assert.False(Field<GroupBox>(oForm, "gbPath").Enabled);
+            Field<ComboBox>(oForm, "cboDisplayFormat").SelectedIndex = 1;
+            Press(oForm, "btnOk");
+            Assert.Equal(DialogResult.OK, oForm.DialogResult);
+            oForm = Shown(new WrenchDrivePathConfiguration(ref oTools));
+            Assert.True(Field<RadioButton>(oForm, "rbFixedPath").Checked);
+            Assert.Equal(1, Field<ComboBox>(oForm, "cboDisplayFormat").SelectedIndex);
+
+            // A dynamic path of one property, picked in the grid's property list.
+            Field<RadioButton>(oForm, "rbDynamicPath").Checked = true;
+            Assert.True(Field<GroupBox>(oForm, "gbPath").Enabled);
+            Press(oForm, "btnAdd");
+            DevExpress.XtraGrid.GridControl oGrid = Field<DevExpress.XtraGrid.GridControl>(oForm, "gcDynamicPath");
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvDynamicPath");
+            ClickCell(oGrid, gv.FocusedRowHandle, 1);
+            ComboBox cboProperty = oGrid.Controls.OfType<DataGridView>().Single().Controls.OfType<DevExpress.XtraEditors.ImageComboBoxEdit>().Single().Controls.OfType<ComboBox>().Single();
+            cboProperty.SelectedIndex = cboProperty.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == sLevel);
+            Press(oForm, "btnOk");
+            oForm = Shown(new WrenchDrivePathConfiguration(ref oTools));
+            Assert.True(Field<RadioButton>(oForm, "rbDynamicPath").Checked);
+            gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvDynamicPath");
+            Assert.Equal(1, gv.RowCount);
+            Assert.Equal(sLevel, gv.GetRowCellValue(0, "PROPERTY_NAME"));
+            Assert.Equal(1, oTools.ConvertToInt(gv.GetRowCellValue(0, "SL_NO")));
+            oForm.Dispose();
+        }
+
         [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {

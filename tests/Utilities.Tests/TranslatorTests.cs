@@ -24,6 +24,7 @@ namespace Utilities.Tests
             "SELECT C AS APPS, V FROM (SELECT A1 X, A2 Y FROM T) AS S CROSS JOIN LATERAL (SELECT * FROM (VALUES ('X', S.X), ('Y', S.Y)) AS dms_u (C, V) WHERE V IS NOT NULL) AS OA")]
         [InlineData("IF EXISTS(SELECT A FROM T) BEGIN SELECT A FROM T END ELSE BEGIN SELECT 0 AS A END",
             "SELECT * FROM (SELECT A FROM T) dms_if WHERE EXISTS(SELECT A FROM T) UNION ALL SELECT * FROM (SELECT 0 AS A) dms_else WHERE NOT (EXISTS(SELECT A FROM T))")]
+        [InlineData("SELECT D.SL_NO, D.A FROM T D UNION ALL SELECT E.SL_NO, E.A FROM U E order by D.SL_NO", "SELECT D.SL_NO, D.A FROM T D UNION ALL SELECT E.SL_NO, E.A FROM U E order by SL_NO")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
