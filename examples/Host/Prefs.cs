@@ -79,5 +79,18 @@ namespace Host
             DevExpress.XtraNavBar.NavBarControl oNavBar = new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocuments" };
             new frmCustomNavBar(ref oTools, oNavBar, "frmHostDocuments", "Documents", 3) { iObjectType = 3, oDs_GroupDetails = oDs }.ShowDialog();
         }
+
+        /// <summary>
+        /// A grid screen of the main window and its Views button: the grid's current layout goes to a file that
+        /// frmCustomView saves as a view (or replaces one with); a selected view's layout comes back in that file.
+        /// </summary>
+        internal static void Views(Tools oTools)
+        {
+            string sLayout = System.IO.Path.Combine(oTools.LocalUserAppDataPath, "CurrentGridLayout.xml");
+            System.IO.File.WriteAllText(sLayout, "<Layout><Column Name=\"DOC_NO\" Width=\"120\"/><Column Name=\"DOC_TITLE\" Width=\"240\"/></Layout>");
+            frmCustomView oForm = new frmCustomView(ref oTools) { CurrentSearchGridViewFilePath = sLayout, ObjectType = 0 };
+            oForm.ShowDialog();
+            Console.WriteLine("View " + oForm.ViewName + " (" + oForm.iView_ID + "), status " + oForm.OperationStatus + ", layout " + oForm.CurrentSearchGridViewFilePath);
+        }
     }
 }

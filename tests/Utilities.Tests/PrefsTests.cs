@@ -232,6 +232,69 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
+        /// <summary>frmCustomView as a grid screen opens it: the grid's current layout written to a file first.</summary>
+        private static frmCustomView Views(Tools oTools)
+        {
+            string sLayout = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "layout" + sRun + ".xml");
+            System.IO.File.WriteAllText(sLayout, "<Layout><Column Name=\"DOC_NO\" Width=\"120\"/></Layout>");
+            return Shown(new frmCustomView(ref oTools) { CurrentSearchGridViewFilePath = sLayout, ObjectType = 0 });
+        }
+
+        [Fact]
+        public void LayoutIsSavedAsViewListedRenamedAndDeleted()
+        {
+            Tools oTools = Session("views");
+            Func<DataTable> fViews = () => oTools.Query("SELECT VIEW_NAME, FILE_ID FROM CUSTOM_VIEWS WHERE LOGIN_NAME = @p0", oTools.LoginName);
+            frmCustomView oForm = Views(oTools);
+            Field<TextBox>(oForm, "txtPrivate").Text = "MINE";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnSave");
+                Assert.Equal(new[] { "M_648" }, oBoxes.Texts);
+            }
+            Assert.Equal("MINE", fViews().Rows[0]["VIEW_NAME"]);
+            int iFileId = oTools.ConvertToInt(fViews().Rows[0]["FILE_ID"]);
+            Assert.Equal(1, oTools.Query("SELECT 1 FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId).Rows.Count);
+            oForm.Dispose();
+
+            oForm = Views(oTools);
+            DevExpress.XtraTreeList.TreeList xtlPrivate = Field<DevExpress.XtraTreeList.TreeList>(oForm, "xtlPrivate");
+            Assert.Equal("MINE", xtlPrivate.Nodes.Single()["VIEW_NAME"]);
+            Assert.Equal("MINE", Field<TextBox>(oForm, "txtPrivate").Text);
+            Field<TextBox>(oForm, "txtPrivate").Text = "OURS";
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Press(oForm, "btnReplace");
+                Assert.Equal("M_4445", oBoxes.Texts.Last());
+            }
+            Assert.Equal("OURS", fViews().Rows.Cast<DataRow>().Single()["VIEW_NAME"]);
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Press(oForm, "btnDelete");
+                Assert.Equal(new[] { "M_226", "M_4441" }, oBoxes.Texts);
+            }
+            Assert.Equal(0, fViews().Rows.Count);
+            Assert.Equal(0, oTools.Query("SELECT 1 FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId).Rows.Count);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void ViewNameThatExistsIsRefused()
+        {
+            Tools oTools = Session("viewdup");
+            frmCustomView oForm = Views(oTools);
+            Field<TextBox>(oForm, "txtPrivate").Text = "MINE";
+            using (new MessageBoxes()) Press(oForm, "btnSave");
+            Field<TextBox>(oForm, "txtPrivate").Text = "MINE";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnSave");
+                Assert.Equal(new[] { "M_9253" }, oBoxes.Texts);
+            }
+            Assert.Equal(1, oTools.Query("SELECT 1 FROM CUSTOM_VIEWS WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows.Count);
+            oForm.Dispose();
+        }
+
         [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
