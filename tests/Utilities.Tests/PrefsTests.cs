@@ -296,6 +296,55 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ChangeRequestViewIsMadeAndPickedAsDefaultAndItsNameTakenOnce()
+        {
+            Tools oTools = Session("crview", true);
+            oTools.Execute("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0)", "CRV-" + sRun);
+            string sView = "CR view " + sRun;
+            frmCRSettings oSettings = Shown(new frmCRSettings(ref oTools));
+            int iNew = 0;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                using (new Dialogs<frmCustomisedView>(f =>
+                {
+                    Dialogs.Find<TextBox>(f, "txtViewName").Text = sView;
+                    Dialogs.Click(f, "btnOK");
+                    if (++iNew == 2) Dialogs.Click(f, "btnCancel");
+                }))
+                using (new Dialogs<frmCRCustomisedViewsList>(f =>
+                {
+                    Field<ToolStripButton>(f, "tsbNew").PerformClick();
+                    Field<ToolStripButton>(f, "tsbNew").PerformClick();
+                    ClickCell(Field<DevExpress.XtraGrid.GridControl>(f, "grdViews"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gridView1"), "VIEW_NAME", sView), 0);
+                    Field<ToolStripButton>(f, "tsbSelect").PerformClick();
+                }))
+                    Call(oSettings, "btnConfigure_Click");
+                Assert.Equal(new[] { "View created successfully.", "View name already existing. Please provide a unique view name." }, oBoxes.Texts);
+            }
+            Assert.Equal(sView, Field<TextBox>(oSettings, "txtCR_DefView").Text);
+            int iViewId = oTools.ConvertToInt(oTools.Query("SELECT VIEW_ID FROM OBJECT_GENO_VIEWS WHERE VIEW_NAME = @p0 AND CUSTOMIZE_VIEW = 50", sView).Rows.Cast<DataRow>().Single()[0]);
+            Assert.Equal(6, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM OBJECT_GENO_FIELDS WHERE VIEW_ID = @p0", iViewId).Rows[0][0]));
+            SaveSettings(oTools, oSettings.GetQueryForExecution);
+            oSettings.Dispose();
+            oSettings = Shown(new frmCRSettings(ref oTools));
+            Assert.Equal(sView, Field<TextBox>(oSettings, "txtCR_DefView").Text);
+
+            // Deleted from the list, the view no longer is the default.
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            using (new Dialogs<frmCRCustomisedViewsList>(f =>
+            {
+                ClickCell(Field<DevExpress.XtraGrid.GridControl>(f, "grdViews"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gridView1"), "VIEW_NAME", sView), 0);
+                Field<ToolStripButton>(f, "tsbDelete").PerformClick();
+                Field<ToolStripButton>(f, "tsbClose").PerformClick();
+            }))
+                Call(oSettings, "btnConfigure_Click");
+            Assert.Equal(string.Empty, Field<TextBox>(oSettings, "txtCR_DefView").Text);
+            Assert.Equal(0, oTools.Query("SELECT 1 FROM OBJECT_GENO_FIELDS WHERE VIEW_ID = @p0 UNION ALL SELECT 1 FROM OBJECT_GENO_VIEWS WHERE VIEW_ID = @p0", iViewId).Rows.Count);
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT DEF_CR_VIEW_ID FROM CONFIG_CR").Rows[0][0]));
+            oSettings.Dispose();
+        }
+
+        [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
             Tools oTools = Session("crset", true);
