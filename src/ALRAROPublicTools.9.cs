@@ -16,9 +16,8 @@ using DevExpress.XtraEditors;
 
 namespace Utilities
 {
-    public class ALRAROPublicTools
+    public partial class ALRAROPublicTools
     {
-        Tools oTools = null;
 
 
         public int GettingPropertKeyValue(string sFieldName, string sSelectedString, ref string sSelectedInternalValue, ref string sErr)

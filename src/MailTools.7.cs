@@ -5,11 +5,8 @@ using System.Data;
 
 namespace Utilities
 {
-    public class MailTools
+    public partial class MailTools
     {
-        public Tools oTools;
-        int iRet;
-        public int iMail_ID;
 
         /// <summary>
         /// Queues one workflow mail for the given object and optionally starts sending it at once.
