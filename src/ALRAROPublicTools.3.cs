@@ -6,6 +6,7 @@ namespace Utilities
 	using DevExpress.XtraTreeList;
 	using DevExpress.XtraTreeList.Nodes;
 	using Nucleus_GateWay;
+	using cDocument = Nucleus_GateWay.cDocument;
 	using Shared;
 	using WBizLogics;
 	using System.Linq;

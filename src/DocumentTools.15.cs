@@ -9,6 +9,7 @@ using WMsg;
 using Shared;
 using WBizLogics;
 using Nucleus_GateWay;
+using cDocument = Nucleus_GateWay.cDocument;
 using DevExpress.XtraGrid;
 
 

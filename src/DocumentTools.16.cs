@@ -9,6 +9,7 @@ using Services;
 using EPCBL;
 using FileManager;
 using Nucleus_GateWay;
+using cDocument = Nucleus_GateWay.cDocument;
 using WBizLogics;
 using WMsg;
 using Nucleus_Common = Shared.NucleusEnumerators;

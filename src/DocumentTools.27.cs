@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using Services;
 using FileManager;
 using Nucleus_GateWay;
+using cDocument = Nucleus_GateWay.cDocument;
 using WSecurity;
 using WBizLogics;
 using Shared;

@@ -27,7 +27,7 @@ namespace Utilities
             Shared.Enumerators.ControlSettings.ViewerSettings viewerType = Shared.Enumerators.ControlSettings.ViewerSettings.ActiveX;
             iReturn     = oTools_FileManagerServer.GetViewer(viDocID, viRevNo, viRevNo, 
                                                              Shared.Enumerators.ControlSettings.ViewMode.Open,
-                                                             out viewerType, out rsErr);
+                                                             ref viewerType, ref rsErr);
             // Any result other than 1 from GetViewer is passed back unchanged, with rsErr as
             // GetViewer set it.
             if (iReturn != 1) return iReturn;
@@ -57,7 +57,7 @@ namespace Utilities
                     bSecurity = false;
                     bSecurity = oCsecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.Nucleus_DOC_INFO, viDocID,
                         oTools.LoginName, 
-                        WSecurity.CSecurity.SecurityAccess.CreateMarkup, out rsErr);
+                        WSecurity.CSecurity.SecurityAccess.CreateMarkup, ref rsErr);
                     if (!bSecurity)
                     {
                         throw new Exception(rsErr);
@@ -197,7 +197,7 @@ namespace Utilities
 
                     // The server id returned here decides where the markup is stored, either the
                     // main server or a satellite server.
-                    iReturn = oTools_FileManagerServer.GetFileAvilableServer(DataSetDocuments, out DataSetGetFile, out iViewerServerID, out rsErr);
+                    iReturn = oTools_FileManagerServer.GetFileAvilableServer(DataSetDocuments, ref DataSetGetFile, ref iViewerServerID, ref rsErr);
                     if (iReturn < 1)
                     {
                         return iReturn;
@@ -226,11 +226,11 @@ namespace Utilities
                         if (iSMarkUpForCr == 1)
                         {
                             //For CR Markups generation, linked to CR & not to compare Objects
-                            iReturn = oTools.SaveMarkup(this.iLinkObjId, 3, this.iObjRevNo, this.iLinkObjVerNo, viRunID, viRoutingID, viRoutingSubID, sFileLocation, iViewerServerID, System.Type.Missing, oTools.LoginName, out DataSetMarkupsLog, out rsErr);
+                            iReturn = oTools.SaveMarkup(this.iLinkObjId, 3, this.iObjRevNo, this.iLinkObjVerNo, viRunID, viRoutingID, viRoutingSubID, sFileLocation, iViewerServerID, System.Type.Missing, oTools.LoginName, ref DataSetMarkupsLog, ref rsErr);
                         }
                         else
                         {
-                            iReturn = oTools.SaveMarkup(viDocID, viRevNo, viVerNo, viRunID, viRoutingID, viRoutingSubID, sFileLocation, iViewerServerID, System.Type.Missing, oTools.LoginName, out DataSetMarkupsLog, out rsErr);
+                            iReturn = oTools.SaveMarkup(viDocID, viRevNo, viVerNo, viRunID, viRoutingID, viRoutingSubID, sFileLocation, iViewerServerID, System.Type.Missing, oTools.LoginName, ref DataSetMarkupsLog, ref rsErr);
                         }
                         if (iReturn < 1)
                         {
@@ -244,7 +244,7 @@ namespace Utilities
                         string sUNCPath = string.Empty;
                         string sURL = string.Empty;
 
-                        oTools.GetViewerServerDetails(iViewerServerID, out sServerName, out sURL, out sUNCPath, out sIPAddress);
+                        oTools.GetViewerServerDetails(iViewerServerID, ref sServerName, ref sURL, ref sUNCPath, ref sIPAddress);
                         string sNoAccessMessage = "Specified file needs to be saved in a satellite server [" + sServerName + "] " +
                             "and this server is not yet configured or not responding at this moment, Please contact your administrator";
 
@@ -253,7 +253,7 @@ namespace Utilities
                         if (!Shared.CustomRegularExpressions.IsValidURL(sURL))
                             throw new Exception(sNoAccessMessage);
 
-                        iReturn = oTools.SaveMarkup(viDocID, viRevNo, viVerNo, viRunID, viRoutingID, viRoutingSubID, sFileLocation, iViewerServerID, sURL, oTools.LoginName, out DataSetMarkupsLog, out rsErr);
+                        iReturn = oTools.SaveMarkup(viDocID, viRevNo, viVerNo, viRunID, viRoutingID, viRoutingSubID, sFileLocation, iViewerServerID, sURL, oTools.LoginName, ref DataSetMarkupsLog, ref rsErr);
                         if (iReturn < 1)
                         {
                             return iReturn;
@@ -352,7 +352,7 @@ namespace Utilities
                     bSecurity = false;
                     bSecurity = oCsecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.Nucleus_DOC_INFO, viDocID,
                         oTools.LoginName,
-                        WSecurity.CSecurity.SecurityAccess.CreateMarkup, out rsErr);
+                        WSecurity.CSecurity.SecurityAccess.CreateMarkup, ref rsErr);
                     // Only a denial that comes with a message stops here. A denial with an empty
                     // rsErr lets the flow go on.
                     if (!bSecurity && rsErr != string.Empty)
@@ -362,7 +362,7 @@ namespace Utilities
                     }
 
                     // The markup time comes from GetDate, not from the local clock.
-                    iReturn = oTools.GetDate(out sMarkUpDateTime, out rsErr);
+                    iReturn = oTools.GetDate(ref sMarkUpDateTime, ref rsErr);
                     if (iReturn != 1)
                     {
                         throw new Exception(WMsg.MsgManager.GetMessage("M_6009"));
@@ -542,7 +542,7 @@ namespace Utilities
                     if (iCheckPublishLink < 1)
                         throw new Exception(WMsg.MsgManager.GetMessage("M_17298") + rsErr);
                     // Get main file
-                    if (oTools_FileManagerServer.Copy(iMarkerFileID, sMainFile, out rsErr) < 1)
+                    if (oTools_FileManagerServer.Copy(iMarkerFileID, sMainFile, ref rsErr) < 1)
                         throw new Exception(rsErr);
 
                     // A result of 2 from Get_Published_ExternalLinks means the copied main file
@@ -560,7 +560,7 @@ namespace Utilities
                     // The Print right sets a global config flag. EnableDisablePrint then applies
                     // that flag to the viewer.
                     bSecurity       = oCsecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.Nucleus_DOC_INFO,
-                        viDocID, this.oTools.LoginName, WSecurity.CSecurity.SecurityAccess.Print, out rsErr);
+                        viDocID, this.oTools.LoginName, WSecurity.CSecurity.SecurityAccess.Print, ref rsErr);
                     // Enable or Disable the print for markups and documents
                     if (!bSecurity)
                         Shared.Config.ShowPrintIconInAutovue = false;
@@ -609,7 +609,7 @@ namespace Utilities
                             int ifileID1            = 0;
                             string sTempServerPath  = "";
                             Nucleus_GateWay.cFileManager opNucleus_FileManager = new Nucleus_GateWay.cFileManager(ref oTools);
-                            if (opNucleus_FileManager.UploadFile(asFiles[iLoopFileID], out sTempServerPath, out ifileID1, out sErrorMsg) < 1)
+                            if (opNucleus_FileManager.UploadFile(asFiles[iLoopFileID], ref sTempServerPath, ref ifileID1, ref sErrorMsg) < 1)
                             {
                                 throw new Exception(sErrorMsg);
                             }
@@ -629,7 +629,7 @@ namespace Utilities
                             }
                             else
                                 autoVueMarkupLinkType = 0;
-                            if (opNucleus_Document.GetSchemaAddAssoDocument(out DsInput, out sErrorMsg) != Shared.NucleusEnumerators.ReturnCode_Nucleus.PLMX_SUCCESS)
+                            if (opNucleus_Document.GetSchemaAddAssoDocument(ref DsInput, ref sErrorMsg) != Shared.NucleusEnumerators.ReturnCode_Nucleus.PLMX_SUCCESS)
                             {
                                 throw new Exception(sErrorMsg);
                             }
@@ -669,7 +669,7 @@ namespace Utilities
                             DsInput.Tables["INPUT_DOC_ATTACHMENTS"].Rows.Add(drInput_DOC_ATTACHMENTS);
                             DsInput.AcceptChanges();
 
-                            if (opNucleus_Document.AddAssoDocument(ref DsInput, out sErrorMsg) != Shared.NucleusEnumerators.ReturnCode_Nucleus.PLMX_SUCCESS)
+                            if (opNucleus_Document.AddAssoDocument(ref DsInput, ref sErrorMsg) != Shared.NucleusEnumerators.ReturnCode_Nucleus.PLMX_SUCCESS)
                             {
                                 throw new Exception(sErrorMsg);
                             }
@@ -782,7 +782,7 @@ namespace Utilities
                 if ((iGenoID > 0) && (iDocRevNo >=0))
                 {   
                     CustomProperties.Custom LocalCustomProp = new CustomProperties.Custom(ref oTools);
-                    iReturn = LocalCustomProp.ReviseCustomChar(iDocID, 0, out sErr);
+                    iReturn = LocalCustomProp.ReviseCustomChar(iDocID, 0, ref sErr);
                     // Only -1 from ReviseCustomChar counts as failure. Any other value gives 1.
                     if (iReturn == -1)
                     {
@@ -846,7 +846,7 @@ namespace Utilities
                     {   
                         //If the file is Not PDF,then create it
                         // Need to call PDF generation
-                        oTools.CreatePDFRequestAsync(iFileID, 1, out sErr);
+                        oTools.CreatePDFRequestAsync(iFileID, 1, ref sErr);
                     }
                 }
             } 

@@ -11,6 +11,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Management;
 using Nucleus_GateWay;
+using cDocument = Nucleus_GateWay.cDocument;
 using WBizLogics;
 using NumberGenerator;
 using Utilities.Properties;

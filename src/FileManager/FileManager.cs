@@ -10,7 +10,7 @@ namespace FileManager
     /// The file vault: every file the suite keeps has a FILE_INDEX row (its FILE_ID) and a copy in the vault folder
     /// of the settings (oTools.VaultPath), named by its FILE_ID. Methods return 1 on success, -1 with rsErr set.
     /// </summary>
-    public class FileManager
+    public partial class FileManager
     {
         private Tools oTools;
 
@@ -145,7 +145,7 @@ namespace FileManager
         {
             string sVault = Manager.LocalPath(oTools.VaultPath);
             if (!Directory.Exists(sVault)) Directory.CreateDirectory(sVault);
-            return Path.Combine(sVault, iFileId.ToString("D8") + Path.GetExtension(sFileName));
+            return Path.Combine(sVault, iFileId + "_" + Path.GetFileName(sFileName));
         }
 
         private int Fail(Exception ex, string sMethod, ref string rsErr)

@@ -28,7 +28,7 @@ namespace Nucleus_GateWay.Utilities
         public Dictionary<string, DataTable> DataList = new Dictionary<string, DataTable>();
     }
 
-    public class ProcessDetail
+    public partial class ProcessDetail
     {
         public int ProcessStatus { get; set; }
         public List<ErrorDetail> ErrorDetails { get; set; } = new List<ErrorDetail>();

@@ -227,10 +227,18 @@ namespace Nucleus_GateWay
                     oRow["INT_REV_NO"] = 0;
                     oRow["VERSION_NO"] = 0;
                     oRow["FILE_ID"] = iFileId;
-                    if (roInput.Tables.Contains("DOCUMENT_CUSTOM_PROPERTY"))
-                        foreach (DataRow oProp in roInput.Tables["DOCUMENT_CUSTOM_PROPERTY"].Select("PROCESS_ID = " + oTools.ConvertToInt(oRow["PROCESS_ID"])))
-                            oTools.Execute("INSERT INTO CUSTOM_CHAR_VALUES (OBJECT_ID, OBJECT_TYPE, OBJECT_REV_NO, CHAR_FIELD, CHAR_VALUE) VALUES (@p0, @p1, 0, @p2, @p3)",
-                                iDocId, IntOr(oProp["OBJECT_TYPE"], 0), Convert.ToString(oProp["CHAR_FIELD"]), Convert.ToString(oProp["CHAR_VALUE"]));
+                    DataRow[] oProps = roInput.Tables.Contains("DOCUMENT_CUSTOM_PROPERTY")
+                        ? roInput.Tables["DOCUMENT_CUSTOM_PROPERTY"].Select("PROCESS_ID = " + oTools.ConvertToInt(oRow["PROCESS_ID"])) : new DataRow[0];
+                    if (oProps.Length > 0)
+                    {
+                        cCustomProperties oCustom = new cCustomProperties(ref oTools);
+                        DataSet oCp = null;
+                        string sCpErr = string.Empty;
+                        oCustom.GetSchemaSaveCustomProperties(ref oCp, ref sCpErr);
+                        oCp.Tables["INPUT_MAIN"].Rows.Add(1, 0, iDocId, 0);
+                        foreach (DataRow oProp in oProps) oCp.Tables["INPUT_PROPERTIES"].Rows.Add(1, oProp["CHAR_FIELD"], oProp["CHAR_VALUE"]);
+                        if (oCustom.SaveCustomProperties(ref oCp, ref sCpErr) != ReturnCode_Nucleus.Success) throw new Exception(sCpErr);
+                    }
                     if (bLogOperation) Log(1, iDocId, iFileId, 0, 0, "Document Added");
                     Done(oRow);
                 }

@@ -51,14 +51,6 @@ namespace Nucleus_GateWay
             }
         }
 
-        public int UploadFile(string sLocalPath, out string rsFileUrl, out int riFileSize, out string rsErr)
-        {
-            rsFileUrl = string.Empty;
-            riFileSize = 0;
-            rsErr = string.Empty;
-            return UploadFile(sLocalPath, ref rsFileUrl, ref riFileSize, ref rsErr);
-        }
-
         /// <summary>
         /// Copies the vault address sFileUrl to sTargetPath (replacing a file there); without an address the stored file
         /// iFileId is copied.

@@ -10,7 +10,7 @@ namespace Shared
     /// What the suite's main window does for the library (oTools.oIShowObj): shows objects and its own screens, and
     /// runs the operations that live there. The Host hands in an implementation (ShowObjects is the plain one).
     /// </summary>
-    public interface IShowObjects
+    public partial interface IShowObjects
     {
         int Add_File(ref int riFileId, string sFilePath, ref string rsErr, DocumentType eDocType);
         int AssignDocumentGenealogyintoTask(int iTaskId, ref string rsErr);

@@ -499,7 +499,8 @@ namespace Shared.NucleusEnumerators
     public enum SecurityAccess
     {
         NONE = 0,
-        AccessDenied = 0
+        AccessDenied = 0,
+        Granted = 1
     }
 
     public enum StampObject_Type

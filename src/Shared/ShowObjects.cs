@@ -14,7 +14,7 @@ namespace Shared
     /// not hold opens as a plain window with that screen's name; an operation of the main window that is not part of
     /// this library answers that it is not available here (-1 and the reason).
     /// </summary>
-    public class ShowObjects : IShowObjects
+    public partial class ShowObjects : IShowObjects
     {
         private Tools oTools;
 

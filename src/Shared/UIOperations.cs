@@ -8,7 +8,8 @@ namespace Shared
     {
         public enum ExpViewOprTypes
         {
-            LoadByDefault
+            LoadByDefault,
+            Refresh
         }
 
         /// <summary>Raised for each operation asked of the explorer view; the main window handles it.</summary>
