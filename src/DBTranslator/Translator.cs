@@ -52,11 +52,14 @@ namespace DBTranslator
             if (string.IsNullOrEmpty(sSql)) return sSql;
             List<Token> oTokens = Tokenise(sSql);
             oTokens = RewriteNamesAndLiterals(oTokens);
+            oTokens = SeparateStatements(oTokens);
+            oTokens = RewriteApply(oTokens);
             oTokens = RewriteExec(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteTop(oTokens);
             oTokens = RewriteIf(oTokens);
+            oTokens = SeparateNumbers(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
             return oSb.ToString();
@@ -275,6 +278,60 @@ namespace DBTranslator
             return oOut;
         }
 
+        /// <summary>
+        /// A batch of SELECTs written one after the other without ";" (SQL Server takes "SELECT ... SELECT ...") gets its
+        /// ";" before each SELECT that starts a new statement (a top-level SELECT after a statement that already had one).
+        /// </summary>
+        private static List<Token> SeparateStatements(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>();
+            int iDepth = 0;
+            bool bHadSelect = false;
+            for (int i = 0; i < l.Count; i++)
+            {
+                Token t = l[i];
+                if (t.Is("(")) iDepth++;
+                else if (t.Is(")")) iDepth--;
+                else if (t.Is(";") && iDepth == 0) bHadSelect = false;
+                else if (iDepth == 0 && t.Is("SELECT"))
+                {
+                    int p = Prev(oOut, oOut.Count);
+                    bool bContinues = p < 0 || oOut[p].Is("UNION") || oOut[p].Is("ALL") || oOut[p].Is("EXCEPT") || oOut[p].Is("INTERSECT") || oOut[p].Is("(") || oOut[p].Is(";");
+                    if (bHadSelect && !bContinues) oOut.Add(new Token(Kind.Symbol, ";"));
+                    bHadSelect = true;
+                }
+                oOut.Add(t);
+            }
+            return oOut;
+        }
+
+        /// <summary>OUTER APPLY (...) x becomes LEFT JOIN LATERAL (...) x ON TRUE; CROSS APPLY becomes CROSS JOIN LATERAL.</summary>
+        private static List<Token> RewriteApply(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>();
+            for (int i = 0; i < l.Count; i++)
+            {
+                int k = Next(l, i);
+                bool bOuter = l[i].Is("OUTER");
+                if ((bOuter || l[i].Is("CROSS")) && k < l.Count && l[k].Is("APPLY"))
+                {
+                    oOut.Add(new Token(Kind.Space, bOuter ? "LEFT JOIN LATERAL" : "CROSS JOIN LATERAL"));
+                    int iOpen = Next(l, k);
+                    if (!bOuter || iOpen >= l.Count || !l[iOpen].Is("(")) { i = k; continue; }
+                    int iClose = Close(l, iOpen);
+                    int iAlias = Next(l, iClose);
+                    if (iAlias < l.Count && l[iAlias].Is("AS")) iAlias = Next(l, iAlias);
+                    int iLast = iAlias < l.Count && l[iAlias].Kind == Kind.Word ? iAlias : iClose;
+                    oOut.AddRange(l.GetRange(k + 1, iLast - k));
+                    oOut.Add(new Token(Kind.Space, " ON TRUE"));
+                    i = iLast;
+                    continue;
+                }
+                oOut.Add(l[i]);
+            }
+            return oOut;
+        }
+
         private static List<Token> InsertSemicolon(this List<Token> l)
         {
             l.Insert(0, new Token(Kind.Symbol, ";"));
@@ -327,6 +384,15 @@ namespace DBTranslator
                 int iUnit = Next(l, iOpen);
                 if (iUnit < l.Count && l[iUnit].Kind == Kind.Word) l[iUnit] = new Token(Kind.Text, "'" + l[iUnit].Value.ToLowerInvariant() + "'");
             }
+            return l;
+        }
+
+        /// <summary>"3AND" (a number written against the next word, which SQL Server reads as "3 AND") gets its space.</summary>
+        private static List<Token> SeparateNumbers(List<Token> l)
+        {
+            for (int i = l.Count - 2; i >= 0; i--)
+                if (l[i].Kind == Kind.Number && l[i + 1].Kind == Kind.Word && !System.Text.RegularExpressions.Regex.IsMatch(l[i + 1].Value, "^[eE][0-9]*$"))
+                    l.Insert(i + 1, new Token(Kind.Space, " "));
             return l;
         }
 

@@ -88,7 +88,8 @@ namespace Shared
 
         /// <summary>
         /// Runs each query ("NAME, SELECT ...": the part before the first comma names the table, "*" gives
-        /// the default name) into one DataTable of roDs, in order. Returns 1, or -1 with rsErr set.
+        /// the default name) into one DataTable of roDs (one per result where it has several), in order.
+        /// Returns 1, or -1 with rsErr set.
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
@@ -102,26 +103,21 @@ namespace Shared
                     if (sQuery == null) continue;
                     string sName, sSql;
                     SplitQuery(sQuery, out sName, out sSql);
-                    DataTable oDt = sName == "*" ? roDs.Tables.Add() : roDs.Tables.Add(sName);
+                    // A query of several statements gives a table per result, the first one named.
+                    DataSet oResults = new DataSet();
                     using (NpgsqlCommand oCmd = new NpgsqlCommand(DBTranslator.Translator.Translate(sSql), oCon, oTransaction))
                     using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(oCmd))
                     {
-                        // A query of several statements ("SELECT ...; SELECT ...") gives one table per result, in order.
-                        DataSet oSets = new DataSet();
-                        oDa.Fill(oSets);
-                        string sTableName = oDt.TableName;
-                        roDs.Tables.Remove(oDt);
-                        if (oSets.Tables.Count == 0) oSets.Tables.Add();
-                        while (oSets.Tables.Count > 0)
-                        {
-                            DataTable oSet = oSets.Tables[0];
-                            oSets.Tables.Remove(oSet);
-                            if (sTableName == null) { sTableName = roDs.Tables.Add().TableName; roDs.Tables.Remove(sTableName); }
-                            oSet.TableName = sTableName;
-                            sTableName = null;
-                            roDs.Tables.Add(oSet);
-                            NormaliseColumns(oSet, sSql);
-                        }
+                        oDa.Fill(oResults);
+                    }
+                    if (oResults.Tables.Count == 0) oResults.Tables.Add();
+                    for (int i = 0; oResults.Tables.Count > 0; i++)
+                    {
+                        DataTable oDt = oResults.Tables[0];
+                        oResults.Tables.Remove(oDt);
+                        oDt.TableName = i == 0 && sName != "*" ? sName : string.Empty;
+                        roDs.Tables.Add(oDt);
+                        NormaliseColumns(oDt, sSql);
                     }
                 }
                 return 1;
@@ -349,7 +345,8 @@ namespace Shared
         private static void SplitQuery(string sQuery, out string sName, out string sSql)
         {
             int iComma = sQuery.IndexOf(',');
-            string sHead = iComma < 0 ? string.Empty : sQuery.Substring(0, iComma).Trim();
+            // "@*, SELECT ..." (a leading @ before the name) is read as "*, SELECT ...".
+            string sHead = iComma < 0 ? string.Empty : sQuery.Substring(0, iComma).Trim().TrimStart('@');
             if (iComma > 0 && (sHead == "*" || Regex.IsMatch(sHead, @"^[A-Za-z_][A-Za-z0-9_]*$")) && !IsSqlStart(sHead))
             {
                 sName = sHead;
