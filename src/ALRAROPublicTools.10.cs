@@ -9,7 +9,6 @@ using System.Management;
 using System.Reflection;
 using Nucleus_GateWay.Utilities;
 using Nucleus_GateWay.PersonalFolder;
-using WCustomizedControls;
 using System.Xml.Serialization;
 
 namespace Utilities

@@ -6,12 +6,7 @@ using System.Windows.Forms;
 using DevExpress.XtraNavBar;
 using Shared.NucleusEnumerators.Utilities;
 using DevExpress.XtraEditors;
-using Nucleus;
-using NUtility;
 using System.Collections.Generic;
-using Habitat.General;
-using NucleusSearch;
-using Habitat.LocalSetting;
 
 namespace Utilities
 {

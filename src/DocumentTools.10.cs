@@ -7,7 +7,6 @@ using Shared;
 using WBizLogics;
 using WSecurity;
 using WMsg;
-using WrenchDrive;
 using ReturnCode_Nucleus = Shared.NucleusEnumerators.ReturnCode_Nucleus;
 using Nucleus_Objects = Shared.NucleusEnumerators.Nucleus_Objects;
 

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
-using WSecurity.Classes;
 using System.Collections;
 using Shared;
 using System.Data.SqlClient;
 using System.Management;
 using System.Text;
-using Epx;
 namespace Utilities
 {
     public partial class DocumentTools

@@ -14,14 +14,11 @@ using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Columns;
 using PDFViewer;
 using Shared;
-using WorkItem = WrenchWorkFlow.get_Users_PerTask_AssignedTo_WorkItem1;
-using Interfaces.Queue;
 using System.Reflection;
 using Microsoft.VisualBasic.FileIO;
 using System.Runtime;
 using System.Linq;
 
-using WebSecurity;
 namespace Utilities
 {
     public partial class DocumentTools

@@ -8,26 +8,15 @@ using System.Data;
 using Shared;
 using Nucleus_GateWay;
 using AutoVue;
-using CommonFunctionality;
-using WorkflowDependency;
-using WBizLogics.Action;
-using SignatureDependency;
 
-using WBizLogics.Document;
-using WBizLogics.Outlook;
-using WBizLogics.User;
-using WBizLogics.Reports;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 
 
-using Common;
-using WBizLogics.Teamcenter;
 using System.Web;
 using WBizLogics;
 using FileManager;
-using WBizLogics.Print;
 using System.Management;
 using Microsoft.Win32;
 using DevExpress.XtraNavBar;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using AutoVue;
 using System.Windows.Forms;
-using WTransaction;
 using Shared;
 using WSecurity;
 using Utilities;

@@ -5,13 +5,9 @@ using System.Data;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraGrid.Views.Tile;
-using Nucleus.TableSchema;
 using Shared;
 using System.Globalization;
-using QMSGateWay;
-using UtilitiesClass;
 using FileManager;
-using FileManager.DataAccessLayer;
 
 namespace Utilities
 {

@@ -13,7 +13,6 @@ using WMsg;
 using AppLink;
 using Nucleus_GateWay;
 using HtmlAgilityPack;
-using WCustomizedControls;
 namespace Utilities
 {
     public partial class DocumentTools

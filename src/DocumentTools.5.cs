@@ -7,7 +7,6 @@ using System.Xml.XPath;
 
 using WMsg;
 using AppLink;
-using WCustomProps;
 using Nucleus_GateWay;
 using Shared;
 

@@ -9,7 +9,6 @@ using Shared;
 using System.Globalization;
 using Utilities;
 using System.Management;
-using WCustomizedControls;
 using WMsg;
 using WBizLogics;
 

@@ -15,7 +15,6 @@ using DevExpress.XtraEditors.Controls;
 using System.Net.Mail;
 
  
-using WSA_Shared; 
 using Shared.NucleusEnumerators;
 using EPCBL;
 

@@ -13,14 +13,11 @@ using System.Management;
 using Nucleus_GateWay;
 using cDocument = Nucleus_GateWay.cDocument;
 using WBizLogics;
-using NumberGenerator;
-using Utilities.Properties;
 
 using Microsoft.Win32;
 using System.Net.Sockets;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.VisualBasic.FileIO;
-using WBizLogics.WService1;
 
 namespace Utilities
 {

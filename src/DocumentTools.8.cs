@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using System.Data;
 
 using AutoVue;
-using MultiFieldSearch;
 using FileManager;
 using DBTranslator;
 
