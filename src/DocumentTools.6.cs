@@ -236,6 +236,10 @@ namespace Utilities
 
                             Int32.TryParse(drRuleAttributes[iloopcount]["FILE_ID"].ToString(), out  iSuccess);
                             drSearchdata = oDsFilesCOutdoc.Tables[0].Select("FILE_ID = " + iSuccess);
+                            // The local file already at the path is kept as its ".WBR" backup before the download replaces it.
+                            // The outcome of this step is judged only by whether sErr holds
+                            // any text afterwards, not by a return value.
+                            oDocumentTools.ChangeExtension_ExistingFile(sPath, ref sErr);
                             // If a download fails, the file is added to the undo input under a
                             // running PROCESS_ID, and the download message becomes the row's
                             // REASON.
@@ -265,9 +269,6 @@ namespace Utilities
                                         }
                                     }
                                 }
-                                // The outcome of this step is judged only by whether sErr holds
-                                // any text afterwards, not by a return value.
-                                oDocumentTools.ChangeExtension_ExistingFile(sPath, ref sErr);
                                 if (sErr.Length > 0)
                                 {
                                     drSearchdata[0]["CAN_CHECKOUT"] = 0;
