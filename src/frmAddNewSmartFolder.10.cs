@@ -13,24 +13,6 @@ namespace Utilities
 {
     public partial class frmAddNewSmartFolder : Form
     {
-        private Tools oTools = new Tools();
-        public DataSet oDsCriteria { get; set; }
-        DevExpress.XtraGrid.GridControl grdRuleDetails;
-        DevExpress.XtraGrid.Columns.GridColumn gcProperty;
-        DevExpress.XtraGrid.Columns.GridColumn gcOperator;
-        DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox rpOperatorString;
-        DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox rpOperatorLov;
-        DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox rpOperatorNumber;
-        DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox rpOperatorStringCustom;
-        DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox rpWBSlevel;
-        DataSet oDsProperties;
-        /// <summary>
-        /// These hold the values of the last row passed through CustomRowCellEdit, which runs for
-        /// every operator cell the grid asks about, so they need not match the focused row.
-        /// </summary>
-        int iField_Type;
-        int iData_Type;
-        int iLov_Type;
 
         private void gvRuleDetails_CellValueChanging(object sender, DevExpress.XtraGrid.Views.Base.CellValueChangedEventArgs e)
         {

@@ -13,18 +13,6 @@ namespace Utilities
     public partial class frmAddNewSmartFolder : Form
     {
     
-        private Shared.Tools oTools;
-        private DevExpress.XtraGrid.GridControl grdRuleDetails;
-        private DevExpress.XtraGrid.Views.Grid.GridView gvRuleDetails;
-        private TextBox txtFolderType;
-    
-
-        public DataSet oDsCriteria { get; set; }
-        public bool bCreateRight;
-        private int iItmPattern;
-        private int iFolderType;
-        private int iFolderSubType;
-        DataSet oDsProperties;
         private void btnCancel_Click(object sender, EventArgs e)
         {
             try

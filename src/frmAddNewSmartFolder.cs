@@ -79,7 +79,6 @@ namespace Utilities
         private DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox rpWBSlevel;
         private DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit rpiButtonWrenchLov;
         private DevExpress.XtraEditors.Repository.RepositoryItemMemoExEdit rpiMemoEdit;
-        private System.ComponentModel.IContainer components = null;
 
         public int iSavedFolderID = -1;
         public int iFolderIdEdit = -1;
