@@ -18,6 +18,8 @@ namespace Utilities.Tests
         [InlineData("IF EXISTS (SELECT * FROM T WHERE A = N'x') BEGIN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x' END ELSE INSERT INTO T(A) VALUES ('x')",
             "DO $dms$ BEGIN IF EXISTS (SELECT * FROM T WHERE A = 'x') THEN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x';  ELSE INSERT INTO T(A) VALUES ('x');  END IF;  END $dms$")]
         [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
+        [InlineData("SELECT A FROM T WHERE B = 1 SELECT C FROM U UNION SELECT D FROM V", "SELECT A FROM T WHERE B = 1 ;SELECT C FROM U UNION SELECT D FROM V")]
+        [InlineData("SELECT A FROM T OUTER APPLY (SELECT B FROM U WHERE U.A = T.A) L CROSS APPLY (SELECT 1 X) M", "SELECT A FROM T LEFT JOIN LATERAL (SELECT B FROM U WHERE U.A = T.A) L ON TRUE CROSS JOIN LATERAL (SELECT 1 X) M")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
