@@ -557,3 +557,29 @@ BEGIN
     WHERE WO.TASK_ID = p_task_id AND WO.OBJECT_TYPE = 0 AND WO.LINK_TYPE = 0
       AND (COALESCE(DI.EXT_AGENCY_TRN_NO, '') = '' OR DI.EXT_AGENCY_TRN_RCPT_DATE IS NULL));
 END $$;
+
+-- Part "folders8": workspace folders and rules, smart (personal) folders, genealogy pickers --------------
+-- Workspace folders: a tree per login (LOGIN_NAME NULL: shared by all); WS_OBJECT_TYPE names the kind of item kept
+-- (WS the workspace root, TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM, OUT, SIT).
+CREATE TABLE WS_FOLDER (WS_FOLDER_ID int PRIMARY KEY, WS_FOLDER_NAME citext NOT NULL, WS_PARENT_FOLDER_ID int,
+  WS_OBJECT_TYPE citext, IS_FAVORITE int, LOGIN_NAME citext);
+-- Values of an attribute's list of values, by the attribute's data type.
+CREATE TABLE ATTRIBUTE_NUM_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE numeric(18,4), LOV_DESCRIPTION citext);
+CREATE TABLE ATTRIBUTE_TEXT_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE citext, LOV_DESCRIPTION citext);
+CREATE TABLE ATTRIBUTE_DATE_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE timestamp, LOV_DESCRIPTION citext);
+-- A document genealogy that holds correspondence (1) rather than documents (0).
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN GENO_CORRES int;
+-- Document genealogies linked to a part genealogy (OBJECT_GENO_KEY) or to one part (OBJECT_ID).
+CREATE TABLE DP_LEVEL_LINK_GENO (OBJECT_GENO_KEY int NOT NULL, LINKED_GENO_KEY int NOT NULL, OBJECT int);
+CREATE TABLE DP_OBJECT_LINK_GENO (LINKED_GENO_KEY int NOT NULL, OBJECT_ID int NOT NULL, OBJECT int);
+-- GENEALOGY_LEVELS 'PARENTS', key, 0: the genealogy node and the nodes above it, with the columns of the genealogy picker.
+CREATE FUNCTION GENEALOGY_LEVELS(p_mode text, p_geno_key int, p_option int)
+  RETURNS TABLE (ICHK int, GENO_KEY int, PARENT_GENO_KEY int, OBJECT int, LEVEL_NUMBER int, LEVEL_CODE citext,
+    LEVEL_DESCRIPTION citext, GENEALOGY_STRING citext, GEN_STR_DISP_STYLE_CODE citext, GENO_CORRES int, IS_PARENT int)
+  LANGUAGE sql AS $$
+  WITH RECURSIVE UP AS (
+    SELECT G.* FROM GENEALOGY G WHERE G.GENO_KEY = p_geno_key AND upper(p_mode) = 'PARENTS'
+    UNION ALL SELECT G.* FROM GENEALOGY G INNER JOIN UP ON G.GENO_KEY = UP.PARENT_GENO_KEY)
+  SELECT 0, U.GENO_KEY, U.PARENT_GENO_KEY, U.OBJECT, U.LEVEL_NUMBER, U.LEVEL_CODE, U.LEVEL_DESCRIPTION, U.GENEALOGY_STRING,
+    U.GEN_STR_DISP_STYLE_CODE, D.GENO_CORRES, CASE WHEN EXISTS (SELECT 1 FROM GENEALOGY C WHERE C.PARENT_GENO_KEY = U.GENO_KEY) THEN 1 ELSE 0 END
+  FROM UP U LEFT JOIN DP_LEVEL_DOC D ON D.GENO_KEY = U.GENO_KEY $$;

@@ -44,3 +44,9 @@ INSERT INTO MAPPING_MASTER (OBJECT_TYPE, TABLE_NAME, FIELD_NAME, FIELD_NAME_DISP
 
 INSERT INTO ALRARO_COUNTERS (NEXT_ALRARO_ID) VALUES (1);
 INSERT INTO CONFIG_ALRARO (DEF_GENO_KEY, ALLOW_START_WF_WITHOUT_SCHEDULING) VALUES (NULL, 0);
+
+-- Part "folders8": the shared workspace folders (the root WS and one folder per kind of item under it).
+INSERT INTO WS_FOLDER (WS_FOLDER_ID, WS_FOLDER_NAME, WS_PARENT_FOLDER_ID, WS_OBJECT_TYPE, LOGIN_NAME) VALUES
+  (1, 'Workspace', 0, 'WS', NULL), (2, 'Tasks', 1, 'TSK', NULL), (3, 'Documents', 1, 'DOC', NULL), (4, 'Change Requests', 1, 'DCR', NULL),
+  (5, 'Change Notes', 1, 'DCN', NULL), (6, 'Meetings', 1, 'MOM', NULL), (7, 'My Documents', 1, 'MYD', NULL), (8, 'Parts', 1, 'PRT', NULL),
+  (9, 'BOMs', 1, 'BOM', NULL), (10, 'Outbox', 1, 'OUT', NULL), (11, 'Sent Items', 1, 'SIT', NULL);

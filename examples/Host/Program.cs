@@ -18,6 +18,14 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            // folders8: the explorer's "new item" kind, workspace folders, genealogy and list-of-values pickers.
+            { "frmAddExplorerFolder", (t, a) => { var f = new frmAddExplorerFolder(ref t, 0, -1, 0); f.ShowDialog(); Console.WriteLine(f.NewObjectType + " " + f.NewObjectSubType + " " + f.NewObjectString); } },
+            { "frmAddFolder", (t, a) => { var f = new frmAddFolder(ref t) { Purpose = a.Length > 0 ? Tools.FolderPurpose.SelectFolder : Tools.FolderPurpose.CreateNewFolder, ObjectType = a.Length > 0 ? a[0] : "" };
+                f.ShowDialog(); Console.WriteLine(f.SelectedFolderId + " " + f.NewFolderId + " " + f.FolderName); } },
+            { "frmDocGenealogy", (t, a) => { string g = "", l = ""; var f = new frmDocGenealogy(ref t, ref g, ref l, -1, false) { iObject = a.Length > 0 ? int.Parse(a[0]) : (int)DMObjects.TLDocumentGeno };
+                f.ShowDialog(); Console.WriteLine(f.sGeno + " " + f.sDocLevels); } },
+            { "frmGenealogyFolderType", (t, a) => { var f = new frmGenealogyFolderType(ref t); f.ShowDialog(); Console.WriteLine(f.IFolderType); } },
+            { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
         };
 
         [STAThread]

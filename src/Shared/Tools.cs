@@ -89,11 +89,12 @@ namespace Shared
         /// <summary>
         /// Runs each query ("NAME, SELECT ...": the part before the first comma names the table, "*" gives
         /// the default name) into one DataTable of roDs (one per result where it has several), in order.
-        /// Returns 1, or -1 with rsErr set.
+        /// Returns 1, or -1 with rsErr set. roDs holds this call's tables only (callers reuse one DataSet for
+        /// several calls and read Tables[0] after each).
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
-            if (roDs == null) roDs = new DataSet();
+            roDs = new DataSet();
             NpgsqlConnection oCon = null;
             try
             {
