@@ -8,31 +8,36 @@ namespace Shared.NucleusEnumerators
 {
     namespace PersonalFolder
     {
+        // The parts of GetPersonalFolderDetails (the callers ask for 3, 2 and read the rules as the second table).
         public enum Peroperties
         {
-            HEADER = 0,
-            RULES = 1
+            HEADER = 3,
+            RULES = 2
         }
 
+        // Header operations 0 create (1 update), rule operations 8 add (9 delete, 11 modify), as the folder dialog sends them.
         public enum Operation
         {
-            ADD_FILTER = 0,
-            CREATE = 1
+            CREATE = 0,
+            ADD_FILTER = 8
         }
 
+        // View modes 0 show all, 1 manually added, 2 based on rule, 3 hide all: a folder with sub-folders only shows none.
         public enum ViewMode
         {
-            NONE = 0
+            NONE = 3
         }
 
+        // Property types 1 system property, 2 custom characteristic.
         public enum PropertyType
         {
-            TYPE = 0
+            TYPE = 1
         }
 
+        // Shared.eOperator.In.
         public enum Operators
         {
-            IN = 0
+            IN = 13
         }
 
         public enum Condition

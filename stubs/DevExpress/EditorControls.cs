@@ -16,10 +16,11 @@ namespace DevExpress.XtraEditors.Controls
     // Standard is the default: the text can be typed.
     public enum TextEditStyles { Standard, HideTextEditor }
 
-    /// <summary>A button of a button editor; Kind tells what it shows.</summary>
+    /// <summary>A button of a button editor; Kind tells what it shows (a button made without one is a Combo button:
+    /// the handlers of the smart-folder rule editors open their pickers on it).</summary>
     public class EditorButton
     {
-        public EditorButton() : this(ButtonPredefines.Ellipsis) { }
+        public EditorButton() : this(ButtonPredefines.Combo) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; Visible = true; }
         public ButtonPredefines Kind { get; set; }
         public bool Visible { get; set; }
