@@ -53,3 +53,17 @@ INSERT INTO WS_FOLDER (WS_FOLDER_ID, WS_FOLDER_NAME, WS_PARENT_FOLDER_ID, WS_OBJ
   (1, 'Workspace', 0, 'WS', NULL), (2, 'Tasks', 1, 'TSK', NULL), (3, 'Documents', 1, 'DOC', NULL), (4, 'Change Requests', 1, 'DCR', NULL),
   (5, 'Change Notes', 1, 'DCN', NULL), (6, 'Meetings', 1, 'MOM', NULL), (7, 'My Documents', 1, 'MYD', NULL), (8, 'Parts', 1, 'PRT', NULL),
   (9, 'BOMs', 1, 'BOM', NULL), (10, 'Outbox', 1, 'OUT', NULL), (11, 'Sent Items', 1, 'SIT', NULL);
+
+-- Part "folders8": the properties smart-folder rules test, per object type (0 documents, 1 tasks, 2 parts, 5 projects),
+-- the document statuses of the status list, the rule brackets, genealogy folders named by their codes.
+INSERT INTO PF_PROPERTY_MSTR (PF_PROPERTY_ID, OBJECT_TYPE, PROPERTY_ID, FIELD_NAME, DISPLAY_FIELD_NAME, TABLE_ALIAS, FIELD_TYPE) VALUES
+  (1, 0, 1, 'DOC_NO', 'Document No', 'D', 0), (2, 0, 2, 'TITLE', 'Title', 'D', 0), (3, 0, 3, 'DOC_STATUS', 'Status', 'D', 3),
+  (4, 0, 4, 'GENEALOGY_STRING', 'Genealogy', 'G', 4), (5, 0, 5, 'CREATED_BY', 'Created by', 'D', 4), (6, 0, 6, 'CREATED_ON', 'Created on', 'D', 2),
+  (7, 0, 7, 'ORDER_NO', 'Project', 'O', 4),
+  (11, 1, 11, 'TASK_NAME', 'Task', 'T', 0), (12, 1, 12, 'GENEALOGY_STRING', 'Genealogy', 'G2', 4), (13, 1, 13, 'ORDER_NO', 'Project', 'O', 4),
+  (14, 1, 14, 'PERCENT_COMPLETED', 'Completed (%)', 'T', 1),
+  (21, 2, 21, 'PART_NO', 'Part No', 'P', 0), (22, 2, 22, 'PART_DESC', 'Description', 'P', 0), (23, 2, 23, 'GENEALOGY_STRING', 'Genealogy', 'GENEALOGY', 4),
+  (51, 5, 51, 'ORDER_NO', 'Project No', 'O', 0), (52, 5, 52, 'ORDER_DESCRIPTION', 'Description', 'O', 0), (53, 5, 53, 'GENEALOGY_STRING', 'Genealogy', 'G1', 4);
+INSERT INTO PF_PROPERTY_LOV (PROPERTY_ID, LOV_VALUE, LOV_INT_VALUE) VALUES (3, 'Work in progress', 0), (3, 'Released', 1), (3, 'Issued', 2), (3, 'Obsolete', 4);
+INSERT INTO PERSONAL_FOLDER_BRACKETS (BRACKET_ID, BRACKET, IS_OPEN_BRACKET) VALUES (1, '(', 1), (2, '((', 1), (3, '(((', 1), (4, ')', 0), (5, '))', 0), (6, ')))', 0);
+INSERT INTO GENEALOGY_VIEW_SETTINGS (OBJECT, VIEW_TYPE) VALUES (0, 0), (1, 0), (2, 0), (5, 0), (8, 0);

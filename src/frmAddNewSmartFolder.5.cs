@@ -4,21 +4,13 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Nucleus_GateWay;
-using Nucleus_GateWay.Common;
-using Nucleus_GateWay.Containeroperations;
-using Nucleus_GateWay.DigitalAssets;
-using Nucleus_GateWay.FolderOperation;
-using Nucleus_GateWay.Users;
-using Nucleus_GateWay.Criteria;
 using Nucleus_GateWay.Utilities;
-using Nucleus_GateWay.Revision;
 using System.Reflection;
 using WBizLogics;
 using WSecurity;
 using Nucleus_GateWay.PersonalFolder;
 using System.Globalization;
 using System.Data.SqlTypes;
-using Nucleus_GateWay.User;
 
 namespace Utilities
 {

@@ -10,8 +10,6 @@ using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Base;
-using WSearch;
-using WorkFlow;
 
 namespace Utilities
 {

@@ -25,8 +25,21 @@ namespace Host
             { "frmDocGenealogy", (t, a) => { string g = "", l = ""; var f = new frmDocGenealogy(ref t, ref g, ref l, -1, false) { iObject = a.Length > 0 ? int.Parse(a[0]) : (int)DMObjects.TLDocumentGeno };
                 f.ShowDialog(); Console.WriteLine(f.sGeno + " " + f.sDocLevels); } },
             { "frmGenealogyFolderType", (t, a) => { var f = new frmGenealogyFolderType(ref t); f.ShowDialog(); Console.WriteLine(f.IFolderType); } },
+            // A smart folder: a new document folder (no argument), or the folder FOLDER_ID edited as the explorer opens it.
+            { "frmAddNewSmartFolder", (t, a) => { var f = a.Length == 0 ? new frmAddNewSmartFolder(0, 0, 0, 0, 0, 0, ref t, -1)
+                : new frmAddNewSmartFolder(1, 0, 0, 0, 0, 0, ref t, -1, SmartFolderDetails(t, int.Parse(a[0]))); f.ShowDialog(); Console.WriteLine(f.iFolderIdEdit); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
         };
+
+        /// <summary>A smart folder's header and rules (PersonalFolder/GetPersonalFolderDetails), as the explorer hands them to its dialog.</summary>
+        private static System.Data.DataSet SmartFolderDetails(Tools t, int iFolderId)
+        {
+            var oReq = new Nucleus_GateWay.Utilities.DataRequest { Token = t.sToken };
+            oReq.objectProperties.Add(new Nucleus_GateWay.Utilities.ObjectProperty { PROPERTY = "FOLDER_ID", PROPERTY_VALUE = iFolderId });
+            oReq.objectProperties.Add(new Nucleus_GateWay.Utilities.ObjectProperty { PROPERTY = "PERSONAL_FOLDER_PROPERTIES", PROPERTY_VALUE = new List<int> { 3, 2 } });
+            var oApi = new Nucleus_GateWay.cWebAPI(ref t);
+            return oApi.ConvertDataListToDataSet(oApi.Post<Nucleus_GateWay.Utilities.DataRequest, Nucleus_GateWay.Utilities.DataResponse>("PersonalFolder/GetPersonalFolderDetails", oReq).DataList);
+        }
 
         [STAThread]
         private static int Main(string[] args)

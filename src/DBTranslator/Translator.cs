@@ -57,8 +57,10 @@ namespace DBTranslator
             oTokens = RewriteExec(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
+            oTokens = RewriteUnionOrder(oTokens);
             oTokens = RewriteTop(oTokens);
             oTokens = RewriteIf(oTokens);
+            oTokens = RewriteWith(oTokens);
             oTokens = SeparateNumbers(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
@@ -198,6 +200,62 @@ namespace DBTranslator
                 return f >= 0 && oOut[f].Is("CONVERT");
             }
             return false;
+        }
+
+        /// <summary>
+        /// A statement's WITH becomes WITH RECURSIVE: SQL Server lets a common table expression refer to itself without the
+        /// word, PostgreSQL only with it (and takes it for the others too).
+        /// </summary>
+        private static List<Token> RewriteWith(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                int p = Prev(l, i);
+                if (l[i].Is("WITH") && (p < 0 || l[p].Is(";")) && !(Next(l, i) < l.Count && l[Next(l, i)].Is("RECURSIVE")))
+                    l[i] = new Token(Kind.Word, l[i].Value + " RECURSIVE");
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// A query whose rows come from a UNION (not UNION ALL) without an ORDER BY gets ORDER BY 1: SQL Server hands such
+        /// rows back sorted, as its duplicate removal leaves them, and callers take the first row (a blank choice with id -1,
+        /// the root of a tree) for granted; PostgreSQL's hashing gives them in any order.
+        /// </summary>
+        private static List<Token> RewriteUnionOrder(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>();
+            int iStart = 0;
+            while (iStart < l.Count)
+            {
+                int iEnd = iStart, iDepth = 0;
+                bool bUnion = false, bOrder = false;
+                for (; iEnd < l.Count; iEnd++)
+                {
+                    Token t = l[iEnd];
+                    if (t.Is("(")) iDepth++;
+                    else if (t.Is(")")) iDepth--;
+                    else if (iDepth == 0 && t.Is(";")) break;
+                    else if (iDepth == 0 && t.Is("UNION"))
+                    {
+                        int n = Next(l, iEnd);
+                        if (!(n < l.Count && l[n].Is("ALL"))) bUnion = true;
+                        bOrder = false;
+                    }
+                    else if (iDepth == 0 && t.Is("ORDER")) bOrder = true;
+                }
+                int iFirst = Next(l, iStart - 1);
+                bool bQuery = iFirst < iEnd && (l[iFirst].Is("SELECT") || l[iFirst].Is("WITH"));
+                int iLast = Prev(l, iEnd);
+                for (int k = iStart; k < iEnd; k++)
+                {
+                    oOut.Add(l[k]);
+                    if (k == iLast && bQuery && bUnion && !bOrder) oOut.Add(new Token(Kind.Space, " ORDER BY 1"));
+                }
+                if (iEnd < l.Count) oOut.Add(l[iEnd]);
+                iStart = iEnd + 1;
+            }
+            return oOut;
         }
 
         private static int Next(List<Token> l, int i)

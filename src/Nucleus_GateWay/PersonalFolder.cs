@@ -46,11 +46,20 @@ namespace Nucleus_GateWay.PersonalFolder
         public int OPERATION_ID { get; set; }
         public int SL_NO { get; set; }
         public int PARENT_SL_NO { get; set; }
+        /// <summary>The system (SYS) or custom (CUST) rule the folder is built on (PF_SYSTEM_CRITERIA); null leaves it as it
+        /// is, int.MinValue clears it.</summary>
+        public int? SYS_CRITERIA_ID { get; set; }
+        public int? CUST_CRITERIA_ID { get; set; }
     }
 
-    /// <summary>A rule that fills a smart folder: PERSONAL_FOLDER_RULES.</summary>
+    /// <summary>
+    /// A rule that fills a smart folder: PERSONAL_FOLDER_RULES. OPERATION_ID 8 adds it, 9 deletes and 11 changes the rule
+    /// PF_CRITERIA_ID; EXTENT_REQUIED also adds it to the folder's sub-folders.
+    /// </summary>
     public class PersonalFolderRule
     {
+        public int PF_CRITERIA_ID { get; set; }
+        public bool EXTENT_REQUIED { get; set; }
         public int SL_NO { get; set; }
         public int OPERATION_ID { get; set; }
         public int PROPERTY_ID { get; set; }
@@ -58,7 +67,6 @@ namespace Nucleus_GateWay.PersonalFolder
         public string PROPERTY_VALUE { get; set; }
         public List<string> PROPERTY_KEY_VALUE { get; set; }
         public int OPERATOR { get; set; }
-        public string CONDITION { get; set; }
         public string CONDITION1 { get; set; }
         public string CONDITION2 { get; set; }
         public string CONDITION3 { get; set; }
@@ -80,6 +88,20 @@ namespace Nucleus_GateWay.PersonalFolder
     }
 
     public class PersonalFolderCreateLinkeRequest
+    {
+        public string Token = string.Empty;
+        public List<PersonalFolder> personalfolder = new List<PersonalFolder>();
+    }
+
+    /// <summary>New folders (header OPERATION_ID 0) with their rules.</summary>
+    public class PersonalFolderCreateRequest
+    {
+        public string Token = string.Empty;
+        public List<PersonalFolder> personalfolder = new List<PersonalFolder>();
+    }
+
+    /// <summary>Changed folders (header OPERATION_ID 1, FOLDER_ID) with their rules' changes.</summary>
+    public class PersonalFolderUpdateRequest
     {
         public string Token = string.Empty;
         public List<PersonalFolder> personalfolder = new List<PersonalFolder>();

@@ -454,13 +454,14 @@ namespace Shared.Enumerators
         Success = 1
     }
 
+    // Smart-folder object types (PERSONAL_FOLDER.OBJECT_TYPE) of the lists objects are sent from.
     public enum PersonFolder
     {
-        SubmittalListNode = 0,
+        DocumentListNode = 0,
         TaskListNode = 1,
-        DocumentListNode = 2,
         ChangeRequest = 3,
-        DesignChangeNotice = 4
+        DesignChangeNotice = 4,
+        SubmittalListNode = 39
     }
 
     public enum MastersDetails
@@ -525,14 +526,16 @@ namespace Shared.Enumerators
         FRM_USER_DETAILS = 7
     }
 
+    // Smart-folder object types as frmAddNewSmartFolder tests them: the two with system rules (0 with rule 6, 1 with
+    // rule 10), the two more that can be built from a genealogy (2, 5); the last two are kinds the explorer does not offer.
     public enum SmartFolders
     {
-        ApproverUnMappedUsers = 0,
+        Parts = 0,
         Documents = 1,
-        Parts = 2,
-        Genealogy = 3,
-        Files = 4,
-        AllTasks = 5
+        Genealogy = 2,
+        Files = 5,
+        ApproverUnMappedUsers = 31,
+        AllTasks = 32
     }
 
     public enum SystemGroups
@@ -540,10 +543,11 @@ namespace Shared.Enumerators
         CONTENT_MANAGER = 0
     }
 
+    // The system rules (PF_SYSTEM_CRITERIA) whose criteria stay editable.
     public enum Tasks
     {
-        PendingTasks = 0,
-        AllTasks = 1
+        PendingTasks = 6,
+        AllTasks = 10
     }
 
     public enum PrivilegeNoMasters
