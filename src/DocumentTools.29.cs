@@ -389,7 +389,7 @@ namespace Utilities
 
         public bool CanApprove(int viDocID, ref string rsErr)
         {
-            return true;
+            return CanApproveDocument(viDocID, ref rsErr);
         }
 
         public int RemoveApprovalCodesForFlushing(int viDocID, ref string rsErr)

@@ -36,8 +36,8 @@ namespace FileManager
         {
             try
             {
-                DataTable oDt = oTools.Query("SELECT PDF_FILE_ID FROM PDF_CONVERSION_REQUEST WHERE FILE_ID = @p0 AND STATUS = 1 AND PDF_FILE_ID IS NOT NULL "
-                    + "ORDER BY REQUESTED_ON DESC LIMIT 1", iFileId);
+                DataTable oDt = oTools.Query("SELECT PDF_FILE_ID FROM PDF_CONVERSION_REQUEST WHERE FILE_ID = @p0 AND STATUS = 2 AND PDF_FILE_ID IS NOT NULL "
+                    + "ORDER BY CREATED_ON DESC LIMIT 1", iFileId);
                 if (oDt.Rows.Count == 0) throw new Exception("No PDF has been made of file " + iFileId + ".");
                 return Copy(oTools.ConvertToInt(oDt.Rows[0][0]), sTargetPath, ref rsErr);
             }

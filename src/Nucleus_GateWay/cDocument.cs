@@ -332,9 +332,17 @@ namespace Nucleus_GateWay
             return Result(oIn, ref rsErr);
         }
 
+        /// <summary>The columns of DOC_INFO that an earlier revision keeps in DOC_INFO_REV.</summary>
+        private const string RevisionColumns = "IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, REV_NO_VALUE, DOC_DESCRIPTION, FILE_ID, DOC_STATUS, FILE_COMPOSITION, "
+            + "SHEET_NO, SHEET_SIZE, NO_OF_SHEETS, ORDER_ID, SRV_ID, TEMPLATE_ID, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON, LAST_EDITED_BY, "
+            + "LAST_EDITED_ON, REV_REQ, APP_STAT_CODE, CLIENT_REF, RECIVE_BACK_ON, APR_REQ_CODE, ASSOCIATION_STATUS, LCS_CODE, REV_SERIES_ID, "
+            + "USER_REV_NO_VALUE, GENO_KEY, CLIENT_DOC_NO, VENDOR_DOC_NO, INT_APPR_STATUS_CODE, EXPECTED_RCPT_DATE, EXT_AGENCY_TRN_NO, "
+            + "EXT_AGENCY_TRN_RCPT_DATE, IS_PUBLISHED, REV_NO_INDEX, PERCENTAGE_COMPLETED_DOC";
+
         /// <summary>
         /// Starts a new revision of each row's document: the current row is kept in DOC_INFO_REV, the document gets the
-        /// next INT_REV_NO, version 0 and work-in-progress status, and a copy of its file.
+        /// next INT_REV_NO, the next name of its revision series (RevisionManagement), version 0 and work-in-progress status, and a
+        /// copy of its file. A document that is not released (released, issued or approved) is refused.
         /// </summary>
         public ReturnCode_Nucleus Revise(ref DataSet roInput, bool bUpdatePercentage, bool bCheckSecurity, ref string rsErr)
         {
@@ -345,20 +353,29 @@ namespace Nucleus_GateWay
                 try
                 {
                     int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
-                    DataTable oDt = oTools.Query("SELECT DI.INT_REV_NO, DI.FILE_ID, FI.COUT_BY FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID "
+                    DataTable oDt = oTools.Query("SELECT DI.INT_REV_NO, DI.FILE_ID, DI.DOC_STATUS, FI.COUT_BY FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID "
                         + "WHERE DI.IDOC_ID = @p0", iDocId);
                     if (oDt.Rows.Count == 0) throw new Exception("The document " + iDocId + " does not exist.");
                     if (Convert.ToString(oDt.Rows[0]["COUT_BY"]).Length > 0) throw new Exception("The document is checked out by " + oDt.Rows[0]["COUT_BY"] + ".");
+                    // Only a released document (released, issued or approved) starts a new revision.
+                    int iStatus = oTools.ConvertToInt(oDt.Rows[0]["DOC_STATUS"]);
+                    if (iStatus != (int)Document_Status.DOCUMENT_RELEASED && iStatus != (int)Document_Status.DOCUMENT_ISSUED
+                        && iStatus != (int)Shared.Enumerators.Document.StatusType.Approved)
+                        throw new Exception("The document " + iDocId + " is not released; only a released document can be revised.");
                     int iRev = oTools.ConvertToInt(oDt.Rows[0]["INT_REV_NO"]);
-                    string sErr = string.Empty;
-                    int iNewFile = -1;
+                    string sErr = string.Empty, sRevisionNumber = string.Empty;
+                    int iNewFile = -1, iReviseNo = 0, iPercentage = 0, iIndex = 0;
+                    // The next revision's name and index in the document's revision series.
+                    RevisionManagement.RevisionManagement oRevisions = new RevisionManagement.RevisionManagement(ref oTools);
+                    if (oRevisions.Get_NextRevisionDetails(iDocId, Shared.Enumerators.Document.ReviseSource.InternalWorkspace, ref iReviseNo, ref iPercentage,
+                        ref sRevisionNumber, ref iIndex, ref sErr) < 1) throw new Exception(sErr);
                     FileManager.FileManager oFm = new FileManager.FileManager(ref oTools);
                     if (oFm.Clone(oTools.ConvertToInt(oDt.Rows[0]["FILE_ID"]), ref iNewFile, ref sErr) < 1) throw new Exception(sErr);
-                    oTools.Execute("INSERT INTO DOC_INFO_REV (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, REV_NO_VALUE, DOC_DESCRIPTION, FILE_ID, DOC_STATUS, "
-                        + "FILE_COMPOSITION, CREATED_BY, CREATED_ON) SELECT IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, REV_NO_VALUE, DOC_DESCRIPTION, FILE_ID, "
-                        + "DOC_STATUS, FILE_COMPOSITION, @p1, GETDATE() FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId, oTools.LoginName);
-                    oTools.Execute("UPDATE DOC_INFO SET INT_REV_NO = INT_REV_NO + 1, REV_NO_INDEX = COALESCE(REV_NO_INDEX, 0) + 1, VERSION_NO = 0, "
-                        + "DOC_STATUS = 0, FILE_ID = @p1, LAST_EDITED_BY = @p2, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p0", iDocId, iNewFile, oTools.LoginName);
+                    oTools.Execute("INSERT INTO DOC_INFO_REV (" + RevisionColumns + ", CREATED_BY, CREATED_ON) SELECT " + RevisionColumns
+                        + ", CREATED_BY, CREATED_ON FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId);
+                    oTools.Execute("UPDATE DOC_INFO SET INT_REV_NO = INT_REV_NO + 1, REV_NO_INDEX = @p3, REV_NO_VALUE = @p4, VERSION_NO = 0, "
+                        + "DOC_STATUS = 0, FILE_ID = @p1, RELEASED_BY = NULL, RELEASED_ON = NULL, APPROVED_BY = NULL, APPROVED_ON = NULL, "
+                        + "LAST_EDITED_BY = @p2, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p0", iDocId, iNewFile, oTools.LoginName, iIndex, sRevisionNumber);
                     oTools.Execute("UPDATE FILE_INDEX SET IDOC_ID = @p0, INT_REV_NO = @p1 WHERE FILE_ID = @p2", iDocId, iRev + 1, iNewFile);
                     oRow["INT_REV_NO"] = iRev + 1;
                     Log(2, iDocId, iNewFile, iRev + 1, 0, "Document Revised");
@@ -625,9 +642,7 @@ namespace Nucleus_GateWay
         {
             try
             {
-                oTools.Execute("INSERT INTO PDF_CONVERSION_REQUEST (FILE_ID, IDOC_ID, OBJECT_TYPE, PURPOSE, PRIORITY, STATUS, REQUESTED_BY, REQUESTED_ON) "
-                    + "VALUES (@p0, @p1, @p2, @p3, @p4, 0, @p5, GETDATE())", iFileId, iDocId, iObjectType, iPurpose, iPriority, oTools.LoginName);
-                oTools.Execute("UPDATE FILE_INDEX SET PDF_CREATION_STATUS = 1 WHERE FILE_ID = @p0", iFileId);
+                oTools.QueuePdfRequest(iFileId, iDocId, iObjectType, iPurpose, iPriority);
                 return ReturnCode_Nucleus.Success;
             }
             catch (Exception ex)

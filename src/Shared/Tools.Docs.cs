@@ -341,9 +341,7 @@ namespace Shared
         {
             try
             {
-                Execute("INSERT INTO PDF_CONVERSION_REQUEST (FILE_ID, IDOC_ID, OBJECT_TYPE, PURPOSE, PRIORITY, STATUS, REQUESTED_BY, REQUESTED_ON) "
-                    + "SELECT @p0, IDOC_ID, 0, 0, @p1, 0, @p2, GETDATE() FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId, iPriority, LoginName);
-                Execute("UPDATE FILE_INDEX SET PDF_CREATION_STATUS = 1 WHERE FILE_ID = @p0", iFileId);
+                QueuePdfRequest(iFileId, 0, 0, 0, iPriority);
                 return 1;
             }
             catch (Exception ex)

@@ -1,0 +1,165 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Threading;
+using Shared;
+using WBizLogics;
+using Enumerators = Shared.Enumerators;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>
+    /// Issue 10: revision, approval, obsolete, PDF requests, stamps, transmittals... through DocumentTools and
+    /// TransmittalTools, called after login as ADMIN with ref Tools.
+    /// </summary>
+    public class Docs10Base : IDisposable
+    {
+        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
+        protected Tools oTools;
+        protected DocumentTools oDocTools;
+        protected readonly string sDir;
+        protected string sErr = string.Empty;
+
+        public Docs10Base()
+        {
+            // As frmLogin does: the encrypted password to the server, then the session's user.
+            oTools = new Tools();
+            string sPassword = string.Empty, sLoginErr = string.Empty;
+            Cryptography.Encrypt_String("Admin@123", ref sPassword, ref sLoginErr);
+            Assert.Equal(1, oTools.Login("ADMIN", sPassword, "1", ref sLoginErr));
+            oTools.LoginName = "ADMIN";
+            oTools.UserName = "Administrator";
+            CAccessGateway.moTools = oTools;
+            oDocTools = new DocumentTools(ref oTools);
+            sDir = Path.Combine(Path.GetTempPath(), "docs10-" + Uid());
+            Directory.CreateDirectory(sDir);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(sDir, true); } catch { }
+        }
+
+        protected static int Uid() { return Interlocked.Increment(ref iSeq); }
+        protected void Ok(int iRet) { Assert.True(iRet == 1, "returned " + iRet + ": " + sErr); }
+        protected object Val(string sSql, params object[] oa) { return oTools.Query(sSql, oa).Rows[0][0]; }
+
+        /// <summary>A revision series A, B, C (internal 0, 1, 2).</summary>
+        protected int NewSeries()
+        {
+            int iSeries = Uid();
+            oTools.Execute("INSERT INTO REV_SERIES_HDR_MST (REV_SERIES_ID, DESCR) VALUES (@p0, 'Alphabetic')", iSeries);
+            oTools.Execute("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (@p0, 0, 'A'), (@p0, 1, 'B'), (@p0, 2, 'C')", iSeries);
+            return iSeries;
+        }
+
+        /// <summary>A document level of the genealogy (no viewable files made on its own).</summary>
+        protected int NewDocumentLevel(int iMandatoryApprovalCode = 0)
+        {
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS10-" + Uid()));
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, IS_MANDATORY_APP_S_CODE, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, @p1, 0, 0)", iGeno, iMandatoryApprovalCode);
+            return iGeno;
+        }
+
+        /// <summary>A document at revision A of a series with a file of the given name: Add_File stores it, Add_MainDocument adds it.</summary>
+        protected int NewDocument(int iStatus, out int iFileId, string sName = null, byte[] aContent = null, int iOrderId = -1)
+        {
+            string sPath = Path.Combine(sDir, "in" + Uid(), sName ?? "spec.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
+            File.WriteAllBytes(sPath, aContent ?? System.Text.Encoding.ASCII.GetBytes("pump curve data"));
+            iFileId = -1;
+            int iDocId = -1;
+            Ok(oDocTools.Add_File(ref iFileId, sPath, ref sErr));
+            Ok(oDocTools.Add_MainDocument(ref iDocId, iStatus, "D10-" + Uid(), "Pump spec", "", "", "1", 1, NewDocumentLevel(), iOrderId, "NULL", 0, "A",
+                iFileId, sPath, "ADMIN", DateTime.Now.ToString("yyyy/MM/dd HH:mm"), NewSeries(), 0, ref sErr));
+            return iDocId;
+        }
+    }
+
+    public class RevisionApprovalTests : Docs10Base
+    {
+        [Fact]
+        public void AReleasedDocumentIsRevisedToRevisionBWithItsCommentThenApprovedWithAnApprovalCode()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+
+            Ok(oDocTools.Revise(iDoc, Enumerators.Document.ReviseSource.InternalWorkspace, 0, true, ref sErr));
+            Assert.Equal("", sErr);
+            Ok(oDocTools.UpdateRevisionComments(iDoc, 0, ref sErr));
+            DataRow oDoc = oTools.Query("SELECT INT_REV_NO, REV_NO_VALUE, DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc).Rows[0];
+            Assert.Equal("B", oDoc["REV_NO_VALUE"]);
+            Assert.Equal(1, oDoc["INT_REV_NO"]);
+            DataRow oOld = oTools.Query("SELECT REV_NO_VALUE, REVISION_REMARKS FROM DOC_INFO_REV WHERE IDOC_ID = @p0 AND INT_REV_NO = 0", iDoc).Rows[0];
+            Assert.Equal("A", oOld["REV_NO_VALUE"]);
+            Assert.Equal("Overridden by ADMIN", oOld["REVISION_REMARKS"]);
+
+            DataTable oDt = new DataTable();
+            oDt.Columns.Add("IDOC_ID", typeof(int));
+            oDt.Columns.Add("LINK_TYPE", typeof(int));
+            oDt.Rows.Add(iDoc, 0);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            Ok(oDocTools.Update_ApprovalCodes(oDs, "FA", "A1", "CL-7", DBNull.Value, 0, ref sErr));
+            Assert.True(oDocTools.CanApprove(iDoc, ref sErr), sErr);
+            Ok(oDocTools.Approve(iDoc, true, ref sErr));
+            oDoc = oTools.Query("SELECT DOC_STATUS, APP_STAT_CODE, APR_REQ_CODE, CLIENT_REF, APPROVED_BY, REV_NO_VALUE, PERCENTAGE_COMPLETED_DOC FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc).Rows[0];
+            Assert.Equal((int)Enumerators.Document.StatusType.Approved, oDoc["DOC_STATUS"]);
+            Assert.Equal("A1", oDoc["APP_STAT_CODE"]);
+            Assert.Equal("CL-7", oDoc["CLIENT_REF"]);
+            Assert.Equal("ADMIN", oDoc["APPROVED_BY"]);
+            Assert.Equal("B", oDoc["REV_NO_VALUE"]);
+            Assert.Equal(100, oTools.ConvertToInt(oDoc["PERCENTAGE_COMPLETED_DOC"]));
+        }
+
+        [Fact]
+        public void ADocumentNotReleasedIsNotRevised()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_UNDER_WORK_IN_PROGRESS, out iFileId);
+            oDocTools.Revise(iDoc, Enumerators.Document.ReviseSource.InternalWorkspace, 0, true, ref sErr);
+            Assert.Contains("not released", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc)));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_REV WHERE IDOC_ID = @p0", iDoc)));
+        }
+
+        [Fact]
+        public void ACheckedOutDocumentOrOneWithoutItsMandatoryApprovalCodeCannotBeApproved()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            oTools.Execute("UPDATE DP_LEVEL_DOC SET IS_MANDATORY_APP_S_CODE = 1 WHERE GENO_KEY = (SELECT GENO_KEY FROM DOC_INFO WHERE IDOC_ID = @p0)", iDoc);
+            Assert.False(oDocTools.CanApprove(iDoc, ref sErr));
+            Assert.Equal("M_5567", sErr);
+
+            string sTarget = Path.Combine(sDir, "out", "spec.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(sTarget));
+            DataTable oDt = new DataTable();
+            foreach (string sColumn in new[] { "IDOC_ID", "FILE_CHECKED_OUT", "TARGET_LOCATION", "NEEDS_OVER_WRITE" }) oDt.Columns.Add(sColumn);
+            oDt.Rows.Add(iDoc, 1, sTarget, 1);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            oTools.Execute("UPDATE DOC_INFO SET APP_STAT_CODE = 'A1' WHERE IDOC_ID = @p0", iDoc);
+            Assert.False(oDocTools.CanApprove(iDoc, ref sErr));
+            Assert.Equal("M_6232", sErr);
+        }
+
+        [Fact]
+        public void AnEmptyApprovalStatusCodeIsRefused()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            DataTable oDt = new DataTable();
+            oDt.Columns.Add("IDOC_ID", typeof(int));
+            oDt.Columns.Add("LINK_TYPE", typeof(int));
+            oDt.Rows.Add(iDoc, 0);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            Assert.Equal(-1, oDocTools.Update_ApprovalCodes(oDs, "FA", " ", DBNull.Value, DBNull.Value, 0, ref sErr));
+            Assert.Equal("M_5375", sErr);
+            Assert.Equal(DBNull.Value, Val("SELECT APP_STAT_CODE FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
+        }
+    }
+}
