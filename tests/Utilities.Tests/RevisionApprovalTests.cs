@@ -161,5 +161,76 @@ namespace Utilities.Tests
             Assert.Equal("M_5375", sErr);
             Assert.Equal(DBNull.Value, Val("SELECT APP_STAT_CODE FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
         }
+
+        /// <summary>A workflow run of the document (STATUS 0 running, 1 ...) with one routing step, on hold or not.</summary>
+        private int NewRun(int iDoc, int iRunStatus, int iOnHold)
+        {
+            int iRun = oTools.ConvertToInt(Val("INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, STATUS) VALUES (@p0, 'DOC', @p1) RETURNING RUN_ID", iDoc, iRunStatus));
+            oTools.Execute("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, STATUS, WF_ON_HOLD, SENT_TO) VALUES (@p0, 1, 0, 2, @p1, 'ADMIN')", iRun, iOnHold);
+            return iRun;
+        }
+
+        [Fact]
+        public void ADocumentMadeObsoleteHasItsRunningWorkflowQueuedToFlushAndIsReportedObsolete()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            int iRun = NewRun(iDoc, 0, 0);
+            Nucleus_GateWay.cWorkFlow oWorkFlow = new Nucleus_GateWay.cWorkFlow(ref oTools);
+            DataSet oFlush = null;
+            string[] saMessages = null;
+            oWorkFlow.GetSchema(Shared.NucleusEnumerators.WorkFlow.Operations.Undo, ref oFlush, ref saMessages);
+            Ok(oDocTools.IsWorkFlowNeedToFlush(iDoc, "DOC", "", ref oFlush, ref sErr));
+            Assert.Equal(iRun, oFlush.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"]);
+
+            // The main window makes it obsolete through the gateway.
+            Nucleus_GateWay.cDocument oGateway = new Nucleus_GateWay.cDocument(ref oTools);
+            DataSet oIn = new DataSet();
+            oGateway.GetSchemaUpdateDocument(ref oIn, ref sErr);
+            DataRow oRow = oIn.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["IDOC_ID"] = iDoc;
+            oRow["DOC_STATUS"] = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_OBSOLETE;
+            oIn.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Success, oGateway.UpdateDocument(ref oIn, ref sErr, true));
+
+            bool bObsolete = false;
+            Ok(oDocTools.IsDocumentObsolete(iDoc, 0, 0, ref bObsolete, ref sErr));
+            Assert.True(bObsolete);
+            string sMessage = string.Empty;
+            Ok(oDocTools.CheckInObsoleteStatus(new System.Collections.ArrayList { iDoc }, 0, 0, 3, "DOC", ref sMessage, ref sErr));
+            Assert.Equal("You are trying to View an obsolete document.", sMessage);
+            DataSet oDocs = new DataSet();
+            oDocs.Tables.Add().Columns.Add("IDOC_ID");
+            oDocs.Tables[0].Rows.Add(iDoc);
+            sErr = string.Empty;
+            Ok(oDocTools.CheckObsoleteDocuments(oDocs, ref sErr));
+            Assert.Equal("M_6923", sErr);
+        }
+
+        [Fact]
+        public void ARevokedDocumentsHeldWorkflowStepIsTakenOffHoldWithTheRevokeComment()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            int iRun = NewRun(iDoc, 1, 1);
+            bool bHaveWorkflow = false;
+            Ok(oDocTools.IsObsoleteObjectHaveWorkflow(iDoc, "DOC", ref bHaveWorkflow, ref sErr));
+            Assert.True(bHaveWorkflow);
+            System.Text.StringBuilder oSb = new System.Text.StringBuilder();
+            Ok(oDocTools.IsWorkFlowNeedToPlay(iDoc, "DOC", ref oSb, ref sErr));
+            DataRow oStep = oTools.Query("SELECT WF_ON_HOLD, ROUTING_COMMENTS FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = @p0", iRun).Rows[0];
+            Assert.Equal(0, oStep["WF_ON_HOLD"]);
+            Assert.StartsWith("Document  got revoked by ADMIN On ", Convert.ToString(oStep["ROUTING_COMMENTS"]));
+        }
+
+        [Fact]
+        public void ADocumentNotKnownIsNotReportedObsoleteButRefused()
+        {
+            bool bObsolete = false;
+            Assert.Equal(-1, oDocTools.IsDocumentObsolete(-5, 0, 0, ref bObsolete, ref sErr));
+            Assert.Equal("M_5971", sErr);
+            Assert.False(bObsolete);
+        }
     }
 }
