@@ -873,7 +873,7 @@ namespace Utilities
                                    "[REPORT_VIEW_NAME])" +
                                   "VALUES" +
                                    " (" + iQueueID.ToString() + ", null ," +
-                                 dsSelProp.Tables[0].Rows[iDocCount]["IDOC_ID"].ToString() + ", N'" + sLoginName + "',  N'" + sPresentTime.ToString() + "', null , null , 0 ,  null, null, null, " + dsSelProp.Tables[0].Rows[iDocCount]["REVISION_NO"].ToString() +
+                                 dsSelProp.Tables[0].Rows[iDocCount]["IDOC_ID"].ToString() + ", N'" + sLoginName + "',  N'" + sPresentTime.ToString() + "', null , null , 0 ,  null, null, null, " + dsSelProp.Tables[0].Rows[iDocCount]["INT_REV_NO"].ToString() +
                                  ", " + iFileId.ToString() + ", null, N'" + sOriginalFileName + "',1, N'" + sLoginName + "', 1, -1, 6," +
                                  "-1 ,-1 ," + int.Parse(dsSelProp.Tables[0].Rows[iDocCount]["VERSION_NO"].ToString()) + " ,1 ,null ,null )";
 

@@ -148,6 +148,7 @@ namespace DBTranslator
                 if (t.Kind == Kind.QuotedName)
                 {
                     string sName = t.Value.Substring(1, Math.Max(0, t.Value.Length - 2));
+                    if (t.Value == "[dbo]" && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
                     if (IsPlainName(sName) && (t.Value[0] == '[' || sName == sName.ToUpperInvariant()))
                         oOut.Add(new Token(Kind.Word, sName));
                     else
@@ -462,6 +463,18 @@ namespace DBTranslator
         {
             int iFirst = Next(l, -1);
             if (iFirst >= l.Count || !l[iFirst].Is("IF")) return l;
+            // IF cond SELECT ... (one SELECT, no ELSE) gives the SELECT's rows where cond holds.
+            int iSelect = -1, iParens = 0;
+            for (int k = iFirst + 1; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iParens++;
+                else if (l[k].Is(")")) iParens--;
+                else if (iParens == 0 && (l[k].Is("ELSE") || l[k].Is(";") || l[k].Is("BEGIN") || l[k].Is("IF"))) { iSelect = -1; break; }
+                else if (iParens == 0 && iSelect < 0 && l[k].Is("SELECT")) iSelect = k;
+            }
+            if (iSelect > 0)
+                return new List<Token> { new Token(Kind.Space, "SELECT * FROM (" + Join(l.GetRange(iSelect, l.Count - iSelect)) + ") IF_ROWS WHERE "
+                    + Join(l.GetRange(iFirst + 1, iSelect - iFirst - 1))) };
             StringBuilder oSb = new StringBuilder("DO $dms$ BEGIN ");
             int i = iFirst;
             while (i < l.Count) i = Statement(l, i, l.Count, oSb);

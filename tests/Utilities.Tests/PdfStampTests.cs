@@ -1,0 +1,90 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Shared;
+using Enumerators = Shared.Enumerators;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>Issue 10: PDF conversion requests, stamps on PDFs and their logs, through DocumentTools.</summary>
+    public class PdfStampTests : Docs10Base
+    {
+        private const int Released = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED;
+
+        /// <summary>The queue of documents as the workspace hands it to RaisePDFRequest.</summary>
+        private DataSet Queue(params int[] iaDocs)
+        {
+            DataSet oDs = new DataSet();
+            DataTable oDt = oDs.Tables.Add();
+            foreach (string sColumn in new[] { "IDOC_ID", "DOC_REV_NO", "VERSION_NO", "FILE_ID", "ORIGINAL_F_NAME" }) oDt.Columns.Add(sColumn);
+            foreach (int iDoc in iaDocs)
+            {
+                DataRow oDoc = oTools.Query("SELECT DI.IDOC_ID, DI.INT_REV_NO, DI.VERSION_NO, DI.FILE_ID, FI.ORIGINAL_F_NAME FROM DOC_INFO DI "
+                    + "INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = @p0", iDoc).Rows[0];
+                oDt.Rows.Add(oDoc.ItemArray);
+            }
+            return oDs;
+        }
+
+        private int NewPublishServer()
+        {
+            return oTools.ConvertToInt(Val("INSERT INTO PUBLISH_MST (PUBLISH_SERVER_URL, SERVER_ID) VALUES ('http://127.0.0.1:9/publish', @p0) RETURNING PUBLISH_SERV_ID", oTools.LogOnServerID));
+        }
+
+        [Fact]
+        public void APdfRequestForTwoDocumentsQueuesARowForEachOnThePublishingServer()
+        {
+            int iFile1, iFile2;
+            int iDoc1 = NewDocument(Released, out iFile1, "pump.dwg"), iDoc2 = NewDocument(Released, out iFile2, "valve.dwg");
+            NewPublishServer();
+            DataSet oQueue = Queue(iDoc1, iDoc2), oErr = new DataSet();
+            // Adding each document queued its PDF already: the user is asked whether to replace those requests.
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Ok(oDocTools.RaisePDFRequest(ref oQueue, ref oErr, (int)Enumerators.PDFGenerationInstances.GenerationRequest, iDoc1, ref sErr));
+                Assert.Equal(new[] { "M_87" }, oBoxes.Texts.ToArray());
+            }
+            DataTable oRows = oTools.Query("SELECT DOC_ID, DOC_REV_NO, FILE_ID, ORIGINAL_FILENAME, STATUS, PUBLISH_SERV_ID, PROCESS_QUEUE, PARENT_ID, CREATED_BY "
+                + "FROM PDF_CONVERSION_REQUEST WHERE DOC_ID IN (@p0, @p1) AND STATUS = 0 ORDER BY QUEUE_ID", iDoc1, iDoc2);
+            Assert.Equal(2, oRows.Rows.Count);
+            Assert.Equal(new object[] { iDoc1, 0, iFile1, "pump.dwg", 0 }, oRows.Rows[0].ItemArray.Take(5).ToArray());
+            Assert.Equal(new object[] { iDoc2, 0, iFile2, "valve.dwg", 0 }, oRows.Rows[1].ItemArray.Take(5).ToArray());
+            // Both go to the same publishing server of this server, in one process queue.
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM PUBLISH_MST WHERE PUBLISH_SERV_ID = @p0 AND SERVER_ID = @p1", oRows.Rows[0]["PUBLISH_SERV_ID"], oTools.LogOnServerID)));
+            Assert.Equal(oRows.Rows[0]["PUBLISH_SERV_ID"], oRows.Rows[1]["PUBLISH_SERV_ID"]);
+            Assert.Equal(oRows.Rows[0]["PROCESS_QUEUE"], oRows.Rows[1]["PROCESS_QUEUE"]);
+            Assert.Equal("ADMIN", oRows.Rows[0]["CREATED_BY"]);
+            // The requests made when the documents were added are discarded.
+            Assert.Equal(2, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM PDF_CONVERSION_REQUEST WHERE DOC_ID IN (@p0, @p1) AND STATUS = 5", iDoc1, iDoc2)));
+        }
+
+        [Fact]
+        public void DecliningToReplaceAQueuedRequestRaisesNoNewOne()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "pump.dwg");
+            NewPublishServer();
+            DataSet oQueue = Queue(iDoc), oErr = new DataSet();
+            using (new MessageBoxes(DialogResult.No))
+                Ok(oDocTools.RaisePDFRequest(ref oQueue, ref oErr, (int)Enumerators.PDFGenerationInstances.GenerationRequest, iDoc, ref sErr));
+            Assert.Equal(1, oQueue.Tables[0].Rows[0]["ERROR_FLAG"]);
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM PDF_CONVERSION_REQUEST WHERE DOC_ID = @p0", iDoc)));
+        }
+
+        [Fact]
+        public void TheQueueRequestOfADocumentListTakesOnlyReleasedDrawings()
+        {
+            int iFile1, iFile2, iFile3;
+            int iDwg = NewDocument(Released, out iFile1, "plan.dwg"), iTxt = NewDocument(Released, out iFile2, "plan.txt");
+            int iWip = NewDocument(0, out iFile3, "draft.dwg");
+            Assert.Equal(1, oDocTools.CreatePDFQueueRequest(iDwg + "," + iTxt + "," + iWip));
+            DataTable oRows = oTools.Query("SELECT DOC_ID, QUEUE_ID FROM PDF_CONVERSION_REQUEST WHERE DOC_ID IN (@p0, @p1, @p2) AND QUE_OBJECT_TYPE = 6", iDwg, iTxt, iWip);
+            Assert.Single(oRows.Rows);
+            Assert.Equal(iDwg, oRows.Rows[0]["DOC_ID"]);
+            Assert.Equal(oTools.ConvertToInt(oRows.Rows[0]["QUEUE_ID"]) + 1, oTools.ConvertToInt(Val("SELECT NEXT_PDF_QUEUE_ID FROM SYS_COUNTERS")));
+        }
+    }
+}
