@@ -274,10 +274,18 @@ ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
 -- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
 -- A user who may get no external mail.
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
+
+ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
+-- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
+-- A user who may get no external mail.
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
 -- A mail queued by cMail (the internal mail, MAIL_BOX of tools13, from FROM_USER on MAIL_DATE) with its recipients and
 -- attached documents; EXT_STATUS: 1 sent by SMTP, 0 no recipient with an address, -1 failed (EXT_REMARKS). Mails of one
 -- bulk call share BATCH_MAIL_ID.
 CREATE SEQUENCE MAIL_BATCH_SEQ;
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
+  ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
+
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
   ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
 CREATE TABLE MAIL_BOX_RECIPIENTS (RECIPIENT_ID serial PRIMARY KEY, MAIL_ID int NOT NULL, LOGIN_NAME citext, EXTERNAL_MAIL_ID citext,
@@ -338,6 +346,7 @@ BEGIN
   END LOOP;
   RETURN QUERY SELECT v_text;
 END $$;
+
 
 
 -- Tasks (ALRARO): plans (ALRARO_HEADER), their tasks (ALRARO_DETAILS), task links to documents, parts, BOMs and
