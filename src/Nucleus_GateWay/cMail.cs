@@ -286,7 +286,6 @@ namespace Nucleus_GateWay
                     oMessage.Body = o.Body;
                     oMessage.IsBodyHtml = Regex.IsMatch(o.Body, @"<\s*(br|p|div|table|a|b|span|html)\b", RegexOptions.IgnoreCase);
                     oMessage.SubjectEncoding = oMessage.BodyEncoding = Encoding.UTF8;
-                    oMessage.BodyTransferEncoding = System.Net.Mime.TransferEncoding.QuotedPrintable;
                     oSmtp.DeliveryMethod = SmtpDeliveryMethod.Network;
                     oSmtp.Send(oMessage);
                 }

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Shared;
+using SmtpSink;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>Issue 12: MailTools jobs 1-5 and DocumentTools job 16, after login with ref Tools; mail goes to the SMTP receiver.</summary>
+    public class MailTests : IDisposable
+    {
+        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
+        private Tools oTools;
+        private readonly SmtpReceiver oSmtp;
+        private readonly string sMailDir;
+        private string sErr = string.Empty;
+
+        public MailTests()
+        {
+            oTools = new Tools { LoginName = "ADMIN", UserName = "Administrator" };
+            WBizLogics.CAccessGateway.moTools = oTools;
+            TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
+            oFree.Start();
+            oTools.MailServer = "127.0.0.1";
+            oTools.MailPort = ((IPEndPoint)oFree.LocalEndpoint).Port;
+            oFree.Stop();
+            sMailDir = Path.Combine(Path.GetTempPath(), "mail12b-" + Uid());
+            oSmtp = new SmtpReceiver("127.0.0.1", oTools.MailPort, sMailDir).Start();
+        }
+
+        public void Dispose()
+        {
+            oSmtp.Dispose();
+            try { Directory.Delete(sMailDir, true); } catch { }
+        }
+
+        private static int Uid() { return Interlocked.Increment(ref iSeq); }
+        private object Val(string sSql, params object[] oa) { return oTools.Query(sSql, oa).Rows[0][0]; }
+        private int Id(string sSql, params object[] oa) { return Convert.ToInt32(Val(sSql, oa)); }
+
+        /// <summary>A user with the given e-mail address (none where null).</summary>
+        private string NewUser(string sMail)
+        {
+            string sLogin = "M12U" + Uid();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID, DEFAULT_SERVER_ID) VALUES (@p0, @p0, 'x', @p1, 1)",
+                sLogin, sMail == null ? (object)DBNull.Value : sMail.Replace("@", sLogin.ToLower() + "@"));
+            return sLogin;
+        }
+
+        private string MailOf(string sLogin) { return Val("SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).ToString(); }
+
+        /// <summary>The messages received once n have come (waits up to 10 s), decoded: envelope, headers and body.</summary>
+        private List<string> Received(int n)
+        {
+            for (int i = 0; i < 100 && Directory.GetFiles(sMailDir, "*.eml").Length < n; i++) Thread.Sleep(100);
+            return Directory.GetFiles(sMailDir, "*.eml").OrderBy(f => f).Select(f => Decode(File.ReadAllText(f))).ToList();
+        }
+
+        private static string Decode(string sMail)
+        {
+            sMail = Regex.Replace(sMail, @"=\?utf-8\?B\?([^?]*)\?=", m => Encoding.UTF8.GetString(Convert.FromBase64String(m.Groups[1].Value)), RegexOptions.IgnoreCase);
+            int iBody = sMail.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+            string sHead = Regex.Replace(sMail.Substring(0, iBody), @"\r\n\s+", " "), sBody = sMail.Substring(iBody + 4);
+            if (sHead.Contains("Content-Transfer-Encoding: base64")) sBody = Encoding.UTF8.GetString(Convert.FromBase64String(sBody.Replace("\r\n", "")));
+            else sBody = Regex.Replace(sBody.Replace("=\r\n", ""), "(=[0-9A-F]{2})+",
+                m => Encoding.UTF8.GetString(Enumerable.Range(0, m.Length / 3).Select(k => Convert.ToByte(m.Value.Substring(k * 3 + 1, 2), 16)).ToArray()));
+            return sHead + "\r\n\r\n" + sBody;
+        }
+
+        [Fact]
+        public void TaskScheduledMailFillsTheTemplateForTheTaskUsers()
+        {
+            int iUid = Uid();
+            int iOrder = Id("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Refinery') RETURNING ORDER_ID", "P-" + iUid);
+            int iPlan = Id("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrder);
+            int iTask = Id("INSERT INTO ALRARO_DETAILS (ALRARO_ID, TASK_NAME) VALUES (@p0, @p1) RETURNING TASK_ID", iPlan, "Pump layout " + iUid);
+            string sUser1 = NewUser("@example.com"), sUser2 = NewUser("@example.org");
+            oTools.Execute("INSERT INTO ALRARO_TASK_USERS (TASK_ID, LOGIN_NAME) VALUES (@p0, @p1)", iTask, sUser1);
+            oTools.Execute("INSERT INTO ALRARO_TASK_RESOURCE_DUR (TASK_ID, LOGIN_NAME, DURATION) VALUES (@p0, @p1, 8)", iTask, sUser2);
+            oTools.Execute("INSERT INTO ALRARO_NOTIFICATION_CONTENTS (ALRARO_ID, MAIL_EVENT, MAIL_SUBJECT, MAIL_MESSAGE) VALUES (@p0, 0, @p1, @p2)",
+                iPlan, "Task <<Task Name>> is scheduled", "Please start <<Task Name>> of project <<Project ID>>.");
+
+            Assert.True(new MailTools(ref oTools).SendMailOnTaskScheduling(1, iTask, iPlan, iOrder, "ADMIN", ref sErr), sErr);
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sUser1), sMail);
+            Assert.Contains(MailOf(sUser2), sMail);
+            Assert.Contains("Subject: Task Pump layout " + iUid + " is scheduled", sMail);
+            Assert.Contains("Please start Pump layout " + iUid + " of project P-" + iUid + ".", sMail);
+            Assert.Equal(1, Id("SELECT EXT_STATUS FROM MAIL_BOX WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = '1'", iTask));
+        }
+    }
+}
