@@ -97,5 +97,70 @@ namespace Utilities.Tests
             Assert.Contains("Please start Pump layout " + iUid + " of project P-" + iUid + ".", sMail);
             Assert.Equal(1, Id("SELECT EXT_STATUS FROM MAIL_BOX WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = '1'", iTask));
         }
+
+        private int NewDocument(string sDocNo, string sCreator, string sEditor)
+        {
+            return Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, CREATED_BY, LAST_EDITED_BY) VALUES (@p0, 'Pump datasheet', @p1, @p2) RETURNING IDOC_ID",
+                sDocNo, sCreator, sEditor);
+        }
+
+        [Fact]
+        public void ObsoleteMailGoesToTheCreatorAndTheLastEditor()
+        {
+            string sCreator = NewUser("@example.com"), sEditor = NewUser("@example.net"), sDocNo = "D12-" + Uid();
+            int iDoc = NewDocument(sDocNo, sCreator, sEditor);
+
+            Assert.Equal(1, new DocumentTools(ref oTools).SendMail(iDoc, 0, true, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sCreator), sMail);
+            Assert.Contains(MailOf(sEditor), sMail);
+            Assert.Contains("Document number:" + sDocNo + " is obsolete.", sMail);
+            Assert.Matches("Obsolete By *: *ADMIN", sMail);
+        }
+
+        [Fact]
+        public void RevisionMailGoesToTheCreatorAndTheViewersButNotTheSender()
+        {
+            string sCreator = NewUser("@example.com"), sViewer = NewUser("@example.org"), sDocNo = "D12-" + Uid();
+            int iDoc = NewDocument(sDocNo, sCreator, "ADMIN");
+            oTools.Execute("INSERT INTO DOC_OPERATION_LOG (OPERATION_TYPE, IDOC_ID, LOGIN_NAME, OPERATION_ON) VALUES (11, @p0, @p1, GETDATE()), (11, @p0, 'ADMIN', GETDATE())",
+                iDoc, sViewer);
+
+            Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocumentModification(iDoc, DocumentTools.DocumentModificationType.RevisionChange, false, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Matches("X-Envelope-To: [^\\r]*" + Regex.Escape(MailOf(sCreator)), sMail);
+            Assert.Contains(MailOf(sViewer), sMail);
+            Assert.Contains("Subject: The following document has been revised. Document '" + sDocNo, sMail);
+            Assert.Matches("Revised By *: *ADMIN", sMail);
+        }
+
+        [Fact]
+        public void ExternalMailIsRefusedWithoutAnAddressOrWhereItIsDenied()
+        {
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            string sNoAddress = NewUser(null), sDenied = NewUser("@example.com"), sAllowed = NewUser("@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET DENY_EXT_MAIL = 1 WHERE LOGIN_NAME = @p0", sDenied);
+            int iOperation = (int)Shared.Enumerators.Mail.ExternalMailList.DocumentObsolete;
+
+            Assert.Equal(-1, oDocTools.ValidateSendingExternalMail("ADMIN", sNoAddress, iOperation, false, ref sErr));
+            Assert.Equal("M_9401", sErr);
+            Assert.Equal(-1, oDocTools.ValidateSendingExternalMail("ADMIN", sDenied, iOperation, false, ref sErr));
+            Assert.Equal("M_9403", sErr);
+            try
+            {
+                oTools.Execute("UPDATE CONFIG_MAIL SET ALLOW_EXTERNAL_MAIL = 0");
+                using (MessageBoxes oBoxes = new MessageBoxes())
+                {
+                    Assert.Equal(-1, oDocTools.ValidateSendingExternalMail("ADMIN", sAllowed, iOperation, true, ref sErr));
+                    Assert.Equal(new[] { "M_9406" }, oBoxes.Texts);
+                }
+            }
+            finally
+            {
+                oTools.Execute("UPDATE CONFIG_MAIL SET ALLOW_EXTERNAL_MAIL = 1");
+            }
+        }
     }
 }
