@@ -162,5 +162,85 @@ namespace Utilities.Tests
                 oTools.Execute("UPDATE CONFIG_MAIL SET ALLOW_EXTERNAL_MAIL = 1");
             }
         }
+
+        /// <summary>The mail information of CreateMailDatasetTemplate: the users to send to and the documents to attach.</summary>
+        private DataSet MailInfo(string[] asTo, params int[] aiDocs)
+        {
+            DataSet oDs = null;
+            Assert.Equal(1, new MailTools(ref oTools).CreateMailDatasetTemplate(ref oDs, ref sErr));
+            foreach (string sLogin in asTo) oDs.Tables["TO"].Rows.Add(sLogin);
+            oDs.Tables["ATTACHMENTS"].Columns.Add("INT_REV_NO", typeof(int));
+            oDs.Tables["ATTACHMENTS"].Columns.Add("VERSION_NO", typeof(int));
+            foreach (int iDoc in aiDocs) oDs.Tables["ATTACHMENTS"].Rows.Add(iDoc, 0, 0, 0);
+            return oDs;
+        }
+
+        [Fact]
+        public void DocumentWithTwoAttachmentsIsCopiedLocallyForOutlookWhichIsNotThere()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, 6, 0)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, CREATED_BY) VALUES (@p0, @p1, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            string[] asNames = { "calc" + iUid + ".txt", "sketch" + iUid + ".txt" };
+            foreach (string sName in asNames)
+            {
+                string sPath = Path.Combine(sMailDir, sName);
+                File.WriteAllText(sPath, "content of " + sName);
+                int iFile = -1;
+                Assert.Equal(1, oDocTools.Add_File(ref iFile, sPath, ref sErr));
+                oTools.Execute("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, ASSOCIATION_TYPE, FILE_ID) VALUES (@p0, 6, @p1)", iDoc, iFile);
+                File.Delete(sPath);
+            }
+            MailTools oMailTools = new MailTools(ref oTools) { DocMail = 1 };
+
+            oMailTools.SendMailToOutlook("ADMIN", MailInfo(new[] { NewUser("@example.com") }, iDoc), "Pump documents", "The files.", 0, ref sErr);
+
+            Assert.StartsWith("M_6154", sErr);
+            Assert.False(oTools.bIsSendExternalOutlookMAilSuccess);
+            foreach (string sName in asNames)
+            {
+                string sCopy = Path.Combine(Path.GetTempPath(), sName);
+                Assert.Contains(sCopy, oTools.AttachmentPathforSMTPmail);
+                Assert.Equal("content of " + sName, File.ReadAllText(sCopy));
+                File.Delete(sCopy);
+            }
+        }
+
+        [Fact]
+        public void DocumentMailIsQueuedWithTheDocumentAttachedAndSentToEachUser()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, GENO_KEY) VALUES (@p0, 'Valve list', @p1) RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            string sUser1 = NewUser("@example.com"), sUser2 = NewUser("@example.org");
+            MailTools oMailTools = new MailTools(ref oTools);
+
+            Assert.Equal(1, oMailTools.SendMail("ADMIN", MailInfo(new[] { sUser1, sUser2 }, iDoc), "", "", 0, "DOC", iDoc,
+                Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, ref sErr));
+
+            List<string> lsMails = Received(2);
+            Assert.Equal(2, lsMails.Count);
+            foreach (string sUser in new[] { sUser1, sUser2 })
+            {
+                string sMail = Assert.Single(lsMails, m => m.Contains(MailOf(sUser)));
+                Assert.Contains("Subject: A Document is now in your workspace. It needs your attention.", sMail);
+                Assert.Contains("DOCUMENT NUMBER       : D12-" + iUid, sMail);
+            }
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_ATTACHMENTS WHERE IDOC_ID = @p0", iDoc));
+
+            // The same mail composed into a batch of the caller (the other SendMail_Nucleus) rather than queued.
+            DataSet oBatch = null;
+            string[] asMessages = null;
+            new Nucleus_GateWay.cMail(ref oTools).GetSchema(Shared.NucleusEnumerators.Mail.Operations.QueueExt, ref oBatch, ref asMessages);
+            List<string> lsErrors = new List<string>();
+            Assert.True(oMailTools.SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, iDoc, Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD,
+                MailInfo(new[] { sUser1 }), "ADMIN", "", "", null, 0, ref lsErrors, ref oBatch, 0), string.Join(";", lsErrors));
+            Assert.Contains("DOCUMENT DESCRIPTION  : Valve list", oBatch.Tables["INPUT_MAIN"].Rows[0]["MESSAGE"].ToString());
+            Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
+        }
     }
 }
