@@ -251,6 +251,7 @@ namespace Utilities
                                 sList.Add("SCHEDULED DATE:" + dtGetdate.ToString("dd/MM/yyyy hh.mmtt"));
                                 // AlignText lines the entries up on the ":" separator.
                                 sMessage = CNucleusTools.AlignText(sList, ":");
+                                dsMainGroup.Tables[0].Rows.Clear();
                                 drGroup = dsMainGroup.Tables[0].NewRow();
                                 drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                 drGroup["CC"] = 0;
@@ -387,6 +388,7 @@ namespace Utilities
                                             sList.Add("Planned Completion Date  : " + dtScheduledDate.ToString("dd/MM/yyyy hh.mmtt"));
 
                                         sMessage = CNucleusTools.AlignText(sList, ":");
+                                        dsMainGroup.Tables[0].Rows.Clear();
                                         drGroup = dsMainGroup.Tables[0].NewRow();
                                         drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                         drGroup["CC"] = 0;
@@ -515,6 +517,7 @@ namespace Utilities
                                         if (DateTime.TryParse(oDSTalmetor.Tables[0].Rows[j]["FORECAST_FINISH_DATE"].ToString(), out dtScheduledDate))
                                             sList.Add("Forecast Completion Date: " + dtScheduledDate.ToString("dd/MM/yyyy hh.mmtt"));
                                         sMessage = CNucleusTools.AlignText(sList, ":");
+                                        dsMainGroup.Tables[0].Rows.Clear();
                                         drGroup = dsMainGroup.Tables[0].NewRow();
                                         drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                         drGroup["CC"] = 0;
@@ -692,6 +695,8 @@ namespace Utilities
                                         if (sSubject.Length == 0)
                                             sSubject = "Workflow Escalation Alert";
 
+                                        dsMainGroup.Tables[0].Rows.Clear();
+
                                         drGroup = dsMainGroup.Tables[0].NewRow();
                                         drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                         drGroup["CC"] = 0;
@@ -796,6 +801,8 @@ namespace Utilities
                                     sMessage = "This is an automated mail set for the " +
                                       oDSTalmetor.Tables[0].Rows[j]["OBJECT_TYPE"].ToString();
 
+                                    dsMainGroup.Tables[0].Rows.Clear();
+
                                     drGroup = dsMainGroup.Tables[0].NewRow();
                                     drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                     drGroup["CC"] = 0;
@@ -895,6 +902,8 @@ namespace Utilities
                                 {
                                     sMessage = "This is an automated mail set for the " +
                                       oDSTalmetor.Tables[0].Rows[j]["OBJECT_TYPE"].ToString();
+
+                                    dsMainGroup.Tables[0].Rows.Clear();
 
                                     drGroup = dsMainGroup.Tables[0].NewRow();
                                     drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();

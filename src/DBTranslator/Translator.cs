@@ -52,14 +52,14 @@ namespace DBTranslator
             if (string.IsNullOrEmpty(sSql)) return sSql;
             List<Token> oTokens = Tokenise(sSql);
             oTokens = RewriteNamesAndLiterals(oTokens);
+            oTokens = SeparateNumbers(oTokens);
             oTokens = SeparateStatements(oTokens);
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteExec(oTokens);
-            oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
+            oTokens = RewriteConvert(oTokens);
             oTokens = RewriteTop(oTokens);
             oTokens = RewriteIf(oTokens);
-            oTokens = SeparateNumbers(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
             return oSb.ToString();

@@ -88,12 +88,12 @@ namespace Shared
 
         /// <summary>
         /// Runs each query ("NAME, SELECT ...": the part before the first comma names the table, "*" gives
-        /// the default name) into one DataTable of roDs (one per result where it has several), in order.
+        /// the default name) into one DataTable of a new roDs (one per result where it has several), in order.
         /// Returns 1, or -1 with rsErr set.
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
-            if (roDs == null) roDs = new DataSet();
+            roDs = new DataSet();
             NpgsqlConnection oCon = null;
             try
             {

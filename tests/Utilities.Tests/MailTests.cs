@@ -242,5 +242,50 @@ namespace Utilities.Tests
             Assert.Contains("DOCUMENT DESCRIPTION  : Valve list", oBatch.Tables["INPUT_MAIN"].Rows[0]["MESSAGE"].ToString());
             Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
         }
+
+        /// <summary>A workflow run of the object at one open stage of a new team, routed to it hours ago; gives the routing id.</summary>
+        private int NewRouting(string sObjectType, int iObjectId, string sStage, int iEscMailMode, double dHoursAgo, out int iTeam)
+        {
+            iTeam = Id("INSERT INTO WF_TEAM_MST (WF_TEAM_NAME) VALUES (@p0) RETURNING WF_TEAM_ID", "Team " + Uid());
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT, ESC_MAIL_MODE, ESC_MAIL_SUB) VALUES (@p0, 1, @p1, 2, @p2, @p3)",
+                iTeam, sStage, iEscMailMode, iEscMailMode == 0 ? "Review of <<Document Number>> is overdue" : null);
+            int iRun = Id("INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES (@p0, @p1, @p2, 0) RETURNING RUN_ID", iObjectId, sObjectType, iTeam);
+            int iRouting = Uid();
+            oTools.Execute("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_DATE, STATUS, GUIDED_UNGUIDED) " +
+                "VALUES (@p0, @p1, 1, 'ADMIN', LOCALTIMESTAMP - make_interval(secs => @p2 * 3600), 0, 1)", iRun, iRouting, dHoursAgo);
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, STATUS, ROUTING_ID) VALUES (@p0, 1, 0, @p1)", iRun, iRouting);
+            return iRouting;
+        }
+
+        [Fact]
+        public void EscalationMailsGoOnceForAnOverdueTaskRuleAndAStageOpenTooLong()
+        {
+            int iUid = Uid(), iTeam;
+            string sResource = NewUser("@example.com"), sEscalateTo = NewUser("@example.org");
+            int iOrder = Id("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_SHORT_DESCRIPTION) VALUES (@p0, 'Refinery') RETURNING ORDER_ID", "P-" + iUid);
+            int iPlan = Id("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrder);
+            int iTask = Id("INSERT INTO ALRARO_DETAILS (ALRARO_ID, TASK_NAME, STATUS) VALUES (@p0, @p1, 1) RETURNING TASK_ID", iPlan, "Piping " + iUid);
+            oTools.Execute("INSERT INTO ALRARO_TASK_RULES (RULE_ID, TASK_ID, TASK_REV_NO, STAGE_NAME, PLAN_FINISH_DATE) VALUES (@p0, @p1, 0, 'Check', GETDATE() - interval '2 days')", iUid, iTask);
+            int iTaskRouting = NewRouting("TSK", iTask, "Check", 1, 1, out iTeam);
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) SELECT RUN_ID, 1, @p1 FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = @p0", iTaskRouting, sResource);
+            int iDoc = NewDocument("D12-" + iUid, "ADMIN", "ADMIN");
+            int iDocRouting = NewRouting("DOC", iDoc, "Review", 0, 5, out iTeam);
+            oTools.Execute("INSERT INTO WF_TEAM_ESCAL_USER (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, ESC_DAYS) VALUES (@p0, 1, @p1, 1)", iTeam, sEscalateTo);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors), string.Join(";", lsErrors));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sEscalateTo), sMail);
+            Assert.Contains("Subject: Review of D12-" + iUid + " is overdue", sMail);
+            Assert.Contains("The following activity has been escalated for your action.", sMail);
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM WF_MAIL_ESCAL_USERS WHERE LOGIN_NAME = @p0 AND ROUTING_ID = @p1 AND MAIL_TYPE = 0", sEscalateTo, iDocRouting));
+            Assert.Equal("The following task is delayed based on Forecast Completion date", Val("SELECT MB.SUBJECT FROM MAIL_BOX MB " +
+                "INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0", sResource).ToString());
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM WF_MAIL_ESCAL_USERS WHERE LOGIN_NAME = @p0 AND ROUTING_ID = @p1 AND MAIL_TYPE = 1", sResource, iTaskRouting));
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors));
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME IN (@p0, @p1)", sResource, sEscalateTo));
+        }
     }
 }

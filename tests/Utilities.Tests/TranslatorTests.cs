@@ -12,12 +12,16 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("SELECT 1 WHERE CONVERT(NVARCHAR(20),DATEADD(HOUR,2,D),102) < CONVERT(NVARCHAR(20),GETDATE(),102)",
+            "SELECT 1 WHERE to_char(CAST(DATEADD('hour',2,D) AS TIMESTAMP), 'YYYY.MM.DD') < to_char(CAST(GETDATE() AS TIMESTAMP), 'YYYY.MM.DD')")]
         [InlineData("Security_Tools_GetAdminAccess  N'ADMIN',0,0,N''", "SELECT * FROM Security_Tools_GetAdminAccess('ADMIN', 0, 0, '')")]
         [InlineData("SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE convert (datetime,substring( convert( varchar, LOG_DATE,102),1,10)) =N'2024-01-15'",
             "SELECT PEAK_USAGE FROM DAILY_PEAKUSAGE WHERE CAST(substring( to_char(CAST(LOG_DATE AS TIMESTAMP), 'YYYY.MM.DD'),1,10) AS TIMESTAMP) ='2024-01-15'")]
         [InlineData("IF EXISTS (SELECT * FROM T WHERE A = N'x') BEGIN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x' END ELSE INSERT INTO T(A) VALUES ('x')",
             "DO $dms$ BEGIN IF EXISTS (SELECT * FROM T WHERE A = 'x') THEN UPDATE T SET B = CASE WHEN B = 1 THEN 2 ELSE 3 END WHERE A = 'x';  ELSE INSERT INTO T(A) VALUES ('x');  END IF;  END $dms$")]
         [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
+        [InlineData("IF NOT EXISTS (SELECT 1 FROM T WHERE A=5AND B=1) INSERT INTO T(A) VALUES (5)",
+            "DO $dms$ BEGIN IF NOT EXISTS (SELECT 1 FROM T WHERE A=5 AND B=1) THEN INSERT INTO T(A) VALUES (5);  END IF;  END $dms$")]
         [InlineData("SELECT A FROM T WHERE B = 1 SELECT C FROM U UNION SELECT D FROM V", "SELECT A FROM T WHERE B = 1 ;SELECT C FROM U UNION SELECT D FROM V")]
         [InlineData("SELECT A FROM T OUTER APPLY (SELECT B FROM U WHERE U.A = T.A) L CROSS APPLY (SELECT 1 X) M", "SELECT A FROM T LEFT JOIN LATERAL (SELECT B FROM U WHERE U.A = T.A) L ON TRUE CROSS JOIN LATERAL (SELECT 1 X) M")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
