@@ -270,16 +270,16 @@ CREATE TABLE CUSTOM_PART_CHAR_DETAILS (OBJECT_ID int NOT NULL, OBJECT_REV_NO int
 -- Plants (frmAssignPlantToUser, the grid stand-in's test dialog) -------------------------------------------
 CREATE TABLE PLANT_MASTER (PLANT_ID serial PRIMARY KEY, PLANT_CODE citext, PLANT_DESC citext);
 -- The user's default plant (1) among the plants assigned to the login.
-ALTER TABLE USER_PLANTS ADD COLUMN IS_DEFAULT int DEFAULT 0;
+ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
 -- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
 -- A user who may get no external mail.
-ALTER TABLE USER_MSTR ADD COLUMN DENY_EXT_MAIL int DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
 -- A mail queued by cMail (the internal mail, MAIL_BOX of tools13, from FROM_USER on MAIL_DATE) with its recipients and
 -- attached documents; EXT_STATUS: 1 sent by SMTP, 0 no recipient with an address, -1 failed (EXT_REMARKS). Mails of one
 -- bulk call share BATCH_MAIL_ID.
 CREATE SEQUENCE MAIL_BATCH_SEQ;
-ALTER TABLE MAIL_BOX ADD COLUMN BATCH_MAIL_ID int, ADD COLUMN PRIORITY int, ADD COLUMN EXT_MAIL_TYPE int, ADD COLUMN EXT_STATUS int,
-  ADD COLUMN EXT_REMARKS citext, ADD COLUMN EXT_SENT_ON timestamp;
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
+  ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
 CREATE TABLE MAIL_BOX_RECIPIENTS (RECIPIENT_ID serial PRIMARY KEY, MAIL_ID int NOT NULL, LOGIN_NAME citext, EXTERNAL_MAIL_ID citext,
   MAIL_MODE int NOT NULL DEFAULT 0, READ_STATUS int NOT NULL DEFAULT 0);
 CREATE TABLE MAIL_BOX_ATTACHMENTS (MAIL_ID int NOT NULL, IDOC_ID int, REV_NO int, DOC_ASSODOC int);
@@ -646,7 +646,7 @@ CREATE TABLE PERSONAL_FOLDER_LINKS (FOLDER_ID int NOT NULL, OBJECT_ID int NOT NU
 -- Masters read with documents: statuses, sheet sizes, revision series.
 CREATE TABLE DOC_STATUS_MSTR (DOC_STATUS_ID int PRIMARY KEY, DOC_STATUS_DESC citext);
 CREATE TABLE DOC_SIZE_MSTR (SHT_SIZE int PRIMARY KEY, SHT_DESC citext);
-CREATE TABLE REV_SERIES_HDR_MST (REV_SERIES_ID int PRIMARY KEY, REV_SERIES_DESC citext);
+CREATE TABLE REV_SERIES_HDR_MST (REV_SERIES_ID serial PRIMARY KEY, REV_SERIES_DESC citext, DESCR citext, SERIES_FOR int DEFAULT 0);
 CREATE TABLE REV_SERIES_DTL_MSTR (REV_SERIES_ID int NOT NULL, INTERNAL_REV_NO int NOT NULL, EXTERNAL_REV_NO citext, PRIMARY KEY (REV_SERIES_ID, INTERNAL_REV_NO));
 -- Whether a document is checked out: who has its main file (empty when no one).
 CREATE FUNCTION doc_is_checkedout(int) RETURNS citext LANGUAGE sql STABLE AS $$
@@ -696,6 +696,125 @@ ALTER TABLE ALRARO_HEADER ADD COLUMN IF NOT EXISTS SRV_ID int, ADD COLUMN IF NOT
   ADD COLUMN IF NOT EXISTS CLOSED_BY citext, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS REMARKS citext;
 CREATE TABLE ALRARO_HEADER_DEL (ALRARO_ID int, STATUS int, ALRARO_REVNO int, ORDER_ID int, SRV_ID int, LAST_EDITED_BY citext, LAST_EDITED_ON timestamp,
   APPROVED_BY citext, APPROVED_ON timestamp, CLOSED_BY citext, CLOSED_ON timestamp, REMARKS citext, LOCKED_BY citext, LOCKED_ON timestamp);
+
+-- prefs7: preferences, saved views, menus and nav bars, module settings (issue 7) -------------------------------------
+-- Counters of the suite's ids (Tools.GetNextID): one row, a NEXT_* column per counter.
+CREATE TABLE IF NOT EXISTS SYS_COUNTERS (NEXT_MENU_ID int);
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_VIEW_ID int, ADD COLUMN IF NOT EXISTS NEXT_OBJ_GENO_VIEW_ID int;
+-- Own preferences: the start module (an index of the preferences' list, or 'DashBoard') and the photo (FILE_INDEX).
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS STARTUP_MODULE citext, ADD COLUMN IF NOT EXISTS IMAGE_FILE_ID int DEFAULT 0;
+-- The login's server for the network drive: the share and the drive letter to map it to.
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS WRENCH_DRIVE_SHARED_PATH citext, ADD COLUMN IF NOT EXISTS WRENCH_DRIVE_LETTER citext;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTHENTICATION_TYPE int DEFAULT 0;
+-- A user's remembered choices: the applications whose files open after check-out (1 = open).
+CREATE TABLE USER_CACHE (LOGIN_NAME citext PRIMARY KEY, OPEN_AUTOCAD int DEFAULT 0, OPEN_EXCEL int DEFAULT 0, OPEN_MICROSTATION int DEFAULT 0,
+  OPEN_PPT int DEFAULT 0, OPEN_SOLIDWORKS int DEFAULT 0, OPEN_VISIO int DEFAULT 0, OPEN_WORD int DEFAULT 0, OPEN_OTHERAPPS int DEFAULT 0);
+-- Saved grid layouts (frmCustomView): the layout file in the vault (FILE_ID), public or the owner's (LOGIN_NAME).
+CREATE TABLE CUSTOM_VIEWS (VIEW_ID int, VIEW_NAME citext NOT NULL, IS_PUBLIC int NOT NULL DEFAULT 0, FILE_ID int, LOGIN_NAME citext,
+  VIEW_OBJECT int, OBJECT_TYPE int, VIEW_TYPE int, DOC_TYPE int, CONTROL_TYPE int, FOLDER_ID int DEFAULT 0, INCLUDE_PLAN_TEMPLATE int DEFAULT 0,
+  INCLUDE_CURRENT_STAGE int DEFAULT 0, FOLDER_TYPE int DEFAULT 0, FOLDER_SUB_TYPE int DEFAULT 0, FOLDER_CRITERIA_ID int DEFAULT 0,
+  CORR_SOURCE int DEFAULT 0, LAST_EDITED_ON timestamp);
+-- Customised views of an object kind (CUSTOMIZE_VIEW: Nucleus_Objects, e.g. 50 change requests) and their fields per genealogy
+-- (GENO_KEY); the fields an object kind offers (OBJECT_FIELD_MSTR) in groups (OBJECT_GENO_GROUP); a user's own layout.
+CREATE TABLE OBJECT_GENO_VIEWS (VIEW_ID int PRIMARY KEY, VIEW_NAME citext NOT NULL, IS_BASIC int DEFAULT 1, CUSTOMIZE_VIEW int);
+CREATE TABLE OBJECT_GENO_FIELDS (GENO_KEY int, GROUP_ID int, FIELD_NAME citext, IS_MANDATORY int DEFAULT 0, DEFAULT_VALUE citext,
+  IS_CORRESPONDENCE int DEFAULT 0, VIEW_ID int, IS_SELECTED_VIEW int DEFAULT 0, IS_MODIFIED int DEFAULT 0, DEFAULT_VALUE_INTERNAL citext,
+  DEFAULT_VALUE_INTERNAL_ID int DEFAULT 0, IS_CUSTOM int DEFAULT 0, SL_NO int, DISPLAY int DEFAULT 1, CUSTOMIZE_OBJECT int);
+CREATE TABLE OBJECT_GENO_FIELDS_PERSONALIZE (LIKE OBJECT_GENO_FIELDS INCLUDING DEFAULTS, LOGIN_NAME citext);
+CREATE TABLE OBJECT_GENO_GROUP (GROUP_ID int PRIMARY KEY, GROUP_DESCRIPTION citext, CUSTOMIZE_GROUP int);
+CREATE TABLE OBJECT_FIELD_MSTR (FIELD_NAME citext NOT NULL, FIELD_DESCRIPTION citext, IS_MANDATORY int DEFAULT 0, GROUP_ID int,
+  FIELD_SIZE int, DATA_TYPE int, CUSTOMIZE_OBJECT int NOT NULL);
+-- The views a user's lists last used, per object kind (dropped when the default view changes).
+CREATE TABLE OBJECT_VIEWS_CACHE (LOGIN_NAME citext, CUSTOMIZE_OBJECT int, VIEW_ID int);
+-- Custom characteristics in classes (IS_MANDATORY) of an object type's genealogy (OBJ_TYPE_ID), their field names.
+CREATE TABLE CUSTOM_CLASS_CHAR_MSTR (CLASS_ID int NOT NULL, CHAR_ID int NOT NULL, IS_MANDATORY int DEFAULT 0);
+ALTER TABLE CUSTOM_OBJ_TYPE_CLASS_LINK ADD COLUMN IF NOT EXISTS OBJ_TYPE_ID int, ADD COLUMN IF NOT EXISTS FIELD_OBJECT_TYPE int;
+ALTER TABLE CUSTOM_CHAR_MSTR ADD COLUMN IF NOT EXISTS FIELD_NAME citext, ADD COLUMN IF NOT EXISTS FIELD_SIZE int;
+-- Document levels of correspondence (GENO_CORRES 1) or documents (0).
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS GENO_CORRES int DEFAULT 0;
+-- Customised context menus and nav bars per login, form and menu (the login WRENCH holds the defaults); their items in order,
+-- shown or not, denied by the administrator; nav-bar groups a user added.
+CREATE TABLE FORM_MENU_MSTR (MENU_ID int PRIMARY KEY, FORM_NAME citext, MENU_NAME citext, PROJECT citext, LOGIN_NAME citext, OBJECT int,
+  IS_NAVBAR int DEFAULT 0);
+CREATE TABLE MENU_ITEM_DETAILS (MENU_ID int NOT NULL, MENU_ITEM_NAME citext, VISIBLE int DEFAULT 1, SL_NO int, MENU_ORDER int, IS_DENIED int DEFAULT 0,
+  NAVBAR_GROUP_NAME citext, NAVBAR_GROUP_NAME_ORIGINAL citext);
+CREATE TABLE NAVBAR_GROUP_CUSTOMISATION (NAVBAR_ID int PRIMARY KEY, NAVBAR_GROUP_NAME citext, LOGIN_NAME citext, OBJECT_TYPE int);
+-- Change request / notice settings (one row); numbering templates; revision series; BOM settings (one row).
+CREATE TABLE CONFIG_CR (CR_REFNO_AUTO_GEN int DEFAULT 0, PRESET_ROUTING int DEFAULT 0, ROUTING_TYPE int DEFAULT 0, AUTO_CN int DEFAULT 0,
+  CN_CREATION_TYPE int DEFAULT 0, CN_ATTACH_IS_MANDATORY int DEFAULT 0, CN_REL_TYPE int DEFAULT 0, IS_CR_REQ_PART int DEFAULT 0, CN_TEMP_ID int,
+  CN_REFNO_AUTO_GEN int DEFAULT 0, APPROVE_CR_WITHOUT_SUBMIT int DEFAULT 0, IS_OBJ_REV_CR_APP int DEFAULT 1, REV_HDR_SHT_WITH_DOCS int DEFAULT 0,
+  PMT_HDR_SHT_REV int DEFAULT 0, ALLOW_CN_GEN_FRM_CR int DEFAULT 0, IS_BOM_REDLINE_ENABLED int DEFAULT 0, DEF_CR_VIEW_ID int DEFAULT 0);
+CREATE TABLE NGEN_TEMPLATE_MASTER (TEMPLATE_ID serial PRIMARY KEY, TEMPLATE_DESC citext, OBJECT_TYPE int, TEMPLATE_FORMAT citext);
+CREATE TABLE CONFIG_BOM (REV_SERIES_ID int, COMP_BOM_CHILD_BOM_REL int DEFAULT 0, COMP_BOM_CHILD_PART_REL int DEFAULT 0,
+  COMP_BOM_PARENT_PART_NOT_REL int DEFAULT 0, ALLOW_PART_NO_DUPLICATE_BOM int DEFAULT 0, RESTRICT_DELETED_ITEM_IN_BOM int DEFAULT 0,
+  BOM_ROUTING int DEFAULT 0, QTY_SAME_GROSS_WT int DEFAULT 0);
+-- Workflow teams: stages (STAGE_TYPE 1 start, IS_COND conditional), links between stages (LINK_TYPE 0 approve, 1 reject) and the
+-- mail per link and response (RESPONSE 0 OK, 1 rejected, 2 more information) with <<placeholders>>.
+ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS IS_COND int DEFAULT 0, ADD COLUMN IF NOT EXISTS STAGE_TYPE int DEFAULT 0;
+CREATE TABLE WF_TEAM_LINK_DET (WF_TEAM_ID int NOT NULL, SOURCE_STAGE_ID int NOT NULL, DESTINATION_STAGE_ID int NOT NULL, LINK_TYPE int DEFAULT 0);
+CREATE TABLE WF_TEAM_MAIL_MAPPING_DTLS (WF_TEAM_ID int NOT NULL, SOURCE_STAGE_ID int, DESTINATION_STAGE_ID int, RESPONSE int DEFAULT 0,
+  SUBJECT citext, MESSAGE citext, OBJECT_TYPE int);
+-- Storage path of the network drive: general (one row) or per project; PATH_CREATION_TYPE 0 a path made of the properties of
+-- WRENCH_DRIVE_PATH_DYNAMIC_DET in SL_NO order (FIELD_MODULE_TYPE 3 genealogy level, 18 custom characteristic), 1 the fixed path.
+CREATE TABLE LEVEL_MASTER (OBJECT int NOT NULL, LEVEL_NUMBER int NOT NULL, LEVEL_NAME citext, LEVEL_FIELD_NAME citext);
+CREATE TABLE GEN_CONFIG_WRENCH_DRIVE (GEN_DISP_STYLE int DEFAULT 0, PATH_CREATION_TYPE int DEFAULT 0);
+CREATE TABLE ORDER_CONFIG_WRENCH_DRIVE (ORDER_ID int NOT NULL, GEN_DISP_STYLE int DEFAULT 0, PATH_CREATION_TYPE int DEFAULT 0, ORDER_ROOT_PATH citext);
+CREATE TABLE WRENCH_DRIVE_PATH_DYNAMIC_DET (SL_NO int NOT NULL, FIELD_NAME citext NOT NULL, FIELD_MODULE_TYPE int NOT NULL);
+
+-- Part "folders8": workspace folders and rules, smart (personal) folders, genealogy pickers --------------
+-- Workspace folders: a tree per login (LOGIN_NAME NULL: shared by all); WS_OBJECT_TYPE names the kind of item kept
+-- (WS the workspace root, TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM, OUT, SIT).
+CREATE TABLE WS_FOLDER (WS_FOLDER_ID int PRIMARY KEY, WS_FOLDER_NAME citext NOT NULL, WS_PARENT_FOLDER_ID int,
+  WS_OBJECT_TYPE citext, IS_FAVORITE int, LOGIN_NAME citext);
+-- Values of an attribute's list of values, by the attribute's data type.
+CREATE TABLE ATTRIBUTE_NUM_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE numeric(18,4), LOV_DESCRIPTION citext);
+CREATE TABLE ATTRIBUTE_TEXT_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE citext, LOV_DESCRIPTION citext);
+CREATE TABLE ATTRIBUTE_DATE_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE timestamp, LOV_DESCRIPTION citext);
+-- A document genealogy that holds correspondence (1) rather than documents (0).
+-- Document genealogies linked to a part genealogy (OBJECT_GENO_KEY) or to one part (OBJECT_ID).
+CREATE TABLE DP_LEVEL_LINK_GENO (OBJECT_GENO_KEY int NOT NULL, LINKED_GENO_KEY int NOT NULL, OBJECT int);
+CREATE TABLE DP_OBJECT_LINK_GENO (LINKED_GENO_KEY int NOT NULL, OBJECT_ID int NOT NULL, OBJECT int);
+-- GENEALOGY_LEVELS 'PARENTS', key, 0: the genealogy node and the nodes above it, with the columns of the genealogy picker.
+CREATE FUNCTION GENEALOGY_LEVELS(p_mode text, p_geno_key int, p_option int)
+  RETURNS TABLE (ICHK int, GENO_KEY int, PARENT_GENO_KEY int, OBJECT int, LEVEL_NUMBER int, LEVEL_CODE citext,
+    LEVEL_DESCRIPTION citext, GENEALOGY_STRING citext, GEN_STR_DISP_STYLE_CODE citext, GENO_CORRES int, IS_PARENT int)
+  LANGUAGE sql AS $$
+  WITH RECURSIVE UP AS (
+    SELECT G.* FROM GENEALOGY G WHERE G.GENO_KEY = p_geno_key AND upper(p_mode) = 'PARENTS'
+    UNION ALL SELECT G.* FROM GENEALOGY G INNER JOIN UP ON G.GENO_KEY = UP.PARENT_GENO_KEY)
+  SELECT 0, U.GENO_KEY, U.PARENT_GENO_KEY, U.OBJECT, U.LEVEL_NUMBER, U.LEVEL_CODE, U.LEVEL_DESCRIPTION, U.GENEALOGY_STRING,
+    U.GEN_STR_DISP_STYLE_CODE, D.GENO_CORRES, CASE WHEN EXISTS (SELECT 1 FROM GENEALOGY C WHERE C.PARENT_GENO_KEY = U.GENO_KEY) THEN 1 ELSE 0 END
+  FROM UP U LEFT JOIN DP_LEVEL_DOC D ON D.GENO_KEY = U.GENO_KEY $$;
+-- Smart folders (docs9's PERSONAL_FOLDER, PERSONAL_FOLDER_RULES): the custom rule a folder is built on; each rule's id
+-- (PF_CRITERIA_ID, the dialog edits and deletes rules by it) and whether it was added to the sub-folders too.
+ALTER TABLE PERSONAL_FOLDER ADD COLUMN IF NOT EXISTS CUST_CRITERIA_ID int;
+ALTER TABLE PERSONAL_FOLDER_RULES ADD COLUMN IF NOT EXISTS PF_CRITERIA_ID int GENERATED BY DEFAULT AS IDENTITY, ADD COLUMN IF NOT EXISTS EXTENT_REQUIED int DEFAULT 0;
+-- The system properties a smart-folder rule of an object type can test (FIELD_TYPE 0 text, 1 number, 2 date, 3 list,
+-- 4 an object picked; TABLE_ALIAS the table they come from; SYS_CRITERIA_ID: only with that system rule), and the values
+-- of the list properties (LOV_INT_VALUE stored in the rule, LOV_VALUE shown).
+CREATE TABLE PF_PROPERTY_MSTR (PF_PROPERTY_ID int PRIMARY KEY, OBJECT_TYPE int NOT NULL, PROPERTY_ID int NOT NULL, FIELD_NAME citext NOT NULL,
+  DISPLAY_FIELD_NAME citext NOT NULL, TABLE_ALIAS citext, FIELD_TYPE int NOT NULL DEFAULT 0, SYS_CRITERIA_ID int);
+CREATE TABLE PF_PROPERTY_LOV (PROPERTY_ID int NOT NULL, LOV_VALUE citext NOT NULL, LOV_INT_VALUE int NOT NULL);
+-- The properties of smart-folder rules: system properties (PROPERTY_TYPE 1) and the object type's custom characteristics
+-- (PROPERTY_TYPE 2, typed by DATA_TYPE and LOV_TYPE; PF_PROPERTY_ID 'C' and the CHAR_ID).
+CREATE VIEW PF_PROPERTIES AS
+  SELECT PF_PROPERTY_ID::text AS PF_PROPERTY_ID, OBJECT_TYPE, PROPERTY_ID, 1 AS PROPERTY_TYPE, FIELD_NAME, DISPLAY_FIELD_NAME, TABLE_ALIAS, FIELD_TYPE,
+    NULL::int AS DATA_TYPE, NULL::int AS LOV_TYPE, SYS_CRITERIA_ID FROM PF_PROPERTY_MSTR
+  UNION ALL SELECT 'C' || C.CHAR_ID, L.OBJECT_TYPE, C.CHAR_ID, 2, L.FIELD_NAME, C.CHAR_NAME, NULL::citext, NULL::int, C.DATA_TYPE, C.LOV_TYPE, NULL::int
+    FROM CUSTOM_CHAR_MSTR C INNER JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK L ON L.CHAR_ID = C.CHAR_ID;
+-- The brackets a rule can open (IS_OPEN_BRACKET 1) or close (0).
+CREATE TABLE PERSONAL_FOLDER_BRACKETS (BRACKET_ID int PRIMARY KEY, BRACKET citext NOT NULL, IS_OPEN_BRACKET int NOT NULL);
+-- How the folders made from a genealogy are named, per object: 0 code, 1 description, 2 code(description), 3 description(code).
+CREATE TABLE GENEALOGY_VIEW_SETTINGS (OBJECT int PRIMARY KEY, VIEW_TYPE int NOT NULL DEFAULT 0);
+-- Workspace rules: the folder incoming items of a kind go to, and the conditions (FIELD_NAME ORDER_ID, LOGIN_NAME, PURPOSE).
+CREATE TABLE WS_RULE_MASTER (RULE_ID int PRIMARY KEY, LOGIN_NAME citext, CREATED_ON timestamp, FOLDER_ID int NOT NULL, OBJECT_TYPE citext NOT NULL);
+CREATE TABLE WS_RULE_DETAIL (RULE_ID int NOT NULL, FIELD_NAME citext NOT NULL, VALUE citext, DATE timestamp);
+-- List values of custom characteristics per class (the rule editors' value pickers).
+CREATE TABLE CUSTOM_LOV_MSTR (LOV_ID serial PRIMARY KEY, CLASS_ID int, CHAR_ID int NOT NULL, LOV_VALUE citext, LOV_DESCRIPTION citext, LOV_DISPLAY citext);
+-- Classes of characteristics by genealogy (the smart-folder dialog lists the characteristics of leaf genealogies).
+ALTER TABLE CUSTOM_OBJ_TYPE_CLASS_LINK ADD COLUMN IF NOT EXISTS OBJ_TYPE_ID int;
+CREATE TABLE DP_LEVEL_PART (GENO_KEY int PRIMARY KEY);
+CREATE TABLE DP_LEVEL_PROJECT (GENO_KEY int PRIMARY KEY);
 
 -- mail12b: recipients, escalations, transmittals and distribution of the mail jobs (MailTools jobs 1-5, DocumentTools job 16) -----
 -- A date compared with a date written as text (SQL Server converts the text): WFST.PLAN_FINISH_DATE < CONVERT(NVARCHAR, GETDATE(), 102).
