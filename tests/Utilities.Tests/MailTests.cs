@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Shared;
+using SmtpSink;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>Issue 12: MailTools jobs 1-5 and DocumentTools job 16, after login with ref Tools; mail goes to the SMTP receiver.</summary>
+    public class MailTests : IDisposable
+    {
+        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
+        private Tools oTools;
+        private readonly SmtpReceiver oSmtp;
+        private readonly string sMailDir;
+        private string sErr = string.Empty;
+
+        public MailTests()
+        {
+            oTools = new Tools { LoginName = "ADMIN", UserName = "Administrator" };
+            WBizLogics.CAccessGateway.moTools = oTools;
+            TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
+            oFree.Start();
+            oTools.MailServer = "127.0.0.1";
+            oTools.MailPort = ((IPEndPoint)oFree.LocalEndpoint).Port;
+            oFree.Stop();
+            sMailDir = Path.Combine(Path.GetTempPath(), "mail12b-" + Uid());
+            oSmtp = new SmtpReceiver("127.0.0.1", oTools.MailPort, sMailDir).Start();
+        }
+
+        public void Dispose()
+        {
+            oSmtp.Dispose();
+            try { Directory.Delete(sMailDir, true); } catch { }
+        }
+
+        private static int Uid() { return Interlocked.Increment(ref iSeq); }
+        private object Val(string sSql, params object[] oa) { return oTools.Query(sSql, oa).Rows[0][0]; }
+        private int Id(string sSql, params object[] oa) { return Convert.ToInt32(Val(sSql, oa)); }
+
+        /// <summary>A user with the given e-mail address (none where null).</summary>
+        private string NewUser(string sMail)
+        {
+            string sLogin = "M12U" + Uid();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID, DEFAULT_SERVER_ID) VALUES (@p0, @p0, 'x', @p1, 1)",
+                sLogin, sMail == null ? (object)DBNull.Value : sMail.Replace("@", sLogin.ToLower() + "@"));
+            return sLogin;
+        }
+
+        private string MailOf(string sLogin) { return Val("SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).ToString(); }
+
+        /// <summary>The messages received once n have come (waits up to 10 s), decoded: envelope, headers and body.</summary>
+        private List<string> Received(int n)
+        {
+            for (int i = 0; i < 100 && Directory.GetFiles(sMailDir, "*.eml").Length < n; i++) Thread.Sleep(100);
+            return Directory.GetFiles(sMailDir, "*.eml").OrderBy(f => f).Select(f => Decode(File.ReadAllText(f))).ToList();
+        }
+
+        private static string Decode(string sMail)
+        {
+            sMail = Regex.Replace(sMail, @"=\?utf-8\?B\?([^?]*)\?=", m => Encoding.UTF8.GetString(Convert.FromBase64String(m.Groups[1].Value)), RegexOptions.IgnoreCase);
+            int iBody = sMail.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+            string sHead = Regex.Replace(sMail.Substring(0, iBody), @"\r\n\s+", " "), sBody = sMail.Substring(iBody + 4);
+            if (sHead.Contains("Content-Transfer-Encoding: base64")) sBody = Encoding.UTF8.GetString(Convert.FromBase64String(sBody.Replace("\r\n", "")));
+            else sBody = Regex.Replace(sBody.Replace("=\r\n", ""), "(=[0-9A-F]{2})+",
+                m => Encoding.UTF8.GetString(Enumerable.Range(0, m.Length / 3).Select(k => Convert.ToByte(m.Value.Substring(k * 3 + 1, 2), 16)).ToArray()));
+            return sHead + "\r\n\r\n" + sBody;
+        }
+
+        [Fact]
+        public void TaskScheduledMailFillsTheTemplateForTheTaskUsers()
+        {
+            int iUid = Uid();
+            int iOrder = Id("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Refinery') RETURNING ORDER_ID", "P-" + iUid);
+            int iPlan = Id("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrder);
+            int iTask = Id("INSERT INTO ALRARO_DETAILS (ALRARO_ID, TASK_NAME) VALUES (@p0, @p1) RETURNING TASK_ID", iPlan, "Pump layout " + iUid);
+            string sUser1 = NewUser("@example.com"), sUser2 = NewUser("@example.org");
+            oTools.Execute("INSERT INTO ALRARO_TASK_USERS (TASK_ID, LOGIN_NAME) VALUES (@p0, @p1)", iTask, sUser1);
+            oTools.Execute("INSERT INTO ALRARO_TASK_RESOURCE_DUR (TASK_ID, LOGIN_NAME, DURATION) VALUES (@p0, @p1, 8)", iTask, sUser2);
+            oTools.Execute("INSERT INTO ALRARO_NOTIFICATION_CONTENTS (ALRARO_ID, MAIL_EVENT, MAIL_SUBJECT, MAIL_MESSAGE) VALUES (@p0, 0, @p1, @p2)",
+                iPlan, "Task <<Task Name>> is scheduled", "Please start <<Task Name>> of project <<Project ID>>.");
+
+            Assert.True(new MailTools(ref oTools).SendMailOnTaskScheduling(1, iTask, iPlan, iOrder, "ADMIN", ref sErr), sErr);
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sUser1), sMail);
+            Assert.Contains(MailOf(sUser2), sMail);
+            Assert.Contains("Subject: Task Pump layout " + iUid + " is scheduled", sMail);
+            Assert.Contains("Please start Pump layout " + iUid + " of project P-" + iUid + ".", sMail);
+            Assert.Equal(1, Id("SELECT EXT_STATUS FROM MAIL_BOX WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = '1'", iTask));
+        }
+
+        private int NewDocument(string sDocNo, string sCreator, string sEditor)
+        {
+            return Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, CREATED_BY, LAST_EDITED_BY) VALUES (@p0, 'Pump datasheet', @p1, @p2) RETURNING IDOC_ID",
+                sDocNo, sCreator, sEditor);
+        }
+
+        [Fact]
+        public void ObsoleteMailGoesToTheCreatorAndTheLastEditor()
+        {
+            string sCreator = NewUser("@example.com"), sEditor = NewUser("@example.net"), sDocNo = "D12-" + Uid();
+            int iDoc = NewDocument(sDocNo, sCreator, sEditor);
+
+            Assert.Equal(1, new DocumentTools(ref oTools).SendMail(iDoc, 0, true, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sCreator), sMail);
+            Assert.Contains(MailOf(sEditor), sMail);
+            Assert.Contains("Document number:" + sDocNo + " is obsolete.", sMail);
+            Assert.Matches("Obsolete By *: *ADMIN", sMail);
+        }
+
+        [Fact]
+        public void RevisionMailGoesToTheCreatorAndTheViewersButNotTheSender()
+        {
+            string sCreator = NewUser("@example.com"), sViewer = NewUser("@example.org"), sDocNo = "D12-" + Uid();
+            int iDoc = NewDocument(sDocNo, sCreator, "ADMIN");
+            oTools.Execute("INSERT INTO DOC_OPERATION_LOG (OPERATION_TYPE, IDOC_ID, LOGIN_NAME, OPERATION_ON) VALUES (11, @p0, @p1, GETDATE()), (11, @p0, 'ADMIN', GETDATE())",
+                iDoc, sViewer);
+
+            Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocumentModification(iDoc, DocumentTools.DocumentModificationType.RevisionChange, false, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Matches("X-Envelope-To: [^\\r]*" + Regex.Escape(MailOf(sCreator)), sMail);
+            Assert.Contains(MailOf(sViewer), sMail);
+            Assert.Contains("Subject: The following document has been revised. Document '" + sDocNo, sMail);
+            Assert.Matches("Revised By *: *ADMIN", sMail);
+        }
+
+        [Fact]
+        public void ExternalMailIsRefusedWithoutAnAddressOrWhereItIsDenied()
+        {
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            string sNoAddress = NewUser(null), sDenied = NewUser("@example.com"), sAllowed = NewUser("@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET DENY_EXT_MAIL = 1 WHERE LOGIN_NAME = @p0", sDenied);
+            int iOperation = (int)Shared.Enumerators.Mail.ExternalMailList.DocumentObsolete;
+
+            Assert.Equal(-1, oDocTools.ValidateSendingExternalMail("ADMIN", sNoAddress, iOperation, false, ref sErr));
+            Assert.Equal("M_9401", sErr);
+            Assert.Equal(-1, oDocTools.ValidateSendingExternalMail("ADMIN", sDenied, iOperation, false, ref sErr));
+            Assert.Equal("M_9403", sErr);
+            try
+            {
+                oTools.Execute("UPDATE CONFIG_MAIL SET ALLOW_EXTERNAL_MAIL = 0");
+                using (MessageBoxes oBoxes = new MessageBoxes())
+                {
+                    Assert.Equal(-1, oDocTools.ValidateSendingExternalMail("ADMIN", sAllowed, iOperation, true, ref sErr));
+                    Assert.Equal(new[] { "M_9406" }, oBoxes.Texts);
+                }
+            }
+            finally
+            {
+                oTools.Execute("UPDATE CONFIG_MAIL SET ALLOW_EXTERNAL_MAIL = 1");
+            }
+        }
+
+        /// <summary>The mail information of CreateMailDatasetTemplate: the users to send to and the documents to attach.</summary>
+        private DataSet MailInfo(string[] asTo, params int[] aiDocs)
+        {
+            DataSet oDs = null;
+            Assert.Equal(1, new MailTools(ref oTools).CreateMailDatasetTemplate(ref oDs, ref sErr));
+            foreach (string sLogin in asTo) oDs.Tables["TO"].Rows.Add(sLogin);
+            oDs.Tables["ATTACHMENTS"].Columns.Add("INT_REV_NO", typeof(int));
+            oDs.Tables["ATTACHMENTS"].Columns.Add("VERSION_NO", typeof(int));
+            foreach (int iDoc in aiDocs) oDs.Tables["ATTACHMENTS"].Rows.Add(iDoc, 0, 0, 0);
+            return oDs;
+        }
+
+        [Fact]
+        public void DocumentWithTwoAttachmentsIsCopiedLocallyForOutlookWhichIsNotThere()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, 6, 0)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, CREATED_BY) VALUES (@p0, @p1, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            string[] asNames = { "calc" + iUid + ".txt", "sketch" + iUid + ".txt" };
+            foreach (string sName in asNames)
+            {
+                string sPath = Path.Combine(sMailDir, sName);
+                File.WriteAllText(sPath, "content of " + sName);
+                int iFile = -1;
+                Assert.Equal(1, oDocTools.Add_File(ref iFile, sPath, ref sErr));
+                oTools.Execute("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, ASSOCIATION_TYPE, FILE_ID) VALUES (@p0, 6, @p1)", iDoc, iFile);
+                File.Delete(sPath);
+            }
+            MailTools oMailTools = new MailTools(ref oTools) { DocMail = 1 };
+
+            oMailTools.SendMailToOutlook("ADMIN", MailInfo(new[] { NewUser("@example.com") }, iDoc), "Pump documents", "The files.", 0, ref sErr);
+
+            Assert.StartsWith("M_6154", sErr);
+            Assert.False(oTools.bIsSendExternalOutlookMAilSuccess);
+            foreach (string sName in asNames)
+            {
+                string sCopy = Path.Combine(Path.GetTempPath(), sName);
+                Assert.Contains(sCopy, oTools.AttachmentPathforSMTPmail);
+                Assert.Equal("content of " + sName, File.ReadAllText(sCopy));
+                File.Delete(sCopy);
+            }
+        }
+
+        [Fact]
+        public void DocumentMailIsQueuedWithTheDocumentAttachedAndSentToEachUser()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, GENO_KEY) VALUES (@p0, 'Valve list', @p1) RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            string sUser1 = NewUser("@example.com"), sUser2 = NewUser("@example.org");
+            MailTools oMailTools = new MailTools(ref oTools);
+
+            Assert.Equal(1, oMailTools.SendMail("ADMIN", MailInfo(new[] { sUser1, sUser2 }, iDoc), "", "", 0, "DOC", iDoc,
+                Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, ref sErr));
+
+            List<string> lsMails = Received(2);
+            Assert.Equal(2, lsMails.Count);
+            foreach (string sUser in new[] { sUser1, sUser2 })
+            {
+                string sMail = Assert.Single(lsMails, m => m.Contains(MailOf(sUser)));
+                Assert.Contains("Subject: A Document is now in your workspace. It needs your attention.", sMail);
+                Assert.Contains("DOCUMENT NUMBER       : D12-" + iUid, sMail);
+            }
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_ATTACHMENTS WHERE IDOC_ID = @p0", iDoc));
+
+            // The same mail composed into a batch of the caller (the other SendMail_Nucleus) rather than queued.
+            DataSet oBatch = null;
+            string[] asMessages = null;
+            new Nucleus_GateWay.cMail(ref oTools).GetSchema(Shared.NucleusEnumerators.Mail.Operations.QueueExt, ref oBatch, ref asMessages);
+            List<string> lsErrors = new List<string>();
+            Assert.True(oMailTools.SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, iDoc, Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD,
+                MailInfo(new[] { sUser1 }), "ADMIN", "", "", null, 0, ref lsErrors, ref oBatch, 0), string.Join(";", lsErrors));
+            Assert.Contains("DOCUMENT DESCRIPTION  : Valve list", oBatch.Tables["INPUT_MAIN"].Rows[0]["MESSAGE"].ToString());
+            Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
+        }
+
+        /// <summary>A workflow run of the object at one open stage of a new team, routed to it hours ago; gives the routing id.</summary>
+        private int NewRouting(string sObjectType, int iObjectId, string sStage, int iEscMailMode, double dHoursAgo, out int iTeam)
+        {
+            iTeam = Id("INSERT INTO WF_TEAM_MST (WF_TEAM_NAME) VALUES (@p0) RETURNING WF_TEAM_ID", "Team " + Uid());
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT, ESC_MAIL_MODE, ESC_MAIL_SUB) VALUES (@p0, 1, @p1, 2, @p2, @p3)",
+                iTeam, sStage, iEscMailMode, iEscMailMode == 0 ? "Review of <<Document Number>> is overdue" : null);
+            int iRun = Id("INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES (@p0, @p1, @p2, 0) RETURNING RUN_ID", iObjectId, sObjectType, iTeam);
+            int iRouting = Uid();
+            oTools.Execute("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_DATE, STATUS, GUIDED_UNGUIDED) " +
+                "VALUES (@p0, @p1, 1, 'ADMIN', LOCALTIMESTAMP - make_interval(secs => @p2 * 3600), 0, 1)", iRun, iRouting, dHoursAgo);
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, STATUS, ROUTING_ID) VALUES (@p0, 1, 0, @p1)", iRun, iRouting);
+            return iRouting;
+        }
+
+        [Fact]
+        public void EscalationMailsGoOnceForAnOverdueTaskRuleAndAStageOpenTooLong()
+        {
+            int iUid = Uid(), iTeam;
+            string sResource = NewUser("@example.com"), sEscalateTo = NewUser("@example.org");
+            int iOrder = Id("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_SHORT_DESCRIPTION) VALUES (@p0, 'Refinery') RETURNING ORDER_ID", "P-" + iUid);
+            int iPlan = Id("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrder);
+            int iTask = Id("INSERT INTO ALRARO_DETAILS (ALRARO_ID, TASK_NAME, STATUS) VALUES (@p0, @p1, 1) RETURNING TASK_ID", iPlan, "Piping " + iUid);
+            oTools.Execute("INSERT INTO ALRARO_TASK_RULES (RULE_ID, TASK_ID, TASK_REV_NO, STAGE_NAME, PLAN_FINISH_DATE) VALUES (@p0, @p1, 0, 'Check', GETDATE() - interval '2 days')", iUid, iTask);
+            int iTaskRouting = NewRouting("TSK", iTask, "Check", 1, 1, out iTeam);
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) SELECT RUN_ID, 1, @p1 FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = @p0", iTaskRouting, sResource);
+            int iDoc = NewDocument("D12-" + iUid, "ADMIN", "ADMIN");
+            int iDocRouting = NewRouting("DOC", iDoc, "Review", 0, 5, out iTeam);
+            oTools.Execute("INSERT INTO WF_TEAM_ESCAL_USER (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, ESC_DAYS) VALUES (@p0, 1, @p1, 1)", iTeam, sEscalateTo);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors), string.Join(";", lsErrors));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sEscalateTo), sMail);
+            Assert.Contains("Subject: Review of D12-" + iUid + " is overdue", sMail);
+            Assert.Contains("The following activity has been escalated for your action.", sMail);
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM WF_MAIL_ESCAL_USERS WHERE LOGIN_NAME = @p0 AND ROUTING_ID = @p1 AND MAIL_TYPE = 0", sEscalateTo, iDocRouting));
+            Assert.Equal("The following task is delayed based on Forecast Completion date", Val("SELECT MB.SUBJECT FROM MAIL_BOX MB " +
+                "INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0", sResource).ToString());
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM WF_MAIL_ESCAL_USERS WHERE LOGIN_NAME = @p0 AND ROUTING_ID = @p1 AND MAIL_TYPE = 1", sResource, iTaskRouting));
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors));
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME IN (@p0, @p1)", sResource, sEscalateTo));
+        }
+    }
+}
