@@ -73,3 +73,14 @@ INSERT INTO OBJECT_GENO_GROUP (GROUP_ID, GROUP_DESCRIPTION, CUSTOMIZE_GROUP, IS_
 INSERT INTO OBJECT_FIELD_MSTR (FIELD_NAME, FIELD_DESCRIPTION, IS_MANDATORY, GROUP_ID, FIELD_SIZE, DATA_TYPE, CUSTOMIZE_OBJECT) VALUES
   ('CR_REF_NO', 'Change Request No.', 1, 1, 50, 0, 50), ('CR_TITLE', 'Title', 1, 1, 200, 0, 50), ('CR_DESCRIPTION', 'Description', 0, 1, 2000, 0, 50),
   ('CATEGORY_ID', 'Category', 0, 1, 10, 1, 50), ('PRIORITY', 'Priority', 0, 1, 10, 1, 50), ('REQUESTED_BY', 'Requested By', 0, 1, 50, 0, 50);
+-- prefs7: the items of a user's cache that the clear-cache dialog offers.
+INSERT INTO CACHE_LIST (ID, CODE, CACHE_ITEMS, IS_HIDDEN, CHECK_STATE) VALUES
+  (1, 'EXPLORER_LAYOUT', 'Explorer layout', 0, 0), (2, 'ALRARO_LAYOUT', 'Task plan layout', 0, 0), (3, 'RECENT_ITEM', 'Recent items', 0, 0),
+  (4, 'PERSONALIZED_ADD_DOC', 'Personalised add document screen', 0, 0), (5, 'PERSONALIZED_DOC_DET', 'Personalised document details', 0, 0),
+  (6, 'PERSONALIZED_TSK_DET', 'Personalised task details', 0, 0), (7, 'PERSONALIZED_CR_DET', 'Personalised change request details', 0, 0),
+  (8, 'PERSONALIZED_ADD_TIMESHEET', 'Personalised time sheet', 0, 0), (9, 'DOC_VIEW', 'Document double-click action', 0, 0),
+  (10, 'INHERIT_DOC_PROP', 'Inherit document properties prompt', 0, 0), (11, 'WINDOW_ON_AUTO_TASK_LINK', 'Task window on automatic task link', 0, 0),
+  (12, 'ASSI_RES_DYN', 'Assign resources dynamically prompt', 0, 0), (13, 'FETCH_FROM_RMT_SVR', 'Fetch from remote server prompt', 0, 0),
+  (14, 'CHECK_OUT_IN_WINDOW', 'Check-out and check-in windows', 0, 0), (15, 'DOUBLE_CLICK_OPERATION_TASK', 'Task double-click action', 0, 0),
+  (16, 'OPEN_COMMENT_OPERATION', 'Open for commenting action', 0, 0), (17, 'TSK_SCHEDULESTARTWF_COMBINED_OPERATION', 'Schedule and start workflow action', 0, 0),
+  (18, 'OTHERS', 'Others', 0, 0);

@@ -54,6 +54,8 @@ namespace DBTranslator
             oTokens = RewriteNamesAndLiterals(oTokens);
             oTokens = SeparateNumbers(oTokens);
             oTokens = SeparateStatements(oTokens);
+            oTokens = SeparateDml(oTokens);
+            oTokens = RewriteJoinedDml(oTokens);
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteUnpivot(oTokens);
             oTokens = RewriteUnionOrderBy(oTokens);
@@ -365,6 +367,119 @@ namespace DBTranslator
                 oOut.Add(t);
             }
             return oOut;
+        }
+
+        /// <summary>
+        /// An INSERT, UPDATE or DELETE written straight after the text or number closing the statement before it (SQL
+        /// Server takes "... = N'x'UPDATE T ...") gets its ";".
+        /// </summary>
+        private static List<Token> SeparateDml(List<Token> l)
+        {
+            int iDepth = 0;
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (l[i].Is("(")) iDepth++;
+                else if (l[i].Is(")")) iDepth--;
+                else if (iDepth == 0 && (l[i].Is("INSERT") || l[i].Is("UPDATE") || l[i].Is("DELETE")))
+                {
+                    int p = Prev(l, i);
+                    if (p >= 0 && (l[p].Kind == Kind.Text || l[p].Kind == Kind.Number)) l.Insert(i++, new Token(Kind.Symbol, ";"));
+                }
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// SQL Server's joined UPDATE and DELETE, whose target is a table (or its alias) of the FROM clause, become PostgreSQL's
+        /// UPDATE T AS a SET ... / DELETE FROM T AS a WHERE a.ctid IN (SELECT a.ctid FROM ... WHERE ...); "DELETE T WHERE" gets
+        /// its FROM.
+        /// </summary>
+        private static List<Token> RewriteJoinedDml(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                bool bUpdate = l[i].Is("UPDATE");
+                if (!bUpdate && !l[i].Is("DELETE")) continue;
+                if (ParenDepth(l, i) != 0) continue;
+                int iTarget = Next(l, i);
+                if (iTarget >= l.Count || l[iTarget].Kind != Kind.Word || l[iTarget].Is("FROM")) continue;
+                // The statement runs to a top-level ";", ELSE or END (CASE ... END aside).
+                int iEnd = i, iParens = 0, iCase = 0, iSet = -1, iFrom = -1, iWhere = -1;
+                for (iEnd = iTarget + 1; iEnd < l.Count; iEnd++)
+                {
+                    Token t = l[iEnd];
+                    if (t.Is("(")) iParens++;
+                    else if (t.Is(")")) iParens--;
+                    else if (t.Is("CASE")) iCase++;
+                    else if (iParens == 0 && iCase > 0 && t.Is("END")) iCase--;
+                    else if (iParens == 0 && iCase == 0 && (t.Is(";") || t.Is("ELSE") || t.Is("END"))) break;
+                    else if (iParens == 0 && iCase == 0 && t.Is("SET") && iSet < 0) iSet = iEnd;
+                    else if (iParens == 0 && iCase == 0 && t.Is("FROM") && iFrom < 0) iFrom = iEnd;
+                    else if (iParens == 0 && iCase == 0 && t.Is("WHERE") && iFrom >= 0 && iWhere < 0) iWhere = iEnd;
+                }
+                string sTarget = l[iTarget].Value;
+                if (!bUpdate && iFrom < 0)
+                {
+                    l.Insert(iTarget, new Token(Kind.Space, "FROM "));
+                    continue;
+                }
+                if (iFrom < 0 || (bUpdate && (iSet < 0 || iSet > iFrom))) continue;
+                // The table and alias of the target in the FROM clause.
+                string sTable = null, sAlias = null;
+                int iFromEnd = iWhere >= 0 ? iWhere : iEnd;
+                for (int k = iFrom; k < iFromEnd; k++)
+                {
+                    if (!(l[k].Is("FROM") || l[k].Is("JOIN") || l[k].Is(","))) continue;
+                    int t = Next(l, k);
+                    if (t >= iFromEnd || l[t].Kind != Kind.Word) continue;
+                    int a = Next(l, t);
+                    if (a < iFromEnd && l[a].Is("AS")) a = Next(l, a);
+                    string sName = a < iFromEnd && l[a].Kind == Kind.Word && !oJoinWords.Contains(l[a].Value) ? l[a].Value : null;
+                    if (string.Equals(sName, sTarget, StringComparison.OrdinalIgnoreCase) || string.Equals(l[t].Value, sTarget, StringComparison.OrdinalIgnoreCase))
+                    {
+                        sTable = l[t].Value;
+                        sAlias = sName ?? l[t].Value;
+                        break;
+                    }
+                }
+                if (sTable == null) continue;
+                StringBuilder oSb = new StringBuilder();
+                if (bUpdate)
+                {
+                    List<Token> oSets = l.GetRange(iSet + 1, iFrom - iSet - 1);
+                    // SET a.COL = ... names the column alone in PostgreSQL.
+                    for (int k = 0; k < oSets.Count; k++)
+                    {
+                        int p = Prev(oSets, k);
+                        if (oSets[k].Kind == Kind.Word && (p < 0 || oSets[p].Is(",")) && k + 2 < oSets.Count && oSets[k + 1].Is(".") && ParenDepth(oSets, k) == 0)
+                            oSets.RemoveRange(k, 2);
+                    }
+                    oSb.Append("UPDATE " + sTable + " AS " + sAlias + " SET " + Join(oSets));
+                }
+                else
+                    oSb.Append("DELETE FROM " + sTable + " AS " + sAlias);
+                oSb.Append(" WHERE " + sAlias + ".ctid IN (SELECT " + sAlias + ".ctid " + Join(l.GetRange(iFrom, iEnd - iFrom)) + ") ");
+                List<Token> oNew = new List<Token>(l.GetRange(0, i)) { new Token(Kind.Space, oSb.ToString()) };
+                oNew.AddRange(l.GetRange(iEnd, l.Count - iEnd));
+                l = oNew;
+            }
+            return l;
+        }
+
+        private static readonly HashSet<string> oJoinWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "JOIN", "ON", "WHERE", "SET", "AND", "OR"
+        };
+
+        private static int ParenDepth(List<Token> l, int i)
+        {
+            int iDepth = 0;
+            for (int k = 0; k < i; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+            }
+            return iDepth;
         }
 
         /// <summary>OUTER APPLY (...) x becomes LEFT JOIN LATERAL (...) x ON TRUE; CROSS APPLY becomes CROSS JOIN LATERAL.</summary>

@@ -256,7 +256,7 @@ namespace Nucleus_GateWay
         /// riFileId is not positive (riFileId then gives the new FILE_ID).
         /// </summary>
         public ReturnCode_Nucleus ManageFile(ref int riFileId, string sFileName, string sFileUrl, string sSourcePath, int iRevId, ref string rsErr,
-            string sFileType, DocumentType eDocType = DocumentType.NORMAL, int iGenoKey = -1)
+            string sFileType, Shared.NucleusEnumerators.Document.DocumentType eDocType = Shared.NucleusEnumerators.Document.DocumentType.NORMAL, int iGenoKey = -1)
         {
             try
             {
@@ -551,7 +551,7 @@ namespace Nucleus_GateWay
                         iFileId = -1;
                         string sErr = string.Empty;
                         if (ManageFile(ref iFileId, sName, sUrl, Convert.ToString(oRow["SOURCE_LOCATION"]), 0, ref sErr, Convert.ToString(oRow["FILE_TYPE"]),
-                            DocumentType.Other_Document) != ReturnCode_Nucleus.Success) throw new Exception(sErr);
+                            Shared.NucleusEnumerators.Document.DocumentType.Other_Document) != ReturnCode_Nucleus.Success) throw new Exception(sErr);
                     }
                     if (iFileId <= 0) throw new Exception("No file is given for attachment " + iProcess + ".");
                     DataTable oVer = oTools.Query("SELECT VERSION_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iMainDoc);

@@ -9,7 +9,8 @@ namespace Shared
         public enum ExpViewOprTypes
         {
             LoadByDefault,
-            Refresh
+            Refresh,
+            ClearCurrentView
         }
 
         /// <summary>Raised for each operation asked of the explorer view; the main window handles it.</summary>

@@ -20,6 +20,8 @@ namespace Utilities.Tests
             Tools oTools = new Tools { LoginName = (sName + sRun).ToUpperInvariant(), UserName = sName };
             oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, @p1) ON CONFLICT DO NOTHING", oTools.LoginName, sName);
             if (bAdmin) oTools.Execute("INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES (1, @p0)", oTools.LoginName);
+            string sErr = string.Empty;
+            oTools.StartSession(oTools.LoginName, 1, ref sErr);
             oTools.oIShowObj = new ShowObjects(ref oTools);
             WBizLogics.CAccessGateway.Initialise(WBizLogics.CEnum.AppLocation.Application, ref oTools);
             return oTools;
@@ -342,6 +344,39 @@ namespace Utilities.Tests
             Assert.Equal(0, oTools.Query("SELECT 1 FROM OBJECT_GENO_FIELDS WHERE VIEW_ID = @p0 UNION ALL SELECT 1 FROM OBJECT_GENO_VIEWS WHERE VIEW_ID = @p0", iViewId).Rows.Count);
             Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT DEF_CR_VIEW_ID FROM CONFIG_CR").Rows[0][0]));
             oSettings.Dispose();
+        }
+
+        [Fact]
+        public void TwoClearedCacheItemsLoseTheirRows()
+        {
+            Tools oTools = Session("cache");
+            oTools.Execute("INSERT INTO RESENT_LIST (OBJECT_ID, OBJECT_TYPE, LOGIN_NAME, GROUP_TYPE) VALUES (1, 0, @p0, 1), (2, 0, @p0, 0)", oTools.LoginName);
+            oTools.Execute("INSERT INTO OBJECT_VIEWS_CACHE (LOGIN_NAME, CUSTOMIZE_OBJECT, VIEW_ID) VALUES (@p0, 0, 5), (@p0, 1, 6)", oTools.LoginName);
+            oTools.Execute("INSERT INTO OBJECT_GENO_FIELDS_PERSONALIZE (LOGIN_NAME, CUSTOMIZE_OBJECT, FIELD_NAME) VALUES (@p0, 0, 'DOC_NO')", oTools.LoginName);
+            frmClearCache oForm = Shown(new frmClearCache(ref oTools));
+            DevExpress.XtraGrid.GridControl oGrid = Field<DevExpress.XtraGrid.GridControl>(oForm, "grdCachedItems");
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gridView1");
+            ClickCell(oGrid, Row(gv, "CACHE_ITEMS", "Recent items"), 0);
+            ClickCell(oGrid, Row(gv, "CACHE_ITEMS", "Personalised add document screen"), 0);
+            Press(oForm, "btnDelete");
+            Assert.True(oForm.IsDisposed);
+            Assert.Equal(new[] { 2 }, oTools.Query("SELECT OBJECT_ID FROM RESENT_LIST WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+            Assert.Equal(new[] { 1 }, oTools.Query("SELECT CUSTOMIZE_OBJECT FROM OBJECT_VIEWS_CACHE WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+            Assert.Equal(0, oTools.Query("SELECT 1 FROM OBJECT_GENO_FIELDS_PERSONALIZE WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows.Count);
+        }
+
+        [Fact]
+        public void ClearingNoCacheItemIsRefused()
+        {
+            Tools oTools = Session("cachenone");
+            frmClearCache oForm = Shown(new frmClearCache(ref oTools));
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnDelete");
+                Assert.Equal(new[] { "M_3295" }, oBoxes.Texts);
+            }
+            Assert.False(oForm.IsDisposed);
+            oForm.Dispose();
         }
 
         [Fact]

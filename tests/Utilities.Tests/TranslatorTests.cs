@@ -35,6 +35,11 @@ namespace Utilities.Tests
         [InlineData("INSERT INTO [dbo].[PDF_CONVERSION_REQUEST]  ([QUEUE_ID] ,[DOC_ID])VALUES (1, 2)", "INSERT INTO PDF_CONVERSION_REQUEST  (QUEUE_ID ,DOC_ID)VALUES (1, 2)")]
         [InlineData("IF OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL  SELECT * FROM PDF_CONVERSION_REQUEST ", "SELECT * FROM (SELECT * FROM PDF_CONVERSION_REQUEST) dms_if WHERE OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL")]
         [InlineData("SELECT D.SL_NO, D.A FROM T D UNION ALL SELECT E.SL_NO, E.A FROM U E order by D.SL_NO", "SELECT D.SL_NO, D.A FROM T D UNION ALL SELECT E.SL_NO, E.A FROM U E order by SL_NO")]
+        [InlineData("UPDATE T SET A = 0 WHERE L = N'x'UPDATE U SET B = 1", "UPDATE T SET A = 0 WHERE L = 'x';UPDATE U SET B = 1")]
+        [InlineData("DELETE  T WHERE A = 1", "DELETE  FROM T WHERE A = 1")]
+        [InlineData("UPDATE M SET M.A = (SELECT MAX(A) FROM D M1 WHERE M1.K = M.K) FROM D M INNER JOIN F ON F.K = M.K WHERE F.B = 1",
+            "UPDATE D AS M SET A = (SELECT MAX(A) FROM D M1 WHERE M1.K = M.K) WHERE M.ctid IN (SELECT M.ctid FROM D M INNER JOIN F ON F.K = M.K WHERE F.B = 1) ")]
+        [InlineData("DELETE VD FROM V VD INNER JOIN H VH ON VD.K = VH.K WHERE VH.M = 0 ;", "DELETE FROM V AS VD WHERE VD.ctid IN (SELECT VD.ctid FROM V VD INNER JOIN H VH ON VD.K = VH.K WHERE VH.M = 0) ;")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
