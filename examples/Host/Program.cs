@@ -18,6 +18,7 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            { "frmPreferences", (t, a) => new frmPreferences(ref t).ShowDialog() },
             { "frmClearCache", (t, a) => new frmClearCache(ref t).ShowDialog() },
             { "frmCheckoutOpen", (t, a) => new frmCheckoutOpen(ref t).ShowDialog() },
             { "WrenchDrivePathConfiguration", (t, a) => new WrenchDrivePathConfiguration(ref t).ShowDialog() },

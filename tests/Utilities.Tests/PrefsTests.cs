@@ -380,6 +380,56 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void StartModuleAndPhotoShowOnReopeningAndThePhotoIsRemoved()
+        {
+            Tools oTools = Session("prefs");
+            oTools.blShowWrenchEnterprise = true;
+            string sPhoto = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "photo" + sRun + ".png");
+            using (System.Drawing.Bitmap oBitmap = new System.Drawing.Bitmap(8, 8)) oBitmap.Save(sPhoto);
+            frmPreferences oForm = Shown(new frmPreferences(ref oTools));
+            Field<ComboBox>(oForm, "cboStartup").SelectedIndex = 2;
+            // The photo as the Upload button leaves it once the user picked the file.
+            Field<PictureBox>(oForm, "picImage").Tag = null;
+            Field<PictureBox>(oForm, "picImage").ImageLocation = sPhoto;
+            Field<Button>(oForm, "btnUpLoad").Tag = sPhoto;
+            Press(oForm, "btnSaveEmail");
+            Assert.True(oForm.IsDisposed);
+            int iFileId = oTools.ConvertToInt(oTools.Query("SELECT IMAGE_FILE_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows[0][0]);
+            Assert.True(iFileId > 0);
+
+            oForm = Shown(new frmPreferences(ref oTools));
+            Assert.Equal(2, Field<ComboBox>(oForm, "cboStartup").SelectedIndex);
+            PictureBox picImage = Field<PictureBox>(oForm, "picImage");
+            Assert.Equal(iFileId.ToString(), picImage.Tag.ToString());
+            Assert.Equal(System.IO.File.ReadAllBytes(sPhoto), System.IO.File.ReadAllBytes(picImage.ImageLocation));
+            Press(oForm, "btnRemovePhoto");
+            Press(oForm, "btnSaveEmail");
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT IMAGE_FILE_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows[0][0]));
+        }
+
+        [Fact]
+        public void NetworkDriveDetailsAreWrittenAndTheMachineCannotMapIt()
+        {
+            Tools oTools = Session("wdrive");
+            oTools.IntegrateWrenchDrive = 1;
+            oTools.Execute("UPDATE SERVER_MST SET WRENCH_DRIVE_SHARED_PATH = @p0, WRENCH_DRIVE_LETTER = 'W' WHERE SERVER_ID = 1", @"\\vault\share" + sRun);
+            oTools.Execute("UPDATE SYS_CONFIG SET AUTHENTICATION_TYPE = 1");
+            oTools.Execute("INSERT INTO USER_AUTHENTICATION_DETAILS (LOGIN_NAME, WINDOWS_USER_NAME, DOMAIN_MACID) VALUES (@p0, @p1, @p2)",
+                oTools.LoginName, Environment.UserName, Environment.UserDomainName);
+            frmPreferences oForm = Shown(new frmPreferences(ref oTools));
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnCogigureWrenchDrive");
+                Assert.Contains("cannot map network drives", oBoxes.All);
+            }
+            DataSet oDs = new DataSet();
+            oDs.ReadXml(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SharedDrive.xml"));
+            Assert.Equal(@"\\vault\share" + sRun, oDs.Tables[0].Rows[0]["SharedPath"]);
+            Assert.Equal("W", oDs.Tables[0].Rows[0]["DriveLetter"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
             Tools oTools = Session("crset", true);
