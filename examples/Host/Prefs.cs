@@ -92,5 +92,15 @@ namespace Host
             oForm.ShowDialog();
             Console.WriteLine("View " + oForm.ViewName + " (" + oForm.iView_ID + "), status " + oForm.OperationStatus + ", layout " + oForm.CurrentSearchGridViewFilePath);
         }
+
+        /// <summary>The task plan's Save View: its current layout (CurrentView.xml) saved under a name as frmCreateView asks.</summary>
+        internal static void SavePlanView(Tools oTools)
+        {
+            string sLayout = System.IO.Path.Combine(oTools.LocalUserAppDataPath, "CurrentView.xml");
+            System.IO.File.WriteAllText(sLayout, "<Layout><Column Name=\"TASK_NAME\" Width=\"240\"/><Column Name=\"STATUS\" Width=\"80\"/></Layout>");
+            frmCreateView oForm = new frmCreateView(ref oTools, sLayout, (int)Shared.NucleusEnumerators.Utilities.ViewObject_Mode.ALRARO);
+            oForm.ShowDialog();
+            Console.WriteLine(oForm.bViewSavetSucceeded ? "View saved." : "No view saved.");
+        }
     }
 }

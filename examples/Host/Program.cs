@@ -24,6 +24,7 @@ namespace Host
             { "WrenchDrivePathConfiguration", (t, a) => new WrenchDrivePathConfiguration(ref t).ShowDialog() },
             { "frmCustomNavBar", (t, a) => PrefsHost.NavBarGroups(t) },
             { "frmConfigureDetails", (t, a) => PrefsHost.ContextMenu(t) },
+            { "frmCreateView", (t, a) => PrefsHost.SavePlanView(t) },
             { "frmCustomView", (t, a) => PrefsHost.Views(t) },
             { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },

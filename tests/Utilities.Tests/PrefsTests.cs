@@ -429,6 +429,46 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
+        /// <summary>frmCreateView as the task plan opens it: its current layout in CurrentView.xml.</summary>
+        private static frmCreateView CreateView(Tools oTools)
+        {
+            string sFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "plan" + sRun + oTools.LoginName);
+            System.IO.Directory.CreateDirectory(sFolder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(sFolder, "CurrentView.xml"), "<Layout><Column Name=\"TASK_NAME\"/></Layout>");
+            return Shown(new frmCreateView(ref oTools, System.IO.Path.Combine(sFolder, "CurrentView.xml"), (int)Shared.NucleusEnumerators.Utilities.ViewObject_Mode.ALRARO));
+        }
+
+        [Fact]
+        public void PlanLayoutIsSavedAsPrivateViewAndItsNameTakenOnce()
+        {
+            Tools oTools = Session("planview");
+            frmCreateView oForm = CreateView(oTools);
+            Field<TextBox>(oForm, "txtView").Text = "MINE";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Assert.Equal(new[] { "M_648" }, oBoxes.Texts);
+            }
+            Assert.True(oForm.bViewSavetSucceeded);
+            DataRow oView = oTools.Query("SELECT V.IS_PUBLIC, F.ORIGINAL_F_NAME FROM ALRARO_VIEWS V INNER JOIN FILE_INDEX F ON F.FILE_ID = V.FILE_ID WHERE V.LOGIN_NAME = @p0 AND V.VIEW_NAME = 'MINE'",
+                oTools.LoginName).Rows.Cast<DataRow>().Single();
+            Assert.Equal(0, oTools.ConvertToInt(oView["IS_PUBLIC"]));
+            Assert.Equal("MINE.xml", oView["ORIGINAL_F_NAME"]);
+
+            oForm = CreateView(oTools);
+            Field<TextBox>(oForm, "txtView").Text = "MINE";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Field<TextBox>(oForm, "txtView").Text = " ";
+                Press(oForm, "btnOK");
+                Assert.Equal(new[] { "M_4444", "M_2547" }, oBoxes.Texts);
+            }
+            Assert.False(oForm.bViewSavetSucceeded);
+            Assert.Equal(1, oTools.Query("SELECT 1 FROM ALRARO_VIEWS WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows.Count);
+            oForm.Dispose();
+        }
+
         [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
