@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Shared;
+using DevExpress.XtraNavBar;
 using Utilities;
 
 namespace Host
@@ -38,27 +39,16 @@ namespace Host
     
         /// <summary>
         /// A screen of the main window with a context menu (Open, Edit, Delete, Print) whose last item, Configure Menu,
-        /// opens frmConfigureDetails on it; the layout (login WRENCH) of a new menu is its items in order.
+        /// opens frmConfigureDetails on it; the menu's default layout (login WRENCH) follows its items
+        /// (DocumentTools.CorrectMenuPosition), as the suite's forms keep it.
         /// </summary>
         internal static void ContextMenu(Tools oTools)
         {
             string sForm = "frmHostDocuments", sMenu = "cmnuDocuments", sProject = "Documents";
             ContextMenuStrip oMenu = new ContextMenuStrip();
-            foreach (string sItem in new[] { "&Open", "&Edit", "-", "&Delete", "&Print", "Configure Menu" })
-                oMenu.Items.Add(sItem == "-" ? (ToolStripItem)new ToolStripSeparator() : new ToolStripMenuItem(sItem));
+            foreach (string sItem in new[] { "&Open", "&Edit", "&Delete", "&Print", "Configure Menu" }) oMenu.Items.Add(new ToolStripMenuItem(sItem));
             object[] oItems = oMenu.Items.Cast<object>().ToArray();
-            if (oTools.Query("SELECT MENU_ID FROM FORM_MENU_MSTR WHERE LOGIN_NAME = 'WRENCH' AND FORM_NAME = @p0 AND MENU_NAME = @p1", sForm, sMenu).Rows.Count == 0)
-            {
-                int iMenuId = 0;
-                string sErr = string.Empty;
-                oTools.GetNextID("NEXT_MENU_ID", "SYS_COUNTERS", ref iMenuId, ref sErr);
-                oTools.Execute("INSERT INTO FORM_MENU_MSTR (MENU_ID, FORM_NAME, MENU_NAME, PROJECT, LOGIN_NAME, OBJECT, IS_NAVBAR) VALUES (@p0, @p1, @p2, @p3, 'WRENCH', 0, 0)",
-                    iMenuId, sForm, sMenu, sProject);
-                int iSeparator = 0;
-                for (int i = 0; i < oItems.Length - 1; i++)
-                    oTools.Execute("INSERT INTO MENU_ITEM_DETAILS (MENU_ID, MENU_ITEM_NAME, VISIBLE, SL_NO, MENU_ORDER, IS_DENIED) VALUES (@p0, @p1, 1, @p2, @p3, 0)",
-                        iMenuId, oItems[i] is ToolStripSeparator ? "Separator " + (++iSeparator) : ((ToolStripItem)oItems[i]).Text.Replace("&", ""), i, i + 1);
-            }
+            new DocumentTools(ref oTools).CorrectMenuPosition(ref oMenu, sForm, sMenu, sProject, Shared.Enumerators.ConfigureDetail.CONTEXT_MENU);
             Form oScreen = new Form { Text = "Documents (right-click for the menu)", Width = 400, Height = 300 };
             ListBox lstDocuments = new ListBox { Dock = DockStyle.Fill, ContextMenuStrip = oMenu };
             lstDocuments.Items.Add("Right-click here");
@@ -68,16 +58,40 @@ namespace Host
             oScreen.ShowDialog();
         }
 
-        /// <summary>The nav-bar groups of the user's document register, as frmConfigureOperations opens frmCustomNavBar.</summary>
-        internal static void NavBarGroups(Tools oTools)
+        /// <summary>
+        /// A screen of the main window with a nav bar (File: New, Open; Tools: Print) laid out as the user keeps it
+        /// (DocumentTools.LoadCustomisedNavBar); its Configure Operations item opens frmConfigureOperations, whose group list
+        /// opens frmCustomNavBar. The default layout (login WRENCH) of a new nav bar is its items in order.
+        /// </summary>
+        internal static void NavBarScreen(Tools oTools)
         {
-            DataSet oDs = new DataSet();
-            string sErr = string.Empty;
-            oTools.GetData(oTools.Native, new[] { "*,SELECT DISTINCT NAVBAR_ID, NAVBAR_GROUP_NAME ,NAVBAR_GROUP_NAME as NAVBAR_GROUP_CAPTION  FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME=N'"
-                + oTools.CompileSQL(oTools.LoginName) + "' AND OBJECT_TYPE=3" }, ref oDs, ref sErr);
-            oDs.Tables[0].Columns.Add("IS_NEW", typeof(int));
-            DevExpress.XtraNavBar.NavBarControl oNavBar = new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocuments" };
-            new frmCustomNavBar(ref oTools, oNavBar, "frmHostDocuments", "Documents", 3) { iObjectType = 3, oDs_GroupDetails = oDs }.ShowDialog();
+            string sForm = "frmHostDocuments", sProject = "Documents", sErr = string.Empty;
+            NavBarControl oNavBar = new NavBarControl { Name = "nbiDocuments", Dock = DockStyle.Left, Width = 220 };
+            NavBarItem[] oItems = { new NavBarItem { Name = "nbiNew", Caption = "New" }, new NavBarItem { Name = "nbiOpen", Caption = "Open" },
+                new NavBarItem { Name = "nbiPrint", Caption = "Print" }, new NavBarItem { Name = "nbiConfigure", Caption = "Configure Operations..." } };
+            oNavBar.Items.AddRange(oItems);
+            NavBarGroup[] oGroups = { oNavBar.Groups.Add(new NavBarGroup { Name = "nbgFile", Caption = "File" }),
+                oNavBar.Groups.Add(new NavBarGroup { Name = "nbgTools", Caption = "Tools" }),
+                oNavBar.Groups.Add(new NavBarGroup { Name = "nbgConfigureMenu", Caption = "Configure Operations" }) };
+            oGroups[0].ItemLinks.Add(oItems[0]);
+            oGroups[0].ItemLinks.Add(oItems[1]);
+            oGroups[1].ItemLinks.Add(oItems[2]);
+            oGroups[2].ItemLinks.Add(oItems[3]);
+            if (oTools.Query("SELECT MENU_ID FROM FORM_MENU_MSTR WHERE LOGIN_NAME = 'WRENCH' AND FORM_NAME = @p0 AND MENU_NAME = @p1", sForm, oNavBar.Name).Rows.Count == 0)
+            {
+                int iMenuId = 0;
+                oTools.GetNextID("NEXT_MENU_ID", "SYS_COUNTERS", ref iMenuId, ref sErr);
+                oTools.Execute("INSERT INTO FORM_MENU_MSTR (MENU_ID, FORM_NAME, MENU_NAME, PROJECT, LOGIN_NAME, OBJECT, IS_NAVBAR) VALUES (@p0, @p1, @p2, @p3, 'WRENCH', 0, 1)",
+                    iMenuId, sForm, oNavBar.Name, sProject);
+                for (int i = 0; i < 3; i++)
+                    oTools.Execute("INSERT INTO MENU_ITEM_DETAILS (MENU_ID, MENU_ITEM_NAME, VISIBLE, SL_NO, MENU_ORDER, IS_DENIED, NAVBAR_GROUP_NAME, NAVBAR_GROUP_NAME_ORIGINAL) "
+                        + "VALUES (@p0, @p1, 1, @p2, @p2, 0, @p3, @p3)", iMenuId, oItems[i].Name, i, i < 2 ? "nbgFile" : "nbgTools");
+            }
+            if (new DocumentTools(ref oTools).LoadCustomisedNavBar(ref oNavBar, sForm, sProject, 0, ref sErr) != 1) Console.Error.WriteLine(sErr);
+            oItems[3].LinkClicked += (s, e) => new frmConfigureOperations(ref oTools, ref oNavBar, sForm, sProject, 0).ShowDialog();
+            Form oScreen = new Form { Text = "Documents", Width = 500, Height = 400 };
+            oScreen.Controls.Add(oNavBar);
+            oScreen.ShowDialog();
         }
 
         /// <summary>

@@ -137,7 +137,11 @@ namespace Shared.NucleusEnumerators
 
         public enum DocumentDoubleClickSettings
         {
-            None = 0
+            None = 0,
+            VIEW_DOCUMENT = 1,
+            VIEW_SPECTER = 2,
+            CHECK_OUT = 3,
+            ASK_EVERY_TIME = 4
         }
 
         public enum WrenchDriveSecurityOperation

@@ -469,6 +469,54 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
+        /// <summary>A caller's nav bar: File (New, Open) and Tools (Print).</summary>
+        internal static DevExpress.XtraNavBar.NavBarControl NavBar()
+        {
+            DevExpress.XtraNavBar.NavBarControl oNavBar = new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocs" };
+            DevExpress.XtraNavBar.NavBarItem[] oItems = { new DevExpress.XtraNavBar.NavBarItem { Name = "nbiNew", Caption = "New" },
+                new DevExpress.XtraNavBar.NavBarItem { Name = "nbiOpen", Caption = "Open" }, new DevExpress.XtraNavBar.NavBarItem { Name = "nbiPrint", Caption = "Print" } };
+            oNavBar.Items.AddRange(oItems);
+            DevExpress.XtraNavBar.NavBarGroup oFile = oNavBar.Groups.Add(new DevExpress.XtraNavBar.NavBarGroup { Name = "nbgFile", Caption = "File" });
+            DevExpress.XtraNavBar.NavBarGroup oTools = oNavBar.Groups.Add(new DevExpress.XtraNavBar.NavBarGroup { Name = "nbgTools", Caption = "Tools" });
+            oFile.ItemLinks.Add(oItems[0]);
+            oFile.ItemLinks.Add(oItems[1]);
+            oTools.ItemLinks.Add(oItems[2]);
+            return oNavBar;
+        }
+
+        /// <summary>The default layout (login WRENCH) of the caller's nav bar: every item shown in its group.</summary>
+        internal static void DefaultNavBar(Tools oTools, string sForm, DevExpress.XtraNavBar.NavBarControl oNavBar)
+        {
+            int iMenuId = DefaultMenu(oTools, sForm, oNavBar.Name, "Documents", 1);
+            int i = 0;
+            foreach (DevExpress.XtraNavBar.NavBarGroup oGroup in oNavBar.Groups)
+                for (int k = 0; k < oGroup.ItemLinks.Count; k++, i++)
+                    oTools.Execute("INSERT INTO MENU_ITEM_DETAILS (MENU_ID, MENU_ITEM_NAME, VISIBLE, SL_NO, MENU_ORDER, IS_DENIED, NAVBAR_GROUP_NAME, NAVBAR_GROUP_NAME_ORIGINAL) "
+                        + "VALUES (@p0, @p1, 1, @p2, @p2, 0, @p3, @p3)", iMenuId, oGroup.ItemLinks[k].ItemName, i, oGroup.Name);
+        }
+
+        [Fact]
+        public void HiddenNavBarOperationChangesTheCallersNavBar()
+        {
+            Tools oTools = Session("navops");
+            string sForm = "frmNavOps" + sRun, sErr = string.Empty;
+            DevExpress.XtraNavBar.NavBarControl oNavBar = NavBar();
+            DefaultNavBar(oTools, sForm, oNavBar);
+            frmConfigureOperations oForm = Shown(new frmConfigureOperations(ref oTools, ref oNavBar, sForm, "Documents", 0));
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "grvOperations");
+            Assert.Equal(3, gv.RowCount);
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdOperations"), Row(gv, "MENU_ITEM_NAME", "nbiOpen"), 2);
+            Press(oForm, "btnOk");
+            Assert.True(oForm.IsDisposed);
+            Assert.False(oNavBar.Items["nbiOpen"].Visible);
+            Assert.True(oNavBar.Items["nbiNew"].Visible);
+            // The caller's nav bar, opened again, takes the user's layout (DocumentTools.LoadCustomisedNavBar).
+            DevExpress.XtraNavBar.NavBarControl oAgain = NavBar();
+            Assert.Equal(1, new DocumentTools(ref oTools).LoadCustomisedNavBar(ref oAgain, sForm, "Documents", 0, ref sErr));
+            Assert.False(oAgain.Items["nbiOpen"].Visible);
+            Assert.True(oAgain.Items["nbiPrint"].Visible);
+        }
+
         [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
