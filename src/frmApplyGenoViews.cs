@@ -249,7 +249,7 @@ namespace Utilities
 			try
 			{
 				// Completion of view based on all fields having view id
-				sSQL[0] = "* SELECT GENO_KEY,GROUP_ID,	FIELD_NAME,	IS_MANDATORY, DEFAULT_VALUE,	IS_CORRESPONDENCE,	VIEW_ID, IS_SELECTED_VIEW,	IS_MODIFIED, DEFAULT_VALUE_INTERNAL,	DEFAULT_VALUE_INTERNAL_ID,	IS_CUSTOM,	SL_NO,	DISPLAY " +
+				sSQL[0] = "*, SELECT GENO_KEY,GROUP_ID,	FIELD_NAME,	IS_MANDATORY, DEFAULT_VALUE,	IS_CORRESPONDENCE,	VIEW_ID, IS_SELECTED_VIEW,	IS_MODIFIED, DEFAULT_VALUE_INTERNAL,	DEFAULT_VALUE_INTERNAL_ID,	IS_CUSTOM,	SL_NO,	DISPLAY " +
 							" FROM OBJECT_GENO_FIELDS" + 
 							" WHERE GENO_KEY  = (SELECT TOP 1 GENO_KEY" + 
 												" FROM  OBJECT_GENO_FIELDS" + 
@@ -283,6 +283,47 @@ namespace Utilities
 		public int ApplyViewToSelectedGenos(int iViewId, ref string sErr)
 		{	
 			int iResult = -1;
+			try
+			{
+				// The view's fields as one genealogy that uses it has them; each selected genealogy gets them in
+				// place of its own (its custom fields stay).
+				DataSet oDsView = GetViewDetails(iViewId, ref sErr);
+				if (sErr.Length > 0)
+					throw new Exception(sErr);
+				if (oDsView.Tables.Count == 0 || oDsView.Tables[0].Rows.Count == 0)
+					throw new Exception("The view has no fields to apply.");
+				System.Collections.Generic.List<int> lstGenoKeys = new System.Collections.Generic.List<int>();
+				if (oDtSelectedGenogy != null && oDtSelectedGenogy.Columns.Contains("GENO_KEY"))
+					foreach (DataRow oRow in oDtSelectedGenogy.Rows) lstGenoKeys.Add(oTools.ConvertToInt(oRow["GENO_KEY"]));
+				else
+					foreach (string sKey in (sGenoKeys ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) lstGenoKeys.Add(oTools.ConvertToInt(sKey.Trim()));
+				if (lstGenoKeys.Count == 0)
+					throw new Exception("No genealogy is selected.");
+				DataTable oDtObject = oTools.Query("SELECT CUSTOMIZE_OBJECT FROM OBJECT_GENO_FIELDS WHERE VIEW_ID = @p0 LIMIT 1", iViewId);
+				object oCustomizeObject = oDtObject.Rows.Count > 0 ? oDtObject.Rows[0][0] : null;
+				if (oTools.DBTransaction("B", ref sErr) != 1)
+					throw new Exception(sErr);
+				foreach (int iGenoKey in lstGenoKeys)
+				{
+					oTools.Execute("DELETE FROM OBJECT_GENO_FIELDS WHERE GENO_KEY = @p0 AND COALESCE(IS_CUSTOM, 0) <> 1", iGenoKey);
+					foreach (DataRow oField in oDsView.Tables[0].Rows)
+						oTools.Execute("INSERT INTO OBJECT_GENO_FIELDS (GENO_KEY, GROUP_ID, FIELD_NAME, IS_MANDATORY, DEFAULT_VALUE, IS_CORRESPONDENCE, VIEW_ID, IS_SELECTED_VIEW, "
+							+ "IS_MODIFIED, DEFAULT_VALUE_INTERNAL, DEFAULT_VALUE_INTERNAL_ID, IS_CUSTOM, SL_NO, DISPLAY, CUSTOMIZE_OBJECT) "
+							+ "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, 0, @p8, @p9, @p10, @p11, @p12, @p13)",
+							iGenoKey, oField["GROUP_ID"], oField["FIELD_NAME"], oField["IS_MANDATORY"], oField["DEFAULT_VALUE"], oField["IS_CORRESPONDENCE"], iViewId,
+							oField["IS_SELECTED_VIEW"], oField["DEFAULT_VALUE_INTERNAL"], oField["DEFAULT_VALUE_INTERNAL_ID"], oField["IS_CUSTOM"], oField["SL_NO"], oField["DISPLAY"], oCustomizeObject);
+				}
+				if (oTools.DBTransaction("C", ref sErr) != 1)
+					throw new Exception(sErr);
+				iResult = 1;
+			}
+			catch (Exception oEx)
+			{
+				string sRollBack = string.Empty;
+				oTools.DBTransaction("R", ref sRollBack);
+				sErr = oEx.Message;
+				iResult = -1;
+			}
 			return iResult;
 
 		}

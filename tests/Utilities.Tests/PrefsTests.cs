@@ -518,6 +518,42 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ViewIsAppliedToTheSelectedGenealogy()
+        {
+            Tools oTools = Session("genoview");
+            Func<string, int> fGeno = sName => oTools.ConvertToInt(oTools.Query("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", sName + sRun).Rows[0][0]);
+            int iSource = fGeno("GV-A"), iTarget = fGeno("GV-B"), iViewId = 0;
+            string sErr = string.Empty, sView = "Doc view " + sRun;
+            oTools.GetNextID("NEXT_OBJ_GENO_VIEW_ID", "SYS_COUNTERS", ref iViewId, ref sErr);
+            oTools.Execute("INSERT INTO OBJECT_GENO_VIEWS (VIEW_ID, VIEW_NAME, IS_BASIC, CUSTOMIZE_VIEW) VALUES (@p0, @p1, 1, 0)", iViewId, sView);
+            oTools.Execute("INSERT INTO OBJECT_GENO_FIELDS (GENO_KEY, GROUP_ID, FIELD_NAME, VIEW_ID, SL_NO, DISPLAY, CUSTOMIZE_OBJECT) VALUES (@p0, 1, 'DOC_NO', @p1, 1, 1, 0), (@p0, 1, 'TITLE', @p1, 2, 0, 0)", iSource, iViewId);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, GENO_CORRES) VALUES (@p0, 0), (@p1, 0)", iSource, iTarget);
+            oTools.Execute("INSERT INTO OBJECT_GENO_FIELDS (GENO_KEY, GROUP_ID, FIELD_NAME, VIEW_ID, SL_NO, DISPLAY) VALUES (@p0, 1, 'OLD_FIELD', 0, 1, 1)", iTarget);
+            frmApplyGenoViews oForm = Shown(new frmApplyGenoViews(ref oTools) { ObjectType = 0, SelectedGenoKeys = iTarget.ToString() });
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvViews");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdDisplayView"), Row(gv, "VIEW_NAME", sView), 0);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Assert.Equal(new[] { "M_4438" }, oBoxes.Texts);
+            }
+            Assert.Equal("DOC_NO:1,TITLE:0", string.Join(",", oTools.Query("SELECT FIELD_NAME, DISPLAY FROM OBJECT_GENO_FIELDS WHERE GENO_KEY = @p0 AND VIEW_ID = @p1 ORDER BY SL_NO",
+                iTarget, iViewId).Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1])));
+            Assert.Equal(0, oTools.Query("SELECT 1 FROM OBJECT_GENO_FIELDS WHERE GENO_KEY = @p0 AND FIELD_NAME = 'OLD_FIELD'", iTarget).Rows.Count);
+
+            // With no genealogy selected the view is not applied.
+            oForm = Shown(new frmApplyGenoViews(ref oTools) { ObjectType = 0, SelectedGenoKeys = "" });
+            gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvViews");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdDisplayView"), Row(gv, "VIEW_NAME", sView), 0);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Assert.Equal(new[] { "M_1155" }, oBoxes.Texts);
+            }
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
             Tools oTools = Session("crset", true);
