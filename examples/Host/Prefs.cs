@@ -116,5 +116,19 @@ namespace Host
             oForm.ShowDialog();
             Console.WriteLine(oForm.bViewSavetSucceeded ? "View saved." : "No view saved.");
         }
+
+        /// <summary>
+        /// The workflow team screen's mail button: the stage mails of the team (first argument) for documents, kept by
+        /// the caller (frmConfigureMail.oDsMail) to be stored with the team.
+        /// </summary>
+        internal static void StageMails(Tools oTools, string[] saArgs)
+        {
+            int iTeam = saArgs.Length > 0 ? oTools.ConvertToInt(saArgs[0]) : 0;
+            frmConfigureMail oForm = new frmConfigureMail(iTeam, ref oTools, 0, 0, 0, 0);
+            oForm.ShowDialog();
+            if (oForm.oDsMail != null && oForm.oDsMail.Tables.Count > 0)
+                foreach (DataRow oRow in oForm.oDsMail.Tables[0].Rows)
+                    Console.WriteLine(oRow["SOURCE_STAGE_ID"] + " -> " + oRow["DESTINATION_STAGE_ID"] + " (" + oRow["LINK_TEXT"] + "): " + oRow["SUBJECT"]);
+        }
     }
 }

@@ -28,6 +28,7 @@ namespace Host
             { "frmCreateView", (t, a) => PrefsHost.SavePlanView(t) },
             { "frmCustomView", (t, a) => PrefsHost.Views(t) },
             { "frmApplyGenoViews", (t, a) => new frmApplyGenoViews(ref t) { ObjectType = 0, SelectedGenoKeys = string.Join(",", a) }.ShowDialog() },
+            { "frmConfigureMail", (t, a) => PrefsHost.StageMails(t, a) },
             { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             // folders8: the explorer's "new item" kind, workspace folders, genealogy and list-of-values pickers.

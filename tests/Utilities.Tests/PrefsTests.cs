@@ -553,6 +553,50 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
+        /// <summary>A workflow team: Start, Review, Approve; Start to Review, Review to Approve (or rejected back to Start).</summary>
+        internal static int Team(Tools oTools)
+        {
+            int iTeam = 5000 + new Random().Next(900000);
+            oTools.Execute("INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_TEAM_NAME) VALUES (@p0, @p1)", iTeam, "Team " + iTeam);
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND) VALUES (@p0, 1, 'Start', 1, 0), (@p0, 2, 'Review', 0, 0), (@p0, 3, 'Approve', 0, 0)", iTeam);
+            oTools.Execute("INSERT INTO WF_TEAM_LINK_DET (WF_TEAM_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, LINK_TYPE) VALUES (@p0, 1, 2, 0), (@p0, 2, 3, 0), (@p0, 2, 1, 1)", iTeam);
+            return iTeam;
+        }
+
+        [Fact]
+        public void StageMailIsKeptForTheCaller()
+        {
+            Tools oTools = Session("stagemail");
+            int iTeam = Team(oTools);
+            frmConfigureMail oForm = Shown(new frmConfigureMail(iTeam, ref oTools, 0, 0, 0, 0));
+            Field<ComboBox>(oForm, "cboCurrentStage").SelectedValue = 2;
+            Field<ComboBox>(oForm, "cboNextStage").SelectedValue = 3;
+            Field<TextBox>(oForm, "txtSubject").Text = "Please approve <<DOC_NO>>";
+            Field<WrenchEditorControl.LAMBEditor>(oForm, "lambEditor").DocumentText = "Reviewed.";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Assert.Empty(oBoxes.Texts);
+            }
+            DataRow oMail = oForm.oDsMail.Tables[0].Select("SOURCE_STAGE_ID = 2 AND DESTINATION_STAGE_ID = 3").Single();
+            Assert.Equal("Please approve <<DOC_NO>>", oMail["SUBJECT"]);
+            Assert.Equal("Reviewed.", oMail["CONTENT"]);
+
+            // Given back, the mails open as they were left; a subject without a message is refused.
+            frmConfigureMail oAgain = new frmConfigureMail(iTeam, ref oTools, 0, 0, 0, 0) { oDsMail = oForm.oDsMail };
+            Shown(oAgain);
+            Field<ComboBox>(oAgain, "cboCurrentStage").SelectedValue = 2;
+            Field<ComboBox>(oAgain, "cboNextStage").SelectedValue = 3;
+            Assert.Equal("Please approve <<DOC_NO>>", Field<TextBox>(oAgain, "txtSubject").Text);
+            Field<WrenchEditorControl.LAMBEditor>(oAgain, "lambEditor").DocumentText = "";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oAgain, "btnApply");
+                Assert.Equal(new[] { "M_2453" }, oBoxes.Texts);
+            }
+            oAgain.Dispose();
+        }
+
         [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
