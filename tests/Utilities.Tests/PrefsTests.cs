@@ -598,6 +598,15 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void HelpTextIsShownAndEscapeClosesIt()
+        {
+            frmHelp oForm = Shown(new frmHelp("Line one.\r\nLine two."));
+            Assert.Equal("Line one.\r\nLine two.", Field<TextBox>(oForm, "txtMessage").Text);
+            Call(oForm, "frmHelp_KeyDown", oForm, new KeyEventArgs(Keys.Escape));
+            Assert.True(oForm.IsDisposed);
+        }
+
+        [Fact]
         public void ChangeRequestSettingsShowOnReopening()
         {
             Tools oTools = Session("crset", true);
