@@ -59,6 +59,8 @@ namespace DBTranslator
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteTop(oTokens);
             oTokens = RewriteIf(oTokens);
+            oTokens = RewriteInsertColumns(oTokens);
+            oTokens = TrimComparedLiterals(oTokens);
             oTokens = SeparateNumbers(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
@@ -246,6 +248,54 @@ namespace DBTranslator
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in l) oSb.Append(t.Value);
             return oSb.ToString().Trim();
+        }
+
+        /// <summary>
+        /// SQL Server compares text ignoring trailing spaces: a text compared with "=" (in a condition, not a SET) loses
+        /// its trailing spaces ("X = N'ab '" becomes "X = 'ab'").
+        /// </summary>
+        private static List<Token> TrimComparedLiterals(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (l[i].Kind != Kind.Text || !l[i].Value.EndsWith(" '")) continue;
+                int p = Prev(l, i);
+                if (p < 0 || !l[p].Is("=")) continue;
+                bool bCondition = false;
+                for (int k = p - 1; k >= 0; k--)
+                {
+                    if (l[k].Is("SET") || l[k].Is("VALUES")) break;
+                    if (l[k].Is("WHERE") || l[k].Is("ON") || l[k].Is("AND") || l[k].Is("OR") || l[k].Is("WHEN") || l[k].Is("HAVING")) { bCondition = true; break; }
+                }
+                if (bCondition) l[i] = new Token(Kind.Text, l[i].Value.Substring(0, l[i].Value.Length - 1).TrimEnd(' ') + "'");
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// The column list of INSERT INTO t (a.x, y) names its columns without a table ("a.x" becomes "x"), as SQL Server
+        /// reads it.
+        /// </summary>
+        private static List<Token> RewriteInsertColumns(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!l[i].Is("INSERT")) continue;
+                int k = Next(l, i);
+                if (k < l.Count && l[k].Is("INTO")) k = Next(l, k);
+                while (k < l.Count && (l[k].Kind == Kind.Word || l[k].Kind == Kind.QuotedName || l[k].Is("."))) k = Next(l, k);
+                if (k >= l.Count || !l[k].Is("(")) continue;
+                int c = Close(l, k);
+                for (int j = c - 1; j > k; j--)
+                    if (l[j].Is(".") && j + 1 < c && l[j + 1].Kind == Kind.Word && j - 1 > k && l[j - 1].Kind == Kind.Word)
+                    {
+                        l.RemoveRange(j - 1, 2);
+                        c -= 2;
+                        j--;
+                    }
+                i = c;
+            }
+            return l;
         }
 
         /// <summary>EXEC name a, b (or a bare "name a, b" statement) becomes SELECT * FROM name(a, b).</summary>

@@ -33,7 +33,7 @@ namespace FileManager
             {
                 sSourcePath = Manager.LocalPath(sSourcePath);
                 if (!File.Exists(sSourcePath)) throw new FileNotFoundException("The file " + sSourcePath + " does not exist.");
-                DataTable oDt = oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, CREATED_BY, CREATED_ON) "
+                DataTable oDt = oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, STORED_BY, STORED_ON) "
                     + "VALUES (@p0, @p1, @p2, @p3, 1, @p4, GETDATE()) RETURNING FILE_ID",
                     sFileName, Path.GetExtension(sFileName).ToUpperInvariant(), iDocType, oTools.ServerID, oTools.LoginName);
                 iFileId = Convert.ToInt32(oDt.Rows[0][0]);

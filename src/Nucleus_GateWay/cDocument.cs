@@ -209,9 +209,9 @@ namespace Nucleus_GateWay
                     if (oTools.GetNextID("NEXT_DOC_ID", "CONFIG_DOC", ref iDocId, ref sErr) < 1) throw new Exception(sErr);
                     bool bNoFile = oRow["IS_PHYSICAL_FILE_AVAILABLE"] != DBNull.Value
                         && oTools.ConvertToInt(oRow["IS_PHYSICAL_FILE_AVAILABLE"]) == (int)AvaliablityType.PHYSICAL_FILE_UNAVAILABLE;
-                    int iFileId = Convert.ToInt32(oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, IDOC_ID, "
-                        + "INT_REV_NO, VERSION_NO, CREATED_BY, CREATED_ON) VALUES ('', @p0, @p1, @p2, @p3, 0, 0, @p4, GETDATE()) RETURNING FILE_ID",
-                        IntOr(oRow["DOC_TYPE"], 0), oTools.ServerID, bNoFile ? 1 : 0, iDocId, oTools.LoginName).Rows[0][0]);
+                    int iFileId = Convert.ToInt32(oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, "
+                        + "STORED_BY, STORED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
+                        IntOr(oRow["DOC_TYPE"], 0), oTools.ServerID, bNoFile ? 1 : 0, oTools.LoginName).Rows[0][0]);
                     int iStatus = oTools.ConvertToInt(oRow["IS_RELEASED"]) == 1 ? (int)Document_Status.DOCUMENT_RELEASED : IntOr(oRow["DOC_STATUS"], 0);
                     oTools.Execute("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, GENO_KEY, "
                         + "FILE_ID, SHEET_NO, NO_OF_SHEETS, SHEET_SIZE, REV_SERIES_ID, REV_NO_INDEX, REV_NO_VALUE, ORDER_ID, DOC_STATUS, FILE_COMPOSITION, "
@@ -359,7 +359,6 @@ namespace Nucleus_GateWay
                         + "DOC_STATUS, FILE_COMPOSITION, @p1, GETDATE() FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId, oTools.LoginName);
                     oTools.Execute("UPDATE DOC_INFO SET INT_REV_NO = INT_REV_NO + 1, REV_NO_INDEX = COALESCE(REV_NO_INDEX, 0) + 1, VERSION_NO = 0, "
                         + "DOC_STATUS = 0, FILE_ID = @p1, LAST_EDITED_BY = @p2, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p0", iDocId, iNewFile, oTools.LoginName);
-                    oTools.Execute("UPDATE FILE_INDEX SET IDOC_ID = @p0, INT_REV_NO = @p1 WHERE FILE_ID = @p2", iDocId, iRev + 1, iNewFile);
                     oRow["INT_REV_NO"] = iRev + 1;
                     Log(2, iDocId, iNewFile, iRev + 1, 0, "Document Revised");
                     Done(oRow);
@@ -458,7 +457,8 @@ namespace Nucleus_GateWay
                 try
                 {
                     int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
-                    DataTable oDt = oTools.Query("SELECT FILE_ID, ORIGINAL_F_NAME, VAULT_PATH, IDOC_ID FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId);
+                    DataTable oDt = oTools.Query("SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, FI.VAULT_PATH, DI.IDOC_ID FROM FILE_INDEX FI "
+                        + "LEFT JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.FILE_ID = @p0", iFileId);
                     if (oDt.Rows.Count == 0) throw new Exception("The file " + iFileId + " is not in the vault.");
                     string sVault = Convert.ToString(oDt.Rows[0]["VAULT_PATH"]);
                     oRow["FILE_URL"] = sVault;

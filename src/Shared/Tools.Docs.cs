@@ -129,24 +129,24 @@ namespace Shared
 
         // Files on this machine ----------------------------------------------------------------------------
         /// <summary>
-        /// Whether sPath can be written: an existing file that is not read-only and not held open, or a folder (or the
-        /// folder of a new file) where a file can be created. rsMsg gets the reason when not.
+        /// Whether the existing file sPath can be written: it is not read-only and no other program holds it (a folder:
+        /// whether a file can be made in it). A file that does not exist cannot: rsMsg then reads "Supplied file does
+        /// not exist.", otherwise the reason.
         /// </summary>
         public bool CanWrite(string sPath, ref string rsMsg)
         {
             try
             {
                 string sLocal = Manager.LocalPath(sPath);
-                if (File.Exists(sLocal))
+                if (Directory.Exists(sLocal))
                 {
-                    if ((File.GetAttributes(sLocal) & FileAttributes.ReadOnly) != 0) { rsMsg = "The file " + sPath + " is read-only."; return false; }
-                    using (new FileStream(sLocal, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+                    string sProbe = Path.Combine(sLocal, "~" + Guid.NewGuid().ToString("N") + ".tmp");
+                    using (new FileStream(sProbe, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose)) { }
                     return true;
                 }
-                string sDir = Directory.Exists(sLocal) ? sLocal : Path.GetDirectoryName(Path.GetFullPath(sLocal));
-                if (!Directory.Exists(sDir)) { rsMsg = "The path " + sPath + " is not found."; return false; }
-                string sProbe = Path.Combine(sDir, "~" + Guid.NewGuid().ToString("N") + ".tmp");
-                using (new FileStream(sProbe, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose)) { }
+                if (!File.Exists(sLocal)) { rsMsg = "Supplied file does not exist."; return false; }
+                if ((File.GetAttributes(sLocal) & FileAttributes.ReadOnly) != 0) { rsMsg = "The file " + sPath + " is read-only."; return false; }
+                using (new FileStream(sLocal, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
                 return true;
             }
             catch (Exception ex)
@@ -342,7 +342,7 @@ namespace Shared
             try
             {
                 Execute("INSERT INTO PDF_CONVERSION_REQUEST (FILE_ID, IDOC_ID, OBJECT_TYPE, PURPOSE, PRIORITY, STATUS, REQUESTED_BY, REQUESTED_ON) "
-                    + "SELECT @p0, IDOC_ID, 0, 0, @p1, 0, @p2, GETDATE() FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId, iPriority, LoginName);
+                    + "VALUES (@p0, (SELECT MAX(IDOC_ID) FROM DOC_INFO WHERE FILE_ID = @p0), 0, 0, @p1, 0, @p2, GETDATE())", iFileId, iPriority, LoginName);
                 Execute("UPDATE FILE_INDEX SET PDF_CREATION_STATUS = 1 WHERE FILE_ID = @p0", iFileId);
                 return 1;
             }

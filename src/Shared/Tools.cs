@@ -93,7 +93,8 @@ namespace Shared
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
-            if (roDs == null) roDs = new DataSet();
+            // The results replace what the set held: callers reuse one set and read Tables[0] of the latest call.
+            roDs = new DataSet();
             NpgsqlConnection oCon = null;
             try
             {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using Shared;
 using WBizLogics;
 using Enumerators = Shared.Enumerators;
@@ -95,6 +96,165 @@ namespace Utilities.Tests
             Assert.Equal(DBNull.Value, Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId));
             Assert.Equal(0, oTools.ConvertToInt(Val("SELECT IS_CHECKEDOUT FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
             Assert.False(File.Exists(sTarget));
+        }
+
+        [Fact]
+        public void CheckingOutADocumentAnotherUserHasCheckedOutIsRefused()
+        {
+            int iFileId;
+            int iDocId = NewDocument("valve list", out iFileId);
+            Tools oOther = new Tools { LoginName = "U9_" + Uid() };
+            DocumentTools oOtherTools = new DocumentTools(ref oOther);
+            Directory.CreateDirectory(Path.Combine(sDir, "other"));
+            DataSet oDs = CheckOutRequest(iDocId, Path.Combine(sDir, "other", "valves.txt"));
+            Ok(oOtherTools.CheckOut(ref oDs, ref sErr));
+
+            Assert.Equal(0, oDocTools.ValidateDocAlreadyCheckout(iDocId, ref sErr));
+            Directory.CreateDirectory(Path.Combine(sDir, "mine"));
+            string sMine = Path.Combine(sDir, "mine", "valves.txt");
+            oDs = CheckOutRequest(iDocId, sMine);
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            Assert.Contains("'" + oOther.LoginName + "' has checked out this file", Convert.ToString(oDs.Tables[0].Rows[0]["REASON"]));
+            Assert.False(File.Exists(sMine));
+            Assert.Equal(oOther.LoginName, Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+        }
+
+        private DataSet AssociationRequest(int iDocId, int iType, string sDescription)
+        {
+            DataTable oDt = new DataTable();
+            foreach (string sCol in new[] { "ASSOCIATION_TYPE", "LINK_OBJECT_ID", "LINK_OBJECT_TYPE", "LINK_OBJECT_INT_REV_NO", "ASSO_VER_NO", "ASSOC_PURPOSE",
+                "LINK_OBJECT_VER_NO", "RUN_ID", "ROUTING_ID", "ROUTING_SUB_ID", "AUTO_ATTACH", "DESCRIPTION", "DOC_ID_ASSO", "ASSO_ID", "ORIGINAL_F_NAME",
+                "FILE_ID", "CREATED_BY", "CREATED_ON", "LAST_EDITED_BY", "LAST_EDITED_ON" })
+                oDt.Columns.Add(sCol);
+            DataRow oRow = oDt.NewRow();
+            oRow["ASSOCIATION_TYPE"] = iType;
+            oRow["LINK_OBJECT_ID"] = iDocId;
+            oRow["LINK_OBJECT_TYPE"] = 0;
+            oRow["LINK_OBJECT_INT_REV_NO"] = 0;
+            oRow["ASSOC_PURPOSE"] = "Reference";
+            oRow["DESCRIPTION"] = sDescription;
+            oDt.Rows.Add(oRow);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            return oDs;
+        }
+
+        [Fact]
+        public void TwoAssociatedFilesAreAttachedThenOneIsReplacedAndTheOtherRemoved()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oFirst = AssociationRequest(iDocId, 6, "calculation"), oSecond = AssociationRequest(iDocId, 6, "photo");
+            Ok(oDocTools.Add_Associated(NewFile("calc.txt", "load calc v1"), ref oFirst, ref sErr));
+            Ok(oDocTools.Add_Associated(NewFile("photo.txt", "site photo"), ref oSecond, ref sErr));
+            int iAsso1 = oTools.ConvertToInt(oFirst.Tables[0].Rows[0]["DOC_ID_ASSO"]), iAsso2 = oTools.ConvertToInt(oSecond.Tables[0].Rows[0]["DOC_ID_ASSO"]);
+            Assert.Equal(2, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0 AND ASSOCIATION_TYPE = 6", iDocId)));
+
+            int iAssoFile = oTools.ConvertToInt(oFirst.Tables[0].Rows[0]["FILE_ID"]);
+            Ok(oDocTools.Replace_Associated(NewFile("calc2.txt", "load calc v2"), iAsso1, iAssoFile, "Design", "calculation rev 2", ref sErr));
+            string sOut = Path.Combine(sDir, "calc-out.txt");
+            Ok(oDocTools.Copy_File(iAssoFile, ref sOut, ref sErr));
+            Assert.Equal("load calc v2", File.ReadAllText(sOut));
+            Assert.Equal("calculation rev 2", Convert.ToString(Val("SELECT DESCRIPTION FROM DOC_INFO_ASSO WHERE DOC_ID_ASSO = @p0", iAsso1)));
+
+            Ok(oDocTools.Remove_Associated(iAsso2, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE DOC_ID_ASSO = @p0", iAsso2)));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0", iDocId)));
+        }
+
+        [Fact]
+        public void AnAssociationWithoutItsTypeIsRefused()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oDs = AssociationRequest(iDocId, 6, "no type");
+            oDs.Tables[0].Rows[0]["ASSOCIATION_TYPE"] = "";
+            Assert.Equal(-1, oDocTools.Add_Associated(NewFile("x.txt", "x"), ref oDs, ref sErr));
+            Assert.Equal("M_5393", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0", iDocId)));
+        }
+
+        [Fact]
+        public void AReferencedDocumentIsAddedCopiedOutAndRemoved()
+        {
+            int iFileId, iRefFileId;
+            int iDocId = NewDocument("assembly", out iFileId), iRefId = NewDocument("bolt standard", out iRefFileId);
+            Ok(oDocTools.Add_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_REF_DOC WHERE IDOC_ID = @p0 AND REF_IDOC_ID = @p1", iDocId, iRefId)));
+
+            oTools.Execute("UPDATE USER_MSTR SET S_COPY_OPT = 0 WHERE LOGIN_NAME = 'ADMIN'");
+            string sTarget = Path.Combine(sDir, "bolt.txt");
+            using (new Dialogs<frmCopyComplete>(f => { Dialogs.Find<CheckBox>(f, "chkStatus").Checked = true; Dialogs.Click(f, "btnOpenFolder"); f.Close(); }))
+                Ok(oDocTools.Copy_Referenced(iRefId, 0, ref sTarget, ref sErr));
+            Assert.Equal("bolt standard", File.ReadAllText(sTarget));
+            Assert.Equal(2, oTools.ConvertToInt(Val("SELECT S_COPY_OPT FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'")));
+            oTools.Execute("UPDATE USER_MSTR SET S_COPY_OPT = 0 WHERE LOGIN_NAME = 'ADMIN'");
+
+            Ok(oDocTools.Remove_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_REF_DOC WHERE IDOC_ID = @p0", iDocId)));
+            Assert.Equal(-1, oDocTools.Remove_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal("M_5834", sErr);
+        }
+
+        [Fact]
+        public void TwoDocumentsAreCopiedOutInBulk()
+        {
+            int iFile1, iFile2;
+            int iDoc1 = NewDocument("first sheet", out iFile1), iDoc2 = NewDocument("second sheet", out iFile2);
+            string sFolder = Path.Combine(sDir, "bulk");
+            Directory.CreateDirectory(sFolder);
+            DataSet oInfo = new DataSet();
+            Ok(oDocTools.Copy_Bulk(new ArrayList { iDoc1, iDoc2 }, ref sFolder, ref oInfo, ref sErr));
+            Assert.Equal(2, oInfo.Tables[0].Select("IS_COPIED = '1'").Length);
+            foreach (DataRow oRow in oInfo.Tables[0].Rows)
+                Assert.Equal(oRow["IDOC_ID"].Equals(iDoc1) ? "first sheet" : "second sheet", File.ReadAllText(Manager.LocalPath(Convert.ToString(oRow["TARGET_PATH"]))));
+        }
+
+        [Fact]
+        public void ADeletedDocumentGoesToTheRecycleBinAndItsFileCanBeCopiedBack()
+        {
+            int iFileId;
+            int iDocId = NewDocument("obsolete layout", out iFileId);
+            DataSet oList = new DataSet();
+            oList.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
+            oList.Tables[0].Rows.Add(iDocId);
+            Ok(oDocTools.ForceRemove_Documents(oList, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+            Assert.Equal(iFileId, oTools.ConvertToInt(Val("SELECT FILE_ID FROM DOC_INFO_DEL WHERE IDOC_ID = @p0", iDocId)));
+
+            string sBack = Path.Combine(sDir, "restored.txt");
+            Ok(oDocTools.CopyRecycleBinFile(iFileId, ref sBack, ref sErr));
+            Assert.Equal("obsolete layout", File.ReadAllText(sBack));
+        }
+
+        [Fact]
+        public void TheDeletionOfAChangeRequestIsRecordedThenUndone()
+        {
+            int iCrId = oTools.ConvertToInt(Val("INSERT INTO CR_MST (CR_REF_NO, RAISED_BY, RAISED_ON, STATUS) VALUES (@p0, 'ADMIN', GETDATE(), 1) RETURNING CR_ID", "CR9-" + Uid()));
+            oTools.Execute("INSERT INTO CR_OBJECTS (CR_ID, OBJECT_ID, OBJECT_TYPE) VALUES (@p0, 77, 0)", iCrId);
+            Assert.True(oDocTools.InsertDeleteDetailsforCR(iCrId.ToString(), ref sErr), sErr);
+            Assert.Equal(77, oTools.ConvertToInt(Val("SELECT IDOC_ID FROM CR_MST_DEL WHERE CR_ID = @p0", iCrId)));
+            oDocTools.RemoveDeleteDetailsforCR(iCrId.ToString(), ref sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM CR_MST_DEL WHERE CR_ID = @p0", iCrId)));
+        }
+
+        [Fact]
+        public void AWordInAFilesContentFindsItsDocument()
+        {
+            string sWord = "zephyr" + Uid();
+            int iFileId;
+            int iDocId = NewDocument("the " + sWord + " impeller", out iFileId);
+            NewDocument("nothing to see", out iFileId);
+            CContentSearch oSearch = new CContentSearch(ref oTools);
+            DataSet oResults = new DataSet();
+            Ok(oSearch.SearchContent(sWord, ref oResults, ref sErr));
+            Assert.Single(oResults.Tables["RESULT"].Rows);
+            Assert.Equal(iDocId, oTools.ConvertToInt(oResults.Tables["RESULT"].Rows[0]["IDOC_ID"]));
+
+            CDesktopSearch oDesktop = new CDesktopSearch(ref oTools);
+            DataSet oFound = null;
+            Ok(oDesktop.SearchContent(sWord, 10, ref oFound, ref sErr));
+            Assert.Equal(iDocId, oTools.ConvertToInt(oFound.Tables["RESULT"].Rows[0]["IDOC_ID"]));
         }
     }
 }

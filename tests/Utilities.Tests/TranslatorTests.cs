@@ -20,6 +20,8 @@ namespace Utilities.Tests
         [InlineData("SELECT 1 FROM T WHERE A !=3AND B = 2", "SELECT 1 FROM T WHERE A !=3 AND B = 2")]
         [InlineData("SELECT A FROM T WHERE B = 1 SELECT C FROM U UNION SELECT D FROM V", "SELECT A FROM T WHERE B = 1 ;SELECT C FROM U UNION SELECT D FROM V")]
         [InlineData("SELECT A FROM T OUTER APPLY (SELECT B FROM U WHERE U.A = T.A) L CROSS APPLY (SELECT 1 X) M", "SELECT A FROM T LEFT JOIN LATERAL (SELECT B FROM U WHERE U.A = T.A) L ON TRUE CROSS JOIN LATERAL (SELECT 1 X) M")]
+        [InlineData("INSERT INTO T_DEL(A, CM.B) SELECT CM.A, CM.B FROM T CM", "INSERT INTO T_DEL(A, B) SELECT CM.A, CM.B FROM T CM")]
+        [InlineData("UPDATE T SET A = N'x ' WHERE L = N'ADMIN '", "UPDATE T SET A = 'x ' WHERE L = 'ADMIN'")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
