@@ -129,24 +129,24 @@ namespace Shared
 
         // Files on this machine ----------------------------------------------------------------------------
         /// <summary>
-        /// Whether sPath can be written: an existing file that is not read-only and not held open, or a folder (or the
-        /// folder of a new file) where a file can be created. rsMsg gets the reason when not.
+        /// Whether the existing file sPath can be written: it is not read-only and no other program holds it (a folder:
+        /// whether a file can be made in it). A file that does not exist cannot: rsMsg then reads "Supplied file does
+        /// not exist.", otherwise the reason.
         /// </summary>
         public bool CanWrite(string sPath, ref string rsMsg)
         {
             try
             {
                 string sLocal = Manager.LocalPath(sPath);
-                if (File.Exists(sLocal))
+                if (Directory.Exists(sLocal))
                 {
-                    if ((File.GetAttributes(sLocal) & FileAttributes.ReadOnly) != 0) { rsMsg = "The file " + sPath + " is read-only."; return false; }
-                    using (new FileStream(sLocal, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+                    string sProbe = Path.Combine(sLocal, "~" + Guid.NewGuid().ToString("N") + ".tmp");
+                    using (new FileStream(sProbe, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose)) { }
                     return true;
                 }
-                string sDir = Directory.Exists(sLocal) ? sLocal : Path.GetDirectoryName(Path.GetFullPath(sLocal));
-                if (!Directory.Exists(sDir)) { rsMsg = "The path " + sPath + " is not found."; return false; }
-                string sProbe = Path.Combine(sDir, "~" + Guid.NewGuid().ToString("N") + ".tmp");
-                using (new FileStream(sProbe, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose)) { }
+                if (!File.Exists(sLocal)) { rsMsg = "Supplied file does not exist."; return false; }
+                if ((File.GetAttributes(sLocal) & FileAttributes.ReadOnly) != 0) { rsMsg = "The file " + sPath + " is read-only."; return false; }
+                using (new FileStream(sLocal, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
                 return true;
             }
             catch (Exception ex)
