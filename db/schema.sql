@@ -947,3 +947,10 @@ CREATE TABLE DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY int NOT NULL, LOG
 -- associations of that kind, -1 the referenced documents, 18 the transmittal's attachments).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int DEFAULT 0, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int DEFAULT 0;
 CREATE TABLE DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY int NOT NULL, DOC_TYPE int NOT NULL, NEED_REF_DOC int NOT NULL DEFAULT 0);
+-- docs9: the references of a document at a version (Get_Published_ExternalLinks): GENEALOGY_DOCS where the version is the
+-- document's present one; no rows for a version the document has left (the caller then reads the latest references).
+CREATE FUNCTION GENEALOGY_DOCS_VERSIONS(p_mode text, p_doc_id int, p_rev_no int, p_ver_no int) RETURNS TABLE (IDOC_ID int, INT_REV_NO int,
+  X_IDOC_ID int, X_INT_REV_NO int, "LEVEL" int, IS_DEPENDENT int, DOC_NO citext, DOC_DESCRIPTION citext, FILE_ID int, ORIGINAL_F_NAME citext,
+  COUT_PATH citext, LINK_FILE_LOCATION citext, IS_PUBLISHED int) LANGUAGE sql STABLE AS $$
+  SELECT G.* FROM GENEALOGY_DOCS(p_mode, p_doc_id, p_rev_no) G
+  WHERE EXISTS (SELECT 1 FROM DOC_INFO D WHERE D.IDOC_ID = p_doc_id AND D.INT_REV_NO = p_rev_no AND D.VERSION_NO = p_ver_no) $$;

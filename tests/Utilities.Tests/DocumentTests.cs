@@ -256,5 +256,39 @@ namespace Utilities.Tests
             Ok(oDesktop.SearchContent(sWord, 10, ref oFound, ref sErr));
             Assert.Equal(iDocId, oTools.ConvertToInt(oFound.Tables["RESULT"].Rows[0]["IDOC_ID"]));
         }
+
+        [Fact]
+        public void TheUserChoosesWhichExternalReferenceFilesMayBeOverwritten()
+        {
+            DataTable oLinks = new DataTable();
+            foreach (string sCol in new[] { "IDOC_ID", "REVISION_NO", "CAN_OVER_WRITE", "NEEDS_OVER_WRITE" }) oLinks.Columns.Add(sCol, typeof(int));
+            foreach (string sCol in new[] { "DOC_NO", "USER_REV_NO", "SHEET_NO", "OVER_WRITE_REASON", "TARGET_LOCATION", "SELECTED_LOCATION", "COUT_BY" })
+                oLinks.Columns.Add(sCol, typeof(string));
+            oLinks.Rows.Add(1, 0, 1, 1, "XREF-A", "A", "1", "Overwrite local file with latest version.", "/x/a.dwg", "", "");
+            oLinks.Rows.Add(2, 0, 1, 1, "XREF-B", "A", "1", "Overwrite local file with latest version.", "/x/b.dwg", "", "");
+            oLinks.Rows.Add(3, 0, 0, 1, "XREF-C", "A", "1", "File is being edited. Do not overwrite.", "/x/c.dwg", "", "");
+            frmExternalLinksOverwritePrompt oForm = new frmExternalLinksOverwritePrompt(ref oTools, DocumentTools.CopyPurpose.Copy) { oDtLinkDetails = oLinks };
+            using (new Dialogs<frmExternalLinksOverwritePrompt>(f => { Dialogs.Click(f, "btnDeselectAll"); Dialogs.Click(f, "btnOk"); }))
+                Assert.Equal(DialogResult.OK, oForm.ShowDialog());
+            Assert.Equal(0, oLinks.Select("CAN_OVER_WRITE = 1").Length);
+            Assert.Equal(3, oLinks.Rows.Count);
+        }
+
+        [Fact]
+        public void TheFilesADocumentReferencesAreCopiedOutWithIt()
+        {
+            int iFile, iRefFile;
+            int iDocId = NewDocument("assembly drawing", out iFile), iRefId = NewDocument("title block", out iRefFile);
+            oTools.Execute("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID, X_INT_REV_NO, LINK_TYPE) VALUES (@p0, 0, @p1, 0, 0)", iDocId, iRefId);
+            string sFolder = Path.Combine(sDir, "xref");
+            Directory.CreateDirectory(sFolder);
+            string sRefName = Convert.ToString(Val("SELECT ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = @p0", iRefFile));
+            using (var oBoxes = new MessageBoxes(DialogResult.No))
+            {
+                Ok(oDocTools.Copy_ExternalLinks(iDocId, 0, 0, sFolder + "/", DocumentTools.CopyPurpose.Copy, false, ref sErr));
+                Assert.Contains("M_7879", oBoxes.All);
+            }
+            Assert.Equal("title block", File.ReadAllText(Path.Combine(sFolder, sRefName)));
+        }
     }
 }
