@@ -290,5 +290,82 @@ namespace Utilities.Tests
             }
             Assert.Equal("title block", File.ReadAllText(Path.Combine(sFolder, sRefName)));
         }
+
+        [Fact]
+        public void AViewableFileAttachedToADocumentIsItsSpecterFile()
+        {
+            int iFileId;
+            int iDocId = NewDocument("pid diagram", out iFileId);
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "G9-" + Uid()));
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 1, 0)", iGeno);
+            oTools.Execute("UPDATE DOC_INFO SET GENO_KEY = @p0 WHERE IDOC_ID = @p1", iGeno, iDocId);
+            DataSet oAsso = AssociationRequest(iDocId, 4, "viewable");
+            Ok(oDocTools.Add_Associated(NewFile("pid.pdf", "%PDF-1.4 viewable"), ref oAsso, ref sErr));
+
+            DataSet oSpecter = null;
+            Ok(oDocTools.Get_SpecterFileConfiguration(iDocId, -1, ref oSpecter, ref sErr));
+            Assert.Equal(oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]), oTools.ConvertToInt(oSpecter.Tables[1].Rows[0]["DOC_ID_ASSO"]));
+            Assert.Equal(1, oTools.ConvertToInt(oSpecter.Tables[0].Rows[0]["SPECTER_DISPOSITION"]));
+        }
+
+        [Fact]
+        public void TheFactsOfADocumentAreLookedUp()
+        {
+            int iFileId;
+            int iDocId = NewDocument("cable schedule", out iFileId);
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "ELEC/" + Uid()));
+            oTools.Execute("UPDATE DOC_INFO SET GENO_KEY = @p0 WHERE IDOC_ID = @p1", iGeno, iDocId);
+            DataSet oDs = new DataSet();
+            Ok(oDocTools.Get_DocumentDetails(iDocId, ref oDs, ref sErr, true));
+            Assert.Equal(iFileId, oTools.ConvertToInt(oDs.Tables[0].Rows[0]["FILE_ID"]));
+            Assert.Equal("Pump spec", Convert.ToString(oDs.Tables[0].Rows[0]["DOC_DESCRIPTION"]));
+            Assert.Equal(".TXT", Convert.ToString(oDs.Tables[0].Rows[0]["FILE_ICONS"]));
+
+            int iStatus = -1, iFile = 0, iGenoKey = 0;
+            Ok(oDocTools.Get_Document_Status(iDocId, ref iStatus, ref sErr));
+            Assert.Equal(0, iStatus);
+            bool bExists = false;
+            Ok(oDocTools.IsDocumentExists(iDocId, ref bExists, ref sErr));
+            Assert.True(bExists);
+            string sType = string.Empty, sGeno = string.Empty;
+            Ok(oDocTools.GetFileType(iDocId, ref iFile, ref sType, ref sGeno, ref iGenoKey));
+            Assert.Equal(iFileId, iFile);
+            Assert.Equal(iGeno, iGenoKey);
+            Assert.StartsWith("ELEC/", sGeno);
+        }
+
+        [Fact]
+        public void AnAssociatedFileIsCheckedOutAndTheCheckOutUndone()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oAsso = AssociationRequest(iDocId, 6, "markups");
+            Ok(oDocTools.Add_Associated(NewFile("notes.txt", "site notes"), ref oAsso, ref sErr));
+            int iAssoId = oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]), iAssoFile = oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["FILE_ID"]);
+            string sTarget = Path.Combine(sDir, "notes-out.txt");
+            Ok(oDocTools.Checkout_Associated(iAssoId, ref sTarget, ref sErr));
+            Assert.Equal("site notes", File.ReadAllText(sTarget));
+            Assert.Equal("ADMIN", Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iAssoFile)));
+            Assert.Equal(-1, oDocTools.Checkout_Associated(iAssoId, ref sTarget, ref sErr));
+            Assert.Equal("M_6232", sErr);
+
+            Ok(oDocTools.UndoCheckout_Assoicated(iAssoId, ref sErr));
+            Assert.Equal(DBNull.Value, Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iAssoFile));
+        }
+
+        [Fact]
+        public void AStoredFileIsReplacedThenRemoved()
+        {
+            int iFileId = -1;
+            Ok(oDocTools.Add_File(ref iFileId, NewFile("layout.txt", "layout v1"), ref sErr));
+            Ok(oDocTools.Replace_File(iFileId, NewFile("layout2.txt", "layout v2"), ref sErr));
+            string sOut = Path.Combine(sDir, "layout-out.txt");
+            Ok(oDocTools.Copy_File(iFileId, ref sOut, ref sErr));
+            Assert.Equal("layout v2", File.ReadAllText(sOut));
+            Assert.Equal("layout2.txt", Convert.ToString(Val("SELECT ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+
+            Ok(oDocTools.Remove_File(iFileId, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+        }
     }
 }
