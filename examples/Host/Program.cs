@@ -58,9 +58,9 @@ namespace Host
             oTools.oIShowObj = new ShowObjects(ref oTools);
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;
-            if (!oDialogs.TryGetValue(args[0], out oOpen))
+            if (!oDialogs.TryGetValue(args[0], out oOpen) && !DocsHost.Jobs.TryGetValue(args[0], out oOpen))
             {
-                Console.Error.WriteLine("Unknown dialog " + args[0] + "; known: " + string.Join(", ", oDialogs.Keys));
+                Console.Error.WriteLine("Unknown dialog " + args[0] + "; known: " + string.Join(", ", oDialogs.Keys.Concat(DocsHost.Jobs.Keys)));
                 return 2;
             }
             oOpen(oTools, args.Skip(1).ToArray());
