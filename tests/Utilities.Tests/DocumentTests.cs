@@ -367,5 +367,38 @@ namespace Utilities.Tests
             Ok(oDocTools.Remove_File(iFileId, ref sErr));
             Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
         }
+
+        [Fact]
+        public void AnEditedCheckedOutFileIsCheckedInThroughTheGatewayThenTheDocumentDetailsAreUpdated()
+        {
+            int iFileId;
+            int iDocId = NewDocument("revision 1 text", out iFileId);
+            string sLocal = Path.Combine(sDir, "work", "spec.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(sLocal));
+            DataSet oDs = CheckOutRequest(iDocId, sLocal);
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            File.WriteAllText(sLocal, "revision 1 text, edited");
+
+            // The suite's caller checks the file in: it uploads the edited copy, replaces the stored file and ends the check-out.
+            Nucleus_GateWay.cDocument oGateway = new Nucleus_GateWay.cDocument(ref oTools);
+            Nucleus_GateWay.cFileManager oFiles = new Nucleus_GateWay.cFileManager(ref oTools);
+            string sUrl = string.Empty;
+            int iSize = 0;
+            Ok(oFiles.UploadFile(sLocal, ref sUrl, ref iSize, ref sErr));
+            DataSet oIn = null;
+            oGateway.GetSchemaReplace(ref oIn, ref sErr);
+            oIn.Tables["INPUT_MAIN"].Rows.Add(oIn.Tables["INPUT_MAIN"].NewRow());
+            DataRow oRow = oIn.Tables["INPUT_MAIN"].Rows[0];
+            oRow["PROCESS_ID"] = 1; oRow["FILE_ID"] = iFileId; oRow["TEMP_FILE_URL"] = sUrl; oRow["ORIGINAL_F_NAME"] = "spec.txt"; oRow["SOURCE_LOCATION"] = sLocal;
+            Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Success, oGateway.Replace(ref oIn, ref sErr));
+            Ok(oDocTools.UndoCheckout(iDocId, ref sErr));
+
+            string sOut = Path.Combine(sDir, "after.txt");
+            Ok(oDocTools.Copy_File(iFileId, ref sOut, ref sErr));
+            Assert.Equal("revision 1 text, edited", File.ReadAllText(sOut));
+            Ok(oDocTools.UpdateDocumentDetails(iDocId.ToString(), 0, "D9-NEW-" + iDocId, "C-77", "", "S2", "", ref sErr));
+            Assert.Equal("C-77", Convert.ToString(Val("SELECT CLIENT_DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+            Assert.Equal("S2", Convert.ToString(Val("SELECT SHEET_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+        }
     }
 }
