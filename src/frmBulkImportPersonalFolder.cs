@@ -502,7 +502,25 @@ namespace Utilities
         }
 
         private void btnFetch_Click(object sender, EventArgs e)
-        {            
+        {
+            // Reads the spreadsheet whose path was typed into the box, as btnBrowse does with the one it picks.
+            try
+            {
+                string ssErr = string.Empty;
+
+                if (txtSelectedFile.Text.Length == 0)
+                    throw (new Exception(MsgManager.GetMessage("M_7719")));
+
+                if (FetchFromExcelDocuments(txtSelectedFile.Text, ref ssErr) != 1)
+                {
+                    if (ssErr.Length > 0)
+                        throw (new Exception(ssErr));
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
         }
 
                                   

@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using EPDM_NSTDataImport;
-using EPDM;
 using Shared;
-using Shared.TreeViewGenerator;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Data.SqlClient;

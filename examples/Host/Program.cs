@@ -28,6 +28,10 @@ namespace Host
             // A smart folder: a new document folder (no argument), or the folder FOLDER_ID edited as the explorer opens it.
             { "frmAddNewSmartFolder", (t, a) => { var f = a.Length == 0 ? new frmAddNewSmartFolder(0, 0, 0, 0, 0, 0, ref t, -1)
                 : new frmAddNewSmartFolder(1, 0, 0, 0, 0, 0, ref t, -1, SmartFolderDetails(t, int.Parse(a[0]))); f.ShowDialog(); Console.WriteLine(f.iFolderIdEdit); } },
+            // Smart folders imported from a spreadsheet under the folder FOLDER_ID of type TYPE (none: top level, the type picked).
+            { "frmBulkImportPersonalFolder", (t, a) => new frmBulkImportPersonalFolder(ref t, a.Length > 0 ? int.Parse(a[0]) : 0, a.Length > 1 ? int.Parse(a[1]) : -1, 0).ShowDialog() },
+            // A workspace rule for items of a kind (TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM; default MYD).
+            { "frmCreateRule", (t, a) => { var f = new frmCreateRule(ref t) { ObjectType = a.Length > 0 ? a[0] : "MYD" }; f.ShowDialog(); Console.WriteLine(f.SelectedFolderId); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
         };
 

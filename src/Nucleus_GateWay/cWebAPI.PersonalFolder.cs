@@ -264,7 +264,8 @@ namespace Nucleus_GateWay
         private int InsertFolder(PersonalFolderHeader oHead, int? iParent)
         {
             return oTools.ConvertToInt(oTools.Query("INSERT INTO PERSONAL_FOLDER (FOLDER_NAME, PARENT_FOLDER_ID, OBJECT_TYPE, OBJECT_SUB_TYPE, VIEW_MODE, SYS_CRITERIA_ID, "
-                + "CUST_CRITERIA_ID, LOGIN_NAME, CREATED_ON) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, GETDATE()) RETURNING FOLDER_ID",
+                + "CUST_CRITERIA_ID, LOGIN_NAME, CREATED_USER_ID, CREATED_ON) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, "
+                + "(SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = @p7), GETDATE()) RETURNING FOLDER_ID",
                 oHead.FOLDER_NAME.Trim(), (object)iParent ?? DBNull.Value, oHead.OBJECT_TYPE, (object)oHead.OBJECT_SUB_TYPE ?? DBNull.Value, oHead.VIEW_MODE,
                 Criteria(oHead.SYS_CRITERIA_ID), Criteria(oHead.CUST_CRITERIA_ID), oTools.LoginName).Rows[0][0]);
         }

@@ -169,5 +169,46 @@ namespace Utilities.Tests
                 Assert.Equal("Invalid data type", oBoxes.All);
             }
         }
+
+        [Fact]
+        public void RuleFilesMailFromAUserIntoANewWorkspaceFolder()
+        {
+            string sUser = "from_" + Uid(), sFolder = "From supplier " + Uid();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, @p0)", sUser);
+            frmCreateRule oForm = new frmCreateRule(ref oTools) { ObjectType = "MYD" };
+            using (var oBoxes = new MessageBoxes())
+            {
+                oForm.Show();
+                using (new Dialogs<Form>(f =>
+                {
+                    Dialogs.Find<TextBox>(f, "txtFilter").Text = sUser;
+                    ((DataRowView)Dialogs.Find<DataGridView>(f, "grdList").Rows[0].DataBoundItem)["ICHK"] = 1;
+                    Dialogs.Click(f, "btnOK");
+                }))
+                    Dialogs.Click(oForm, "btnSearchUsers");
+                Assert.Equal(sUser, Dialogs.Find<TextBox>(oForm, "txtFromUsers").Text);
+                // The folder: made with "New Folder..." under My Documents in the folder picker, then picked.
+                using (new Dialogs<frmAddFolder>(f =>
+                {
+                    if (f.Purpose == Tools.FolderPurpose.CreateNewFolder)
+                    {
+                        Focus(Field<TreeList>(f, "xtlWrenchFolder"), "WS_FOLDER_NAME", "My Documents");
+                        Dialogs.Find<TextBox>(f, "txtFolderName").Text = sFolder;
+                        Dialogs.Click(f, "btnOk");
+                        return;
+                    }
+                    // Posted, so the nested dialog opens from the message loop, not from inside this timer tick.
+                    f.BeginInvoke(new Action(() => { Dialogs.Click(f, "btnNewfolderAdd"); Dialogs.Click(f, "btnOk"); }));
+                }))
+                    Dialogs.Click(oForm, "btnSelectfolder");
+                Assert.Equal(sFolder, Dialogs.Find<TextBox>(oForm, "txtSelectFolder").Text);
+                Dialogs.Click(oForm, "btnOK");
+                Assert.Equal(new[] { "M_1762", "M_3182" }, oBoxes.Texts.ToArray());
+            }
+            int iFolder = WsFolder(sFolder);
+            Assert.Equal(iFolder, oForm.SelectedFolderId);
+            Assert.Equal(sUser, oTools.Query("SELECT D.VALUE FROM WS_RULE_MASTER M INNER JOIN WS_RULE_DETAIL D ON D.RULE_ID = M.RULE_ID "
+                + "WHERE M.FOLDER_ID = @p0 AND M.OBJECT_TYPE = 'MYD' AND D.FIELD_NAME = 'LOGIN_NAME'", iFolder).Rows[0][0]);
+        }
     }
 }

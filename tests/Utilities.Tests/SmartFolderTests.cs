@@ -145,5 +145,56 @@ namespace Utilities.Tests
             Assert.Equal("4,13", oRules.Rows[0]["PROPERTY_ID"] + "," + oRules.Rows[0]["OPERATOR"]);
             Assert.Equal(iA.ToString(), oTools.Query("SELECT PROPERTY_KEY_VALUE FROM PERSONAL_FOLDER_RULES WHERE FOLDER_ID = @p0", oDt.Rows[1]["FOLDER_ID"]).Rows[0][0]);
         }
+
+        /// <summary>Names the file in the Open / Save As dialog and opens or saves it, as the user types and clicks.</summary>
+        internal static void FileName(Form oDialog, string sPath)
+        {
+            oDialog.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = sPath;
+            oDialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        }
+
+        [Fact]
+        public void FoldersAreImportedFromASpreadsheetAndTheRowInErrorIsReported()
+        {
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, @p0)", oTools.LoginName);
+            string sFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "folders_" + Uid() + ".xlsx"), sId = Uid().ToString();
+            frmBulkImportPersonalFolder oForm = new frmBulkImportPersonalFolder(ref oTools, 0, -1, 0);
+            oForm.Show();
+            // The template, saved where the user names it.
+            using (new Dialogs<Form>(f => { if (f.GetType().Name == "DialogForm") FileName(f, sFile); else if (f is frmCopyComplete) f.Close(); }))
+                Call(oForm, "llbGenerateTemplate_LinkClicked", null, null);
+            NPOI.SS.UserModel.IWorkbook oBook;
+            using (var oIn = System.IO.File.OpenRead(sFile)) oBook = new NPOI.XSSF.UserModel.XSSFWorkbook(oIn);
+            NPOI.SS.UserModel.ISheet oSheet = oBook.GetSheetAt(0);
+            Assert.Equal("Hierarchy,Folder Name", oSheet.GetRow(0).GetCell(0).StringCellValue + "," + oSheet.GetRow(0).GetCell(1).StringCellValue);
+            string[][] aRows = { new[] { "1", "Civil " + sId }, new[] { "1.1", "Drawings " + sId }, new[] { "2", "Mechanical " + sId }, new[] { "3", "" } };
+            for (int i = 0; i < aRows.Length; i++)
+            {
+                NPOI.SS.UserModel.IRow oRow = oSheet.CreateRow(i + 1);
+                oRow.CreateCell(0).SetCellValue(aRows[i][0]);
+                oRow.CreateCell(1).SetCellValue(aRows[i][1]);
+            }
+            using (var oOut = System.IO.File.Create(sFile)) oBook.Write(oOut);
+
+            // Read: the row without a name is reported, the other three are imported as Document folders.
+            DataSet oErrors = null;
+            using (new Dialogs<Form>(f =>
+            {
+                if (f.GetType().Name == "DialogForm") FileName(f, sFile);
+                else if (f is frmMessageDetails) { oErrors = ((frmMessageDetails)f).oDsDetails; Dialogs.Click(f, "btnOK"); }
+            }))
+                Dialogs.Click(oForm, "btnBrowse");
+            Assert.Equal("3::M_17536", string.Join("|", oErrors.Tables[0].Rows.Cast<DataRow>().Select(r => r["Hierarchy"] + ":" + r["Folder Name"] + ":" + r["Error"])));
+            Focus(Field<DevExpress.XtraTreeList.TreeList>(oForm, "xtlWrenchFolder"), "OBJ_INDEX", 0);
+            using (var oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnImport");
+                Assert.Equal("Folders successfully created.", oBoxes.All);
+            }
+            DataTable oDt = oTools.Query("SELECT F.FOLDER_NAME, P.FOLDER_NAME AS PARENT, F.OBJECT_TYPE FROM PERSONAL_FOLDER F LEFT JOIN PERSONAL_FOLDER P ON P.FOLDER_ID = F.PARENT_FOLDER_ID "
+                + "WHERE F.LOGIN_NAME = @p0 ORDER BY F.FOLDER_NAME", oTools.LoginName);
+            Assert.Equal("Civil " + sId + ":/0,Drawings " + sId + ":Civil " + sId + "/0,Mechanical " + sId + ":/0",
+                string.Join(",", oDt.Rows.Cast<DataRow>().Select(r => r["FOLDER_NAME"] + ":" + r["PARENT"] + "/" + r["OBJECT_TYPE"])));
+        }
     }
 }
