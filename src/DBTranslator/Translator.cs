@@ -52,6 +52,7 @@ namespace DBTranslator
             if (string.IsNullOrEmpty(sSql)) return sSql;
             List<Token> oTokens = Tokenise(sSql);
             oTokens = RewriteNamesAndLiterals(oTokens);
+            oTokens = RewriteTimeLiterals(oTokens);
             oTokens = SeparateStatements(oTokens);
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteExec(oTokens);
@@ -256,6 +257,18 @@ namespace DBTranslator
                 iStart = iEnd + 1;
             }
             return oOut;
+        }
+
+        private static readonly System.Text.RegularExpressions.Regex oColonMilliseconds =
+            new System.Text.RegularExpressions.Regex(@"^'(\d{4}[/-]\d{1,2}[/-]\d{1,2} \d{1,2}:\d{2}:\d{2}):(\d{1,3})'$");
+
+        /// <summary>A date-time text in SQL Server's 'yyyy/MM/dd HH:mm:ss:fff' (milliseconds after a colon) gets a dot there.</summary>
+        private static List<Token> RewriteTimeLiterals(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+                if (l[i].Kind == Kind.Text && oColonMilliseconds.IsMatch(l[i].Value))
+                    l[i] = new Token(Kind.Text, oColonMilliseconds.Replace(l[i].Value, "'$1.$2'"));
+            return l;
         }
 
         private static int Next(List<Token> l, int i)

@@ -196,5 +196,84 @@ namespace Utilities.Tests
             Assert.Equal("Civil " + sId + ":/0,Drawings " + sId + ":Civil " + sId + "/0,Mechanical " + sId + ":/0",
                 string.Join(",", oDt.Rows.Cast<DataRow>().Select(r => r["FOLDER_NAME"] + ":" + r["PARENT"] + "/" + r["OBJECT_TYPE"])));
         }
+
+        private int Folder(string sName, object oSysCriteria = null)
+        {
+            return oTools.ConvertToInt(oTools.Query("INSERT INTO PERSONAL_FOLDER (FOLDER_NAME, PARENT_FOLDER_ID, OBJECT_TYPE, VIEW_MODE, SYS_CRITERIA_ID, LOGIN_NAME) "
+                + "VALUES (@p0, 0, 0, 1, @p1, @p2) RETURNING FOLDER_ID", sName, oSysCriteria ?? DBNull.Value, oTools.LoginName).Rows[0][0]);
+        }
+
+        [Fact]
+        public void DocumentsPickedInAGridAreSentToASmartFolderAndTheRecentList()
+        {
+            string sName = "Vendor drawings " + Uid();
+            int iFolder = Folder(sName);
+            DataTable oDt = oTools.Query("INSERT INTO DOC_INFO (DOC_NO) VALUES (@p0), (@p1) RETURNING IDOC_ID, DOC_NO", "VD-" + Uid(), "VD-" + Uid());
+            GridControl oGrid = new GridControl();
+            GridView gv = new GridView();
+            oGrid.MainView = gv;
+            gv.OptionsSelection.MultiSelect = true;
+            oGrid.DataSource = oDt.DefaultView;
+            Form oHost = new Form();
+            oHost.Controls.Add(oGrid);
+            oHost.Show();
+            gv.SelectRow(0);
+            gv.SelectRow(1);
+            string sErr = string.Empty;
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            using (var oBoxes = new MessageBoxes())
+            {
+                using (new Dialogs<frmPersonalFolderList>(f =>
+                {
+                    DataGridView oList = Dialogs.Find<DataGridView>(f, "grdFolders");
+                    oList.CurrentCell = oList.Rows.Cast<DataGridViewRow>().First(r => ((DataRowView)r.DataBoundItem)["FOLDER_NAME"].ToString() == sName).Cells[0];
+                    Dialogs.Click(f, "btnOk");
+                }))
+                    Assert.True(oDocTools.SendToPersonalFolder(gv, (int)Shared.Enumerators.PersonFolder.DocumentListNode, "IDOC_ID", ref sErr));
+                Assert.Equal("M_51", oBoxes.All);
+            }
+            Assert.Equal(2, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0", iFolder).Rows[0][0]));
+            int iDoc = oTools.ConvertToInt(oDt.Rows[0]["IDOC_ID"]);
+            Assert.Equal(1, oDocTools.UnPinItemsFromExplorer(iDoc, 0, 1, oDt.Rows[0]["DOC_NO"].ToString(), "DOC", oTools.LoginName, ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM RESENT_LIST WHERE OBJECT_ID = @p0 AND LOGIN_NAME = @p1 AND LAST_USED_DATE IS NOT NULL", iDoc, oTools.LoginName).Rows[0][0]));
+            oHost.Close();
+        }
+
+        [Fact]
+        public void AnObjectIsNotPutByHandIntoAFolderBuiltOnASystemRule()
+        {
+            int iFolder = Folder("System " + Uid(), 6);
+            string sErr = string.Empty;
+            Assert.Equal(-1, new DocumentTools(ref oTools).UpdateInPersonalFolder(iFolder, 1, ref sErr));
+            Assert.Equal("M_17420", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0", iFolder).Rows[0][0]));
+        }
+
+        [Fact]
+        public void ToolMakesFoldersFromRowsAndRefusesARuleWithoutValue()
+        {
+            string sId = Uid().ToString();
+            DataSet oDs = new DataSet();
+            DataTable oDt = oDs.Tables.Add();
+            foreach (string sCol in new[] { "SL_NO", "PARENT_SL_NO", "PARENT_ID", "FOLDER_NAME" }) oDt.Columns.Add(sCol);
+            oDt.Rows.Add("1", "", "", "Area " + sId);
+            oDt.Rows.Add("2", "1", "", "Unit " + sId);
+            ALRAROPublicTools oTool = new ALRAROPublicTools(ref oTools);
+            using (var oBoxes = new MessageBoxes())
+            {
+                Assert.Equal(1, oTool.BulkSmartFolderCreation(1, oDs, 0, 5, 0, 2, -1));
+                Assert.Equal("Folders successfully created.", oBoxes.All);
+            }
+            Assert.Equal("Area " + sId, oTools.Query("SELECT P.FOLDER_NAME FROM PERSONAL_FOLDER F INNER JOIN PERSONAL_FOLDER P ON P.FOLDER_ID = F.PARENT_FOLDER_ID "
+                + "WHERE F.FOLDER_NAME = @p0 AND F.OBJECT_TYPE = 5 AND F.VIEW_MODE = 2", "Unit " + sId).Rows[0][0]);
+
+            DataSet oRules = new DataSet();
+            DataTable oRule = oRules.Tables.Add();
+            foreach (string sCol in new[] { "SL_NO", "CONDITION1", "CONDITION2", "PF_PROPERTY_ID", "OPERATOR", "PROPERTY_VALUE", "CONDITION3", "ROW_STATUS" }) oRule.Columns.Add(sCol);
+            oRule.Rows.Add(1, "", "", "51", 1, "", "", "A");
+            string sErr = string.Empty;
+            Assert.Equal(-1, oTool.SmartFRuleBasicValidation(oRules, ref sErr));
+            Assert.Equal("M_9559", sErr);
+        }
     }
 }

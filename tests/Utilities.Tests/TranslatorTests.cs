@@ -24,6 +24,7 @@ namespace Utilities.Tests
             "WITH RECURSIVE T(K, P) AS (SELECT K, P FROM G WHERE P = 1 UNION ALL SELECT G.K, G.P FROM G INNER JOIN T ON G.P = T.K) SELECT * FROM T")]
         [InlineData("SELECT '-1' ID, '' AS B FROM T UNION SELECT ID, B FROM T; SELECT A FROM U UNION ALL SELECT A FROM V",
             "SELECT '-1' ID, '' AS B FROM T UNION SELECT ID, B FROM T ORDER BY 1; SELECT A FROM U UNION ALL SELECT A FROM V")]
+        [InlineData("UPDATE R SET D = N'2024/03/05 14:07:09:250' WHERE T = '12:30'", "UPDATE R SET D = '2024/03/05 14:07:09.250' WHERE T = '12:30'")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
