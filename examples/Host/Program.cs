@@ -18,6 +18,9 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            { "frmCheckoutOpen", (t, a) => new frmCheckoutOpen(ref t).ShowDialog() },
+            { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
+            { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             // folders8: the explorer's "new item" kind, workspace folders, genealogy and list-of-values pickers.
             { "frmAddExplorerFolder", (t, a) => { var f = new frmAddExplorerFolder(ref t, 0, -1, 0); f.ShowDialog(); Console.WriteLine(f.NewObjectType + " " + f.NewObjectSubType + " " + f.NewObjectString); } },
             { "frmAddFolder", (t, a) => { var f = new frmAddFolder(ref t) { Purpose = a.Length > 0 ? Tools.FolderPurpose.SelectFolder : Tools.FolderPurpose.CreateNewFolder, ObjectType = a.Length > 0 ? a[0] : "" };
