@@ -674,7 +674,11 @@ namespace DevExpress.XtraTreeList
         internal void BestFit(TreeListColumn oColumn)
         {
             foreach (DataGridViewColumn oDisplay in dgvRows.Columns)
-                if (oDisplay.Tag == oColumn) oDisplay.Width = oDisplay.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true);
+                // The caption counts too, and the first column also holds the nodes' indent.
+                if (oDisplay.Tag == oColumn)
+                    oDisplay.Width = Math.Max(oDisplay.GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true),
+                        oDisplay.GetPreferredWidth(DataGridViewAutoSizeColumnMode.ColumnHeader, true))
+                        + (oDisplay.Index == 0 && lstDisplay.Count > 0 ? lstDisplay.Max(n => IndentOf(n)) + 20 : 0);
         }
 
         private void FillGrid()
