@@ -287,5 +287,49 @@ namespace Utilities.Tests
             Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors));
             Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME IN (@p0, @p1)", sResource, sEscalateTo));
         }
+
+        [Fact]
+        public void TransmittalCreationIsMailedOnceToItsToAndCcUsers()
+        {
+            int iUid = Uid();
+            string sTo = NewUser("@example.com"), sCc = NewUser("@example.org");
+            int iDoc = NewDocument("D12-" + iUid, "ADMIN", "ADMIN");
+            int iTrans = Id("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_CATEGORY) VALUES (@p0, 1) RETURNING TRANS_ID", "TR-" + iUid);
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, INT_REV_NO) VALUES (@p0, @p1, 0)", iTrans, iDoc);
+            oTools.Execute("INSERT INTO TRANS_TO_CC_DL_DET (TRANS_ID, SL_NO, USER_ID, TO_CC_DL) VALUES (@p0, 1, @p1, 0), (@p0, 2, @p2, 1)", iTrans, sTo, sCc);
+            MailTools oMailTools = new MailTools(ref oTools);
+
+            Assert.True(oMailTools.SendMailOnTransmittalCreation(iTrans));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Matches("To: [^\\r]*" + Regex.Escape(MailOf(sTo)), sMail);
+            Assert.Matches("Cc: [^\\r]*" + Regex.Escape(MailOf(sCc)), sMail);
+            Assert.Contains("Subject: Transmittal Created", sMail);
+            Assert.Matches("Transmittal Number *: *TR-" + iUid, sMail);
+            Assert.Contains("D12-" + iUid, sMail);
+            Assert.True(oMailTools.SendMailOnTransmittalCreation(iTrans));
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 11 AND OBJECT_ID = @p0", iTrans));
+        }
+
+        [Fact]
+        public void RecipientListsAreCheckedAndTheSendersMailSettingsRead()
+        {
+            string sUser1 = NewUser("@example.com"), sUser2 = NewUser("@example.com");
+            MailTools oMailTools = new MailTools(ref oTools);
+            DataSet oDs = null;
+
+            Assert.Equal(1, oMailTools.ValidateLoginAndMailId(ref oDs, sUser1 + ";" + sUser2 + "(Second user)", "guest@example.net", "", true, true, ref sErr));
+            Assert.Equal(new[] { sUser1 + "|0|0", sUser2 + "|0|0", "guest@example.net|1|1" },
+                oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"] + "|" + r["CC"] + "|" + r["EXT_MAIL_ID"]).ToArray());
+            Assert.Equal(-1, oMailTools.ValidateLoginAndMailId(ref oDs, sUser1 + ";NOBODY" + Uid(), "", "", true, true, ref sErr));
+            Assert.StartsWith("To contains invalid or Duplicate Login Names.", sErr);
+            Assert.Equal(1, oMailTools.ValidateLoginAndMailId(ref oDs, sUser1, sUser1 + ";" + sUser2, "", true, true, ref sErr));
+            Assert.Equal(new[] { sUser1 + "|0", sUser2 + "|1" }, oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"] + "|" + r["CC"]).ToArray());
+
+            int iInternal = -1, iExternal = -1;
+            oTools.Execute("INSERT INTO CONFIG_EXTERNAL_MAIL (LOGIN_NAME, OPERATION_ID, SEND_MAIL_USER, SEND_INTR_MAIL_USER) VALUES (@p0, 2, 0, 1)", sUser1);
+            Assert.Equal(1, oMailTools.ReadInternalExternalMailConfig(sUser1, 2, ref sErr, ref iInternal, ref iExternal));
+            Assert.Equal(new[] { 1, 0 }, new[] { iInternal, iExternal });
+        }
     }
 }
