@@ -872,3 +872,19 @@ CREATE FUNCTION GENEALOGY_DOCS(p_direction text, p_doc_id int, p_rev_no int) RET
       ELSE L.IDOC_ID = T.X_IDOC_ID AND COALESCE(L.INT_REV_NO, 0) = COALESCE(T.X_INT_REV_NO, 0) END WHERE T.LEVEL_NO < 50)
   SELECT IDOC_ID, INT_REV_NO, X_IDOC_ID, X_INT_REV_NO, LINK_TYPE, LINK_FILE_LOCATION, min(LEVEL_NO)::int FROM T
   GROUP BY IDOC_ID, INT_REV_NO, X_IDOC_ID, X_INT_REV_NO, LINK_TYPE, LINK_FILE_LOCATION ORDER BY 7 $$;
+-- Transmittal mail templates: characteristics holding several list values (MULTIPLE_LOV) and those values per object;
+-- how list values are written (SYS_CONFIG.FORMAT_CUST_LOV 0 value, 1 description, 2 value(description), 3 description(value)).
+ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS MULTIPLE_LOV int DEFAULT 0;
+CREATE TABLE CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_ID int NOT NULL, OBJECT_TYPE int NOT NULL, CHAR_ID int NOT NULL, LOV_ID int NOT NULL);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS FORMAT_CUST_LOV int DEFAULT 0;
+-- The transmittal a document revision went out with before, the document's system (ORDER_SYSTEM), the server's addresses.
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_TRANS_ID int, ADD COLUMN IF NOT EXISTS SYSTEM_ID int;
+ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS PREV_TRANS_ID int, ADD COLUMN IF NOT EXISTS CLIENT_REF citext;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS SERVER_INTERNAL_IP citext, ADD COLUMN IF NOT EXISTS SERVER_EXTERNAL_IP citext;
+-- The web links a mail gives to an object: the server's web access address (INTERNAL_ATOM_URL for INTERNAL_* links, else
+-- EXTERNAL_ATOM_URL) asking for the object type with the encrypted, URL-encoded object token; empty where no address is set.
+CREATE FUNCTION MAIL_MAPPING_LINKS(p_link text, p_object_type int, p_server_id int, p_object_id int, p_token text) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT CASE WHEN COALESCE(X.URL, '') = '' THEN '' ELSE X.URL || CASE WHEN strpos(X.URL, '?') > 0 THEN '&' ELSE '?' END
+    || 'ObjectType=' || p_object_type || '&Token=' || COALESCE(p_token, '') END
+  FROM (SELECT (SELECT CASE WHEN upper(p_link) LIKE 'INTERNAL%' THEN INTERNAL_ATOM_URL ELSE EXTERNAL_ATOM_URL END FROM SERVER_MST
+    WHERE SERVER_ID = p_server_id)::text AS URL) X $$;

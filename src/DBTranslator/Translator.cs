@@ -152,6 +152,7 @@ namespace DBTranslator
                 if (t.Kind == Kind.QuotedName)
                 {
                     string sName = t.Value.Substring(1, Math.Max(0, t.Value.Length - 2));
+                    if (sName.Equals("dbo", StringComparison.OrdinalIgnoreCase) && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
                     if (IsPlainName(sName) && (t.Value[0] == '[' || sName == sName.ToUpperInvariant()))
                         oOut.Add(new Token(Kind.Word, sName));
                     else

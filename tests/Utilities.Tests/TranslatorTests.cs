@@ -12,6 +12,7 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("SELECT [dbo].[MAIL_MAPPING_LINKS]('X',1) AS L", "SELECT MAIL_MAPPING_LINKS('X',1) AS L")]
         [InlineData("SELECT 1 WHERE CONVERT(NVARCHAR(20),DATEADD(HOUR,2,D),102) < CONVERT(NVARCHAR(20),GETDATE(),102)",
             "SELECT 1 WHERE to_char(CAST(DATEADD('hour',2,D) AS TIMESTAMP), 'YYYY.MM.DD') < to_char(CAST(GETDATE() AS TIMESTAMP), 'YYYY.MM.DD')")]
         [InlineData("Security_Tools_GetAdminAccess  N'ADMIN',0,0,N''", "SELECT * FROM Security_Tools_GetAdminAccess('ADMIN', 0, 0, '')")]
