@@ -360,5 +360,28 @@ namespace Utilities.Tests
             Assert.Matches("> Document Number <.*> Title <.*>D12-" + iUid + "</span></td><td[^>]*><span[^>]*>Valve list<", sMessage);
             Assert.EndsWith("Regards", sMessage);
         }
+
+        [Fact]
+        public void ClientCommentsOnTwoDeliverablesGoOutAsOneBatchMail()
+        {
+            int iUid = Uid();
+            string sCreator = NewUser("@example.com");
+            DataTable oComments = new DataTable();
+            oComments.Columns.Add("DOC_ID_ASSO", typeof(int));
+            oComments.Columns.Add("DOC_NO_ASSO", typeof(string));
+            oComments.Columns.Add("PARENT_DOC_NO", typeof(string));
+            for (int k = 1; k <= 2; k++)
+                oComments.Rows.Add(NewDocument("CC-" + iUid + "-" + k, sCreator, sCreator), "CC-" + iUid + "-" + k, "D12-" + iUid + "-" + k);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oComments);
+
+            Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocModification(oDs, DocumentTools.DocumentModificationType.Clientcomment_add, false, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sCreator), sMail);
+            Assert.Contains("Subject: Client comments have been added/modified for some documents.", sMail);
+            for (int k = 1; k <= 2; k++)
+                Assert.Contains("Client Comment 'CC-" + iUid + "-" + k + "' has been added against the deliverable 'D12-" + iUid + "-" + k + "'", sMail);
+        }
     }
 }
