@@ -696,7 +696,6 @@ namespace Utilities
                                             sSubject = "Workflow Escalation Alert";
 
                                         dsMainGroup.Tables[0].Rows.Clear();
-
                                         drGroup = dsMainGroup.Tables[0].NewRow();
                                         drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                         drGroup["CC"] = 0;
@@ -802,7 +801,6 @@ namespace Utilities
                                       oDSTalmetor.Tables[0].Rows[j]["OBJECT_TYPE"].ToString();
 
                                     dsMainGroup.Tables[0].Rows.Clear();
-
                                     drGroup = dsMainGroup.Tables[0].NewRow();
                                     drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                     drGroup["CC"] = 0;
@@ -904,7 +902,6 @@ namespace Utilities
                                       oDSTalmetor.Tables[0].Rows[j]["OBJECT_TYPE"].ToString();
 
                                     dsMainGroup.Tables[0].Rows.Clear();
-
                                     drGroup = dsMainGroup.Tables[0].NewRow();
                                     drGroup["LOGIN_NAME"] = oDSTalmetor.Tables[0].Rows[j]["LOGIN_NAME"].ToString();
                                     drGroup["CC"] = 0;

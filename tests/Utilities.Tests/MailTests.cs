@@ -383,5 +383,20 @@ namespace Utilities.Tests
             for (int k = 1; k <= 2; k++)
                 Assert.Contains("Client Comment 'CC-" + iUid + "-" + k + "' has been added against the deliverable 'D12-" + iUid + "-" + k + "'", sMail);
         }
+
+        [Fact]
+        public void WorkflowAlertIsMailedWhenItsDateHasComeAndThenMarked()
+        {
+            string sUser = NewUser("@example.com");
+            int iDoc = NewDocument("D12-" + Uid(), "ADMIN", "ADMIN"), iTeam;
+            int iRouting = NewRouting("DOC", iDoc, "Review", 1, 1, out iTeam);
+            oTools.Execute("UPDATE WF_RUN_ROUTING_HISTORY SET SENT_TO = @p1, ALERT_DATE = GETDATE() - interval '1 hour' WHERE ROUTING_ID = @p0", iRouting, sUser);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Workflow_Alert_Guided, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal("Workflow Alert", Val("SELECT MB.SUBJECT FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0", sUser));
+            Assert.Equal(1, Id("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = @p0", iRouting));
+        }
     }
 }
