@@ -33,6 +33,8 @@ namespace Utilities.Tests
             "WITH RECURSIVE T(K, P) AS (SELECT K, P FROM G WHERE P = 1 UNION ALL SELECT G.K, G.P FROM G INNER JOIN T ON G.P = T.K) SELECT * FROM T")]
         [InlineData("SELECT '-1' ID, '' AS B FROM T UNION SELECT ID, B FROM T; SELECT A FROM U UNION ALL SELECT A FROM V",
             "SELECT '-1' ID, '' AS B FROM T UNION SELECT ID, B FROM T ORDER BY 1; SELECT A FROM U UNION ALL SELECT A FROM V")]
+        [InlineData("INSERT INTO [dbo].[PDF_CONVERSION_REQUEST]  ([QUEUE_ID] ,[DOC_ID])VALUES (1, 2)", "INSERT INTO PDF_CONVERSION_REQUEST  (QUEUE_ID ,DOC_ID)VALUES (1, 2)")]
+        [InlineData("IF OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL  SELECT * FROM PDF_CONVERSION_REQUEST ", "SELECT * FROM (SELECT * FROM PDF_CONVERSION_REQUEST) dms_if WHERE OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
