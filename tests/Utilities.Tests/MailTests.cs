@@ -398,5 +398,27 @@ namespace Utilities.Tests
             Assert.Equal("Workflow Alert", Val("SELECT MB.SUBJECT FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0", sUser));
             Assert.Equal(1, Id("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = @p0", iRouting));
         }
+
+        [Fact]
+        public void TransmittalIsMailedWithItsDocumentsAndFilesAttached()
+        {
+            int iUid = Uid();
+            string sTo = NewUser("@example.com");
+            int iDoc = NewDocument("D12-" + iUid, "ADMIN", "ADMIN");
+            int iTrans = Id("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_CATEGORY, FILE_ID) VALUES (@p0, 1, 4343) RETURNING TRANS_ID", "TR-" + iUid);
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, INT_REV_NO) VALUES (@p0, @p1, 0)", iTrans, iDoc);
+            oTools.Execute("INSERT INTO TRANSMITTAL_ATTACHMENT (TRANS_ID, FILE_ID) VALUES (@p0, 4242)", iTrans);
+            MailTools oMailTools = new MailTools(ref oTools) { iTransId = iTrans };
+
+            Assert.Equal(1, oMailTools.SendMail("ADMIN", MailInfo(new[] { sTo }), "Transmittal TR-" + iUid, "Please find the documents.", 1, "TRANSMITTAL", true, iTrans,
+                Shared.Enumerators.Mail.ExternalMailList.xTransmittal, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sTo), sMail);
+            Assert.Contains("Subject: Transmittal TR-" + iUid, sMail);
+            Assert.Equal(new[] { "4343|1", "4242|0", iDoc + "|1" }, oTools.Query("SELECT A.IDOC_ID || '|' || A.DOC_ASSODOC FROM MAIL_BOX_ATTACHMENTS A INNER JOIN MAIL_BOX M " +
+                "ON M.MAIL_ID = A.MAIL_ID WHERE M.OBJECT_ID = @p0 AND M.OPERATION_ID = @p2 ORDER BY A.IDOC_ID = @p1, 1 DESC", iTrans, iDoc,
+                (int)Shared.Enumerators.Mail.ExternalMailList.xTransmittal).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+        }
     }
 }
