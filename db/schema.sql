@@ -954,3 +954,10 @@ CREATE FUNCTION MAIL_MAPPING_LINKS(p_link text, p_object_type int, p_server_id i
     || 'ObjectType=' || p_object_type || '&Token=' || COALESCE(p_token, '') END
   FROM (SELECT (SELECT CASE WHEN upper(p_link) LIKE 'INTERNAL%' THEN INTERNAL_ATOM_URL ELSE EXTERNAL_ATOM_URL END FROM SERVER_MST
     WHERE SERVER_ID = p_server_id)::text AS URL) X $$;
+-- Escalation of meeting action items (MOM_DETAILS of a meeting MOM_ID, due on COMP_DATE): LOGIN_NAME is told from
+-- ALERT_INTERVAL hours before the item is due, at most NO_OF_ALERTS times (ALERT_COUNT so far), while STATUS is 1; the
+-- items' actionees.
+ALTER TABLE MOM_DETAILS ADD COLUMN IF NOT EXISTS MOM_ID int, ADD COLUMN IF NOT EXISTS ITEM_DESCRIPTION citext, ADD COLUMN IF NOT EXISTS COMP_DATE timestamp;
+CREATE TABLE MOM_ESCAL (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, LOGIN_NAME citext NOT NULL, ALERT_INTERVAL int DEFAULT 0,
+  NO_OF_ALERTS int DEFAULT 1, ALERT_COUNT int NOT NULL DEFAULT 0, STATUS int DEFAULT 1);
+CREATE TABLE MOM_AI_ACTIONEE (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, ACTIONEE citext NOT NULL);

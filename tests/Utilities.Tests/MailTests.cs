@@ -420,5 +420,23 @@ namespace Utilities.Tests
                 "ON M.MAIL_ID = A.MAIL_ID WHERE M.OBJECT_ID = @p0 AND M.OPERATION_ID = @p2 ORDER BY A.IDOC_ID = @p1, 1 DESC", iTrans, iDoc,
                 (int)Shared.Enumerators.Mail.ExternalMailList.xTransmittal).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
         }
+
+        [Fact]
+        public void DelayedMeetingItemIsMailedAsOftenAsItsEscalationAllows()
+        {
+            string sUser = NewUser("@example.com");
+            int iMom = Id("INSERT INTO MOM_MASTER (MOM_REF_NO) VALUES (@p0) RETURNING MOM_ID", "MOM-" + Uid());
+            int iItem = Id("INSERT INTO MOM_DETAILS (MOM_ID, ITEM_DESCRIPTION, COMP_DATE) VALUES (@p0, 'Send the valve list', GETDATE() - interval '1 day') RETURNING ITEM_ID", iMom);
+            oTools.Execute("INSERT INTO MOM_AI_ACTIONEE (MOM_ID, ITEM_ID, ACTIONEE) VALUES (@p0, @p1, 'ADMIN')", iMom, iItem);
+            oTools.Execute("INSERT INTO MOM_ESCAL (MOM_ID, ITEM_ID, LOGIN_NAME, ALERT_INTERVAL, NO_OF_ALERTS) VALUES (@p0, @p1, @p2, 24, 1)", iMom, iItem, sUser);
+            List<string> lsErrors = new List<string>();
+
+            for (int i = 0; i < 2; i++)
+                Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckMOMEscalation, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Matches("ITEM DESCRIPTION *: *Send the valve list", Assert.Single(oTools.Query("SELECT MB.MESSAGE FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R " +
+                "ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0 AND MB.SUBJECT = 'MOM Delayed'", sUser).Rows.Cast<DataRow>())[0].ToString());
+            Assert.Equal(1, Id("SELECT ALERT_COUNT FROM MOM_ESCAL WHERE ITEM_ID = @p0", iItem));
+        }
     }
 }
