@@ -851,7 +851,7 @@ ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS IS_EMPTY_FILE int DEFAULT 0, ADD C
 ALTER TABLE DOC_INFO_LINKS ADD COLUMN IF NOT EXISTS IS_DEPENDENT int DEFAULT 0;
 -- The references of a document at a revision, as a tree ('CHILDREN': the document itself at LEVEL 1, then what it uses,
 -- X_IDOC_ID being the document using the row's IDOC_ID) or upwards ('PARENTS': the documents using it, X_IDOC_ID the
--- one they use).
+-- one they use; not the document itself, so a document nothing uses has no rows).
 CREATE FUNCTION GENEALOGY_DOCS(p_mode text, p_doc_id int, p_rev_no int) RETURNS TABLE (IDOC_ID int, INT_REV_NO int, X_IDOC_ID int,
   X_INT_REV_NO int, "LEVEL" int, IS_DEPENDENT int, DOC_NO citext, DOC_DESCRIPTION citext, FILE_ID int, ORIGINAL_F_NAME citext, COUT_PATH citext,
   LINK_FILE_LOCATION citext, IS_PUBLISHED int) LANGUAGE sql STABLE AS $$
@@ -868,7 +868,8 @@ CREATE FUNCTION GENEALOGY_DOCS(p_mode text, p_doc_id int, p_rev_no int) RETURNS 
     WHERE NOT (CASE WHEN upper(p_mode) = 'PARENTS' THEN L.IDOC_ID ELSE L.X_IDOC_ID END) = ANY (T.PATH))
   SELECT T.IDOC_ID, T.INT_REV_NO, T.X_IDOC_ID, T.X_INT_REV_NO, T.LVL, T.IS_DEPENDENT, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.FILE_ID,
          FI.ORIGINAL_F_NAME, FI.COUT_PATH, T.LINK_FILE_LOCATION, COALESCE(DI.IS_PUBLISHED, 0)
-  FROM T LEFT JOIN DOC_INFO DI ON DI.IDOC_ID = T.IDOC_ID LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID $$;
+  FROM T LEFT JOIN DOC_INFO DI ON DI.IDOC_ID = T.IDOC_ID LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID
+  WHERE upper(p_mode) <> 'PARENTS' OR T.LVL > 1 $$;
 -- Queue of PDF conversions and publishing requests that the PDF server reads (DocumentTools.RaisePDFRequest and the
 -- gateway): QUEUE_ID (PDF_COUNTERS.NEXT_PDF_QUEUE_ID) per request, PROCESS_QUEUE per call, PARENT_ID 0 for a main
 -- request; STATUS 0 new, 1 in process, 2 completed (PDF_FILE_ID), 3 failed, 4 requeued, 5 discarded.
@@ -939,3 +940,26 @@ CREATE TABLE DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY int NOT NULL, LOG
 -- associations of that kind, -1 the referenced documents, 18 the transmittal's attachments).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int DEFAULT 0, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int DEFAULT 0;
 CREATE TABLE DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY int NOT NULL, DOC_TYPE int NOT NULL, NEED_REF_DOC int NOT NULL DEFAULT 0);
+-- Transmittal mail templates: characteristics holding several list values (MULTIPLE_LOV) and those values per object;
+-- how list values are written (SYS_CONFIG.FORMAT_CUST_LOV 0 value, 1 description, 2 value(description), 3 description(value)).
+ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS MULTIPLE_LOV int DEFAULT 0;
+CREATE TABLE CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_ID int NOT NULL, OBJECT_TYPE int NOT NULL, CHAR_ID int NOT NULL, LOV_ID int NOT NULL);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS FORMAT_CUST_LOV int DEFAULT 0;
+-- The transmittal a document revision went out with before, the document's system (ORDER_SYSTEM), the server's addresses.
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_TRANS_ID int, ADD COLUMN IF NOT EXISTS SYSTEM_ID int;
+ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS PREV_TRANS_ID int, ADD COLUMN IF NOT EXISTS CLIENT_REF citext;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS SERVER_INTERNAL_IP citext, ADD COLUMN IF NOT EXISTS SERVER_EXTERNAL_IP citext;
+-- The web links a mail gives to an object: the server's web access address (INTERNAL_ATOM_URL for INTERNAL_* links, else
+-- EXTERNAL_ATOM_URL) asking for the object type with the encrypted, URL-encoded object token; empty where no address is set.
+CREATE FUNCTION MAIL_MAPPING_LINKS(p_link text, p_object_type int, p_server_id int, p_object_id int, p_token text) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT CASE WHEN COALESCE(X.URL, '') = '' THEN '' ELSE X.URL || CASE WHEN strpos(X.URL, '?') > 0 THEN '&' ELSE '?' END
+    || 'ObjectType=' || p_object_type || '&Token=' || COALESCE(p_token, '') END
+  FROM (SELECT (SELECT CASE WHEN upper(p_link) LIKE 'INTERNAL%' THEN INTERNAL_ATOM_URL ELSE EXTERNAL_ATOM_URL END FROM SERVER_MST
+    WHERE SERVER_ID = p_server_id)::text AS URL) X $$;
+-- Escalation of meeting action items (MOM_DETAILS of a meeting MOM_ID, due on COMP_DATE): LOGIN_NAME is told from
+-- ALERT_INTERVAL hours before the item is due, at most NO_OF_ALERTS times (ALERT_COUNT so far), while STATUS is 1; the
+-- items' actionees.
+ALTER TABLE MOM_DETAILS ADD COLUMN IF NOT EXISTS MOM_ID int, ADD COLUMN IF NOT EXISTS ITEM_DESCRIPTION citext, ADD COLUMN IF NOT EXISTS COMP_DATE timestamp;
+CREATE TABLE MOM_ESCAL (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, LOGIN_NAME citext NOT NULL, ALERT_INTERVAL int DEFAULT 0,
+  NO_OF_ALERTS int DEFAULT 1, ALERT_COUNT int NOT NULL DEFAULT 0, STATUS int DEFAULT 1);
+CREATE TABLE MOM_AI_ACTIONEE (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, ACTIONEE citext NOT NULL);
