@@ -8,11 +8,6 @@ namespace ConfigGen
             return Shared.Manager.ReadData(sSection, sKey, ref rsValue, sFile, ref rsErr);
         }
 
-        public static int ReadData(string sSection, string sKey, ref int riValue, string sFile, ref string rsErr)
-        {
-            return Shared.Manager.ReadData(sSection, sKey, ref riValue, sFile, ref rsErr);
-        }
-
         public static int WriteData(string sSection, string sKey, object oValue, string sFile, ref string rsErr)
         {
             return Shared.Manager.WriteData(sSection, sKey, oValue, sFile, ref rsErr);

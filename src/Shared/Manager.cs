@@ -33,13 +33,6 @@ namespace Shared
             catch (Exception ex) { sErr = ex.Message; return -1; }
         }
 
-        public static int ReadData(string sSection, string sKey, ref int iValue, string sFile, ref string sErr)
-        {
-            string sValue = null;
-            if (ReadData(sSection, sKey, ref sValue, sFile, ref sErr) != 1) return -1;
-            if (!int.TryParse(sValue, out iValue)) { sErr = sSection + "/" + sKey + " is not a number"; return -1; }
-            return 1;
-        }
 
         public static int WriteData(string sSection, string sKey, object oValue, string sFile, ref string sErr)
         {

@@ -36,7 +36,6 @@ namespace Shared
         public string LocalUserAppDataPath;
         public string sLocalDateTimeFormat = "dd/MM/yyyy HH:mm:ss";
         public string sLocalDateFormat = "dd/MM/yyyy";
-        public string sStatusMessage = string.Empty;
 
         public Tools() : this(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SettingsFileName)) { }
 
@@ -134,10 +133,6 @@ namespace Shared
             finally { if (oCon != null) CloseConnection(oCon); }
         }
 
-        public int GetData(string sNative, string sQuery, ref DataSet roDs, ref string rsErr)
-        {
-            return GetData(sNative, new[] { sQuery }, ref roDs, ref rsErr);
-        }
 
         /// <summary>
         /// Runs the statements in one transaction (or in the one DBTransaction began). rsaResults[i] gets the
@@ -177,10 +172,6 @@ namespace Shared
             }
         }
 
-        public int ExecuteSQL(string sNative, string sSql, ref string[] rsaResults, ref string rsErr)
-        {
-            return ExecuteSQL(sNative, new[] { sSql }, ref rsaResults, ref rsErr);
-        }
 
         /// <summary>
         /// Runs one PostgreSQL query of the suite's own new code, its values handed in as parameters @p0, @p1, ...
@@ -329,14 +320,11 @@ namespace Shared
             catch { }
         }
 
-        /// <summary>The status-bar message of the main window; the Host shows it.</summary>
+        /// <summary>The status-bar message of the main window: the Host, which has no status bar, traces it.</summary>
         public void Msg(string sMessage = "")
         {
-            sStatusMessage = sMessage ?? string.Empty;
-            StatusMessageChanged?.Invoke(sStatusMessage);
+            Trace.WriteLine(sMessage);
         }
-
-        public event Action<string> StatusMessageChanged;
 
         /// <summary>The message text for the user's language; texts are kept as the code gives them.</summary>
         public string GetMessage(string sMessage, int iMessageId, bool bDefault)
