@@ -14,5 +14,5 @@ END \$\$;
 CREATE DATABASE $DB OWNER $ROLE ENCODING 'UTF8' TEMPLATE template0;
 SQL
 as_pg psql -v ON_ERROR_STOP=1 -q -d "$DB" -c "CREATE EXTENSION IF NOT EXISTS citext;" -c "ALTER DATABASE $DB SET DateStyle = 'ISO, DMY';"
-PGPASSWORD=$PW psql -v ON_ERROR_STOP=1 -q -h 127.0.0.1 -U "$ROLE" -d "$DB" -f "$here/schema.sql" -f "$here/seed.sql"
+PGOPTIONS="--client-min-messages=warning" PGPASSWORD=$PW psql -v ON_ERROR_STOP=1 -q -h 127.0.0.1 -U "$ROLE" -d "$DB" -f "$here/schema.sql" -f "$here/seed.sql"
 echo "database $DB created"
