@@ -12,6 +12,7 @@ namespace Utilities.Tests
         [InlineData("EXEC MY_PROC @A = 1, N'x'", "SELECT * FROM MY_PROC(1, 'x')")]
         [InlineData("SELECT CONVERT(VARCHAR, CREATED_ON, 103), CONVERT(INT, '5')", "SELECT to_char(CAST(CREATED_ON AS TIMESTAMP), 'DD/MM/YYYY'), CAST('5' AS INT)")]
         [InlineData("SELECT DATEADD(day, 1, GETDATE())", "SELECT DATEADD('day', 1, GETDATE())")]
+        [InlineData("SELECT [dbo].[MAIL_MAPPING_LINKS]('X',1) AS L", "SELECT MAIL_MAPPING_LINKS('X',1) AS L")]
         [InlineData("SELECT 1 WHERE CONVERT(NVARCHAR(20),DATEADD(HOUR,2,D),102) < CONVERT(NVARCHAR(20),GETDATE(),102)",
             "SELECT 1 WHERE to_char(CAST(DATEADD('hour',2,D) AS TIMESTAMP), 'YYYY.MM.DD') < to_char(CAST(GETDATE() AS TIMESTAMP), 'YYYY.MM.DD')")]
         [InlineData("Security_Tools_GetAdminAccess  N'ADMIN',0,0,N''", "SELECT * FROM Security_Tools_GetAdminAccess('ADMIN', 0, 0, '')")]
@@ -34,6 +35,7 @@ namespace Utilities.Tests
             "WITH RECURSIVE T(K, P) AS (SELECT K, P FROM G WHERE P = 1 UNION ALL SELECT G.K, G.P FROM G INNER JOIN T ON G.P = T.K) SELECT * FROM T")]
         [InlineData("SELECT '-1' ID, '' AS B FROM T UNION SELECT ID, B FROM T; SELECT A FROM U UNION ALL SELECT A FROM V",
             "SELECT '-1' ID, '' AS B FROM T UNION SELECT ID, B FROM T ORDER BY 1; SELECT A FROM U UNION ALL SELECT A FROM V")]
+        [InlineData("UPDATE R SET D = N'2024/03/05 14:07:09:250' WHERE T = '12:30'", "UPDATE R SET D = '2024/03/05 14:07:09.250' WHERE T = '12:30'")]
         [InlineData("INSERT INTO [dbo].[PDF_CONVERSION_REQUEST]  ([QUEUE_ID] ,[DOC_ID])VALUES (1, 2)", "INSERT INTO PDF_CONVERSION_REQUEST  (QUEUE_ID ,DOC_ID)VALUES (1, 2)")]
         [InlineData("IF OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL  SELECT * FROM PDF_CONVERSION_REQUEST ", "SELECT * FROM (SELECT * FROM PDF_CONVERSION_REQUEST) dms_if WHERE OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
