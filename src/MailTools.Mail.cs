@@ -53,19 +53,32 @@ namespace Utilities
         private int GetTransmittalDistributionDet(int iTransmittalId, ref DataSet roDs, ref string rsErr)
         {
             roDs = new DataSet();
-            string[] asSql = { "*,SELECT IDOC_ID AS FILE_ID, 1 AS WRENCH_DOC FROM TRANS_DOC_DET WHERE TRANS_ID = " + iTransmittalId +
-                " UNION ALL SELECT FILE_ID, 0 AS WRENCH_DOC FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = " + iTransmittalId };
-            return oTools.GetData(oTools.Native, asSql, ref roDs, ref rsErr) == 1 ? 1 : -1;
+            try
+            {
+                roDs.Tables.Add(oTools.Query("SELECT IDOC_ID AS FILE_ID, 1 AS WRENCH_DOC FROM TRANS_DOC_DET WHERE TRANS_ID = @p0"
+                    + " UNION ALL SELECT FILE_ID, 0 AS WRENCH_DOC FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = @p0", iTransmittalId));
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return -1;
+            }
         }
 
         /// <summary>The documents of the transmittal being mailed (iTransId), with the number and revision they go out with.</summary>
         private void GetDocDetails(ref DataSet roDs)
         {
-            string sErr = string.Empty;
             roDs = new DataSet();
-            string[] asSql = { "*,SELECT TD.IDOC_ID, TD.INT_REV_NO, DI.DOC_NO, TD.REV_NO_VALUE FROM TRANS_DOC_DET TD " +
-                "INNER JOIN DOC_INFO DI ON DI.IDOC_ID = TD.IDOC_ID WHERE TD.TRANS_ID = " + iTransId };
-            if (oTools.GetData(oTools.Native, asSql, ref roDs, ref sErr) != 1) roDs = new DataSet();
+            try
+            {
+                roDs.Tables.Add(oTools.Query("SELECT TD.IDOC_ID, TD.INT_REV_NO, DI.DOC_NO, TD.REV_NO_VALUE FROM TRANS_DOC_DET TD "
+                    + "INNER JOIN DOC_INFO DI ON DI.IDOC_ID = TD.IDOC_ID WHERE TD.TRANS_ID = @p0", iTransId));
+            }
+            catch (Exception ex)
+            {
+                oTools.ErrorLog(ex.ToString(), ex.Message, "GetDocDetails", "MailTools", "Utilities");
+            }
         }
 
         /// <summary>

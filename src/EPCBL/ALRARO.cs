@@ -20,10 +20,21 @@ namespace EPCBL
         /// </summary>
         public int GetObjectDetails(int iTaskId, ref DataSet roDs, ref string rsErr)
         {
-            roDs = new DataSet();
-            return oTools.GetData(oTools.Native, new[] { "OBJECTS, SELECT AO.OBJECT_TYPE, AO.OBJECT_ID, DI.IDOC_ID, DI.INT_REV_NO, DI.GENO_KEY, "
-                + "G.GENEALOGY_STRING AS DOC_GENEALOGY_STRING FROM ALRARO_OBJECTS AO LEFT JOIN DOC_INFO DI ON AO.OBJECT_TYPE = 0 AND DI.IDOC_ID = AO.OBJECT_ID "
-                + "LEFT JOIN GENEALOGY G ON G.GENO_KEY = DI.GENO_KEY WHERE AO.TASK_ID = " + iTaskId }, ref roDs, ref rsErr);
+            try
+            {
+                DataTable oDt = oTools.Query("SELECT AO.OBJECT_TYPE, AO.OBJECT_ID, DI.IDOC_ID, DI.INT_REV_NO, DI.GENO_KEY, "
+                    + "G.GENEALOGY_STRING AS DOC_GENEALOGY_STRING FROM ALRARO_OBJECTS AO LEFT JOIN DOC_INFO DI ON AO.OBJECT_TYPE = 0 AND DI.IDOC_ID = AO.OBJECT_ID "
+                    + "LEFT JOIN GENEALOGY G ON G.GENO_KEY = DI.GENO_KEY WHERE AO.TASK_ID = @p0", iTaskId);
+                oDt.TableName = "OBJECTS";
+                roDs = new DataSet();
+                roDs.Tables.Add(oDt);
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return -1;
+            }
         }
     }
 }

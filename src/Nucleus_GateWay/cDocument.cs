@@ -652,16 +652,18 @@ namespace Nucleus_GateWay
         }
 
         /// <summary>
-        /// Whether PDFs may be generated here: rbIsLicensed is true where SYS_CONFIG names a PDF server
-        /// (PDF_SERVER_ID set).
+        /// Checks PDF generation: Success where SYS_CONFIG names a publishing (PDF) server (PDF_SERVER_ID), else Failure.
+        /// No licence can be verified here, so rbIsLicensed is always false.
         /// </summary>
         public ReturnCode_Nucleus ValidatePdfGenerationLicence(ref bool rbIsLicensed, ref string rsErr)
         {
             try
             {
+                rbIsLicensed = false;
                 DataTable oDt = oTools.Query("SELECT COALESCE(PDF_SERVER_ID, 0) FROM SYS_CONFIG");
-                rbIsLicensed = oDt.Rows.Count > 0 && oTools.ConvertToInt(oDt.Rows[0][0]) > 0;
-                return ReturnCode_Nucleus.Success;
+                if (oDt.Rows.Count > 0 && oTools.ConvertToInt(oDt.Rows[0][0]) > 0) return ReturnCode_Nucleus.Success;
+                rsErr = "No publishing server is named in SYS_CONFIG.PDF_SERVER_ID.";
+                return ReturnCode_Nucleus.Failure;
             }
             catch (Exception ex)
             {

@@ -1,3 +1,6 @@
+using System;
+using System.Data;
+
 namespace Shared
 {
     public partial interface IShowObjects
@@ -10,12 +13,18 @@ namespace Shared
     {
         public int GetTeamId(int iObjectId, string sObjectType, ref int riTeamId, ref string rsErr)
         {
-            string sSql = sObjectType == "TSK" ? "SELECT WF_TEAM_ID FROM ALRARO_DETAILS WHERE TASK_ID = " + iObjectId
-                : "SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = " + iObjectId;
-            string sValue = string.Empty;
-            if (oTools.GetFieldValue(sSql, ref sValue, ref rsErr) != 1) return -1;
-            riTeamId = oTools.ConvertToInt(sValue);
-            return 1;
+            try
+            {
+                DataTable oDt = oTools.Query(sObjectType == "TSK" ? "SELECT WF_TEAM_ID FROM ALRARO_DETAILS WHERE TASK_ID = @p0"
+                    : "SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = @p0", iObjectId);
+                riTeamId = oDt.Rows.Count == 0 ? 0 : oTools.ConvertToInt(oDt.Rows[0][0]);
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return -1;
+            }
         }
     }
 }

@@ -15,11 +15,18 @@ namespace WBizLogics
         {
             Tools oTools = CAccessGateway.moTools;
             if (oTools == null) { rsErr = "No session."; return CEnum.ReturnCodes.Failed; }
-            string sValue = string.Empty;
-            if (oTools.GetFieldValue("SELECT GENO_KEY FROM DOC_INFO WHERE FILE_ID = " + iFileId, ref sValue, ref rsErr) != 1) return CEnum.ReturnCodes.Failed;
-            if (sValue.Length == 0) return CEnum.ReturnCodes.NO_DATA;
-            riGenoKey = oTools.ConvertToInt(sValue);
-            return CEnum.ReturnCodes.SUCCESS;
+            try
+            {
+                DataTable oDt = oTools.Query("SELECT GENO_KEY FROM DOC_INFO WHERE FILE_ID = @p0", iFileId);
+                if (oDt.Rows.Count == 0) return CEnum.ReturnCodes.NO_DATA;
+                riGenoKey = oTools.ConvertToInt(oDt.Rows[0][0]);
+                return CEnum.ReturnCodes.SUCCESS;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return CEnum.ReturnCodes.Failed;
+            }
         }
     }
 }
