@@ -49,10 +49,7 @@ namespace Shared
         {
         }
 
-        public int CustomizeGenoGroups(ref Tools roTools, ref DataSet roDsViews, int iObject, ref int riRet, ref string rsUpdateGrpRows, ref string rsNewGrpLabel, ref string rsErr)
-        {
-            return NotAvailable("Customising the genealogy groups", ref rsErr);
-        }
+        // CustomizeGenoGroups: ShowObjects.Prefs.cs (prefs7).
 
         /// <summary>The document's DOC_STATUS, or -1 with rsErr set.</summary>
         public int GetDocStatus(int iDocId, ref string rsErr)

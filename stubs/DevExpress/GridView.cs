@@ -589,6 +589,18 @@ namespace DevExpress.XtraGrid.Views.Grid
             bool bReadOnly = oOptionsBehavior.ReadOnly || oColumn.OptionsColumn.ReadOnly || oItem.ReadOnly;
 
             DataGridView dgv = oGrid.Grid;
+            // Mono makes the form's BindingContext when it is first asked for (by the editor joining the grid below);
+            // the grid then binds again and moves its current cell, which would close the editor. Ask for it first.
+            DataGridViewCell oCurrent = dgv.CurrentCell;
+            bSync = true;
+            try
+            {
+                if (dgv.BindingContext != null && oCurrent != null && dgv.CurrentCell != oCurrent) dgv.CurrentCell = oCurrent;
+            }
+            finally
+            {
+                bSync = false;
+            }
             int iRow = lstDisplay.IndexOf(iFocused);
             int iCol = DisplayColumnIndex(oColumn);
             if (iRow < 0 || iCol < 0) return;

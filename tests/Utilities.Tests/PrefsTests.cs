@@ -203,6 +203,7 @@ namespace Utilities.Tests
             Tools oTools = Session("wdpath", true);
             string sLevel = "Discipline " + sRun, sField = "DISC" + sRun;
             oTools.Execute("INSERT INTO LEVEL_MASTER (OBJECT, LEVEL_NUMBER, LEVEL_NAME, LEVEL_FIELD_NAME) VALUES (0, 2, @p0, @p1)", sLevel, sField);
+            oTools.Execute("DELETE FROM WRENCH_DRIVE_PATH_DYNAMIC_DET"); // the server's path is one for all: start with none (a run before left one)
 
             // A fixed path, levels shown by description.
             WrenchDrivePathConfiguration oForm = Shown(new WrenchDrivePathConfiguration(ref oTools));
@@ -344,6 +345,90 @@ namespace Utilities.Tests
             Assert.Equal(0, oTools.Query("SELECT 1 FROM OBJECT_GENO_FIELDS WHERE VIEW_ID = @p0 UNION ALL SELECT 1 FROM OBJECT_GENO_VIEWS WHERE VIEW_ID = @p0", iViewId).Rows.Count);
             Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT DEF_CR_VIEW_ID FROM CONFIG_CR").Rows[0][0]));
             oSettings.Dispose();
+        }
+
+        /// <summary>Picks the item of the cell's open combo editor (as the user's choice in its list).</summary>
+        private static void PickInCell(DevExpress.XtraGrid.Views.Grid.GridView oView, string sItem)
+        {
+            ComboBox cbo = ((Control)oView.ActiveEditor).Controls.OfType<ComboBox>().Single();
+            cbo.SelectedIndex = cbo.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(sItem);
+        }
+
+        private static void PickGroup(GenoGroupsWindow f, string sGroup)
+        {
+            ListBox lst = Dialogs.Find<ListBox>(f, "lstGroups");
+            lst.SelectedIndex = lst.Items.Cast<DataRowView>().Select(r => r["GROUP_DESCRIPTION"].ToString()).ToList().IndexOf(sGroup);
+        }
+
+        [Fact]
+        public void NewGroupOfACustomisedViewIsAddedRenamedAndUsedAndAnEmptyOrTakenNameRefused()
+        {
+            Tools oTools = Session("genogrp", true);
+            oTools.Execute("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0)", "GRP-" + sRun);
+            string sGroup = "Approvals " + sRun, sView = "Grouped " + sRun;
+            frmCustomisedView oForm = Shown(new frmCustomisedView(ref oTools, 0, (int)Shared.NucleusEnumerators.ViewTypes.Normal, 50));
+            DevExpress.XtraGrid.GridControl oGrid = Field<DevExpress.XtraGrid.GridControl>(oForm, "grdViews");
+            DevExpress.XtraGrid.Views.Grid.GridView gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gridView1");
+            // The rows come grouped by their group; the user drags "Group Code" out of the group panel to edit it.
+            Field<DevExpress.XtraGrid.Columns.GridColumn>(oForm, "gcGroupCode").GroupIndex = -1;
+            string sField = Convert.ToString(gv.GetRowCellValue(0, "FIELD_NAME"));
+
+            // "--New Group--" in a field's group opens the main window's groups: add, refuse, delete, rename.
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                using (new Dialogs<GenoGroupsWindow>(f =>
+                {
+                    Dialogs.Click(f, "btnAdd");
+                    Dialogs.Find<TextBox>(f, "txtGroupName").Text = "Temp " + sRun;
+                    Dialogs.Click(f, "btnAdd");
+                    Dialogs.Find<TextBox>(f, "txtGroupName").Text = "First " + sRun;
+                    Dialogs.Click(f, "btnAdd");
+                    Dialogs.Find<TextBox>(f, "txtGroupName").Text = "temp " + sRun;
+                    Dialogs.Click(f, "btnAdd");
+                    PickGroup(f, "Temp " + sRun);
+                    Dialogs.Click(f, "btnDelete");
+                    PickGroup(f, "First " + sRun);
+                    Dialogs.Find<TextBox>(f, "txtGroupName").Text = sGroup;
+                    Dialogs.Click(f, "btnRename");
+                    PickGroup(f, "General Details");
+                    Dialogs.Click(f, "btnDelete");
+                    Dialogs.Click(f, "btnClose");
+                }))
+                {
+                    ClickCell(oGrid, 0, 0);
+                    PickInCell(gv, "--New Group--");
+                }
+                Assert.Equal(new[] { "Enter the group name.", "The group 'temp " + sRun + "' already exists.", "Delete the group 'Temp " + sRun + "'?",
+                    "The group 'General Details' is one of the standard groups; it cannot be deleted." }, oBoxes.Texts);
+            }
+            Assert.Equal(new[] { sGroup }, oTools.Query("SELECT GROUP_DESCRIPTION FROM OBJECT_GENO_GROUP WHERE GROUP_DESCRIPTION LIKE @p0", "%" + sRun)
+                .Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+
+            // The field goes to the new group; the view keeps it there.
+            ClickCell(oGrid, 1, 1);
+            ClickCell(oGrid, Row(gv, "FIELD_NAME", sField), 0);
+            PickInCell(gv, sGroup);
+            Field<TextBox>(oForm, "txtViewName").Text = sView;
+            using (new MessageBoxes()) Press(oForm, "btnOK");
+            Assert.Equal(sGroup, oTools.Query("SELECT G.GROUP_DESCRIPTION FROM OBJECT_GENO_FIELDS F JOIN OBJECT_GENO_VIEWS V ON V.VIEW_ID = F.VIEW_ID "
+                + "JOIN OBJECT_GENO_GROUP G ON G.GROUP_ID = F.GROUP_ID WHERE V.VIEW_NAME = @p0 AND F.FIELD_NAME = @p1", sView, sField).Rows[0][0]);
+
+            // A group a saved view uses stays.
+            int iViewId = oTools.ConvertToInt(oTools.Query("SELECT VIEW_ID FROM OBJECT_GENO_VIEWS WHERE VIEW_NAME = @p0", sView).Rows[0][0]);
+            oForm = Shown(new frmCustomisedView(ref oTools, iViewId, (int)Shared.NucleusEnumerators.ViewTypes.Normal, 50));
+            gv = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gridView1");
+            Field<DevExpress.XtraGrid.Columns.GridColumn>(oForm, "gcGroupCode").GroupIndex = -1;
+            Assert.Equal(sGroup, gv.GetRowCellValue(Row(gv, "FIELD_NAME", sField), "GROUP_DESCRIPTION"));
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                using (new Dialogs<GenoGroupsWindow>(f => { PickGroup(f, sGroup); Dialogs.Click(f, "btnDelete"); Dialogs.Click(f, "btnClose"); }))
+                {
+                    ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdViews"), 0, 0);
+                    PickInCell(gv, "--New Group--");
+                }
+                Assert.Equal(new[] { "The group '" + sGroup + "' is used by saved views; move their fields to other groups first." }, oBoxes.Texts);
+            }
+            oForm.Dispose();
         }
 
         [Fact]
