@@ -955,11 +955,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             GroupRow oGroup;
             if (dicGroups.TryGetValue(iHandle, out oGroup))
             {
-                for (int i = 0; i < oRow.Cells.Count; i++)
-                {
-                    if (oRow.Cells[i] is DataGridViewCheckBoxCell) oRow.Cells[i] = new DataGridViewTextBoxCell();
-                    oRow.Cells[i].Value = string.Empty;
-                }
+                // A group row shows text only: its cells are made afresh (replacing one cell of a row hangs Mono's grid).
+                int iCells = oRow.Cells.Count;
+                oRow.Cells.Clear();
+                for (int i = 0; i < iCells; i++) oRow.Cells.Add(new DataGridViewTextBoxCell { Value = string.Empty });
                 string sText = GroupFormat.Replace("[#image]", string.Empty);
                 sText = string.Format(sText, oGroup.Column.DisplayCaption, (oGroup.Column.ColumnEdit ?? oDefaultEdit).GetDisplayText(oGroup.Value),
                     "(Count=" + oGroup.DataRowCount + ")");
