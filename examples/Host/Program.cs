@@ -19,8 +19,36 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            { "frmCheckoutOpen", (t, a) => new frmCheckoutOpen(ref t).ShowDialog() },
+            { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
+            { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
+            // folders8: the explorer's "new item" kind, workspace folders, genealogy and list-of-values pickers.
+            { "frmAddExplorerFolder", (t, a) => { var f = new frmAddExplorerFolder(ref t, 0, -1, 0); f.ShowDialog(); Console.WriteLine(f.NewObjectType + " " + f.NewObjectSubType + " " + f.NewObjectString); } },
+            { "frmAddFolder", (t, a) => { var f = new frmAddFolder(ref t) { Purpose = a.Length > 0 ? Tools.FolderPurpose.SelectFolder : Tools.FolderPurpose.CreateNewFolder, ObjectType = a.Length > 0 ? a[0] : "" };
+                f.ShowDialog(); Console.WriteLine(f.SelectedFolderId + " " + f.NewFolderId + " " + f.FolderName); } },
+            { "frmDocGenealogy", (t, a) => { string g = "", l = ""; var f = new frmDocGenealogy(ref t, ref g, ref l, -1, false) { iObject = a.Length > 0 ? int.Parse(a[0]) : (int)DMObjects.TLDocumentGeno };
+                f.ShowDialog(); Console.WriteLine(f.sGeno + " " + f.sDocLevels); } },
+            { "frmGenealogyFolderType", (t, a) => { var f = new frmGenealogyFolderType(ref t); f.ShowDialog(); Console.WriteLine(f.IFolderType); } },
+            // A smart folder: a new document folder (no argument), or the folder FOLDER_ID edited as the explorer opens it.
+            { "frmAddNewSmartFolder", (t, a) => { var f = a.Length == 0 ? new frmAddNewSmartFolder(0, 0, 0, 0, 0, 0, ref t, -1)
+                : new frmAddNewSmartFolder(1, 0, 0, 0, 0, 0, ref t, -1, SmartFolderDetails(t, int.Parse(a[0]))); f.ShowDialog(); Console.WriteLine(f.iFolderIdEdit); } },
+            // Smart folders imported from a spreadsheet under the folder FOLDER_ID of type TYPE (none: top level, the type picked).
+            { "frmBulkImportPersonalFolder", (t, a) => new frmBulkImportPersonalFolder(ref t, a.Length > 0 ? int.Parse(a[0]) : 0, a.Length > 1 ? int.Parse(a[1]) : -1, 0).ShowDialog() },
+            // A workspace rule for items of a kind (TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM; default MYD).
+            { "frmCreateRule", (t, a) => { var f = new frmCreateRule(ref t) { ObjectType = a.Length > 0 ? a[0] : "MYD" }; f.ShowDialog(); Console.WriteLine(f.SelectedFolderId); } },
+            { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
             { "frmAddEmailAttachments", (t, a) => AddEmailAttachments(t, a) },
         };
+
+        /// <summary>A smart folder's header and rules (PersonalFolder/GetPersonalFolderDetails), as the explorer hands them to its dialog.</summary>
+        private static System.Data.DataSet SmartFolderDetails(Tools t, int iFolderId)
+        {
+            var oReq = new Nucleus_GateWay.Utilities.DataRequest { Token = t.sToken };
+            oReq.objectProperties.Add(new Nucleus_GateWay.Utilities.ObjectProperty { PROPERTY = "FOLDER_ID", PROPERTY_VALUE = iFolderId });
+            oReq.objectProperties.Add(new Nucleus_GateWay.Utilities.ObjectProperty { PROPERTY = "PERSONAL_FOLDER_PROPERTIES", PROPERTY_VALUE = new List<int> { 3, 2 } });
+            var oApi = new Nucleus_GateWay.cWebAPI(ref t);
+            return oApi.ConvertDataListToDataSet(oApi.Post<Nucleus_GateWay.Utilities.DataRequest, Nucleus_GateWay.Utilities.DataResponse>("PersonalFolder/GetPersonalFolderDetails", oReq).DataList);
+        }
 
         /// <summary>
         /// F46: the mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" ...,

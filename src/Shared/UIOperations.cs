@@ -8,7 +8,8 @@ namespace Shared
     {
         public enum ExpViewOprTypes
         {
-            LoadByDefault
+            LoadByDefault,
+            Refresh
         }
 
         /// <summary>Raised for each operation asked of the explorer view; the main window handles it.</summary>
@@ -25,6 +26,14 @@ namespace Shared
             foreach (Form f in Application.OpenForms)
                 if (!f.Text.Contains(sSuffix)) f.Text = f.Text + " " + sSuffix;
             if (oForm != null && !oForm.Text.Contains(sSuffix)) oForm.Text = oForm.Text + " " + sSuffix;
+        }
+
+        /// <summary>Raised when a window of the library closes (its title and the form); the main window drops it from its window list.</summary>
+        public static event Action<string, Form> WindowClosed;
+
+        public static void Close(string sTitle, Form oForm)
+        {
+            WindowClosed?.Invoke(sTitle, oForm);
         }
     }
 }
