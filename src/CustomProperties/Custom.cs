@@ -17,7 +17,8 @@ namespace CustomProperties
         /// <summary>Object type: its details table and the query of an object's present revision.</summary>
         private static readonly Dictionary<int, string[]> oDetailTables = new Dictionary<int, string[]>
         {
-            { (int)WBizLogics.CEnum.Entities.PartMaster, new[] { "CUSTOM_PART_CHAR_DETAILS", "SELECT PART_REV_NO FROM PART_MASTER WHERE PART_ID = @p0" } }
+            { (int)WBizLogics.CEnum.Entities.PartMaster, new[] { "CUSTOM_PART_CHAR_DETAILS", "SELECT PART_REV_NO FROM PART_MASTER WHERE PART_ID = @p0" } },
+            { (int)Shared.Enumerators.ObjectType.Task, new[] { "CUSTOM_TASK_CHAR_DETAILS", "SELECT TASK_REVNO FROM ALRARO_DETAILS WHERE TASK_ID = @p0" } }
         };
 
         public Custom(ref Tools roTools)

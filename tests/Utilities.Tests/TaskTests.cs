@@ -69,6 +69,30 @@ namespace Utilities.Tests
                 sDocNo, "Drawing " + sDocNo, iOrderId, iGenoKey);
         }
 
+        /// <summary>Links the document to the task through the task gateway (LINK_TYPE 0, linked).</summary>
+        public void Link(int iTaskId, int iDocId)
+        {
+            DataSet oDs = null;
+            string sErr = string.Empty;
+            Tools t = oTools;
+            Nucleus_GateWay.cWorkBreakdownStructure oGateway = new Nucleus_GateWay.cWorkBreakdownStructure(ref t);
+            oGateway.GetSchema_Task(Shared.NucleusEnumerators.Task.Operations.CREATE_DOCUMENT_CONNECTION, ref oDs, ref sErr);
+            oDs.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+            DataRow oItem = oDs.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].NewRow();
+            oItem["PROCESS_ID"] = 1;
+            oItem["OBJECT_ID"] = iDocId;
+            oItem["OBJECT_TYPE"] = 0;
+            oItem["LINK_TYPE"] = 0;
+            oDs.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(oItem);
+            Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Success, oGateway.ManageTask(Shared.NucleusEnumerators.Task.Operations.CREATE_DOCUMENT_CONNECTION, ref oDs, ref sErr));
+        }
+
+        public ALRAROPublicTools TaskTools()
+        {
+            Tools t = oTools;
+            return new ALRAROPublicTools(ref t);
+        }
+
         public static object Call(object oTarget, string sMethod, params object[] oaArgs)
         {
             return oTarget.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oTarget, oaArgs);
@@ -177,6 +201,199 @@ namespace Utilities.Tests
             }
             Assert.Equal(0, oPlan.Int("SELECT COUNT(*) FROM ALRARO_OBJECTS WHERE TASK_ID = @p0", oPlan.iCalculations));
             oForm.Dispose();
+        }
+
+        [Fact]
+        public void ATaskIsFoundFromItsDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("D-" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            bool bLinked = false;
+            int iTaskId = 0, iStatus = -1;
+            string sErr = string.Empty;
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, oTasks.IsDocTaskLinked(iDoc, ref bLinked, ref iTaskId, ref sErr));
+            Assert.True(bLinked);
+            Assert.Equal(oPlan.iDrawings, iTaskId);
+            Assert.Equal(1, oTasks.GetTask_Status(oPlan.iDrawings, ref iStatus, ref sErr));
+            Assert.Equal(0, iStatus);
+            Assert.Equal(1, oTasks.Get_TASK_DETAILS(oPlan.iDrawings, ref oDs, ref sErr));
+            Assert.Equal("P" + oPlan.sId, oDs.Tables[0].Rows[0]["ORDER_NO"]);
+        }
+
+        [Fact]
+        public void RevisingATaskKeepsRevisionZeroWithItsLinks()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("R-" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().ReviseTask(oPlan.iDrawings, 0, false, ref sErr));
+            Assert.Equal(1, oPlan.Int("SELECT TASK_REVNO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
+            Assert.Equal("Drawings " + oPlan.sId, oPlan.Value("SELECT TASK_NAME FROM ALRARO_DETAILS_REV WHERE TASK_ID = @p0 AND TASK_REVNO = 0", oPlan.iDrawings));
+            Assert.Equal(iDoc, oPlan.Int("SELECT OBJECT_ID FROM ALRARO_OBJECTS_REV WHERE TASK_ID = @p0 AND TASK_REVNO = 0", oPlan.iDrawings));
+            Assert.Equal(1, oPlan.Int("SELECT TASK_REV_NO FROM ALRARO_OBJECTS WHERE TASK_ID = @p0", oPlan.iDrawings));
+            Assert.Equal(-1, oPlan.TaskTools().ReviseTask(-5, 0, false, ref sErr));
+        }
+
+        [Fact]
+        public void ClosingATaskReleasesItsDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("C-" + oPlan.sId);
+            oPlan.Link(oPlan.iCalculations, iDoc);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            oTasks.ReviseReleasePurpose = Shared.Enumerators.Document.TaskOperationPurpose.Release_HardRevision;
+            string sErr = string.Empty;
+            Assert.Equal(1, oTasks.CloseTask(oPlan.iCalculations, ref sErr));
+            Assert.Equal(1, oPlan.Int("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
+            Assert.Equal(4, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iCalculations));
+            Assert.Equal(50, oPlan.Int("SELECT PERCENT_COMPLETED FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+        }
+
+        [Fact]
+        public void ADocumentTaskWithoutDocumentsDoesNotClose()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET IS_DOCUMENTTASK = 1 WHERE TASK_ID = @p0", oPlan.iDrawings);
+            string sErr = string.Empty;
+            Assert.Equal(-1, oPlan.TaskTools().CloseTask(oPlan.iDrawings, ref sErr));
+            Assert.Equal("Document task cannot be completed without document.", sErr);
+            Assert.Equal(0, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
+        }
+
+        [Fact]
+        public void DocumentProgressMovesItsTaskAndTheSummaryAbove()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("W-" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().UpdateWorkCompletionStatus(iDoc, 50, ref sErr));
+            Assert.Equal(50, oPlan.Int("SELECT WORK_PERCENT FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
+            Assert.Equal(25, oPlan.Int("SELECT WORK_PERCENT FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+        }
+
+        [Fact]
+        public void ReferredDocumentsGetTasksOfTheirLevel()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDocGeno = oPlan.Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "Drawings " + oPlan.sId);
+            oPlan.oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, AUTO_TSK_LINK, AUTO_TSK_LINK_BASED_ON, DEF_TSK_GENO) VALUES (@p0, 1, -1, @p1)", iDocGeno, oPlan.iGenoKey);
+            oPlan.oTools.Execute("INSERT INTO DP_LEVEL_TASK (GENO_KEY, IS_DOCUMENT_TASK) VALUES (@p0, 1)", oPlan.iGenoKey);
+            DataTable oDtDocs = new DataTable();
+            oDtDocs.Columns.Add("IDOC_ID", typeof(int));
+            foreach (string sNo in new[] { "A-" + oPlan.sId, "B-" + oPlan.sId })
+                oDtDocs.Rows.Add(oPlan.Int("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID, GENO_KEY) VALUES (@p0, @p1, @p2, @p3) RETURNING IDOC_ID",
+                    sNo, "Layout " + sNo, oPlan.iOrderId, iDocGeno));
+            int iShown = -1;
+            using (new Dialogs<frmBulkTasksAdding>(f => { iShown = TaskPlan.Field<DataSet>(f, "oDsDetails").Tables[0].Rows.Count; f.Close(); }))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                int iR = oPlan.TaskTools().Refer_Link_Doc(ref oDtDocs);
+                Assert.Equal("", oBoxes.All);
+                Assert.Equal(1, iR);
+            }
+            Assert.Equal(2, iShown);
+            foreach (DataRow oDoc in oDtDocs.Rows)
+                Assert.Equal("Layout " + oPlan.Value("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", oDoc["IDOC_ID"]), oPlan.Value("SELECT D.TASK_NAME FROM ALRARO_OBJECTS O "
+                    + "INNER JOIN ALRARO_DETAILS D ON D.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.LINK_TYPE = 0 AND O.OBJECT_ID = @p0 AND D.DOC_NO IS NOT NULL", oDoc["IDOC_ID"]));
+        }
+
+        [Fact]
+        public void CorrespondenceIsLinkedToATaskAndTakenOff()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            int iCorrId = oPlan.Int("SELECT COALESCE(MAX(CORR_ID), 0) + 1 FROM DOC_CORRESPONDENCE_DET");
+            string sErr = string.Empty;
+            Assert.Equal(1, oTasks.LinkCorrespondenceToTask(oPlan.iDrawings, iCorrId, "Client", ref sErr));
+            Assert.Equal("Client", oPlan.Value("SELECT GROUP_CAPTION FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = @p0 AND OBJECT_TYPE = 1 AND OBJECT_ID = @p1", iCorrId, oPlan.iDrawings));
+            Assert.Equal(1, oTasks.DeLinkCorrespondenceFromTask(oPlan.iDrawings, iCorrId, "Client", ref sErr));
+            Assert.Equal(0, oPlan.Int("SELECT COUNT(*) FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = @p0", iCorrId));
+        }
+
+        [Fact]
+        public void AnOpenPredecessorIsShownAndTheAnswerRemembered()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.LoginName = "PLANNER_" + oPlan.sId;
+            oPlan.oTools.Execute("INSERT INTO ALRARO_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE, LINK_TYPE) VALUES (@p0, @p1, 1, 0)", oPlan.iCalculations, oPlan.iDrawings);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add().Columns.Add("OBJECT_TYPE", typeof(int));
+            oDs.Tables[0].Columns.Add("OBJECT_ID", typeof(int));
+            oDs.Tables[0].Rows.Add(1, oPlan.iCalculations);
+            string sErr = string.Empty;
+            string sWarned = null;
+            using (Dialogs<frmMessageDetails> oDialogs = new Dialogs<frmMessageDetails>(f =>
+            {
+                sWarned = f.TaskRelations.Rows[0]["PRE_TASK_NAME"].ToString();
+                Dialogs.Find<CheckBox>(f, "chkDontShow").Checked = true;
+                Dialogs.Click(f, "btnOK");
+            }))
+            {
+                Assert.Equal(1, oPlan.TaskTools().ValidateTaskRelation(oDs, Shared.NucleusEnumerators.Task.Start_Complete.Start, ref sErr));
+                Assert.Equal(1, oPlan.TaskTools().ValidateTaskRelation(oDs, Shared.NucleusEnumerators.Task.Start_Complete.Start, ref sErr));
+                Assert.Equal(1, oDialogs.Count);
+            }
+            Assert.Equal("Drawings " + oPlan.sId, sWarned);
+            Assert.Equal(1, oPlan.Int("SELECT TASK_RELATIONSHIP_WARNING FROM MESSAGE_SETTING WHERE LOGIN_NAME = @p0", oPlan.oTools.LoginName));
+        }
+
+        [Fact]
+        public void ALockedPlanTellsTheNextEditorWhoHasIt()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            bool bEdit = false;
+            string sErr = string.Empty;
+            using (new Dialogs<frmMappMessage>(f => Dialogs.Click(f, "btnYes")))
+                Assert.Equal(1, oPlan.TaskTools().EditorLockAlraro(oPlan.iAlraroId, true, 0, ref bEdit, ref sErr));
+            Assert.True(bEdit);
+            Assert.Equal("ADMIN", oPlan.Value("SELECT LOCKED_BY FROM ALRARO_HEADER WHERE ALRARO_ID = @p0", oPlan.iAlraroId));
+
+            Tools oOther = new Tools();
+            oOther.LoginName = "PLANNER_" + oPlan.sId;
+            ALRAROPublicTools oTheirs = new ALRAROPublicTools(ref oOther);
+            bEdit = false;
+            Assert.Equal(-1, oTheirs.EditorLockAlraro(oPlan.iAlraroId, true, 0, ref bEdit, ref sErr));
+            Assert.Equal("ALRARO locked. Cannot edit ALRARO", sErr);
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, oTheirs.CollectEditedUserDetails(ref oDs, oPlan.iAlraroId, ref sErr));
+            Assert.Equal("ADMIN", oDs.Tables[1].Rows[0]["LOCKED_BY"]);
+        }
+
+        [Fact]
+        public void AnOriginCodeATaskUsesIsNotDeleted()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET DOC_ORGIN_CODE = 0, ORGIN_NAME_CODE = @p1, APR_REQ_CODE = @p1 WHERE TASK_ID = @p0", oPlan.iDrawings, "CU" + oPlan.sId);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            Assert.Equal(0, oTasks.Can_DeleteOrginName("C", "CU" + oPlan.sId));
+            Assert.Equal(1, oTasks.Can_DeleteOrginName("C", "NO" + oPlan.sId));
+            Assert.Equal(0, oTasks.Can_DeleteAppReqCode("CU" + oPlan.sId));
+        }
+
+        [Fact]
+        public void DoubleClickShowsTheTaskAndItsOneDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("V-" + oPlan.sId), iShown = -1, iOperation = -1;
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            string sMsg = string.Empty;
+            oTasks.DoubleClickCachedOperation(ref iOperation, ref sMsg);
+            Assert.Equal((int)Shared.NucleusEnumerators.Utilities.TaskDoubleClickSettings.VIEW_TASK, iOperation);
+            oTasks.ViewDocuments(0, oPlan.iDrawings, ref iShown);
+            Assert.Equal(iDoc, iShown);
+            iShown = -1;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oTasks.ViewDocuments(0, oPlan.iCalculations, ref iShown);
+                Assert.Equal(new[] { "M_4066" }, oBoxes.Texts);
+            }
+            Assert.Equal(-1, iShown);
         }
     }
 }
