@@ -439,6 +439,8 @@ ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS STAGE_NAME citext, ADD CO
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DISPLN_CODE citext;
 CREATE TABLE TSHT_ACTIVITY_DISCIPLINE (ACTIVITY_ID int, DISCPLINE_CODE citext NOT NULL);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CHKLST_TOBE_COMPLETED int DEFAULT 0;
+-- A project's completion, its plan's earned value (UpdateActualCompletion).
+ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS PERCENTAGE_COMPLETED_ORDER numeric(18,4);
 -- A part's revision as a task's revision copies it (TaskRevisedFromDCR reads PART_MASTER.INT_REV_NO).
 ALTER TABLE PART_MASTER ADD COLUMN IF NOT EXISTS INT_REV_NO int NOT NULL DEFAULT 0;
 -- The remembered answers to locking and unlocking a plan for editing (EditorLockAlraro through ShowRememberMessage).

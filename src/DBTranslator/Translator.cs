@@ -58,6 +58,7 @@ namespace DBTranslator
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteUnpivot(oTokens);
             oTokens = RewriteExec(oTokens);
+            oTokens = RewriteUpdateFrom(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteUnionOrder(oTokens);
@@ -375,6 +376,51 @@ namespace DBTranslator
                     bHadSelect = true;
                 }
                 oOut.Add(t);
+            }
+            return oOut;
+        }
+
+        /// <summary>
+        /// UPDATE A SET ... FROM T A INNER JOIN T2 B ON c [WHERE w] (the updated table named by its alias) becomes
+        /// UPDATE T A SET ... FROM T2 B WHERE (c) [AND (w)].
+        /// </summary>
+        private static List<Token> RewriteUpdateFrom(List<Token> l)
+        {
+            int iUpdate = Next(l, -1);
+            if (iUpdate >= l.Count || !l[iUpdate].Is("UPDATE")) return l;
+            int iTarget = Next(l, iUpdate);
+            int iFrom = -1, iJoin = -1, iOn = -1, iWhere = -1, iDepth = 0;
+            for (int k = iTarget + 1; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+                else if (iDepth > 0) continue;
+                else if (l[k].Is(";")) return l;
+                else if (iFrom < 0 && l[k].Is("FROM")) iFrom = k;
+                else if (iFrom >= 0 && iJoin < 0 && l[k].Is("JOIN")) iJoin = k;
+                else if (iJoin >= 0 && iOn < 0 && l[k].Is("ON")) iOn = k;
+                else if (iOn >= 0 && iWhere < 0 && l[k].Is("WHERE")) iWhere = k;
+            }
+            if (iTarget >= l.Count || iFrom < 0 || iJoin < 0 || iOn < 0) return l;
+            int iTable = Next(l, iFrom), iAlias = Next(l, iTable);
+            if (iAlias >= l.Count || !string.Equals(l[iAlias].Value, l[iTarget].Value, StringComparison.OrdinalIgnoreCase)) return l;
+            int iJoinEnd = Prev(l, iJoin);
+            if (l[iJoinEnd].Is("INNER")) iJoinEnd = Prev(l, iJoinEnd);
+            if (iJoinEnd != iAlias) return l;
+            List<Token> oOut = new List<Token>();
+            oOut.AddRange(l.GetRange(0, iTarget));
+            oOut.Add(new Token(Kind.Word, l[iTable].Value + " " + l[iAlias].Value));
+            oOut.AddRange(l.GetRange(iTarget + 1, iFrom + 1 - iTarget - 1));
+            oOut.AddRange(l.GetRange(iJoin + 1, iOn - iJoin - 1));
+            int iCondEnd = iWhere < 0 ? l.Count : iWhere;
+            oOut.Add(new Token(Kind.Space, " WHERE ("));
+            oOut.AddRange(l.GetRange(iOn + 1, iCondEnd - iOn - 1));
+            oOut.Add(new Token(Kind.Space, ")"));
+            if (iWhere >= 0)
+            {
+                oOut.Add(new Token(Kind.Space, " AND ("));
+                oOut.AddRange(l.GetRange(iWhere + 1, l.Count - iWhere - 1));
+                oOut.Add(new Token(Kind.Space, ")"));
             }
             return oOut;
         }

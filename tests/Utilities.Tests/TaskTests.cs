@@ -274,6 +274,10 @@ namespace Utilities.Tests
             Assert.Equal(1, oPlan.TaskTools().UpdateWorkCompletionStatus(iDoc, 50, ref sErr));
             Assert.Equal(50, oPlan.Int("SELECT WORK_PERCENT FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
             Assert.Equal(25, oPlan.Int("SELECT WORK_PERCENT FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+            Assert.Equal(1, oPlan.TaskTools().UpdateDocumentPercentage(Shared.NucleusEnumerators.Nucleus_Objects.Document, iDoc, 60, false, ref sErr));
+            Assert.Equal(60, oPlan.Int("SELECT PERCENTAGE_COMPLETED_DOC FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
+            Assert.Equal(30, oPlan.Int("SELECT PERCENT_COMPLETED FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+            Assert.Equal(1, oPlan.TaskTools().UpdateActualCompletion(oPlan.iAlraroId, ref sErr));
         }
 
         [Fact]
@@ -394,6 +398,104 @@ namespace Utilities.Tests
                 Assert.Equal(new[] { "M_4066" }, oBoxes.Texts);
             }
             Assert.Equal(-1, iShown);
+        }
+
+        /// <summary>The proposals a caller hands frmBulkTasksAdding: per document a new task (its id reserved) under the plan.</summary>
+        private static DataSet Proposals(TaskPlan oPlan, params string[] asTaskNames)
+        {
+            DataTable oDt = new DataTable();
+            foreach (string s in new[] { "TASK_ID", "IDOC_ID", "AUTO_TSK_LINK", "GENO_CORRES", "DOC_WF_TEAM_ID", "LINK_TYPE", "T_GENO_KEY", "T_DOC_GENO_KEY",
+                "T_ALRARO_ID", "T_TASK_STATUS", "T_DOC_ORGIN_CODE", "T_WF_TEAM_ID", "ORDER_ID" })
+                oDt.Columns.Add(s, typeof(int));
+            foreach (string s in new[] { "DOC_NO", "DOC_DESCRIPTION", "T_TASK_NAME", "T_TASK_CODE", "T_APR_REQ_CODE", "T_ORGIN_NAME_CODE", "T_DOC_NO",
+                "T_SHEET_NO", "T_CLIENT_DOC_NO", "T_VENDOR_DOC_NO", "T_REMARKS", "Comments" })
+                oDt.Columns.Add(s, typeof(string));
+            int iTaskId = 0;
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().Get_NextALRAROObject_ID(ref iTaskId, asTaskNames.Length, ref sErr));
+            for (int i = 0; i < asTaskNames.Length; i++)
+            {
+                string sDocNo = "Q" + i + "-" + oPlan.sId;
+                DataRow oRow = oDt.NewRow();
+                oRow["TASK_ID"] = iTaskId + i;
+                oRow["IDOC_ID"] = oPlan.Document(sDocNo);
+                oRow["DOC_NO"] = oRow["T_DOC_NO"] = sDocNo;
+                oRow["DOC_DESCRIPTION"] = "Drawing " + sDocNo;
+                oRow["AUTO_TSK_LINK"] = 1;
+                oRow["LINK_TYPE"] = 0;
+                oRow["T_TASK_NAME"] = asTaskNames[i];
+                oRow["T_GENO_KEY"] = oPlan.iGenoKey;
+                oRow["T_ALRARO_ID"] = oPlan.iAlraroId;
+                oRow["ORDER_ID"] = oPlan.iOrderId;
+                oDt.Rows.Add(oRow);
+            }
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            return oDs;
+        }
+
+        private static frmBulkTasksAdding AddAll(TaskPlan oPlan, DataSet oDs)
+        {
+            Tools oTools = oPlan.oTools;
+            frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
+            oForm.Show();
+            DevExpress.XtraGrid.Views.Grid.GridView oView = TaskPlan.Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask");
+            for (int i = 0; i < oView.RowCount; i++) oView.SelectRow(i);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                TaskPlan.Call(oForm, "tbnAddtoWrench_Click", oForm, EventArgs.Empty);
+                Assert.Equal("", oBoxes.All);
+            }
+            return oForm;
+        }
+
+        [Fact]
+        public void ProposedTasksAreAddedWithTheirDocumentsLinked()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId, "Sections " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            foreach (DataRow oRow in oDs.Tables[0].Rows)
+            {
+                Assert.Equal(oRow["T_TASK_NAME"], oPlan.Value("SELECT TASK_NAME FROM ALRARO_DETAILS WHERE TASK_ID = @p0 AND ALRARO_ID = @p1", oRow["TASK_ID"], oPlan.iAlraroId));
+                Assert.Equal(oRow["TASK_ID"], oPlan.Value("SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_TYPE = 0 AND LINK_TYPE = 0 AND OBJECT_ID = @p0", oRow["IDOC_ID"]));
+                Assert.Equal(oRow["DOC_NO"], oPlan.Value("SELECT DOC_NO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oRow["TASK_ID"]));
+                Assert.Equal("Document successfully linked to the '" + oRow["T_TASK_NAME"] + "'.", oRow["Comments"]);
+            }
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void AProposalWithoutATaskNameIsNotAdded()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, " ", "Sections " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            DataRow oEmpty = oDs.Tables[0].Rows[0];
+            Assert.Equal("Enter the task name.\r\n", oEmpty["Comments"]);
+            Assert.Null(oPlan.Value("SELECT TASK_ID FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oEmpty["TASK_ID"]));
+            Assert.Null(oPlan.Value("SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0", oEmpty["IDOC_ID"]));
+            Assert.NotNull(oPlan.Value("SELECT TASK_ID FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oDs.Tables[0].Rows[1]["TASK_ID"]));
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void TheScheduleButtonSchedulesTheAddedTasks()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            int iTaskId = (int)oDs.Tables[0].Rows[0]["TASK_ID"];
+            System.Windows.Forms.ToolStripSplitButton oButton = TaskPlan.Field<System.Windows.Forms.ToolStripSplitButton>(oForm, "cmnuScheduleOpt");
+            using (new Dialogs<frmMessageBox>(f => Dialogs.Click(f, "btnNo")))
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.No))
+            {
+                oButton.PerformButtonClick();
+                Assert.Equal(new[] { "M_8066" }, oBoxes.Texts);
+            }
+            Assert.Equal(1, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            Assert.NotNull(oPlan.Value("SELECT FORECAST_FINISH_DATE FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            oForm.Dispose();
         }
     }
 }
