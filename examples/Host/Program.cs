@@ -38,6 +38,9 @@ namespace Host
             { "frmCreateRule", (t, a) => { var f = new frmCreateRule(ref t) { ObjectType = a.Length > 0 ? a[0] : "MYD" }; f.ShowDialog(); Console.WriteLine(f.SelectedFolderId); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
             { "frmAddEmailAttachments", (t, a) => AddEmailAttachments(t, a) },
+            // F47 (job 5 of ALRAROPublicTools): the documents IDOC_ID ... referred to tasks, the tasks shown in frmBulkTasksAdding.
+            { "frmBulkTasksAdding", (t, a) => { DataTable oDt = new DataTable(); oDt.Columns.Add("IDOC_ID", typeof(int));
+                foreach (string s in a) oDt.Rows.Add(int.Parse(s)); Console.WriteLine(new ALRAROPublicTools(ref t).Refer_Link_Doc(ref oDt)); } },
         };
 
         /// <summary>A smart folder's header and rules (PersonalFolder/GetPersonalFolderDetails), as the explorer hands them to its dialog.</summary>
