@@ -210,7 +210,7 @@ namespace Nucleus_GateWay
                     bool bNoFile = oRow["IS_PHYSICAL_FILE_AVAILABLE"] != DBNull.Value
                         && oTools.ConvertToInt(oRow["IS_PHYSICAL_FILE_AVAILABLE"]) == (int)AvaliablityType.PHYSICAL_FILE_UNAVAILABLE;
                     int iFileId = Convert.ToInt32(oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, "
-                        + "CREATED_BY, CREATED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
+                        + "STORED_BY, STORED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
                         IntOr(oRow["DOC_TYPE"], 0), oTools.ServerID, bNoFile ? 1 : 0, oTools.LoginName).Rows[0][0]);
                     int iStatus = oTools.ConvertToInt(oRow["IS_RELEASED"]) == 1 ? (int)Document_Status.DOCUMENT_RELEASED : IntOr(oRow["DOC_STATUS"], 0);
                     oTools.Execute("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, GENO_KEY, "
