@@ -1003,3 +1003,6 @@ CREATE TABLE MOM_AI_ACTIONEE (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, ACTIONE
 
 -- Tasks (ALRARO), continued: the revision a list-of-values characteristic value belongs to (Refer_Link_Doc matches on it).
 ALTER TABLE CUSTOM_OBJECT_CHAR_LOV_VALUES ADD COLUMN IF NOT EXISTS OBJECT_REV_NO int NOT NULL DEFAULT 0;
+-- A document's mails copied to its task when a proposal asks for it (frmBulkTasksAdding.LinkDocToTask, GENO_CORRES 1).
+ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS MAIL_ID int, ADD COLUMN IF NOT EXISTS MAIL_SUBJECT citext;
+ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_CORR_ID int;

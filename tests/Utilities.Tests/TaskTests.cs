@@ -454,7 +454,11 @@ namespace Utilities.Tests
         {
             TaskPlan oPlan = new TaskPlan();
             DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId, "Sections " + oPlan.sId);
+            DataRow oMailed = oDs.Tables[0].Rows[1];
+            oMailed["GENO_CORRES"] = 1;
+            oPlan.Int("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, MAIL_ID) VALUES (@p0, 7) RETURNING CORR_ID", oMailed["IDOC_ID"]);
             frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            Assert.Equal(7, oPlan.Int("SELECT MAIL_ID FROM DOC_CORRESPONDENCE_DET WHERE OBJECT_TYPE = 1 AND OBJECT_ID = @p0", oMailed["TASK_ID"]));
             foreach (DataRow oRow in oDs.Tables[0].Rows)
             {
                 Assert.Equal(oRow["T_TASK_NAME"], oPlan.Value("SELECT TASK_NAME FROM ALRARO_DETAILS WHERE TASK_ID = @p0 AND ALRARO_ID = @p1", oRow["TASK_ID"], oPlan.iAlraroId));
