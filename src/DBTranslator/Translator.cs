@@ -61,6 +61,7 @@ namespace DBTranslator
             oTokens = RewriteUnpivot(oTokens);
             oTokens = RewriteUnionOrderBy(oTokens);
             oTokens = RewriteExec(oTokens);
+            oTokens = RewriteUpdateFrom(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteUnionOrder(oTokens);
@@ -489,6 +490,7 @@ namespace DBTranslator
                 if (iFrom < 0 || (bUpdate && (iSet < 0 || iSet > iFrom))) continue;
                 // The table and alias of the target in the FROM clause.
                 string sTable = null, sAlias = null;
+                HashSet<string> oOthers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 int iFromEnd = iWhere >= 0 ? iWhere : iEnd;
                 for (int k = iFrom; k < iFromEnd; k++)
                 {
@@ -498,18 +500,23 @@ namespace DBTranslator
                     int a = Next(l, t);
                     if (a < iFromEnd && l[a].Is("AS")) a = Next(l, a);
                     string sName = a < iFromEnd && l[a].Kind == Kind.Word && !oJoinWords.Contains(l[a].Value) ? l[a].Value : null;
-                    if (string.Equals(sName, sTarget, StringComparison.OrdinalIgnoreCase) || string.Equals(l[t].Value, sTarget, StringComparison.OrdinalIgnoreCase))
+                    if (sTable == null && (string.Equals(sName, sTarget, StringComparison.OrdinalIgnoreCase) || string.Equals(l[t].Value, sTarget, StringComparison.OrdinalIgnoreCase)))
                     {
                         sTable = l[t].Value;
                         sAlias = sName ?? l[t].Value;
-                        break;
                     }
+                    else oOthers.Add(sName ?? l[t].Value);
                 }
                 if (sTable == null) continue;
                 StringBuilder oSb = new StringBuilder();
                 if (bUpdate)
                 {
                     List<Token> oSets = l.GetRange(iSet + 1, iFrom - iSet - 1);
+                    // SET values taken from the other tables of the FROM clause: RewriteUpdateFrom's UPDATE ... FROM form.
+                    bool bOthers = false;
+                    for (int k = 0; k + 1 < oSets.Count; k++)
+                        if (oSets[k].Kind == Kind.Word && oOthers.Contains(oSets[k].Value) && oSets[k + 1].Is(".")) bOthers = true;
+                    if (bOthers) continue;
                     // SET a.COL = ... names the column alone in PostgreSQL.
                     for (int k = 0; k < oSets.Count; k++)
                     {
@@ -543,6 +550,51 @@ namespace DBTranslator
                 else if (l[k].Is(")")) iDepth--;
             }
             return iDepth;
+        }
+
+        /// <summary>
+        /// UPDATE A SET ... FROM T A INNER JOIN T2 B ON c [WHERE w] (the updated table named by its alias) becomes
+        /// UPDATE T A SET ... FROM T2 B WHERE (c) [AND (w)].
+        /// </summary>
+        private static List<Token> RewriteUpdateFrom(List<Token> l)
+        {
+            int iUpdate = Next(l, -1);
+            if (iUpdate >= l.Count || !l[iUpdate].Is("UPDATE")) return l;
+            int iTarget = Next(l, iUpdate);
+            int iFrom = -1, iJoin = -1, iOn = -1, iWhere = -1, iDepth = 0;
+            for (int k = iTarget + 1; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+                else if (iDepth > 0) continue;
+                else if (l[k].Is(";")) return l;
+                else if (iFrom < 0 && l[k].Is("FROM")) iFrom = k;
+                else if (iFrom >= 0 && iJoin < 0 && l[k].Is("JOIN")) iJoin = k;
+                else if (iJoin >= 0 && iOn < 0 && l[k].Is("ON")) iOn = k;
+                else if (iOn >= 0 && iWhere < 0 && l[k].Is("WHERE")) iWhere = k;
+            }
+            if (iTarget >= l.Count || iFrom < 0 || iJoin < 0 || iOn < 0) return l;
+            int iTable = Next(l, iFrom), iAlias = Next(l, iTable);
+            if (iAlias >= l.Count || !string.Equals(l[iAlias].Value, l[iTarget].Value, StringComparison.OrdinalIgnoreCase)) return l;
+            int iJoinEnd = Prev(l, iJoin);
+            if (l[iJoinEnd].Is("INNER")) iJoinEnd = Prev(l, iJoinEnd);
+            if (iJoinEnd != iAlias) return l;
+            List<Token> oOut = new List<Token>();
+            oOut.AddRange(l.GetRange(0, iTarget));
+            oOut.Add(new Token(Kind.Word, l[iTable].Value + " " + l[iAlias].Value));
+            oOut.AddRange(l.GetRange(iTarget + 1, iFrom + 1 - iTarget - 1));
+            oOut.AddRange(l.GetRange(iJoin + 1, iOn - iJoin - 1));
+            int iCondEnd = iWhere < 0 ? l.Count : iWhere;
+            oOut.Add(new Token(Kind.Space, " WHERE ("));
+            oOut.AddRange(l.GetRange(iOn + 1, iCondEnd - iOn - 1));
+            oOut.Add(new Token(Kind.Space, ")"));
+            if (iWhere >= 0)
+            {
+                oOut.Add(new Token(Kind.Space, " AND ("));
+                oOut.AddRange(l.GetRange(iWhere + 1, l.Count - iWhere - 1));
+                oOut.Add(new Token(Kind.Space, ")"));
+            }
+            return oOut;
         }
 
         /// <summary>OUTER APPLY (...) x becomes LEFT JOIN LATERAL (...) x ON TRUE; CROSS APPLY becomes CROSS JOIN LATERAL.</summary>

@@ -44,6 +44,7 @@ namespace Utilities.Tests
         [InlineData("UPDATE M SET M.A = (SELECT MAX(A) FROM D M1 WHERE M1.K = M.K) FROM D M INNER JOIN F ON F.K = M.K WHERE F.B = 1",
             "UPDATE D AS M SET A = (SELECT MAX(A) FROM D M1 WHERE M1.K = M.K) WHERE M.ctid IN (SELECT M.ctid FROM D M INNER JOIN F ON F.K = M.K WHERE F.B = 1) ")]
         [InlineData("DELETE VD FROM V VD INNER JOIN H VH ON VD.K = VH.K WHERE VH.M = 0 ;", "DELETE FROM V AS VD WHERE VD.ctid IN (SELECT VD.ctid FROM V VD INNER JOIN H VH ON VD.K = VH.K WHERE VH.M = 0) ;")]
+        [InlineData("UPDATE OM SET P = WH.E FROM ORDER_MASTER OM INNER JOIN ALRARO_HEADER WH ON OM.ORDER_ID = WH.ORDER_ID WHERE WH.ALRARO_ID = 5", "UPDATE ORDER_MASTER OM SET P = WH.E FROM ALRARO_HEADER WH  WHERE ( OM.ORDER_ID = WH.ORDER_ID ) AND ( WH.ALRARO_ID = 5)")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));

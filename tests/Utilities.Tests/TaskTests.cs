@@ -1,0 +1,505 @@
+using System;
+using System.Data;
+using System.Reflection;
+using System.Windows.Forms;
+using Shared;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>
+    /// A plan (ALRARO) of three tasks as a test makes it: the summary task "Design" over "Drawings" and
+    /// "Calculations", in a project of its own, and the logged-in administrator with the Host's main window.
+    /// </summary>
+    internal sealed class TaskPlan
+    {
+        public readonly Tools oTools;
+        public readonly string sId = Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly int iOrderId, iAlraroId, iGenoKey, iParent, iDrawings, iCalculations;
+
+        public TaskPlan()
+        {
+            Tools t = new Tools();
+            frmLogin oLogin = new frmLogin(ref t);
+            oLogin.Show();
+            Field<TextBox>(oLogin, "txtLogin").Text = "ADMIN";
+            Field<TextBox>(oLogin, "txtPWD").Text = "Admin@123";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+                Call(oLogin, "btnLogin_Click", oLogin, EventArgs.Empty);
+            Assert.Equal(1, oLogin.LoginStatus);
+            oLogin.Dispose();
+            t.oIShowObj = new ShowObjects(ref t);
+            oTools = t;
+            iOrderId = Int("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, @p1) RETURNING ORDER_ID", "P" + sId, "Plant " + sId);
+            iGenoKey = Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (1, @p0) RETURNING GENO_KEY", "Engineering " + sId);
+            iAlraroId = Int("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrderId);
+            iParent = Task("Design " + sId, 0);
+            iDrawings = Task("Drawings " + sId, iParent);
+            iCalculations = Task("Calculations " + sId, iParent);
+        }
+
+        public int Int(string sSql, params object[] oaValues)
+        {
+            return oTools.ConvertToInt(oTools.Query(sSql, oaValues).Rows[0][0]);
+        }
+
+        public object Value(string sSql, params object[] oaValues)
+        {
+            DataTable oDt = oTools.Query(sSql, oaValues);
+            return oDt.Rows.Count == 0 ? null : oDt.Rows[0][0];
+        }
+
+        /// <summary>A task id as the plan's tools reserve them (ALRARO_COUNTERS).</summary>
+        public int NewTaskId()
+        {
+            return oTools.GenerateUniqueID(Int("UPDATE ALRARO_COUNTERS SET NEXT_ALRARO_ID = NEXT_ALRARO_ID + 1 RETURNING NEXT_ALRARO_ID - 1"));
+        }
+
+        public int Task(string sName, int iParentId)
+        {
+            int iTaskId = NewTaskId();
+            oTools.Execute("INSERT INTO ALRARO_DETAILS (TASK_ID, ALRARO_ID, PARENT_ID, TASK_NAME, GENO_KEY, IS_SUMMARY, TASK_REVNO, CUST_WEIGHTAGE) "
+                + "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, 0, 1)", iTaskId, iAlraroId, iParentId > 0 ? (object)iParentId : DBNull.Value, sName, iGenoKey, iParentId > 0 ? 0 : 1);
+            return iTaskId;
+        }
+
+        public int Document(string sDocNo)
+        {
+            return Int("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID, GENO_KEY) VALUES (@p0, @p1, @p2, @p3) RETURNING IDOC_ID",
+                sDocNo, "Drawing " + sDocNo, iOrderId, iGenoKey);
+        }
+
+        /// <summary>Links the document to the task through the task gateway (LINK_TYPE 0, linked).</summary>
+        public void Link(int iTaskId, int iDocId)
+        {
+            DataSet oDs = null;
+            string sErr = string.Empty;
+            Tools t = oTools;
+            Nucleus_GateWay.cWorkBreakdownStructure oGateway = new Nucleus_GateWay.cWorkBreakdownStructure(ref t);
+            oGateway.GetSchema_Task(Shared.NucleusEnumerators.Task.Operations.CREATE_DOCUMENT_CONNECTION, ref oDs, ref sErr);
+            oDs.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+            DataRow oItem = oDs.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].NewRow();
+            oItem["PROCESS_ID"] = 1;
+            oItem["OBJECT_ID"] = iDocId;
+            oItem["OBJECT_TYPE"] = 0;
+            oItem["LINK_TYPE"] = 0;
+            oDs.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(oItem);
+            Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Success, oGateway.ManageTask(Shared.NucleusEnumerators.Task.Operations.CREATE_DOCUMENT_CONNECTION, ref oDs, ref sErr));
+        }
+
+        public ALRAROPublicTools TaskTools()
+        {
+            Tools t = oTools;
+            return new ALRAROPublicTools(ref t);
+        }
+
+        public static object Call(object oTarget, string sMethod, params object[] oaArgs)
+        {
+            return oTarget.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oTarget, oaArgs);
+        }
+
+        public static T Field<T>(object oTarget, string sName)
+        {
+            return (T)oTarget.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oTarget);
+        }
+    }
+
+    /// <summary>The main window's screen that files mails as documents, as the test plays it: each mail becomes a document.</summary>
+    internal sealed class MailFilingWindow : ShowObjects, IShowObjects
+    {
+        private readonly TaskPlan oPlan;
+
+        public MailFilingWindow(ref Tools roTools, TaskPlan oPlan) : base(ref roTools)
+        {
+            this.oPlan = oPlan;
+        }
+
+        void IShowObjects.ShowMultipleDocumentUI_AddEmailAsLinked(ref Tools roTools, ref int riTaskId, ref DataSet roDsEmail, ref DataSet roDsSend,
+            ref DataSet roDsResult, ref int riGenoKey, ref int riAttachment)
+        {
+            DataTable oDt = roDsResult.Tables.Add("DOCUMENTS");
+            oDt.Columns.Add("IS_SUCCESS", typeof(int));
+            oDt.Columns.Add("RELATION", typeof(int));
+            oDt.Columns.Add("DOCUMENT_ID", typeof(int));
+            foreach (DataRow oMail in roDsEmail.Tables[0].Rows)
+                oDt.Rows.Add(1, oMail["LINK_TYPE"], oPlan.Document("M" + oMail["MailID"] + "-" + oPlan.sId));
+        }
+    }
+
+    public class TaskTests
+    {
+        /// <summary>Two mails (MailID 0 and 1) without attachments, as the main window hands them, and the task's row.</summary>
+        private static void MailsOf(TaskPlan oPlan, int iTaskId, ref DataSet roDsMails, ref DataSet roDsTasks, ref DataSet roDsItems)
+        {
+            DataSet oDsMails = roDsMails = new DataSet();
+            DataTable oDt = oDsMails.Tables.Add("Mails");
+            oDt.Columns.Add("MailID", typeof(int));
+            oDt.Columns.Add("Subject", typeof(string));
+            oDt.Rows.Add(0, "Comments on the layout");
+            oDt.Rows.Add(1, "Revised loads");
+            oDsMails.Tables.Add("Recipients");
+            oDt = oDsMails.Tables.Add("Attachments");
+            foreach (string s in new[] { "ATT_ID", "MailID" }) oDt.Columns.Add(s, typeof(int));
+            oDt.Columns.Add("FileName", typeof(string));
+            DataSet oDsTasks = roDsTasks = new DataSet(), oDsItems = roDsItems = new DataSet();
+            oDt = oDsTasks.Tables.Add("TASKS");
+            oDt.Columns.Add("TASK_ID", typeof(int));
+            oDt.Columns.Add("DOC_NO", typeof(string));
+            oDt.Columns.Add("SHEET_NO", typeof(string));
+            oDt.Rows.Add(iTaskId, "", "");
+            oDsItems.Tables.Add("ITEMS").Columns.Add("OBJECT_ID", typeof(int));
+
+        }
+
+        [Fact]
+        public void MailsOfATaskAreFiledAndLinkedToIt()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            Tools oTools = oPlan.oTools;
+            oTools.oIShowObj = new MailFilingWindow(ref oTools, oPlan);
+            DataSet oDsMails = null, oDsTasks = null, oDsItems = null;
+            MailsOf(oPlan, oPlan.iDrawings, ref oDsMails, ref oDsTasks, ref oDsItems);
+            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
+            oForm.ITask_ID = oPlan.iDrawings;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oForm.Show();
+                Assert.Equal("", oBoxes.All);
+            }
+            TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                TaskPlan.Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
+                Assert.Equal("", oBoxes.All);
+            }
+
+            DataTable oDtLinks = oTools.Query("SELECT D.DOC_DESCRIPTION, O.LINK_TYPE FROM ALRARO_OBJECTS O INNER JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID "
+                + "WHERE O.TASK_ID = @p0 AND O.OBJECT_TYPE = 0 ORDER BY D.DOC_NO", oPlan.iDrawings);
+            Assert.Equal(2, oDtLinks.Rows.Count);
+            Assert.Equal("Drawing M0-" + oPlan.sId, oDtLinks.Rows[0][0]);
+            Assert.Equal(0, oDtLinks.Rows[1]["LINK_TYPE"]);
+            Assert.True(oForm.IsDisposed || !oForm.Visible);
+        }
+    
+        [Fact]
+        public void AttachmentsNeedOneTicked()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            Tools oTools = oPlan.oTools;
+            DataSet oDsMails = null, oDsTasks = null, oDsItems = null;
+            MailsOf(oPlan, oPlan.iCalculations, ref oDsMails, ref oDsTasks, ref oDsItems);
+            oDsMails.Tables["Attachments"].Rows.Add(0, 0, "loads.xlsx");
+            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
+            oForm.ITask_ID = oPlan.iCalculations;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oForm.Show();
+                TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
+                TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
+                TaskPlan.Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
+                Assert.Equal(new[] { "M_2203" }, oBoxes.Texts);
+            }
+            Assert.Equal(0, oPlan.Int("SELECT COUNT(*) FROM ALRARO_OBJECTS WHERE TASK_ID = @p0", oPlan.iCalculations));
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void ATaskIsFoundFromItsDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("D-" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            bool bLinked = false;
+            int iTaskId = 0, iStatus = -1;
+            string sErr = string.Empty;
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, oTasks.IsDocTaskLinked(iDoc, ref bLinked, ref iTaskId, ref sErr));
+            Assert.True(bLinked);
+            Assert.Equal(oPlan.iDrawings, iTaskId);
+            Assert.Equal(1, oTasks.GetTask_Status(oPlan.iDrawings, ref iStatus, ref sErr));
+            Assert.Equal(0, iStatus);
+            Assert.Equal(1, oTasks.Get_TASK_DETAILS(oPlan.iDrawings, ref oDs, ref sErr));
+            Assert.Equal("P" + oPlan.sId, oDs.Tables[0].Rows[0]["ORDER_NO"]);
+        }
+
+        [Fact]
+        public void RevisingATaskKeepsRevisionZeroWithItsLinks()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("R-" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().ReviseTask(oPlan.iDrawings, 0, false, ref sErr));
+            Assert.Equal(1, oPlan.Int("SELECT TASK_REVNO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
+            Assert.Equal("Drawings " + oPlan.sId, oPlan.Value("SELECT TASK_NAME FROM ALRARO_DETAILS_REV WHERE TASK_ID = @p0 AND TASK_REVNO = 0", oPlan.iDrawings));
+            Assert.Equal(iDoc, oPlan.Int("SELECT OBJECT_ID FROM ALRARO_OBJECTS_REV WHERE TASK_ID = @p0 AND TASK_REVNO = 0", oPlan.iDrawings));
+            Assert.Equal(1, oPlan.Int("SELECT TASK_REV_NO FROM ALRARO_OBJECTS WHERE TASK_ID = @p0", oPlan.iDrawings));
+            Assert.Equal(-1, oPlan.TaskTools().ReviseTask(-5, 0, false, ref sErr));
+        }
+
+        [Fact]
+        public void ClosingATaskReleasesItsDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("C-" + oPlan.sId);
+            oPlan.Link(oPlan.iCalculations, iDoc);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            oTasks.ReviseReleasePurpose = Shared.Enumerators.Document.TaskOperationPurpose.Release_HardRevision;
+            string sErr = string.Empty;
+            Assert.Equal(1, oTasks.CloseTask(oPlan.iCalculations, ref sErr));
+            Assert.Equal(1, oPlan.Int("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
+            Assert.Equal(4, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iCalculations));
+            Assert.Equal(50, oPlan.Int("SELECT PERCENT_COMPLETED FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+        }
+
+        [Fact]
+        public void ADocumentTaskWithoutDocumentsDoesNotClose()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET IS_DOCUMENTTASK = 1 WHERE TASK_ID = @p0", oPlan.iDrawings);
+            string sErr = string.Empty;
+            Assert.Equal(-1, oPlan.TaskTools().CloseTask(oPlan.iDrawings, ref sErr));
+            Assert.Equal("Document task cannot be completed without document.", sErr);
+            Assert.Equal(0, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
+        }
+
+        [Fact]
+        public void DocumentProgressMovesItsTaskAndTheSummaryAbove()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("W-" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().UpdateWorkCompletionStatus(iDoc, 50, ref sErr));
+            Assert.Equal(50, oPlan.Int("SELECT WORK_PERCENT FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
+            Assert.Equal(25, oPlan.Int("SELECT WORK_PERCENT FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+            Assert.Equal(1, oPlan.TaskTools().UpdateDocumentPercentage(Shared.NucleusEnumerators.Nucleus_Objects.Document, iDoc, 60, false, ref sErr));
+            Assert.Equal(60, oPlan.Int("SELECT PERCENTAGE_COMPLETED_DOC FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
+            Assert.Equal(30, oPlan.Int("SELECT PERCENT_COMPLETED FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iParent));
+            Assert.Equal(1, oPlan.TaskTools().UpdateActualCompletion(oPlan.iAlraroId, ref sErr));
+        }
+
+        [Fact]
+        public void ReferredDocumentsGetTasksOfTheirLevel()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDocGeno = oPlan.Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "Drawings " + oPlan.sId);
+            oPlan.oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, AUTO_TSK_LINK, AUTO_TSK_LINK_BASED_ON, DEF_TSK_GENO) VALUES (@p0, 1, -1, @p1)", iDocGeno, oPlan.iGenoKey);
+            oPlan.oTools.Execute("INSERT INTO DP_LEVEL_TASK (GENO_KEY, IS_DOCUMENT_TASK) VALUES (@p0, 1)", oPlan.iGenoKey);
+            DataTable oDtDocs = new DataTable();
+            oDtDocs.Columns.Add("IDOC_ID", typeof(int));
+            foreach (string sNo in new[] { "A-" + oPlan.sId, "B-" + oPlan.sId })
+                oDtDocs.Rows.Add(oPlan.Int("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID, GENO_KEY) VALUES (@p0, @p1, @p2, @p3) RETURNING IDOC_ID",
+                    sNo, "Layout " + sNo, oPlan.iOrderId, iDocGeno));
+            int iShown = -1;
+            using (new Dialogs<frmBulkTasksAdding>(f => { iShown = TaskPlan.Field<DataSet>(f, "oDsDetails").Tables[0].Rows.Count; f.Close(); }))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                int iR = oPlan.TaskTools().Refer_Link_Doc(ref oDtDocs);
+                Assert.Equal("", oBoxes.All);
+                Assert.Equal(1, iR);
+            }
+            Assert.Equal(2, iShown);
+            foreach (DataRow oDoc in oDtDocs.Rows)
+                Assert.Equal("Layout " + oPlan.Value("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", oDoc["IDOC_ID"]), oPlan.Value("SELECT D.TASK_NAME FROM ALRARO_OBJECTS O "
+                    + "INNER JOIN ALRARO_DETAILS D ON D.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.LINK_TYPE = 0 AND O.OBJECT_ID = @p0 AND D.DOC_NO IS NOT NULL", oDoc["IDOC_ID"]));
+        }
+
+        [Fact]
+        public void CorrespondenceIsLinkedToATaskAndTakenOff()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            int iCorrId = oPlan.Int("SELECT COALESCE(MAX(CORR_ID), 0) + 1 FROM DOC_CORRESPONDENCE_DET");
+            string sErr = string.Empty;
+            Assert.Equal(1, oTasks.LinkCorrespondenceToTask(oPlan.iDrawings, iCorrId, "Client", ref sErr));
+            Assert.Equal("Client", oPlan.Value("SELECT GROUP_CAPTION FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = @p0 AND OBJECT_TYPE = 1 AND OBJECT_ID = @p1", iCorrId, oPlan.iDrawings));
+            Assert.Equal(1, oTasks.DeLinkCorrespondenceFromTask(oPlan.iDrawings, iCorrId, "Client", ref sErr));
+            Assert.Equal(0, oPlan.Int("SELECT COUNT(*) FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = @p0", iCorrId));
+        }
+
+        [Fact]
+        public void AnOpenPredecessorIsShownAndTheAnswerRemembered()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.LoginName = "PLANNER_" + oPlan.sId;
+            oPlan.oTools.Execute("INSERT INTO ALRARO_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE, LINK_TYPE) VALUES (@p0, @p1, 1, 0)", oPlan.iCalculations, oPlan.iDrawings);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add().Columns.Add("OBJECT_TYPE", typeof(int));
+            oDs.Tables[0].Columns.Add("OBJECT_ID", typeof(int));
+            oDs.Tables[0].Rows.Add(1, oPlan.iCalculations);
+            string sErr = string.Empty;
+            string sWarned = null;
+            using (Dialogs<frmMessageDetails> oDialogs = new Dialogs<frmMessageDetails>(f =>
+            {
+                sWarned = f.TaskRelations.Rows[0]["PRE_TASK_NAME"].ToString();
+                Dialogs.Find<CheckBox>(f, "chkDontShow").Checked = true;
+                Dialogs.Click(f, "btnOK");
+            }))
+            {
+                Assert.Equal(1, oPlan.TaskTools().ValidateTaskRelation(oDs, Shared.NucleusEnumerators.Task.Start_Complete.Start, ref sErr));
+                Assert.Equal(1, oPlan.TaskTools().ValidateTaskRelation(oDs, Shared.NucleusEnumerators.Task.Start_Complete.Start, ref sErr));
+                Assert.Equal(1, oDialogs.Count);
+            }
+            Assert.Equal("Drawings " + oPlan.sId, sWarned);
+            Assert.Equal(1, oPlan.Int("SELECT TASK_RELATIONSHIP_WARNING FROM MESSAGE_SETTING WHERE LOGIN_NAME = @p0", oPlan.oTools.LoginName));
+        }
+
+        [Fact]
+        public void ALockedPlanTellsTheNextEditorWhoHasIt()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            bool bEdit = false;
+            string sErr = string.Empty;
+            using (new Dialogs<frmMappMessage>(f => Dialogs.Click(f, "btnYes")))
+                Assert.Equal(1, oPlan.TaskTools().EditorLockAlraro(oPlan.iAlraroId, true, 0, ref bEdit, ref sErr));
+            Assert.True(bEdit);
+            Assert.Equal("ADMIN", oPlan.Value("SELECT LOCKED_BY FROM ALRARO_HEADER WHERE ALRARO_ID = @p0", oPlan.iAlraroId));
+
+            Tools oOther = new Tools();
+            oOther.LoginName = "PLANNER_" + oPlan.sId;
+            ALRAROPublicTools oTheirs = new ALRAROPublicTools(ref oOther);
+            bEdit = false;
+            Assert.Equal(-1, oTheirs.EditorLockAlraro(oPlan.iAlraroId, true, 0, ref bEdit, ref sErr));
+            Assert.Equal("ALRARO locked. Cannot edit ALRARO", sErr);
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, oTheirs.CollectEditedUserDetails(ref oDs, oPlan.iAlraroId, ref sErr));
+            Assert.Equal("ADMIN", oDs.Tables[1].Rows[0]["LOCKED_BY"]);
+        }
+
+        [Fact]
+        public void AnOriginCodeATaskUsesIsNotDeleted()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET DOC_ORGIN_CODE = 0, ORGIN_NAME_CODE = @p1, APR_REQ_CODE = @p1 WHERE TASK_ID = @p0", oPlan.iDrawings, "CU" + oPlan.sId);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            Assert.Equal(0, oTasks.Can_DeleteOrginName("C", "CU" + oPlan.sId));
+            Assert.Equal(1, oTasks.Can_DeleteOrginName("C", "NO" + oPlan.sId));
+            Assert.Equal(0, oTasks.Can_DeleteAppReqCode("CU" + oPlan.sId));
+        }
+
+        [Fact]
+        public void DoubleClickShowsTheTaskAndItsOneDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("V-" + oPlan.sId), iShown = -1, iOperation = -1;
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            ALRAROPublicTools oTasks = oPlan.TaskTools();
+            string sMsg = string.Empty;
+            oTasks.DoubleClickCachedOperation(ref iOperation, ref sMsg);
+            Assert.Equal((int)Shared.NucleusEnumerators.Utilities.TaskDoubleClickSettings.VIEW_TASK, iOperation);
+            oTasks.ViewDocuments(0, oPlan.iDrawings, ref iShown);
+            Assert.Equal(iDoc, iShown);
+            iShown = -1;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oTasks.ViewDocuments(0, oPlan.iCalculations, ref iShown);
+                Assert.Equal(new[] { "M_4066" }, oBoxes.Texts);
+            }
+            Assert.Equal(-1, iShown);
+        }
+
+        /// <summary>The proposals a caller hands frmBulkTasksAdding: per document a new task (its id reserved) under the plan.</summary>
+        private static DataSet Proposals(TaskPlan oPlan, params string[] asTaskNames)
+        {
+            DataTable oDt = new DataTable();
+            foreach (string s in new[] { "TASK_ID", "IDOC_ID", "AUTO_TSK_LINK", "GENO_CORRES", "DOC_WF_TEAM_ID", "LINK_TYPE", "T_GENO_KEY", "T_DOC_GENO_KEY",
+                "T_ALRARO_ID", "T_TASK_STATUS", "T_DOC_ORGIN_CODE", "T_WF_TEAM_ID", "ORDER_ID" })
+                oDt.Columns.Add(s, typeof(int));
+            foreach (string s in new[] { "DOC_NO", "DOC_DESCRIPTION", "T_TASK_NAME", "T_TASK_CODE", "T_APR_REQ_CODE", "T_ORGIN_NAME_CODE", "T_DOC_NO",
+                "T_SHEET_NO", "T_CLIENT_DOC_NO", "T_VENDOR_DOC_NO", "T_REMARKS", "Comments" })
+                oDt.Columns.Add(s, typeof(string));
+            int iTaskId = 0;
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().Get_NextALRAROObject_ID(ref iTaskId, asTaskNames.Length, ref sErr));
+            for (int i = 0; i < asTaskNames.Length; i++)
+            {
+                string sDocNo = "Q" + i + "-" + oPlan.sId;
+                DataRow oRow = oDt.NewRow();
+                oRow["TASK_ID"] = iTaskId + i;
+                oRow["IDOC_ID"] = oPlan.Document(sDocNo);
+                oRow["DOC_NO"] = oRow["T_DOC_NO"] = sDocNo;
+                oRow["DOC_DESCRIPTION"] = "Drawing " + sDocNo;
+                oRow["AUTO_TSK_LINK"] = 1;
+                oRow["LINK_TYPE"] = 0;
+                oRow["T_TASK_NAME"] = asTaskNames[i];
+                oRow["T_GENO_KEY"] = oPlan.iGenoKey;
+                oRow["T_ALRARO_ID"] = oPlan.iAlraroId;
+                oRow["ORDER_ID"] = oPlan.iOrderId;
+                oDt.Rows.Add(oRow);
+            }
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            return oDs;
+        }
+
+        private static frmBulkTasksAdding AddAll(TaskPlan oPlan, DataSet oDs)
+        {
+            Tools oTools = oPlan.oTools;
+            frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
+            oForm.Show();
+            DevExpress.XtraGrid.Views.Grid.GridView oView = TaskPlan.Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask");
+            for (int i = 0; i < oView.RowCount; i++) oView.SelectRow(i);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                TaskPlan.Call(oForm, "tbnAddtoWrench_Click", oForm, EventArgs.Empty);
+                Assert.Equal("", oBoxes.All);
+            }
+            return oForm;
+        }
+
+        [Fact]
+        public void ProposedTasksAreAddedWithTheirDocumentsLinked()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId, "Sections " + oPlan.sId);
+            DataRow oMailed = oDs.Tables[0].Rows[1];
+            oMailed["GENO_CORRES"] = 1;
+            oPlan.Int("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, MAIL_ID) VALUES (@p0, 7) RETURNING CORR_ID", oMailed["IDOC_ID"]);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            Assert.Equal(7, oPlan.Int("SELECT MAIL_ID FROM DOC_CORRESPONDENCE_DET WHERE OBJECT_TYPE = 1 AND OBJECT_ID = @p0", oMailed["TASK_ID"]));
+            foreach (DataRow oRow in oDs.Tables[0].Rows)
+            {
+                Assert.Equal(oRow["T_TASK_NAME"], oPlan.Value("SELECT TASK_NAME FROM ALRARO_DETAILS WHERE TASK_ID = @p0 AND ALRARO_ID = @p1", oRow["TASK_ID"], oPlan.iAlraroId));
+                Assert.Equal(oRow["TASK_ID"], oPlan.Value("SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_TYPE = 0 AND LINK_TYPE = 0 AND OBJECT_ID = @p0", oRow["IDOC_ID"]));
+                Assert.Equal(oRow["DOC_NO"], oPlan.Value("SELECT DOC_NO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oRow["TASK_ID"]));
+                Assert.Equal("Document successfully linked to the '" + oRow["T_TASK_NAME"] + "'.", oRow["Comments"]);
+            }
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void AProposalWithoutATaskNameIsNotAdded()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, " ", "Sections " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            DataRow oEmpty = oDs.Tables[0].Rows[0];
+            Assert.Equal("Enter the task name.\r\n", oEmpty["Comments"]);
+            Assert.Null(oPlan.Value("SELECT TASK_ID FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oEmpty["TASK_ID"]));
+            Assert.Null(oPlan.Value("SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0", oEmpty["IDOC_ID"]));
+            Assert.NotNull(oPlan.Value("SELECT TASK_ID FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oDs.Tables[0].Rows[1]["TASK_ID"]));
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void TheScheduleButtonSchedulesTheAddedTasks()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            int iTaskId = (int)oDs.Tables[0].Rows[0]["TASK_ID"];
+            System.Windows.Forms.ToolStripSplitButton oButton = TaskPlan.Field<System.Windows.Forms.ToolStripSplitButton>(oForm, "cmnuScheduleOpt");
+            using (new Dialogs<frmMessageBox>(f => Dialogs.Click(f, "btnNo")))
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.No))
+            {
+                oButton.PerformButtonClick();
+                Assert.Equal(new[] { "M_8066" }, oBoxes.Texts);
+            }
+            Assert.Equal(1, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            Assert.NotNull(oPlan.Value("SELECT FORECAST_FINISH_DATE FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            oForm.Dispose();
+        }
+    }
+}
