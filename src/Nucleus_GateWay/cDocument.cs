@@ -217,7 +217,7 @@ namespace Nucleus_GateWay
                         + "FILE_ID, SHEET_NO, NO_OF_SHEETS, SHEET_SIZE, REV_SERIES_ID, REV_NO_INDEX, REV_NO_VALUE, ORDER_ID, DOC_STATUS, FILE_COMPOSITION, "
                         + "SRV_ID, IS_CHECKEDOUT, CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, RELEASED_BY, RELEASED_ON) "
                         + "VALUES (@p0, 0, 0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, 0, @p17, GETDATE(), @p17, GETDATE(), "
-                        + "CASE WHEN @p14 = 1 THEN @p17 END, CASE WHEN @p14 = 1 THEN GETDATE() END)",
+                        + "CASE WHEN @p14 = 1 THEN CAST(@p17 AS citext) END, CASE WHEN @p14 = 1 THEN GETDATE() END)",
                         iDocId, Convert.ToString(oRow["DOC_NO"]), Convert.ToString(oRow["DOC_DESCRIPTION"]), Convert.ToString(oRow["CLIENT_DOC_NO"]),
                         Convert.ToString(oRow["VENDOR_DOC_NO"]), IntOr(oRow["GENO_KEY"], -1), iFileId, Convert.ToString(oRow["SHEET_NO"]),
                         IntOr(oRow["NO_OF_SHEETS"], 1), NullIfNegative(oRow["SHEET_SIZE"]), IntOr(oRow["REV_SERIES_ID"], -1), IntOr(oRow["REV_NO_INDEX"], 0),

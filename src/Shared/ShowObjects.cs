@@ -28,20 +28,9 @@ namespace Shared
             return new FileManager.FileManager(ref oTools).Save(ref riFileId, sFilePath, ref rsErr, false, eDocType);
         }
 
-        public int AssignDocumentGenealogyintoTask(int iTaskId, ref string rsErr)
-        {
-            return NotAvailable("Assigning the document genealogy to a task", ref rsErr);
-        }
-
         public int BulkRoute(ref DataSet roDsObjects, string sObjectType, ref DataSet roDsOut, ref string rsErr)
         {
             return NotAvailable("Bulk routing", ref rsErr);
-        }
-
-        public int BypassTasks(string[] saTaskIds, bool bBypass, int iMode)
-        {
-            string sErr = string.Empty;
-            return NotAvailable("Bypassing tasks", ref sErr);
         }
 
         /// <summary>The WrenchDrive network drive is not part of this host, so there is no drive security to flag.</summary>
@@ -70,12 +59,6 @@ namespace Shared
             }
         }
 
-        public int Get_WFTeam(ref DataSet roDsWFTeam, int iMode, ref bool rbMulti, ref string rsSelectedIds, int iSelected, bool bShowAll)
-        {
-            string sErr = string.Empty;
-            return NotAvailable("Choosing a workflow team", ref sErr);
-        }
-
         public bool IsDocLinkedToOtherObjects(int iDocId, ref string rsErr)
         {
             NotAvailable("Checking the document's links", ref rsErr);
@@ -98,21 +81,6 @@ namespace Shared
             return 1;
         }
 
-        public void ShowCheckOutComments_Form(ref Tools roTools, ref DataSet roDs, int iDocId, bool bXrefEnable, ref DataSet roDsOut, ref DialogResult reResult)
-        {
-            reResult = ShowScreen("Check-out Comments", "Document " + iDocId, true);
-        }
-
-        public void ShowCheckinComments_Form(ref Tools roTools, ref DataSet roDs, int iDocId, DataSet oDsXrefSet, DataSet oDsNucleusDoc, int iOrderId, ref string rsCheckoutPath, ref DataSet roDsOut, ref bool rbReplaceCancelled, int iCheck, ref DataTable roDtDetails, bool[] baXref)
-        {
-            rbReplaceCancelled = ShowScreen("Check-in Comments", "Document " + iDocId, true) != DialogResult.OK;
-        }
-
-        public void ShowMultipleDocumentUI_AddEmailAsLinked(ref Tools roTools, ref int riTaskId, ref DataSet roDsEmail, ref DataSet roDsSend, ref DataSet roDsResult, ref int riGenoKey, ref int riAttachment)
-        {
-            ShowScreen("Add Documents", "Task " + riTaskId, false);
-        }
-
         public void ShowTaskDetails(int iTaskId, int iStartPage)
         {
             ShowScreen("Task Details", "Task " + iTaskId, false);
@@ -121,11 +89,6 @@ namespace Shared
         public void ShowTransmittalFrmWS(bool bRelease, string sOrderId, string sOrderNo, DataSet oDsDocs, int iTransCategory, string sTransType, string sTransTypeId, ref bool rbRefreshWS, int iMode, Shared.Enumerators.Transmittal.UICalledFrom eCalledFrom)
         {
             ShowScreen("Transmittal", "Project " + sOrderNo, false);
-        }
-
-        public int StartWF(DataSet oDsTasks, int iOrderId, ref string rsErr, ref bool rbIsDisallow, ref int riCorreId, ref bool rbIsTskHasWF)
-        {
-            return NotAvailable("Starting a workflow", ref rsErr);
         }
 
         /// <summary>Whether the logged-in user has administrator access.</summary>

@@ -104,28 +104,6 @@ namespace Utilities.Tests
         }
     }
 
-    /// <summary>The main window's screen that files mails as documents, as the test plays it: each mail becomes a document.</summary>
-    internal sealed class MailFilingWindow : ShowObjects, IShowObjects
-    {
-        private readonly TaskPlan oPlan;
-
-        public MailFilingWindow(ref Tools roTools, TaskPlan oPlan) : base(ref roTools)
-        {
-            this.oPlan = oPlan;
-        }
-
-        void IShowObjects.ShowMultipleDocumentUI_AddEmailAsLinked(ref Tools roTools, ref int riTaskId, ref DataSet roDsEmail, ref DataSet roDsSend,
-            ref DataSet roDsResult, ref int riGenoKey, ref int riAttachment)
-        {
-            DataTable oDt = roDsResult.Tables.Add("DOCUMENTS");
-            oDt.Columns.Add("IS_SUCCESS", typeof(int));
-            oDt.Columns.Add("RELATION", typeof(int));
-            oDt.Columns.Add("DOCUMENT_ID", typeof(int));
-            foreach (DataRow oMail in roDsEmail.Tables[0].Rows)
-                oDt.Rows.Add(1, oMail["LINK_TYPE"], oPlan.Document("M" + oMail["MailID"] + "-" + oPlan.sId));
-        }
-    }
-
     public class TaskTests
     {
         /// <summary>Two mails (MailID 0 and 1) without attachments, as the main window hands them, and the task's row.</summary>
@@ -156,7 +134,10 @@ namespace Utilities.Tests
         {
             TaskPlan oPlan = new TaskPlan();
             Tools oTools = oPlan.oTools;
-            oTools.oIShowObj = new MailFilingWindow(ref oTools, oPlan);
+            // A document task without a page genealogy: the mails go to its level's default document genealogy, which the task then takes.
+            int iDocGeno = oPlan.Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "Mails " + oPlan.sId);
+            oTools.Execute("INSERT INTO DP_LEVEL_TASK (GENO_KEY, DEF_DOC_GENO_KEY) VALUES (@p0, @p1)", oPlan.iGenoKey, iDocGeno);
+            oTools.Execute("UPDATE ALRARO_DETAILS SET IS_DOCUMENTTASK = 1 WHERE TASK_ID = @p0", oPlan.iDrawings);
             DataSet oDsMails = null, oDsTasks = null, oDsItems = null;
             MailsOf(oPlan, oPlan.iDrawings, ref oDsMails, ref oDsTasks, ref oDsItems);
             frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
@@ -168,16 +149,27 @@ namespace Utilities.Tests
             }
             TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
             using (MessageBoxes oBoxes = new MessageBoxes())
+            using (new Dialogs<Form>(f =>
+            {
+                DataTable oDt = (DataTable)Dialogs.Find<DataGridView>(f, "grdDocuments").DataSource;
+                for (int i = 0; i < oDt.Rows.Count; i++) oDt.Rows[i]["DOC_NO"] = "M" + i + "-" + oPlan.sId;
+                Dialogs.Click(f, "btnOK");
+            }))
             {
                 TaskPlan.Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
                 Assert.Equal("", oBoxes.All);
             }
 
-            DataTable oDtLinks = oTools.Query("SELECT D.DOC_DESCRIPTION, O.LINK_TYPE FROM ALRARO_OBJECTS O INNER JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID "
+            DataTable oDtLinks = oTools.Query("SELECT D.DOC_DESCRIPTION, O.LINK_TYPE, D.GENO_KEY, F.ORIGINAL_F_NAME, F.UPLOAD_STATUS FROM ALRARO_OBJECTS O "
+                + "INNER JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID INNER JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID "
                 + "WHERE O.TASK_ID = @p0 AND O.OBJECT_TYPE = 0 ORDER BY D.DOC_NO", oPlan.iDrawings);
             Assert.Equal(2, oDtLinks.Rows.Count);
-            Assert.Equal("Drawing M0-" + oPlan.sId, oDtLinks.Rows[0][0]);
+            Assert.Equal("Comments on the layout", oDtLinks.Rows[0][0]);
             Assert.Equal(0, oDtLinks.Rows[1]["LINK_TYPE"]);
+            Assert.Equal(iDocGeno, oDtLinks.Rows[1]["GENO_KEY"]);
+            Assert.Equal("Mail 1.eml", oDtLinks.Rows[1]["ORIGINAL_F_NAME"]);
+            Assert.Equal(1, oDtLinks.Rows[1]["UPLOAD_STATUS"]);
+            Assert.Equal(iDocGeno, oPlan.Int("SELECT DOC_GENO_KEY FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
             Assert.True(oForm.IsDisposed || !oForm.Visible);
         }
     
@@ -499,6 +491,53 @@ namespace Utilities.Tests
             }
             Assert.Equal(1, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
             Assert.NotNull(oPlan.Value("SELECT FORECAST_FINISH_DATE FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            oForm.Dispose();
+        }
+
+        /// <summary>The added task of a new team (stage Check, ADMIN its resource) scheduled and started, "assign resources now?" answered as given.</summary>
+        private static frmBulkTasksAdding ScheduleAndStart(TaskPlan oPlan, string sAssignNow, out int iTaskId, out int iTeam)
+        {
+            int iNewTeam = iTeam = oPlan.Int("INSERT INTO WF_TEAM_MST (WF_TEAM_NAME) VALUES (@p0) RETURNING WF_TEAM_ID", "Checkers " + oPlan.sId);
+            oPlan.oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME) VALUES (@p0, 1, 'Check')", iTeam);
+            oPlan.oTools.Execute("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, GROUP_CODE) VALUES (@p0, 1, 'ADMIN', 0)", iTeam);
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            oDs.Tables[0].Columns.Add("HAS_WF", typeof(int));
+            oDs.Tables[0].Columns.Add("T_WF_TEAM_NAME", typeof(string));
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            iTaskId = (int)oDs.Tables[0].Rows[0]["TASK_ID"];
+            // The team: picked in the grid (the main window's team picker), saved when the schedule asks to save edits.
+            using (new Dialogs<Form>(f => { Dialogs.Find<TextBox>(f, "txtFilter").Text = "Checkers " + oPlan.sId; Dialogs.PickFirstRow(f); Dialogs.Click(f, "btnOK"); }))
+                TaskPlan.Call(oForm, "SelectWorkFlowTeam");
+            Assert.Equal(iNewTeam.ToString(), oDs.Tables[0].Rows[0]["T_WF_TEAM_ID"].ToString());
+            using (new Dialogs<frmMessageBox>(f => Dialogs.Click(f, sAssignNow)))
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                TaskPlan.Call(oForm, "cmnuSchAndStartWF_Click", oForm, EventArgs.Empty);
+                Assert.Equal(new[] { "M_8066" }, oBoxes.Texts);
+            }
+            Assert.Equal(2, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            Assert.Equal("ADMIN", oPlan.Value("SELECT L.LOGIN_NAME FROM WF_RUN R INNER JOIN WF_RUN_STAGE_RES_LIST L ON L.RUN_ID = R.RUN_ID "
+                + "WHERE R.OBJECT_TYPE = 'TSK' AND R.OBJECT_ID = @p0 AND R.WF_TEAM_ID = @p1 AND L.STAGE_ID = 1", iTaskId, iNewTeam));
+            return oForm;
+        }
+
+        [Fact]
+        public void ATaskGivenATeamIsScheduledAndSentToItsWorkflow()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iTaskId, iTeam;
+            frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnYes", out iTaskId, out iTeam);
+            Assert.Equal("Task is sent successfully.", TaskPlan.Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void NotAssigningResourcesNowGivesTheWorkflowItsTeamsResources()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iTaskId, iTeam;
+            frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnNo", out iTaskId, out iTeam);
+            Assert.Equal("Task is scheduled and sent successfully.", TaskPlan.Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
             oForm.Dispose();
         }
     }
