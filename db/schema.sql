@@ -828,3 +828,14 @@ CREATE VIEW PDF_COUNTERS AS SELECT NEXT_PDF_QUEUE_ID, NEXT_PROCESS_QUEUE FROM SY
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int;
 -- SQL Server's OBJECT_ID: the table's id, NULL where there is none.
 CREATE FUNCTION object_id(text) RETURNS int LANGUAGE sql STABLE AS $$ SELECT to_regclass($1)::oid::int $$;
+-- Stamps and signatures placed on a document's PDF (a specter: SPECTOR_ID is its DOC_INFO_ASSO.DOC_ID_ASSO, or the document
+-- for its main file) in the PDF viewer: who placed which image (SIGNATURE_FILE_ID) for what, at the document's revision and
+-- version; STATUS 1 in force, 0 removed, 2 obsolete (the document changed since). Where each stamp sits: TYPE 0 image,
+-- 1 text (the PURPOSE), page coordinates in points, its angle. A user's own signature image (USER_MSTR.SIGN_FILE_ID) and the
+-- font and colour of text stamps (PDF_SIGNATURE_CONFIGURATION, one row).
+CREATE TABLE PDF_SIGNATURE (SPECTOR_ID int NOT NULL, STAMP_ID int NOT NULL, DOC_REV_NO int, DOC_VERSION_NO int, LOGIN_NAME citext,
+  SIGNATURE_FILE_ID int, PURPOSE citext, DATE timestamp, STATUS int DEFAULT 1, REMARK citext, PAGE_NO int DEFAULT 0, OPACITY int);
+CREATE TABLE PDF_SIGNATURE_LOCATION (SPECTOR_ID int NOT NULL, STAMP_ID int NOT NULL, TYPE int DEFAULT 0, "left" int, TOP int, WIDTH int,
+  HEIGHT int, ROTATE_ANGLE numeric(6,2) DEFAULT 0, IS_ROTATED int DEFAULT 0);
+CREATE TABLE PDF_SIGNATURE_CONFIGURATION (FONT citext, FONT_SIZE numeric(5,2), FONT_STYLE int, COLOR_A int, COLOR_R int, COLOR_G int, COLOR_B int);
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SIGN_FILE_ID int;

@@ -176,7 +176,7 @@ namespace Utilities
                             String[] sqryUpdate = new string[1];
                             // The UPDATE text reuses the sqry array; sqryUpdate only receives the
                             // executor's output.
-                            sqry[0] = @"*,UPDATE PDF_SIGNATURE SET STATUS=" + ((int)SignatureStatus.OBSELETE).ToString() +
+                            sqry[0] = @"UPDATE PDF_SIGNATURE SET STATUS=" + ((int)SignatureStatus.OBSELETE).ToString() +
                                 ",REMARK= N'" + sRemarks + "'" +
                                 " WHERE SPECTOR_ID=" + iSpecterId.ToString();
                             retVal = oTools.ExecuteSQL(oTools.Native, sqry, ref sqryUpdate, ref sErr);

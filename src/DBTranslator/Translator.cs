@@ -37,6 +37,15 @@ namespace DBTranslator
         };
 
         // CONVERT(varchar, date, style) styles and their to_char patterns.
+        /// <summary>Words PostgreSQL reserves that the suite's SQL uses as column names in brackets.</summary>
+        private static readonly HashSet<string> oReserved = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "LEFT", "RIGHT", "USER", "ORDER", "GROUP", "DEFAULT", "CHECK", "COLUMN", "TABLE", "END", "DESC", "ASC", "FROM", "TO", "LIMIT",
+            "OFFSET", "WINDOW", "FULL", "INNER", "OUTER", "CROSS", "JOIN", "IS", "LIKE", "ALL", "ANY", "SOME", "ONLY", "PRIMARY", "UNIQUE",
+            "WHERE", "WHEN", "THEN", "ELSE", "CASE", "AND", "OR", "NOT", "NULL", "IN", "ON", "AS", "FOR", "WITH", "UNION", "CAST", "DISTINCT",
+            "SELECT", "HAVING", "INTO", "FETCH", "CREATE", "GRANT", "BOTH", "ARRAY", "CURRENT_USER", "SESSION_USER"
+        };
+
         private static readonly Dictionary<int, string> oDateStyles = new Dictionary<int, string>
         {
             { 100, "Mon DD YYYY HH12:MIAM" }, { 101, "MM/DD/YYYY" }, { 102, "YYYY.MM.DD" }, { 103, "DD/MM/YYYY" },
@@ -151,6 +160,8 @@ namespace DBTranslator
                 {
                     string sName = t.Value.Substring(1, Math.Max(0, t.Value.Length - 2));
                     if (t.Value == "[dbo]" && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
+                    // [LEFT], [ORDER], ...: a column named by a word PostgreSQL reserves keeps its quotes (lower case, as created).
+                    if (t.Value[0] == '[' && oReserved.Contains(sName)) { oOut.Add(new Token(Kind.QuotedName, "\"" + sName.ToLowerInvariant() + "\"")); continue; }
                     if (IsPlainName(sName) && (t.Value[0] == '[' || sName == sName.ToUpperInvariant()))
                         oOut.Add(new Token(Kind.Word, sName));
                     else

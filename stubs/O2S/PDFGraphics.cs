@@ -48,7 +48,8 @@ namespace O2S.Components.PDF4NET.Graphics
         private Stream ImageWithAlpha(string sImageFile)
         {
             MemoryStream oStream = new MemoryStream();
-            using (Image oSource = Image.FromFile(sImageFile))
+            // The suite hands Windows paths; GDI+ here reads the file without Mono's path mapping.
+            using (Image oSource = Image.FromFile(Path.DirectorySeparatorChar == '\\' ? sImageFile : sImageFile.Replace('\\', Path.DirectorySeparatorChar)))
             using (Bitmap oBitmap = new Bitmap(oSource.Width, oSource.Height, PixelFormat.Format32bppArgb))
             {
                 using (System.Drawing.Graphics oGraphics = System.Drawing.Graphics.FromImage(oBitmap))

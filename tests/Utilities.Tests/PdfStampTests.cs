@@ -86,5 +86,79 @@ namespace Utilities.Tests
             Assert.Equal(iDwg, oRows.Rows[0]["DOC_ID"]);
             Assert.Equal(oTools.ConvertToInt(oRows.Rows[0]["QUEUE_ID"]) + 1, oTools.ConvertToInt(Val("SELECT NEXT_PDF_QUEUE_ID FROM SYS_COUNTERS")));
         }
+
+        /// <summary>
+        /// A released document with a one-page PDF as its specter, and a stamp of the user's signature image
+        /// placed on it in the PDF viewer (the rows the viewer's stamp log saves). Gives the specter's DOC_ID_ASSO and FILE_ID.
+        /// </summary>
+        private int StampedSpecter(out int iDoc, out int iSpecterFile)
+        {
+            int iFile;
+            iDoc = NewDocument(Released, out iFile);
+            string sPdf = Path.Combine(sDir, "spec" + Uid() + ".pdf");
+            using (PdfSharp.Pdf.PdfDocument oPdf = new PdfSharp.Pdf.PdfDocument())
+            {
+                oPdf.AddPage();
+                oPdf.Save(sPdf);
+            }
+            iSpecterFile = -1;
+            Ok(oDocTools.Add_File(ref iSpecterFile, sPdf, ref sErr));
+            int iSpecter = oTools.ConvertToInt(Val("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, LINK_OBJECT_TYPE, LINK_OBJECT_INT_REV_NO, ASSOCIATION_TYPE, FILE_ID) "
+                + "VALUES (@p0, 0, 0, 4, @p1) RETURNING DOC_ID_ASSO", iDoc, iSpecterFile));
+            string sSign = Path.Combine(sDir, "sign" + Uid() + ".png");
+            using (System.Drawing.Bitmap oBmp = new System.Drawing.Bitmap(40, 20))
+            {
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(oBmp)) g.Clear(System.Drawing.Color.Red);
+                oBmp.Save(sSign, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            int iSignFile = -1;
+            Ok(oDocTools.Add_File(ref iSignFile, sSign, ref sErr));
+            oTools.Execute("INSERT INTO PDF_SIGNATURE (SPECTOR_ID, STAMP_ID, DOC_REV_NO, DOC_VERSION_NO, LOGIN_NAME, SIGNATURE_FILE_ID, PURPOSE, DATE, STATUS, "
+                + "REMARK, PAGE_NO, OPACITY) VALUES (@p0, 1, 0, 0, 'ADMIN', @p1, 'APPROVED', GETDATE(), 1, '', 0, 100)", iSpecter, iSignFile);
+            oTools.Execute("INSERT INTO PDF_SIGNATURE_LOCATION (SPECTOR_ID, STAMP_ID, TYPE, \"left\", TOP, WIDTH, HEIGHT) VALUES (@p0, 1, 0, 50, 60, 40, 20)", iSpecter);
+            return iSpecter;
+        }
+
+        [Fact]
+        public void AStampPlacedOnAPdfIsAffixedToTheFileAndReadBackFromTheLog()
+        {
+            int iDoc, iSpecterFile;
+            int iSpecter = StampedSpecter(out iDoc, out iSpecterFile);
+            string sOut = Path.Combine(sDir, "out.pdf");
+            FileManager.FileManager oFm = new FileManager.FileManager(ref oTools);
+            Ok(oFm.Copy(iSpecterFile, sOut, ref sErr, 0));
+
+            Ok(oDocTools.AffixStamp(iSpecterFile, sOut, ref sErr));
+            using (PdfSharp.Pdf.PdfDocument oPdf = PdfSharp.Pdf.IO.PdfReader.Open(sOut, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+            {
+                PdfSharp.Pdf.PdfDictionary oXObjects = oPdf.Pages[0].Resources.Elements.GetDictionary("/XObject");
+                Assert.Contains(oXObjects.Elements.Values.Select(v => ((PdfSharp.Pdf.Advanced.PdfReference)v).Value).OfType<PdfSharp.Pdf.PdfDictionary>(),
+                    d => d.Elements.GetName("/Subtype") == "/Image" && d.Elements.GetInteger("/Width") == 40);
+            }
+
+            DataSet oLog = null;
+            Assert.Equal(1, oDocTools.GetLogDetails(iSpecter, ref oLog));
+            DataRow oStamp = oLog.Tables["LOG"].Rows[0];
+            Assert.Equal("APPROVED", oStamp["PURPOSE"]);
+            Assert.Equal("ADMIN", oStamp["LOGIN_NAME"]);
+            Assert.Equal(1, oStamp["STATUS"]);
+            Assert.True(File.Exists(Convert.ToString(oStamp["IMAGE_LOCATION"])));
+            Assert.Equal(50, oLog.Tables["LOCATION"].Rows[0]["LEFT"]);
+        }
+
+        [Fact]
+        public void AStampOfAnEarlierRevisionIsObsoleteAndNoLongerAffixed()
+        {
+            int iDoc, iSpecterFile;
+            int iSpecter = StampedSpecter(out iDoc, out iSpecterFile);
+            Ok(oDocTools.Revise(iDoc, Enumerators.Document.ReviseSource.InternalWorkspace, 0, true, ref sErr));
+            DataSet oLog = null;
+            Assert.Equal(1, oDocTools.GetLogDetails(iSpecter, ref oLog, false));
+            DataRow oStamp = oTools.Query("SELECT STATUS, REMARK FROM PDF_SIGNATURE WHERE SPECTOR_ID = @p0", iSpecter).Rows[0];
+            Assert.Equal(2, oStamp["STATUS"]);
+            Assert.Equal("Document Changed", oStamp["REMARK"]);
+            Assert.Equal(-1, oDocTools.AffixStamp(iSpecterFile, Path.Combine(sDir, "none.pdf"), ref sErr));
+            Assert.Equal("There are no stamps available in the selected documents.", sErr);
+        }
     }
 }
