@@ -54,5 +54,57 @@ namespace Utilities.Tests
             Assert.Equal(-1, oDocTools.HasWorkFlow(5, "XYZ", ref bHasWF, ref iNotActive, ref sErr));
             Assert.Equal("M_6565", sErr);
         }
+
+        /// <summary>Text files open in AutoVue to mark up (EDIT) and to view (SpecterView).</summary>
+        private void TextFilesInAutoVue()
+        {
+            oTools.Execute("DELETE FROM FILE_VIEWER WHERE FILE_TYPE = '.txt'");
+            oTools.Execute("INSERT INTO FILE_VIEWER (FILE_TYPE, VIEW_MODE, VIEWER) VALUES ('.txt', 3, 3), ('.txt', 1, 3)");
+        }
+
+        [Fact]
+        public void AMarkupMadeInTheViewerIsSavedWithTheDocumentAndShownWithItAgain()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "pump.txt");
+            TextFilesInAutoVue();
+            string sShown = null;
+            DataSet oMarkups = new DataSet();
+            // In the viewer the user draws a redline and saves it into the markup folder it was given.
+            using (new Dialogs<AutoVue.frmAutoView>(f =>
+            {
+                sShown = f.SourceFile;
+                File.WriteAllText(Path.Combine(f.MarkupFileLocation, "redline.mkp"), "circle 10 10 5");
+                f.Close();
+            }))
+                Ok(oDocTools.CreateMarkup(iDoc, 0, 0, -1, -1, -1, ref oMarkups, false, ref sErr));
+            Assert.Equal("pump.txt", Path.GetFileName(sShown.Replace('\\', '/')));
+            DataRow oMarkup = oTools.Query("SELECT DA.DOC_ID_ASSO, DA.FILE_ID, DA.CREATED_BY, FI.ORIGINAL_F_NAME FROM DOC_INFO_ASSO DA INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DA.FILE_ID "
+                + "WHERE DA.LINK_OBJECT_ID = @p0 AND DA.ASSOCIATION_TYPE = 0", iDoc).Rows[0];
+            Assert.Equal("redline.mkp", oMarkup["ORIGINAL_F_NAME"]);
+            Assert.Equal("ADMIN", oMarkup["CREATED_BY"]);
+            Assert.Equal(oMarkup["DOC_ID_ASSO"].ToString(), oMarkups.Tables["MARKUP"].Rows[0]["MARKUP_ID"].ToString());
+
+            string[] saMarkupsShown = null;
+            using (new Dialogs<AutoVue.frmAutoView>(f =>
+            {
+                sShown = f.SourceFile;
+                saMarkupsShown = Directory.GetFiles(f.MarkupFileLocation.Replace('\\', '/')).Select(Path.GetFileName).ToArray();
+                f.Close();
+            }))
+                Ok(oDocTools.ViewMarkups(iDoc, new[] { oTools.ConvertToInt(oMarkup["DOC_ID_ASSO"]) }, ref sErr));
+            Assert.Equal("pump.txt", Path.GetFileName(sShown.Replace('\\', '/')));
+            Assert.Equal(new[] { "redline.mkp_0" }, saMarkupsShown);
+        }
+
+        [Fact]
+        public void ThePdfViewerIsNotOpenedOnAMachineWithoutIt()
+        {
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oDocTools.CallPDFViewer(Path.Combine(sDir, "any.pdf"), false, false, -1);
+                Assert.Equal(new[] { "M_4142" }, oBoxes.Texts.ToArray());
+            }
+        }
     }
 }
