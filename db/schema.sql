@@ -864,3 +864,8 @@ CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER (MESSAGE_CONTENT_ID int GENERA
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS ASSO_VER_NO int;
 -- The folder a user keeps the external references of drawings in (read where a document is viewed or marked up).
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS COMMON_XREF_LOCATION citext;
+-- The copy of a document a user took to comment on (DocumentTools.OpenDocForCommenting): where it is, on which machine.
+CREATE TABLE DOCUMENT_COMMENTING (LOGIN_NAME citext NOT NULL, PATH citext, IDOC_ID int NOT NULL, MACHINE_NAME citext, VERSION_NO int);
+-- Earlier versions of a document within its revision (checked in over again), as DOC_INFO_REV keeps revisions.
+CREATE TABLE IF NOT EXISTS DOC_INFO_VER (IDOC_ID int NOT NULL, INT_REV_NO int NOT NULL, VERSION_NO int NOT NULL, DOC_NO citext, FILE_ID int,
+  FILE_COMPOSITION int, IS_PUBLISHED int DEFAULT 0, CREATED_BY citext, CREATED_ON timestamp);

@@ -36,7 +36,6 @@ namespace DBTranslator
             { "UNIQUEIDENTIFIER", "UUID" }, { "FLOAT", "DOUBLE PRECISION" }, { "MONEY", "NUMERIC(19,4)" }
         };
 
-        // CONVERT(varchar, date, style) styles and their to_char patterns.
         /// <summary>Words PostgreSQL reserves that the suite's SQL uses as column names in brackets.</summary>
         private static readonly HashSet<string> oReserved = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -46,6 +45,7 @@ namespace DBTranslator
             "SELECT", "HAVING", "INTO", "FETCH", "CREATE", "GRANT", "BOTH", "ARRAY", "CURRENT_USER", "SESSION_USER"
         };
 
+        // CONVERT(varchar, date, style) styles and their to_char patterns.
         private static readonly Dictionary<int, string> oDateStyles = new Dictionary<int, string>
         {
             { 100, "Mon DD YYYY HH12:MIAM" }, { 101, "MM/DD/YYYY" }, { 102, "YYYY.MM.DD" }, { 103, "DD/MM/YYYY" },
@@ -68,6 +68,7 @@ namespace DBTranslator
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteTop(oTokens);
+            oTokens = RewriteSelectAliases(oTokens);
             oTokens = RewriteSelectIf(oTokens);
             oTokens = RewriteIf(oTokens);
             oTokens = SeparateNumbers(oTokens);
@@ -300,7 +301,7 @@ namespace DBTranslator
         {
             List<Token> oOut = new List<Token>();
             int iDepth = 0;
-            bool bHadSelect = false;
+            bool bHadSelect = false, bHadStatement = false;
             for (int i = 0; i < l.Count; i++)
             {
                 Token t = l[i];
@@ -314,6 +315,18 @@ namespace DBTranslator
                     if (bHadSelect && !bContinues) oOut.Add(new Token(Kind.Symbol, ";"));
                     bHadSelect = true;
                 }
+                else if (iDepth == 0 && (t.Is("INSERT") || t.Is("UPDATE") || t.Is("DELETE")))
+                {
+                    // "DELETE ... INSERT ...": a statement written after another one without ";".
+                    int p = Prev(oOut, oOut.Count);
+                    if (bHadStatement && p >= 0 && !(oOut[p].Is(";") || oOut[p].Is("ELSE") || oOut[p].Is("BEGIN") || oOut[p].Is("THEN")
+                        || oOut[p].Is("ON") || oOut[p].Is("FOR") || oOut[p].Is(")")))
+                        oOut.Add(new Token(Kind.Symbol, ";"));
+                    bHadStatement = true;
+                    bHadSelect = false;
+                }
+                if (iDepth == 0 && t.Is("SELECT")) bHadStatement = true;
+                if (t.Is(";") && iDepth == 0) bHadStatement = false;
                 oOut.Add(t);
             }
             return oOut;
@@ -442,6 +455,38 @@ namespace DBTranslator
                 if (l[i].Kind == Kind.Number && l[i + 1].Kind == Kind.Word && !System.Text.RegularExpressions.Regex.IsMatch(l[i + 1].Value, "^[eE][0-9]*$"))
                     l.Insert(i + 1, new Token(Kind.Space, " "));
             return l;
+        }
+
+        /// <summary>In a SELECT list, SQL Server's "NAME = expr" becomes "expr AS NAME".</summary>
+        private static List<Token> RewriteSelectAliases(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>(l);
+            for (int iSel = oOut.Count - 1; iSel >= 0; iSel--)
+            {
+                if (!oOut[iSel].Is("SELECT")) continue;
+                // The list's items: from after SELECT to the FROM (or the end) of its own level, split at its commas.
+                List<int> liStarts = new List<int> { iSel + 1 };
+                int iDepth = 0, iEnd = oOut.Count;
+                for (int k = iSel + 1; k < oOut.Count; k++)
+                {
+                    if (oOut[k].Is("(")) iDepth++;
+                    else if (oOut[k].Is(")")) { if (--iDepth < 0) { iEnd = k; break; } }
+                    else if (iDepth == 0 && (oOut[k].Is("FROM") || oOut[k].Is("UNION") || oOut[k].Is(";") || oOut[k].Is("WHERE") || oOut[k].Is("INTO"))) { iEnd = k; break; }
+                    else if (iDepth == 0 && oOut[k].Is(",")) liStarts.Add(k + 1);
+                }
+                for (int n = liStarts.Count - 1; n >= 0; n--)
+                {
+                    int a = Next(oOut, liStarts[n] - 1), b = a < iEnd ? Next(oOut, a) : iEnd;
+                    int iItemEnd = n + 1 < liStarts.Count ? liStarts[n + 1] - 1 : iEnd;
+                    if (a >= iItemEnd || b >= iItemEnd || oOut[a].Kind != Kind.Word || !IsPlainName(oOut[a].Value) || oStatementWords.Contains(oOut[a].Value)
+                        || !oOut[b].Is("=") || (b + 1 < oOut.Count && (oOut[b + 1].Is("=") || oOut[b + 1].Is(">") || oOut[b + 1].Is("<")))) continue;
+                    string sExpr = Join(oOut.GetRange(b + 1, iItemEnd - b - 1));
+                    Token oItem = new Token(Kind.Space, " " + sExpr + " AS " + oOut[a].Value + " ");
+                    oOut.RemoveRange(a, iItemEnd - a);
+                    oOut.Insert(a, oItem);
+                }
+            }
+            return oOut;
         }
 
         /// <summary>SELECT [DISTINCT] TOP n ... becomes SELECT [DISTINCT] ... LIMIT n, at the end of that SELECT's level.</summary>

@@ -106,5 +106,32 @@ namespace Utilities.Tests
                 Assert.Equal(new[] { "M_4142" }, oBoxes.Texts.ToArray());
             }
         }
+
+        [Fact]
+        public void ADocumentOpenedForCommentingIsCopiedUnderTheCommentersNameAndRecorded()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "pump.txt");
+            DataTable oFiles = new DataTable();
+            oFiles.Columns.Add("FILE_ID", typeof(int));
+            oFiles.Columns.Add("VERSION_NO", typeof(int));
+            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
+            oFiles.Rows.Add(iFile, 0, "A");
+            string sFolder = Path.Combine(sDir, "comments") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(sFolder);
+            oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
+            string sMsg = string.Empty;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
+                finally { oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'ADMIN'"); }
+                Assert.Empty(oBoxes.Texts);
+            }
+            DataRow oRow = oTools.Query("SELECT LOGIN_NAME, PATH, VERSION_NO FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc).Rows[0];
+            string sCopy = Convert.ToString(oRow["PATH"]).Replace('\\', '/');
+            Assert.Equal("pump_Comment_ADMIN_A.0.txt", Path.GetFileName(sCopy));
+            Assert.Equal("pump curve data", File.ReadAllText(sCopy));
+            Assert.Equal("ADMIN", oRow["LOGIN_NAME"]);
+        }
     }
 }
