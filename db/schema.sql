@@ -270,16 +270,24 @@ CREATE TABLE CUSTOM_PART_CHAR_DETAILS (OBJECT_ID int NOT NULL, OBJECT_REV_NO int
 -- Plants (frmAssignPlantToUser, the grid stand-in's test dialog) -------------------------------------------
 CREATE TABLE PLANT_MASTER (PLANT_ID serial PRIMARY KEY, PLANT_CODE citext, PLANT_DESC citext);
 -- The user's default plant (1) among the plants assigned to the login.
-ALTER TABLE USER_PLANTS ADD COLUMN IS_DEFAULT int DEFAULT 0;
+ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
 -- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
 -- A user who may get no external mail.
-ALTER TABLE USER_MSTR ADD COLUMN DENY_EXT_MAIL int DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
+
+ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
+-- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
+-- A user who may get no external mail.
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
 -- A mail queued by cMail (the internal mail, MAIL_BOX of tools13, from FROM_USER on MAIL_DATE) with its recipients and
 -- attached documents; EXT_STATUS: 1 sent by SMTP, 0 no recipient with an address, -1 failed (EXT_REMARKS). Mails of one
 -- bulk call share BATCH_MAIL_ID.
 CREATE SEQUENCE MAIL_BATCH_SEQ;
-ALTER TABLE MAIL_BOX ADD COLUMN BATCH_MAIL_ID int, ADD COLUMN PRIORITY int, ADD COLUMN EXT_MAIL_TYPE int, ADD COLUMN EXT_STATUS int,
-  ADD COLUMN EXT_REMARKS citext, ADD COLUMN EXT_SENT_ON timestamp;
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
+  ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
+
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
+  ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
 CREATE TABLE MAIL_BOX_RECIPIENTS (RECIPIENT_ID serial PRIMARY KEY, MAIL_ID int NOT NULL, LOGIN_NAME citext, EXTERNAL_MAIL_ID citext,
   MAIL_MODE int NOT NULL DEFAULT 0, READ_STATUS int NOT NULL DEFAULT 0);
 CREATE TABLE MAIL_BOX_ATTACHMENTS (MAIL_ID int NOT NULL, IDOC_ID int, REV_NO int, DOC_ASSODOC int);
@@ -338,6 +346,7 @@ BEGIN
   END LOOP;
   RETURN QUERY SELECT v_text;
 END $$;
+
 
 
 -- Tasks (ALRARO): plans (ALRARO_HEADER), their tasks (ALRARO_DETAILS), task links to documents, parts, BOMs and
@@ -646,7 +655,7 @@ CREATE TABLE PERSONAL_FOLDER_LINKS (FOLDER_ID int NOT NULL, OBJECT_ID int NOT NU
 -- Masters read with documents: statuses, sheet sizes, revision series.
 CREATE TABLE DOC_STATUS_MSTR (DOC_STATUS_ID int PRIMARY KEY, DOC_STATUS_DESC citext);
 CREATE TABLE DOC_SIZE_MSTR (SHT_SIZE int PRIMARY KEY, SHT_DESC citext);
-CREATE TABLE REV_SERIES_HDR_MST (REV_SERIES_ID serial PRIMARY KEY, REV_SERIES_DESC citext, DESCR citext, SERIES_FOR int DEFAULT 0);
+CREATE TABLE REV_SERIES_HDR_MST (REV_SERIES_ID serial PRIMARY KEY, DESCR citext, SERIES_FOR int DEFAULT 0);
 CREATE TABLE REV_SERIES_DTL_MSTR (REV_SERIES_ID int NOT NULL, INTERNAL_REV_NO int NOT NULL, EXTERNAL_REV_NO citext, PRIMARY KEY (REV_SERIES_ID, INTERNAL_REV_NO));
 -- Whether a document is checked out: who has its main file (empty when no one).
 CREATE FUNCTION doc_is_checkedout(int) RETURNS citext LANGUAGE sql STABLE AS $$
@@ -702,10 +711,10 @@ CREATE TABLE ALRARO_HEADER_DEL (ALRARO_ID int, STATUS int, ALRARO_REVNO int, ORD
 CREATE TABLE IF NOT EXISTS SYS_COUNTERS (NEXT_MENU_ID int);
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_VIEW_ID int, ADD COLUMN IF NOT EXISTS NEXT_OBJ_GENO_VIEW_ID int;
 -- Own preferences: the start module (an index of the preferences' list, or 'DashBoard') and the photo (FILE_INDEX).
-ALTER TABLE USER_MSTR ADD COLUMN STARTUP_MODULE citext, ADD COLUMN IMAGE_FILE_ID int DEFAULT 0;
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS STARTUP_MODULE citext, ADD COLUMN IF NOT EXISTS IMAGE_FILE_ID int DEFAULT 0;
 -- The login's server for the network drive: the share and the drive letter to map it to.
-ALTER TABLE SERVER_MST ADD COLUMN WRENCH_DRIVE_SHARED_PATH citext, ADD COLUMN WRENCH_DRIVE_LETTER citext;
-ALTER TABLE SYS_CONFIG ADD COLUMN AUTHENTICATION_TYPE int DEFAULT 0;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS WRENCH_DRIVE_SHARED_PATH citext, ADD COLUMN IF NOT EXISTS WRENCH_DRIVE_LETTER citext;
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTHENTICATION_TYPE int DEFAULT 0;
 -- A user's remembered choices: the applications whose files open after check-out (1 = open).
 CREATE TABLE USER_CACHE (LOGIN_NAME citext PRIMARY KEY, OPEN_AUTOCAD int DEFAULT 0, OPEN_EXCEL int DEFAULT 0, OPEN_MICROSTATION int DEFAULT 0,
   OPEN_PPT int DEFAULT 0, OPEN_SOLIDWORKS int DEFAULT 0, OPEN_VISIO int DEFAULT 0, OPEN_WORD int DEFAULT 0, OPEN_OTHERAPPS int DEFAULT 0);
@@ -728,10 +737,10 @@ CREATE TABLE OBJECT_FIELD_MSTR (FIELD_NAME citext NOT NULL, FIELD_DESCRIPTION ci
 CREATE TABLE OBJECT_VIEWS_CACHE (LOGIN_NAME citext, CUSTOMIZE_OBJECT int, VIEW_ID int);
 -- Custom characteristics in classes (IS_MANDATORY) of an object type's genealogy (OBJ_TYPE_ID), their field names.
 CREATE TABLE CUSTOM_CLASS_CHAR_MSTR (CLASS_ID int NOT NULL, CHAR_ID int NOT NULL, IS_MANDATORY int DEFAULT 0);
-ALTER TABLE CUSTOM_OBJ_TYPE_CLASS_LINK ADD COLUMN OBJ_TYPE_ID int, ADD COLUMN FIELD_OBJECT_TYPE int;
-ALTER TABLE CUSTOM_CHAR_MSTR ADD COLUMN FIELD_NAME citext, ADD COLUMN FIELD_SIZE int;
+ALTER TABLE CUSTOM_OBJ_TYPE_CLASS_LINK ADD COLUMN IF NOT EXISTS OBJ_TYPE_ID int, ADD COLUMN IF NOT EXISTS FIELD_OBJECT_TYPE int;
+ALTER TABLE CUSTOM_CHAR_MSTR ADD COLUMN IF NOT EXISTS FIELD_NAME citext, ADD COLUMN IF NOT EXISTS FIELD_SIZE int;
 -- Document levels of correspondence (GENO_CORRES 1) or documents (0).
-ALTER TABLE DP_LEVEL_DOC ADD COLUMN GENO_CORRES int DEFAULT 0;
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS GENO_CORRES int DEFAULT 0;
 -- Customised context menus and nav bars per login, form and menu (the login WRENCH holds the defaults); their items in order,
 -- shown or not, denied by the administrator; nav-bar groups a user added.
 CREATE TABLE FORM_MENU_MSTR (MENU_ID int PRIMARY KEY, FORM_NAME citext, MENU_NAME citext, PROJECT citext, LOGIN_NAME citext, OBJECT int,
@@ -761,6 +770,63 @@ CREATE TABLE GEN_CONFIG_WRENCH_DRIVE (GEN_DISP_STYLE int DEFAULT 0, PATH_CREATIO
 CREATE TABLE ORDER_CONFIG_WRENCH_DRIVE (ORDER_ID int NOT NULL, GEN_DISP_STYLE int DEFAULT 0, PATH_CREATION_TYPE int DEFAULT 0, ORDER_ROOT_PATH citext);
 CREATE TABLE WRENCH_DRIVE_PATH_DYNAMIC_DET (SL_NO int NOT NULL, FIELD_NAME citext NOT NULL, FIELD_MODULE_TYPE int NOT NULL);
 
+-- Part "folders8": workspace folders and rules, smart (personal) folders, genealogy pickers --------------
+-- Workspace folders: a tree per login (LOGIN_NAME NULL: shared by all); WS_OBJECT_TYPE names the kind of item kept
+-- (WS the workspace root, TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM, OUT, SIT).
+CREATE TABLE WS_FOLDER (WS_FOLDER_ID int PRIMARY KEY, WS_FOLDER_NAME citext NOT NULL, WS_PARENT_FOLDER_ID int,
+  WS_OBJECT_TYPE citext, IS_FAVORITE int, LOGIN_NAME citext);
+-- Values of an attribute's list of values, by the attribute's data type.
+CREATE TABLE ATTRIBUTE_NUM_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE numeric(18,4), LOV_DESCRIPTION citext);
+CREATE TABLE ATTRIBUTE_TEXT_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE citext, LOV_DESCRIPTION citext);
+CREATE TABLE ATTRIBUTE_DATE_LOV (LOV_ID serial PRIMARY KEY, ATTRIBUTE_ID int NOT NULL, LOV_VALUE timestamp, LOV_DESCRIPTION citext);
+-- A document genealogy that holds correspondence (1) rather than documents (0).
+-- Document genealogies linked to a part genealogy (OBJECT_GENO_KEY) or to one part (OBJECT_ID).
+CREATE TABLE DP_LEVEL_LINK_GENO (OBJECT_GENO_KEY int NOT NULL, LINKED_GENO_KEY int NOT NULL, OBJECT int);
+CREATE TABLE DP_OBJECT_LINK_GENO (LINKED_GENO_KEY int NOT NULL, OBJECT_ID int NOT NULL, OBJECT int);
+-- GENEALOGY_LEVELS 'PARENTS', key, 0: the genealogy node and the nodes above it, with the columns of the genealogy picker.
+CREATE FUNCTION GENEALOGY_LEVELS(p_mode text, p_geno_key int, p_option int)
+  RETURNS TABLE (ICHK int, GENO_KEY int, PARENT_GENO_KEY int, OBJECT int, LEVEL_NUMBER int, LEVEL_CODE citext,
+    LEVEL_DESCRIPTION citext, GENEALOGY_STRING citext, GEN_STR_DISP_STYLE_CODE citext, GENO_CORRES int, IS_PARENT int)
+  LANGUAGE sql AS $$
+  WITH RECURSIVE UP AS (
+    SELECT G.* FROM GENEALOGY G WHERE G.GENO_KEY = p_geno_key AND upper(p_mode) = 'PARENTS'
+    UNION ALL SELECT G.* FROM GENEALOGY G INNER JOIN UP ON G.GENO_KEY = UP.PARENT_GENO_KEY)
+  SELECT 0, U.GENO_KEY, U.PARENT_GENO_KEY, U.OBJECT, U.LEVEL_NUMBER, U.LEVEL_CODE, U.LEVEL_DESCRIPTION, U.GENEALOGY_STRING,
+    U.GEN_STR_DISP_STYLE_CODE, D.GENO_CORRES, CASE WHEN EXISTS (SELECT 1 FROM GENEALOGY C WHERE C.PARENT_GENO_KEY = U.GENO_KEY) THEN 1 ELSE 0 END
+  FROM UP U LEFT JOIN DP_LEVEL_DOC D ON D.GENO_KEY = U.GENO_KEY $$;
+-- Smart folders (docs9's PERSONAL_FOLDER, PERSONAL_FOLDER_RULES): the custom rule a folder is built on, its maker's USER_ID; each rule's id
+-- (PF_CRITERIA_ID, the dialog edits and deletes rules by it) and whether it was added to the sub-folders too.
+ALTER TABLE PERSONAL_FOLDER ADD COLUMN IF NOT EXISTS CUST_CRITERIA_ID int, ADD COLUMN IF NOT EXISTS CREATED_USER_ID int;
+ALTER TABLE PERSONAL_FOLDER_RULES ADD COLUMN IF NOT EXISTS PF_CRITERIA_ID int GENERATED BY DEFAULT AS IDENTITY, ADD COLUMN IF NOT EXISTS EXTENT_REQUIED int DEFAULT 0;
+-- The system properties a smart-folder rule of an object type can test (FIELD_TYPE 0 text, 1 number, 2 date, 3 list,
+-- 4 an object picked; TABLE_ALIAS the table they come from; SYS_CRITERIA_ID: only with that system rule), and the values
+-- of the list properties (LOV_INT_VALUE stored in the rule, LOV_VALUE shown).
+CREATE TABLE PF_PROPERTY_MSTR (PF_PROPERTY_ID int PRIMARY KEY, OBJECT_TYPE int NOT NULL, PROPERTY_ID int NOT NULL, FIELD_NAME citext NOT NULL,
+  DISPLAY_FIELD_NAME citext NOT NULL, TABLE_ALIAS citext, FIELD_TYPE int NOT NULL DEFAULT 0, SYS_CRITERIA_ID int);
+CREATE TABLE PF_PROPERTY_LOV (PROPERTY_ID int NOT NULL, LOV_VALUE citext NOT NULL, LOV_INT_VALUE int NOT NULL);
+-- The properties of smart-folder rules: system properties (PROPERTY_TYPE 1) and the object type's custom characteristics
+-- (PROPERTY_TYPE 2, typed by DATA_TYPE and LOV_TYPE; PF_PROPERTY_ID 'C' and the CHAR_ID).
+CREATE VIEW PF_PROPERTIES AS
+  SELECT PF_PROPERTY_ID::text AS PF_PROPERTY_ID, OBJECT_TYPE, PROPERTY_ID, 1 AS PROPERTY_TYPE, FIELD_NAME, DISPLAY_FIELD_NAME, TABLE_ALIAS, FIELD_TYPE,
+    NULL::int AS DATA_TYPE, NULL::int AS LOV_TYPE, SYS_CRITERIA_ID FROM PF_PROPERTY_MSTR
+  UNION ALL SELECT 'C' || C.CHAR_ID, L.OBJECT_TYPE, C.CHAR_ID, 2, L.FIELD_NAME, C.CHAR_NAME, NULL::citext, NULL::int, C.DATA_TYPE, C.LOV_TYPE, NULL::int
+    FROM CUSTOM_CHAR_MSTR C INNER JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK L ON L.CHAR_ID = C.CHAR_ID;
+-- The brackets a rule can open (IS_OPEN_BRACKET 1) or close (0).
+CREATE TABLE PERSONAL_FOLDER_BRACKETS (BRACKET_ID int PRIMARY KEY, BRACKET citext NOT NULL, IS_OPEN_BRACKET int NOT NULL);
+-- How the folders made from a genealogy are named, per object: 0 code, 1 description, 2 code(description), 3 description(code).
+CREATE TABLE GENEALOGY_VIEW_SETTINGS (OBJECT int PRIMARY KEY, VIEW_TYPE int NOT NULL DEFAULT 0);
+-- Workspace rules: the folder incoming items of a kind go to, and the conditions (FIELD_NAME ORDER_ID, LOGIN_NAME, PURPOSE).
+CREATE TABLE WS_RULE_MASTER (RULE_ID int PRIMARY KEY, LOGIN_NAME citext, CREATED_ON timestamp, FOLDER_ID int NOT NULL, OBJECT_TYPE citext NOT NULL);
+CREATE TABLE WS_RULE_DETAIL (RULE_ID int NOT NULL, FIELD_NAME citext NOT NULL, VALUE citext, DATE timestamp);
+-- List values of custom characteristics per class (the rule editors' value pickers).
+CREATE TABLE CUSTOM_LOV_MSTR (LOV_ID serial PRIMARY KEY, CLASS_ID int, CHAR_ID int NOT NULL, LOV_VALUE citext, LOV_DESCRIPTION citext, LOV_DISPLAY citext);
+-- Classes of characteristics by genealogy (the smart-folder dialog lists the characteristics of leaf genealogies).
+ALTER TABLE CUSTOM_OBJ_TYPE_CLASS_LINK ADD COLUMN IF NOT EXISTS OBJ_TYPE_ID int;
+CREATE TABLE DP_LEVEL_PART (GENO_KEY int PRIMARY KEY);
+CREATE TABLE DP_LEVEL_PROJECT (GENO_KEY int PRIMARY KEY);
+-- A user's recently used objects (GROUP_TYPE 0: pinned, kept), newest by LAST_USED_DATE.
+CREATE TABLE RESENT_LIST (OBJECT_ID int NOT NULL, OBJECT_TYPE int NOT NULL, ICON_TYPE citext, LAST_USED_DATE timestamp, LOGIN_NAME citext NOT NULL, GROUP_TYPE int);
+
 -- docs10: revision, approval, PDF requests, viewing, stamping, commenting, security, transmittal support (DocumentTools
 -- jobs 8-10, 12-15, 17, 18; RevisionManagement; TransmittalTools) ---------------------------------------------------------
 -- An earlier revision of a document keeps the DOC_INFO row it had (cDocument.Revise, DocumentTools.ReviseDependentFiles),
@@ -785,7 +851,7 @@ ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS IS_EMPTY_FILE int DEFAULT 0, ADD C
 ALTER TABLE DOC_INFO_LINKS ADD COLUMN IF NOT EXISTS IS_DEPENDENT int DEFAULT 0;
 -- The references of a document at a revision, as a tree ('CHILDREN': the document itself at LEVEL 1, then what it uses,
 -- X_IDOC_ID being the document using the row's IDOC_ID) or upwards ('PARENTS': the documents using it, X_IDOC_ID the
--- one they use).
+-- one they use; not the document itself, so a document nothing uses has no rows).
 CREATE FUNCTION GENEALOGY_DOCS(p_mode text, p_doc_id int, p_rev_no int) RETURNS TABLE (IDOC_ID int, INT_REV_NO int, X_IDOC_ID int,
   X_INT_REV_NO int, "LEVEL" int, IS_DEPENDENT int, DOC_NO citext, DOC_DESCRIPTION citext, FILE_ID int, ORIGINAL_F_NAME citext, COUT_PATH citext,
   LINK_FILE_LOCATION citext, IS_PUBLISHED int) LANGUAGE sql STABLE AS $$
@@ -802,7 +868,8 @@ CREATE FUNCTION GENEALOGY_DOCS(p_mode text, p_doc_id int, p_rev_no int) RETURNS 
     WHERE NOT (CASE WHEN upper(p_mode) = 'PARENTS' THEN L.IDOC_ID ELSE L.X_IDOC_ID END) = ANY (T.PATH))
   SELECT T.IDOC_ID, T.INT_REV_NO, T.X_IDOC_ID, T.X_INT_REV_NO, T.LVL, T.IS_DEPENDENT, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.FILE_ID,
          FI.ORIGINAL_F_NAME, FI.COUT_PATH, T.LINK_FILE_LOCATION, COALESCE(DI.IS_PUBLISHED, 0)
-  FROM T LEFT JOIN DOC_INFO DI ON DI.IDOC_ID = T.IDOC_ID LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID $$;
+  FROM T LEFT JOIN DOC_INFO DI ON DI.IDOC_ID = T.IDOC_ID LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID
+  WHERE upper(p_mode) <> 'PARENTS' OR T.LVL > 1 $$;
 -- Queue of PDF conversions and publishing requests that the PDF server reads (DocumentTools.RaisePDFRequest and the
 -- gateway): QUEUE_ID (PDF_COUNTERS.NEXT_PDF_QUEUE_ID) per request, PROCESS_QUEUE per call, PARENT_ID 0 for a main
 -- request; STATUS 0 new, 1 in process, 2 completed (PDF_FILE_ID), 3 failed, 4 requeued, 5 discarded.
@@ -824,10 +891,75 @@ ALTER TABLE USER_PERSONAL_SETTINGS ADD COLUMN IF NOT EXISTS PUBLISH_SERV_ID int;
 -- The PDF queue's counters (SYS_COUNTERS, also read as PDF_COUNTERS by Tools.GetNextID with TableCounter_PDF).
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PDF_QUEUE_ID int, ADD COLUMN IF NOT EXISTS NEXT_PROCESS_QUEUE int;
 CREATE VIEW PDF_COUNTERS AS SELECT NEXT_PDF_QUEUE_ID, NEXT_PROCESS_QUEUE FROM SYS_COUNTERS;
--- What a document level does with viewable (specter) files and their distribution (Get_SpecterFileConfiguration).
-ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int;
 -- SQL Server's OBJECT_ID: the table's id, NULL where there is none.
 CREATE FUNCTION object_id(text) RETURNS int LANGUAGE sql STABLE AS $$ SELECT to_regclass($1)::oid::int $$;
+
+-- mail12b: recipients, escalations, transmittals and distribution of the mail jobs (MailTools jobs 1-5, DocumentTools job 16) -----
+-- A date compared with a date written as text (SQL Server converts the text): WFST.PLAN_FINISH_DATE < CONVERT(NVARCHAR, GETDATE(), 102).
+CREATE FUNCTION sqlserver_ts_lt_text(timestamp, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT $1 < $2::timestamp $$;
+CREATE OPERATOR < (LEFTARG = timestamp, RIGHTARG = text, FUNCTION = sqlserver_ts_lt_text);
+-- The users of each stage of a workflow run (its resources), and the routing step that opened a stage.
+CREATE TABLE WF_RUN_STAGE_RES_LIST (RUN_ID int NOT NULL, STAGE_ID int NOT NULL, LOGIN_NAME citext NOT NULL);
+ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS ROUTING_ID int;
+-- Escalation of a stage of a workflow team: ESC_MAIL_MODE 1 when a task rule of the stage passes its planned or forecast
+-- finish, 0 when the stage is open longer than TIME_ALLOT hours; the stage's own escalation mail (ESC_MAIL_SUB, ESC_MAIL_MESS);
+-- FILTER_ESC_MAIL_USR/GRP_USING_PRJ 1: only users who are resources of the object's project. The users and groups escalated to,
+-- ESC_DAYS hours later, on their calendar (else the user's or group's).
+ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS TIME_ALLOT numeric(18,2), ADD COLUMN IF NOT EXISTS ESC_MAIL_MODE int DEFAULT 0,
+  ADD COLUMN IF NOT EXISTS ESC_MAIL_SUB citext, ADD COLUMN IF NOT EXISTS ESC_MAIL_MESS citext,
+  ADD COLUMN IF NOT EXISTS FILTER_ESC_MAIL_USR_USING_PRJ int DEFAULT 0, ADD COLUMN IF NOT EXISTS FILTER_ESC_MAIL_GRP_USING_PRJ int DEFAULT 0;
+CREATE TABLE WF_TEAM_ESCAL_USER (WF_TEAM_ID int NOT NULL, STAGE_ID int NOT NULL, LOGIN_NAME citext NOT NULL, ESC_DAYS numeric(18,2) DEFAULT 0, CALENDAR_ID int);
+CREATE TABLE WF_TEAM_ESCAL_GROUP (WF_TEAM_ID int NOT NULL, STAGE_ID int NOT NULL, GROUP_CODE int NOT NULL, ESC_DAYS numeric(18,2) DEFAULT 0, CALENDAR_ID int);
+ALTER TABLE USER_GROUP_MSTR ADD COLUMN IF NOT EXISTS CALENDAR_ID int;
+-- The escalation mails sent (MAIL_TYPE 0 stage open too long, 1 planned finish passed, 2 forecast finish passed; PLAN_ID the task
+-- rule), so that each goes out once.
+CREATE TABLE WF_MAIL_ESCAL_USERS (LOGIN_NAME citext NOT NULL, ROUTING_ID int NOT NULL, ROUTING_SUB_ID int NOT NULL DEFAULT 0,
+  MAIL_TYPE int NOT NULL, PLAN_ID int NOT NULL DEFAULT 0, SENT_ON timestamp DEFAULT LOCALTIMESTAMP(0));
+-- When an escalation falls due: p_hours hours after p_date (calendars keep no working hours here, so every hour counts).
+CREATE FUNCTION WF_ESCALATION(p_calendar_id int, p_date timestamp, p_hours numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE
+  AS $$ SELECT p_date + make_interval(secs => COALESCE(p_hours, 0) * 3600) $$;
+-- Transmittals: the documents waiting for one (TRANS_QUEUE, from the routing ROUTING_ID of the object OBJECT_TYPE/OBJECT_ID),
+-- the documents sent (TRANS_DOC_DET, at INT_REV_NO, from the queue entry QUEUE_ID), its attached files and its recipients
+-- (TO_CC_DL 0 to, 1 cc, 2 distribution list; USER_ID the login).
+CREATE TABLE TRANS_QUEUE (QUEUE_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, IDOC_ID int, INT_REV_NO int, ROUTING_ID int,
+  OBJECT_ID int, OBJECT_TYPE citext, QUEUE_TYPE int DEFAULT 0, STATUS int DEFAULT 0);
+CREATE TABLE TRANS_DOC_DET (TRANS_ID int NOT NULL, IDOC_ID int NOT NULL, INT_REV_NO int NOT NULL DEFAULT 0, REV_NO_VALUE citext, QUEUE_ID int,
+  APP_STAT_CODE citext, CLIENT_REF citext);
+CREATE TABLE TRANSMITTAL_ATTACHMENT (TRANS_ID int NOT NULL, FILE_ID int NOT NULL);
+CREATE TABLE TRANS_TO_CC_DL_DET (TRANS_ID int NOT NULL, SL_NO int, USER_ID citext NOT NULL, TO_CC_DL int NOT NULL DEFAULT 0);
+-- Print requests of documents (PRINT_STATUS 1 waiting, 2 printing).
+CREATE TABLE PRINT_MANAGER (REQUEST_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, IDOC_ID int, REQUEST_FROM citext,
+  PRINT_STATUS int DEFAULT 0, REQUESTED_ON timestamp);
+-- Who a document level notifies of changes to its documents: groups and users, FILTER_PROJECTS 1 only those on the project.
+CREATE TABLE DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL (GENO_KEY int NOT NULL, GROUP_CODE int NOT NULL, FILTER_PROJECTS int NOT NULL DEFAULT 0);
+CREATE TABLE DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY int NOT NULL, LOGIN_NAME citext NOT NULL, FILTER_PROJECTS int NOT NULL DEFAULT 0);
+-- What a document level distributes by mail: its specter settings, and which files (DOC_TYPE 1 the main file, 3/5/6/7/8/9 the
+-- associations of that kind, -1 the referenced documents, 18 the transmittal's attachments).
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int DEFAULT 0, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int DEFAULT 0;
+CREATE TABLE DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY int NOT NULL, DOC_TYPE int NOT NULL, NEED_REF_DOC int NOT NULL DEFAULT 0);
+-- Transmittal mail templates: characteristics holding several list values (MULTIPLE_LOV) and those values per object;
+-- how list values are written (SYS_CONFIG.FORMAT_CUST_LOV 0 value, 1 description, 2 value(description), 3 description(value)).
+ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS MULTIPLE_LOV int DEFAULT 0;
+CREATE TABLE CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_ID int NOT NULL, OBJECT_TYPE int NOT NULL, CHAR_ID int NOT NULL, LOV_ID int NOT NULL);
+ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS FORMAT_CUST_LOV int DEFAULT 0;
+-- The transmittal a document revision went out with before, the document's system (ORDER_SYSTEM), the server's addresses.
+ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_TRANS_ID int, ADD COLUMN IF NOT EXISTS SYSTEM_ID int;
+ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS PREV_TRANS_ID int, ADD COLUMN IF NOT EXISTS CLIENT_REF citext;
+ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS SERVER_INTERNAL_IP citext, ADD COLUMN IF NOT EXISTS SERVER_EXTERNAL_IP citext;
+-- The web links a mail gives to an object: the server's web access address (INTERNAL_ATOM_URL for INTERNAL_* links, else
+-- EXTERNAL_ATOM_URL) asking for the object type with the encrypted, URL-encoded object token; empty where no address is set.
+CREATE FUNCTION MAIL_MAPPING_LINKS(p_link text, p_object_type int, p_server_id int, p_object_id int, p_token text) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT CASE WHEN COALESCE(X.URL, '') = '' THEN '' ELSE X.URL || CASE WHEN strpos(X.URL, '?') > 0 THEN '&' ELSE '?' END
+    || 'ObjectType=' || p_object_type || '&Token=' || COALESCE(p_token, '') END
+  FROM (SELECT (SELECT CASE WHEN upper(p_link) LIKE 'INTERNAL%' THEN INTERNAL_ATOM_URL ELSE EXTERNAL_ATOM_URL END FROM SERVER_MST
+    WHERE SERVER_ID = p_server_id)::text AS URL) X $$;
+-- Escalation of meeting action items (MOM_DETAILS of a meeting MOM_ID, due on COMP_DATE): LOGIN_NAME is told from
+-- ALERT_INTERVAL hours before the item is due, at most NO_OF_ALERTS times (ALERT_COUNT so far), while STATUS is 1; the
+-- items' actionees.
+ALTER TABLE MOM_DETAILS ADD COLUMN IF NOT EXISTS MOM_ID int, ADD COLUMN IF NOT EXISTS ITEM_DESCRIPTION citext, ADD COLUMN IF NOT EXISTS COMP_DATE timestamp;
+CREATE TABLE MOM_ESCAL (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, LOGIN_NAME citext NOT NULL, ALERT_INTERVAL int DEFAULT 0,
+  NO_OF_ALERTS int DEFAULT 1, ALERT_COUNT int NOT NULL DEFAULT 0, STATUS int DEFAULT 1);
+CREATE TABLE MOM_AI_ACTIONEE (MOM_ID int NOT NULL, ITEM_ID int NOT NULL, ACTIONEE citext NOT NULL);
 -- Stamps and signatures placed on a document's PDF (a specter: SPECTOR_ID is its DOC_INFO_ASSO.DOC_ID_ASSO, or the document
 -- for its main file) in the PDF viewer: who placed which image (SIGNATURE_FILE_ID) for what, at the document's revision and
 -- version; STATUS 1 in force, 0 removed, 2 obsolete (the document changed since). Where each stamp sits: TYPE 0 image,
@@ -839,15 +971,14 @@ CREATE TABLE PDF_SIGNATURE_LOCATION (SPECTOR_ID int NOT NULL, STAMP_ID int NOT N
   HEIGHT int, ROTATE_ANGLE numeric(6,2) DEFAULT 0, IS_ROTATED int DEFAULT 0);
 CREATE TABLE PDF_SIGNATURE_CONFIGURATION (FONT citext, FONT_SIZE numeric(5,2), FONT_STYLE int, COLOR_A int, COLOR_R int, COLOR_G int, COLOR_B int);
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SIGN_FILE_ID int;
--- Transmittals: objects (OBJECT_TYPE 'DOC' or 'TSK') a workflow queued for a release (QUEUE_TYPE 1) or final release
--- (QUEUE_TYPE 0) transmittal, for the users of the stage that follows (NEXT_ROUTING_ID, routing sub ids from
--- NEXT_ROUTING_SUB_ID, NEXT_STAGE_USER_COUNT of them): STATUS 0 waiting, 1 taken into a transmittal being made, 2 sent.
--- The documents of a transmittal at their revision, with the approval the client gave them.
-CREATE TABLE TRANS_QUEUE (QUEUE_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, OBJECT_ID int NOT NULL, OBJECT_TYPE citext NOT NULL,
-  QUEUE_TYPE int NOT NULL DEFAULT 0, STATUS int NOT NULL DEFAULT 0, RUN_ID int, ROUTING_ID int, ROUTING_SUB_ID int, NEXT_ROUTING_ID int,
-  NEXT_ROUTING_SUB_ID int, NEXT_STAGE_USER_COUNT int DEFAULT 1, CREATED_BY citext, CREATED_ON timestamp);
-CREATE TABLE TRANS_DOC_DET (TRANS_ID int NOT NULL, IDOC_ID int NOT NULL, INT_REV_NO int NOT NULL DEFAULT 0, QUEUE_ID int, REV_NO_VALUE citext,
-  APP_STAT_CODE citext, CLIENT_REF citext, RECIVE_BACK_ON timestamp);
+-- Transmittals (mail12b's TRANS_QUEUE, TRANS_DOC_DET): an object a workflow queued for a release (QUEUE_TYPE 1) or final
+-- release (QUEUE_TYPE 0) transmittal is for the users of the stage that follows (NEXT_ROUTING_ID, routing sub ids from
+-- NEXT_ROUTING_SUB_ID, NEXT_STAGE_USER_COUNT of them): STATUS 0 waiting, 1 taken into a transmittal being made, 2 sent. A
+-- document sent takes the approval its client gave it, received back on RECIVE_BACK_ON.
+ALTER TABLE TRANS_QUEUE ADD COLUMN IF NOT EXISTS RUN_ID int, ADD COLUMN IF NOT EXISTS ROUTING_SUB_ID int, ADD COLUMN IF NOT EXISTS NEXT_ROUTING_ID int,
+  ADD COLUMN IF NOT EXISTS NEXT_ROUTING_SUB_ID int, ADD COLUMN IF NOT EXISTS NEXT_STAGE_USER_COUNT int DEFAULT 1, ADD COLUMN IF NOT EXISTS CREATED_BY citext,
+  ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
+ALTER TABLE TRANS_DOC_DET ADD COLUMN IF NOT EXISTS RECIVE_BACK_ON timestamp;
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS USER_REV_NO_INDEX int;
 -- What the workspace shows of a workflow step sent to a user (DocumentTools.GetWorkSpaceObj): the step's stage and access
 -- (USR_ACCESS 1 edit, 2 view), its due date and request, a comment kept once in MESSAGE_CONTENT_MASTER; the stage's routing
@@ -857,8 +988,7 @@ ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS FROM_STAGE_ID int, A
   ADD COLUMN IF NOT EXISTS ROUTING_COMMENTS_ID int, ADD COLUMN IF NOT EXISTS PROGRESS_AND_CLOSURE int;
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS ROUTING_ID int, ADD COLUMN IF NOT EXISTS IS_EXTERNAL int DEFAULT 0;
 ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS APPROVAL_OF_STAGE int, ADD COLUMN IF NOT EXISTS APPROVAL_OF_PARALLEL_STAGES int,
-  ADD COLUMN IF NOT EXISTS ACCEPTED citext, ADD COLUMN IF NOT EXISTS REJECTED citext, ADD COLUMN IF NOT EXISTS MOREINFO citext,
-  ADD COLUMN IF NOT EXISTS TIME_ALLOT int;
+  ADD COLUMN IF NOT EXISTS ACCEPTED citext, ADD COLUMN IF NOT EXISTS REJECTED citext, ADD COLUMN IF NOT EXISTS MOREINFO citext;
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER (MESSAGE_CONTENT_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, MESSAGE_CONTENT citext);
 -- A markup is an association of its own version number (DocumentTools.CreateMarkup).
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS ASSO_VER_NO int;
