@@ -100,6 +100,8 @@ namespace Utilities.Tests
         [Fact]
         public void ThePdfViewerIsNotOpenedOnAMachineWithoutIt()
         {
+            // The copy-complete window that follows is closed.
+            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
                 oDocTools.CallPDFViewer(Path.Combine(sDir, "any.pdf"), false, false, -1);
@@ -121,6 +123,8 @@ namespace Utilities.Tests
             Directory.CreateDirectory(sFolder);
             oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
             string sMsg = string.Empty;
+            // The copy-complete window that follows is closed.
+            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
                 try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
