@@ -30,7 +30,6 @@ namespace Utilities.Tests
             Assert.Equal(1, oTools.Login("ADMIN", sPassword, "1", ref sLoginErr));
             oTools.LoginName = "ADMIN";
             oTools.UserName = "Administrator";
-            oTools.LocalUserAppDataPath = "/tmp/d10/log"; System.IO.Directory.CreateDirectory("/tmp/d10/log"); // DEBUG
             CAccessGateway.moTools = oTools;
             oDocTools = new DocumentTools(ref oTools);
             sDir = Path.Combine(Path.GetTempPath(), "docs10-" + Uid());

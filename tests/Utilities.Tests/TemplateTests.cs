@@ -1,0 +1,53 @@
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>Issue 10: document properties into file templates (the mapping from the tables; Word is a stand-in).</summary>
+    public class TemplateTests : Docs10Base
+    {
+        [Fact]
+        public void ATemplatesPropertyMappingIsShownAsReadFromItsTables()
+        {
+            int iTemplate = oTools.ConvertToInt(Val("INSERT INTO TEMPLATE_HDR (TEMPLATE_NAME, TEMPLATE_TYPE) VALUES ('Title block', '.DOCX') RETURNING TEMPLATE_ID"));
+            oTools.Execute("INSERT INTO TEMPLATE_DTL (TEMPLATE_ID, WRENCH_TABLE, WRENCH_FIELD, CHAR_MODE, LOCATION, CONTAINER, BOOKMARK_MSG) VALUES "
+                + "(@p0, 'DOC_INFO', 'DOC_NO', 1, 'Title', 'Header', 'docno'), (@p0, 'DOC_INFO', 'APPROVED_BY', 2, 'Approver', '', 'approver')", iTemplate);
+            string[] saPages = null;
+            DataTable oMapping = null;
+            using (new Dialogs<frmHelpDataGrid>(f =>
+            {
+                TabControl oTabs = Dialogs.Find<TabControl>(f, "tabTables");
+                saPages = oTabs.TabPages.Cast<TabPage>().Select(p => p.Text).ToArray();
+                oMapping = (DataTable)Dialogs.Find<DataGridView>(f, "grd0").DataSource;
+                f.Close();
+            }))
+                oDocTools.ShowTemplateMappingDefinition(iTemplate, "Mapping");
+            Assert.Equal(new[] { "Document Property Mapping", "Custom Document Property Mapping" }, saPages);
+            Assert.Equal(new[] { "Document Number|File Properties|Title|docno", "Approved By|Custom File Properties|Approver|approver" },
+                oMapping.Rows.Cast<DataRow>().Select(r => r["Wrench Property"] + "|" + r["Character Mode"] + "|" + r["Location"] + "|" + r["BOOKMARK_MSG"]).ToArray());
+        }
+
+        [Fact]
+        public void PropertiesAreNotWrittenIntoAWordFileWithoutWord()
+        {
+            string sFile = Path.Combine(sDir, "spec.docx");
+            File.WriteAllText(sFile, "word");
+            DataSet oProps = new DataSet(), oCustom = new DataSet();
+            oProps.Tables.Add().Columns.Add("WRENCH_FIELD");
+            oCustom.Tables.Add();
+            Assert.Equal(-1, oDocTools.Synchronize_ReadWrite(sFile, ref oProps, ref oCustom, (int)Shared.Enumerators.Document.FileType.Word, ref sErr));
+            Assert.Equal("Microsoft Word is not installed on this machine.", sErr);
+        }
+
+        [Fact]
+        public void AFileThatIsNotThereIsNotSynchronised()
+        {
+            bool bMapping = false;
+            Assert.Equal(-1, oDocTools.Synchronize_With_DocumentTemplate(1, Path.Combine(sDir, "none.docx"), false, "", null, ref bMapping, ref sErr));
+            Assert.Equal("M_6993", sErr);
+        }
+    }
+}
