@@ -76,15 +76,43 @@ namespace Shared
             return NotAvailable("Choosing a workflow team", ref sErr);
         }
 
+        /// <summary>
+        /// Whether the document is linked to an object that routes it itself: a task (ALRARO_OBJECTS), a change request
+        /// (CR_OBJECTS) or a change notice (DCN_OBJECTS). True as well where that cannot be read (rsErr set).
+        /// </summary>
         public bool IsDocLinkedToOtherObjects(int iDocId, ref string rsErr)
         {
-            NotAvailable("Checking the document's links", ref rsErr);
-            return true;
+            try
+            {
+                return oTools.Query("SELECT 1 FROM ALRARO_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0 UNION ALL SELECT 1 FROM CR_OBJECTS WHERE OBJECT_ID = @p0 "
+                    + "AND OBJECT_TYPE = 0 UNION ALL SELECT 1 FROM DCN_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0", iDocId).Rows.Count > 0;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return true;
+            }
         }
 
+        /// <summary>
+        /// 1 where the document is in no transmittal being made (TRANSMITTAL_MST.TRANS_STATUS 0); 0 where it is (rsErr names
+        /// the transmittal), -1 on error.
+        /// </summary>
         public int IsDocLinkedToOtherTransmittal(int iDocId, ref string rsErr)
         {
-            return NotAvailable("Checking the document's transmittals", ref rsErr);
+            try
+            {
+                DataTable oDt = oTools.Query("SELECT TM.TRANS_REF_NO FROM TRANSMITTAL_MST TM INNER JOIN TRANS_DOC_DET TD ON TD.TRANS_ID = TM.TRANS_ID "
+                    + "WHERE TD.IDOC_ID = @p0 AND TM.TRANS_STATUS = 0", iDocId);
+                if (oDt.Rows.Count == 0) return 1;
+                rsErr = "The document is already in the transmittal " + oDt.Rows[0][0] + " being made.";
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return -1;
+            }
         }
 
         /// <summary>This host has no workspace preview, so there is none to cancel.</summary>
@@ -134,9 +162,28 @@ namespace Shared
             rbIsAdmin = new WSecurity.Tools(ref oTools).GetAdminAccess(oTools.LoginName, ref rsErr) == 1;
         }
 
+        /// <summary>
+        /// Marks each document (IDOC_ID) of a release transmittal with HAS_WF: whether a workflow runs on it, itself or through
+        /// a task it is linked to. Returns 1, or -1 with rsErr set (no documents, or an error).
+        /// </summary>
         public int ValidateReleaseTransDocs(ref DataTable roDtDocs, ref string rsErr)
         {
-            return NotAvailable("Validating the documents of a release transmittal", ref rsErr);
+            try
+            {
+                if (roDtDocs == null || roDtDocs.Rows.Count == 0) throw new Exception("There are no documents for the transmittal.");
+                if (!roDtDocs.Columns.Contains("HAS_WF")) roDtDocs.Columns.Add("HAS_WF", typeof(bool));
+                foreach (DataRow oRow in roDtDocs.Rows)
+                    oRow["HAS_WF"] = oTools.Query("SELECT 1 FROM WF_RUN WHERE OBJECT_TYPE = 'DOC' AND OBJECT_ID = @p0 UNION ALL SELECT 1 FROM WF_RUN WR "
+                        + "INNER JOIN ALRARO_OBJECTS AO ON AO.TASK_ID = WR.OBJECT_ID AND WR.OBJECT_TYPE = 'TSK' WHERE AO.OBJECT_TYPE = 0 AND AO.LINK_TYPE = 0 "
+                        + "AND AO.OBJECT_ID = @p0", oTools.ConvertToInt(oRow["IDOC_ID"])).Rows.Count > 0;
+                roDtDocs.AcceptChanges();
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                rsErr = ex.Message;
+                return -1;
+            }
         }
 
         public int View(int iObjectId, ref string rsErr, int iRevNo, int iVersionNo)

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using Shared;
 using Xunit;
 
 namespace Utilities.Tests
@@ -76,6 +77,35 @@ namespace Utilities.Tests
             Assert.Equal("A1", oRow["APP_STAT_CODE"]);
             Assert.Equal("CL-42", oRow["CLIENT_REF"]);
             Assert.Equal(DateTime.Today.AddDays(2), oRow["RECIVE_BACK_ON"]);
+        }
+
+        [Fact]
+        public void DocumentsLinkedToATaskOrInAnotherTransmittalAreLeftOutOfAReleaseTransmittal()
+        {
+            int iFile;
+            int iDoc1 = NewDocument(Released, out iFile), iDoc2 = NewDocument(Released, out iFile), iDoc3 = NewDocument(Released, out iFile);
+            oTools.Execute("INSERT INTO ALRARO_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE, LINK_TYPE) VALUES (-1, @p0, 0, 0)", iDoc2);
+            int iTrans = oTools.ConvertToInt(Val("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_STATUS) VALUES (@p0, 0) RETURNING TRANS_ID", "TR-" + Uid()));
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID) VALUES (@p0, @p1)", iTrans, iDoc3);
+            DataSet oDocs = new DataSet();
+            DataTable oDt = oDocs.Tables.Add();
+            oDt.Columns.Add("IDOC_ID", typeof(int));
+            oDt.Columns.Add("ORDER_ID", typeof(int));
+            foreach (int iDoc in new[] { iDoc1, iDoc2, iDoc3 }) oDt.Rows.Add(iDoc, -1);
+            oTools.oIShowObj = new ShowObjects(ref oTools);
+            bool bRefresh = false;
+            string sDetails = null, sShown = null;
+            // Asked whether to go on without the documents that cannot be added, the user says Yes; the transmittal window opens.
+            using (new Dialogs<System.Windows.Forms.Form>(f =>
+            {
+                if (f is frmMessageDetails) { sDetails = ((frmMessageDetails)f).UIFrom; Dialogs.Click(f, "btnYes"); }
+                else { sShown = f.Text; f.Close(); }
+            }))
+                new TransmittalTools(ref oTools).AddWSDocsToTransmittal(Shared.Enumerators.Transmittal.TransmittalCategory.TRANSMITTAL_RELEASE, oDocs, ref bRefresh,
+                    default(Shared.Enumerators.Transmittal.UICalledFrom));
+            Assert.Equal("Transmittal Queue", sDetails);
+            Assert.Equal("Transmittal", sShown);
+            Assert.Equal(new[] { iDoc1 }, oDt.Rows.Cast<DataRow>().Select(r => (int)r["IDOC_ID"]).ToArray());
         }
     }
 }
