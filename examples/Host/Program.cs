@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Shared;
@@ -36,6 +37,10 @@ namespace Host
             // A workspace rule for items of a kind (TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM; default MYD).
             { "frmCreateRule", (t, a) => { var f = new frmCreateRule(ref t) { ObjectType = a.Length > 0 ? a[0] : "MYD" }; f.ShowDialog(); Console.WriteLine(f.SelectedFolderId); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
+            { "frmAddEmailAttachments", (t, a) => AddEmailAttachments(t, a) },
+            // F47 (job 5 of ALRAROPublicTools): the documents IDOC_ID ... referred to tasks, the tasks shown in frmBulkTasksAdding.
+            { "frmBulkTasksAdding", (t, a) => { DataTable oDt = new DataTable(); oDt.Columns.Add("IDOC_ID", typeof(int));
+                foreach (string s in a) oDt.Rows.Add(int.Parse(s)); Console.WriteLine(new ALRAROPublicTools(ref t).Refer_Link_Doc(ref oDt)); } },
         };
 
         /// <summary>A smart folder's header and rules (PersonalFolder/GetPersonalFolderDetails), as the explorer hands them to its dialog.</summary>
@@ -46,6 +51,31 @@ namespace Host
             oReq.objectProperties.Add(new Nucleus_GateWay.Utilities.ObjectProperty { PROPERTY = "PERSONAL_FOLDER_PROPERTIES", PROPERTY_VALUE = new List<int> { 3, 2 } });
             var oApi = new Nucleus_GateWay.cWebAPI(ref t);
             return oApi.ConvertDataListToDataSet(oApi.Post<Nucleus_GateWay.Utilities.DataRequest, Nucleus_GateWay.Utilities.DataResponse>("PersonalFolder/GetPersonalFolderDetails", oReq).DataList);
+        }
+
+        /// <summary>
+        /// F46: the mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" ...,
+        /// one mail per subject, without attachments) filed under the task.
+        /// </summary>
+        private static void AddEmailAttachments(Tools oTools, string[] asArgs)
+        {
+            DataSet oDsMails = new DataSet(), oDsTasks = new DataSet(), oDsItems = new DataSet();
+            DataTable oDt = oDsMails.Tables.Add("Mails");
+            oDt.Columns.Add("MailID", typeof(int));
+            oDt.Columns.Add("Subject", typeof(string));
+            for (int i = 1; i < asArgs.Length; i++) oDt.Rows.Add(i - 1, asArgs[i]);
+            oDsMails.Tables.Add("Recipients");
+            oDt = oDsMails.Tables.Add("Attachments");
+            oDt.Columns.Add("ATT_ID", typeof(int));
+            oDt.Columns.Add("MailID", typeof(int));
+            oDt.Columns.Add("FileName", typeof(string));
+            int iTaskId = oTools.ConvertToInt(asArgs.Length > 0 ? asArgs[0] : "0");
+            oDsTasks.Tables.Add(oTools.Query("SELECT TASK_ID, DOC_NO, SHEET_NO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            oDsTasks.Tables[0].TableName = "TASKS";
+            oDsItems.Tables.Add("ITEMS").Columns.Add("OBJECT_ID", typeof(int));
+            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
+            oForm.ITask_ID = iTaskId;
+            oForm.ShowDialog();
         }
 
         [STAThread]
@@ -62,9 +92,9 @@ namespace Host
             oTools.oIShowObj = new ShowObjects(ref oTools);
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;
-            if (!oDialogs.TryGetValue(args[0], out oOpen))
+            if (!oDialogs.TryGetValue(args[0], out oOpen) && !DocsHost.Jobs.TryGetValue(args[0], out oOpen))
             {
-                Console.Error.WriteLine("Unknown dialog " + args[0] + "; known: " + string.Join(", ", oDialogs.Keys));
+                Console.Error.WriteLine("Unknown dialog " + args[0] + "; known: " + string.Join(", ", oDialogs.Keys.Concat(DocsHost.Jobs.Keys)));
                 return 2;
             }
             oOpen(oTools, args.Skip(1).ToArray());

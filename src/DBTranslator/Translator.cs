@@ -67,6 +67,7 @@ namespace DBTranslator
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteUnpivot(oTokens);
             oTokens = RewriteExec(oTokens);
+            oTokens = RewriteUpdateFrom(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteUnionOrder(oTokens);
@@ -75,6 +76,8 @@ namespace DBTranslator
             oTokens = RewriteSelectIf(oTokens);
             oTokens = RewriteIf(oTokens);
             oTokens = RewriteWith(oTokens);
+            oTokens = RewriteInsertColumns(oTokens);
+            oTokens = TrimComparedLiterals(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
             return oSb.ToString();
@@ -334,6 +337,54 @@ namespace DBTranslator
             return oSb.ToString().Trim();
         }
 
+        /// <summary>
+        /// SQL Server compares text ignoring trailing spaces: a text compared with "=" (in a condition, not a SET) loses
+        /// its trailing spaces ("X = N'ab '" becomes "X = 'ab'").
+        /// </summary>
+        private static List<Token> TrimComparedLiterals(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (l[i].Kind != Kind.Text || !l[i].Value.EndsWith(" '")) continue;
+                int p = Prev(l, i);
+                if (p < 0 || !l[p].Is("=")) continue;
+                bool bCondition = false;
+                for (int k = p - 1; k >= 0; k--)
+                {
+                    if (l[k].Is("SET") || l[k].Is("VALUES")) break;
+                    if (l[k].Is("WHERE") || l[k].Is("ON") || l[k].Is("AND") || l[k].Is("OR") || l[k].Is("WHEN") || l[k].Is("HAVING")) { bCondition = true; break; }
+                }
+                if (bCondition) l[i] = new Token(Kind.Text, l[i].Value.Substring(0, l[i].Value.Length - 1).TrimEnd(' ') + "'");
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// The column list of INSERT INTO t (a.x, y) names its columns without a table ("a.x" becomes "x"), as SQL Server
+        /// reads it.
+        /// </summary>
+        private static List<Token> RewriteInsertColumns(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!l[i].Is("INSERT")) continue;
+                int k = Next(l, i);
+                if (k < l.Count && l[k].Is("INTO")) k = Next(l, k);
+                while (k < l.Count && (l[k].Kind == Kind.Word || l[k].Kind == Kind.QuotedName || l[k].Is("."))) k = Next(l, k);
+                if (k >= l.Count || !l[k].Is("(")) continue;
+                int c = Close(l, k);
+                for (int j = c - 1; j > k; j--)
+                    if (l[j].Is(".") && j + 1 < c && l[j + 1].Kind == Kind.Word && j - 1 > k && l[j - 1].Kind == Kind.Word)
+                    {
+                        l.RemoveRange(j - 1, 2);
+                        c -= 2;
+                        j--;
+                    }
+                i = c;
+            }
+            return l;
+        }
+
         /// <summary>EXEC name a, b (or a bare "name a, b" statement) becomes SELECT * FROM name(a, b).</summary>
         private static List<Token> RewriteExec(List<Token> oIn)
         {
@@ -399,6 +450,51 @@ namespace DBTranslator
                 if (iDepth == 0 && t.Is("SELECT")) bHadStatement = true;
                 if (t.Is(";") && iDepth == 0) bHadStatement = false;
                 oOut.Add(t);
+            }
+            return oOut;
+        }
+
+        /// <summary>
+        /// UPDATE A SET ... FROM T A INNER JOIN T2 B ON c [WHERE w] (the updated table named by its alias) becomes
+        /// UPDATE T A SET ... FROM T2 B WHERE (c) [AND (w)].
+        /// </summary>
+        private static List<Token> RewriteUpdateFrom(List<Token> l)
+        {
+            int iUpdate = Next(l, -1);
+            if (iUpdate >= l.Count || !l[iUpdate].Is("UPDATE")) return l;
+            int iTarget = Next(l, iUpdate);
+            int iFrom = -1, iJoin = -1, iOn = -1, iWhere = -1, iDepth = 0;
+            for (int k = iTarget + 1; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+                else if (iDepth > 0) continue;
+                else if (l[k].Is(";")) return l;
+                else if (iFrom < 0 && l[k].Is("FROM")) iFrom = k;
+                else if (iFrom >= 0 && iJoin < 0 && l[k].Is("JOIN")) iJoin = k;
+                else if (iJoin >= 0 && iOn < 0 && l[k].Is("ON")) iOn = k;
+                else if (iOn >= 0 && iWhere < 0 && l[k].Is("WHERE")) iWhere = k;
+            }
+            if (iTarget >= l.Count || iFrom < 0 || iJoin < 0 || iOn < 0) return l;
+            int iTable = Next(l, iFrom), iAlias = Next(l, iTable);
+            if (iAlias >= l.Count || !string.Equals(l[iAlias].Value, l[iTarget].Value, StringComparison.OrdinalIgnoreCase)) return l;
+            int iJoinEnd = Prev(l, iJoin);
+            if (l[iJoinEnd].Is("INNER")) iJoinEnd = Prev(l, iJoinEnd);
+            if (iJoinEnd != iAlias) return l;
+            List<Token> oOut = new List<Token>();
+            oOut.AddRange(l.GetRange(0, iTarget));
+            oOut.Add(new Token(Kind.Word, l[iTable].Value + " " + l[iAlias].Value));
+            oOut.AddRange(l.GetRange(iTarget + 1, iFrom + 1 - iTarget - 1));
+            oOut.AddRange(l.GetRange(iJoin + 1, iOn - iJoin - 1));
+            int iCondEnd = iWhere < 0 ? l.Count : iWhere;
+            oOut.Add(new Token(Kind.Space, " WHERE ("));
+            oOut.AddRange(l.GetRange(iOn + 1, iCondEnd - iOn - 1));
+            oOut.Add(new Token(Kind.Space, ")"));
+            if (iWhere >= 0)
+            {
+                oOut.Add(new Token(Kind.Space, " AND ("));
+                oOut.AddRange(l.GetRange(iWhere + 1, l.Count - iWhere - 1));
+                oOut.Add(new Token(Kind.Space, ")"));
             }
             return oOut;
         }

@@ -210,7 +210,7 @@ namespace Nucleus_GateWay
                     bool bNoFile = oRow["IS_PHYSICAL_FILE_AVAILABLE"] != DBNull.Value
                         && oTools.ConvertToInt(oRow["IS_PHYSICAL_FILE_AVAILABLE"]) == (int)AvaliablityType.PHYSICAL_FILE_UNAVAILABLE;
                     int iFileId = Convert.ToInt32(oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, "
-                        + "CREATED_BY, CREATED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
+                        + "STORED_BY, STORED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
                         IntOr(oRow["DOC_TYPE"], 0), oTools.ServerID, bNoFile ? 1 : 0, oTools.LoginName).Rows[0][0]);
                     int iStatus = oTools.ConvertToInt(oRow["IS_RELEASED"]) == 1 ? (int)Document_Status.DOCUMENT_RELEASED : IntOr(oRow["DOC_STATUS"], 0);
                     oTools.Execute("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, GENO_KEY, "
@@ -652,16 +652,18 @@ namespace Nucleus_GateWay
         }
 
         /// <summary>
-        /// Whether PDFs may be generated here: rbIsLicensed is true where SYS_CONFIG names a PDF server
-        /// (PDF_SERVER_ID set).
+        /// Checks PDF generation: Success where SYS_CONFIG names a publishing (PDF) server (PDF_SERVER_ID), else Failure.
+        /// No licence can be verified here, so rbIsLicensed is always false.
         /// </summary>
         public ReturnCode_Nucleus ValidatePdfGenerationLicence(ref bool rbIsLicensed, ref string rsErr)
         {
             try
             {
+                rbIsLicensed = false;
                 DataTable oDt = oTools.Query("SELECT COALESCE(PDF_SERVER_ID, 0) FROM SYS_CONFIG");
-                rbIsLicensed = oDt.Rows.Count > 0 && oTools.ConvertToInt(oDt.Rows[0][0]) > 0;
-                return ReturnCode_Nucleus.Success;
+                if (oDt.Rows.Count > 0 && oTools.ConvertToInt(oDt.Rows[0][0]) > 0) return ReturnCode_Nucleus.Success;
+                rsErr = "No publishing server is named in SYS_CONFIG.PDF_SERVER_ID.";
+                return ReturnCode_Nucleus.Failure;
             }
             catch (Exception ex)
             {

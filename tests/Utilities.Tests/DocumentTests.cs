@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using Shared;
 using WBizLogics;
 using Enumerators = Shared.Enumerators;
@@ -95,6 +96,309 @@ namespace Utilities.Tests
             Assert.Equal(DBNull.Value, Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId));
             Assert.Equal(0, oTools.ConvertToInt(Val("SELECT IS_CHECKEDOUT FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
             Assert.False(File.Exists(sTarget));
+        }
+
+        [Fact]
+        public void CheckingOutADocumentAnotherUserHasCheckedOutIsRefused()
+        {
+            int iFileId;
+            int iDocId = NewDocument("valve list", out iFileId);
+            Tools oOther = new Tools { LoginName = "U9_" + Uid() };
+            DocumentTools oOtherTools = new DocumentTools(ref oOther);
+            Directory.CreateDirectory(Path.Combine(sDir, "other"));
+            DataSet oDs = CheckOutRequest(iDocId, Path.Combine(sDir, "other", "valves.txt"));
+            Ok(oOtherTools.CheckOut(ref oDs, ref sErr));
+
+            Assert.Equal(0, oDocTools.ValidateDocAlreadyCheckout(iDocId, ref sErr));
+            Directory.CreateDirectory(Path.Combine(sDir, "mine"));
+            string sMine = Path.Combine(sDir, "mine", "valves.txt");
+            oDs = CheckOutRequest(iDocId, sMine);
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            Assert.Contains("'" + oOther.LoginName + "' has checked out this file", Convert.ToString(oDs.Tables[0].Rows[0]["REASON"]));
+            Assert.False(File.Exists(sMine));
+            Assert.Equal(oOther.LoginName, Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+        }
+
+        private DataSet AssociationRequest(int iDocId, int iType, string sDescription)
+        {
+            DataTable oDt = new DataTable();
+            foreach (string sCol in new[] { "ASSOCIATION_TYPE", "LINK_OBJECT_ID", "LINK_OBJECT_TYPE", "LINK_OBJECT_INT_REV_NO", "ASSO_VER_NO", "ASSOC_PURPOSE",
+                "LINK_OBJECT_VER_NO", "RUN_ID", "ROUTING_ID", "ROUTING_SUB_ID", "AUTO_ATTACH", "DESCRIPTION", "DOC_ID_ASSO", "ASSO_ID", "ORIGINAL_F_NAME",
+                "FILE_ID", "CREATED_BY", "CREATED_ON", "LAST_EDITED_BY", "LAST_EDITED_ON" })
+                oDt.Columns.Add(sCol);
+            DataRow oRow = oDt.NewRow();
+            oRow["ASSOCIATION_TYPE"] = iType;
+            oRow["LINK_OBJECT_ID"] = iDocId;
+            oRow["LINK_OBJECT_TYPE"] = 0;
+            oRow["LINK_OBJECT_INT_REV_NO"] = 0;
+            oRow["ASSOC_PURPOSE"] = "Reference";
+            oRow["DESCRIPTION"] = sDescription;
+            oDt.Rows.Add(oRow);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            return oDs;
+        }
+
+        [Fact]
+        public void TwoAssociatedFilesAreAttachedThenOneIsReplacedAndTheOtherRemoved()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oFirst = AssociationRequest(iDocId, 6, "calculation"), oSecond = AssociationRequest(iDocId, 6, "photo");
+            Ok(oDocTools.Add_Associated(NewFile("calc.txt", "load calc v1"), ref oFirst, ref sErr));
+            Ok(oDocTools.Add_Associated(NewFile("photo.txt", "site photo"), ref oSecond, ref sErr));
+            int iAsso1 = oTools.ConvertToInt(oFirst.Tables[0].Rows[0]["DOC_ID_ASSO"]), iAsso2 = oTools.ConvertToInt(oSecond.Tables[0].Rows[0]["DOC_ID_ASSO"]);
+            Assert.Equal(2, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0 AND ASSOCIATION_TYPE = 6", iDocId)));
+
+            int iAssoFile = oTools.ConvertToInt(oFirst.Tables[0].Rows[0]["FILE_ID"]);
+            Ok(oDocTools.Replace_Associated(NewFile("calc2.txt", "load calc v2"), iAsso1, iAssoFile, "Design", "calculation rev 2", ref sErr));
+            string sOut = Path.Combine(sDir, "calc-out.txt");
+            Ok(oDocTools.Copy_File(iAssoFile, ref sOut, ref sErr));
+            Assert.Equal("load calc v2", File.ReadAllText(sOut));
+            Assert.Equal("calculation rev 2", Convert.ToString(Val("SELECT DESCRIPTION FROM DOC_INFO_ASSO WHERE DOC_ID_ASSO = @p0", iAsso1)));
+
+            Ok(oDocTools.Remove_Associated(iAsso2, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE DOC_ID_ASSO = @p0", iAsso2)));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0", iDocId)));
+        }
+
+        [Fact]
+        public void AnAssociationWithoutItsTypeIsRefused()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oDs = AssociationRequest(iDocId, 6, "no type");
+            oDs.Tables[0].Rows[0]["ASSOCIATION_TYPE"] = "";
+            Assert.Equal(-1, oDocTools.Add_Associated(NewFile("x.txt", "x"), ref oDs, ref sErr));
+            Assert.Equal("M_5393", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0", iDocId)));
+        }
+
+        [Fact]
+        public void AReferencedDocumentIsAddedCopiedOutAndRemoved()
+        {
+            int iFileId, iRefFileId;
+            int iDocId = NewDocument("assembly", out iFileId), iRefId = NewDocument("bolt standard", out iRefFileId);
+            Ok(oDocTools.Add_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_REF_DOC WHERE IDOC_ID = @p0 AND REF_IDOC_ID = @p1", iDocId, iRefId)));
+
+            oTools.Execute("UPDATE USER_MSTR SET S_COPY_OPT = 0 WHERE LOGIN_NAME = 'ADMIN'");
+            string sTarget = Path.Combine(sDir, "bolt.txt");
+            using (new Dialogs<frmCopyComplete>(f => { Dialogs.Find<CheckBox>(f, "chkStatus").Checked = true; Dialogs.Click(f, "btnOpenFolder"); f.Close(); }))
+                Ok(oDocTools.Copy_Referenced(iRefId, 0, ref sTarget, ref sErr));
+            Assert.Equal("bolt standard", File.ReadAllText(sTarget));
+            Assert.Equal(2, oTools.ConvertToInt(Val("SELECT S_COPY_OPT FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'")));
+            oTools.Execute("UPDATE USER_MSTR SET S_COPY_OPT = 0 WHERE LOGIN_NAME = 'ADMIN'");
+
+            Ok(oDocTools.Remove_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_REF_DOC WHERE IDOC_ID = @p0", iDocId)));
+            Assert.Equal(-1, oDocTools.Remove_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal("M_5834", sErr);
+        }
+
+        [Fact]
+        public void TwoDocumentsAreCopiedOutInBulk()
+        {
+            int iFile1, iFile2;
+            int iDoc1 = NewDocument("first sheet", out iFile1), iDoc2 = NewDocument("second sheet", out iFile2);
+            string sFolder = Path.Combine(sDir, "bulk");
+            Directory.CreateDirectory(sFolder);
+            DataSet oInfo = new DataSet();
+            Ok(oDocTools.Copy_Bulk(new ArrayList { iDoc1, iDoc2 }, ref sFolder, ref oInfo, ref sErr));
+            Assert.Equal(2, oInfo.Tables[0].Select("IS_COPIED = '1'").Length);
+            foreach (DataRow oRow in oInfo.Tables[0].Rows)
+                Assert.Equal(oRow["IDOC_ID"].Equals(iDoc1) ? "first sheet" : "second sheet", File.ReadAllText(Manager.LocalPath(Convert.ToString(oRow["TARGET_PATH"]))));
+        }
+
+        [Fact]
+        public void ADeletedDocumentGoesToTheRecycleBinAndItsFileCanBeCopiedBack()
+        {
+            int iFileId;
+            int iDocId = NewDocument("obsolete layout", out iFileId);
+            DataSet oList = new DataSet();
+            oList.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
+            oList.Tables[0].Rows.Add(iDocId);
+            Ok(oDocTools.ForceRemove_Documents(oList, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+            Assert.Equal(iFileId, oTools.ConvertToInt(Val("SELECT FILE_ID FROM DOC_INFO_DEL WHERE IDOC_ID = @p0", iDocId)));
+
+            string sBack = Path.Combine(sDir, "restored.txt");
+            Ok(oDocTools.CopyRecycleBinFile(iFileId, ref sBack, ref sErr));
+            Assert.Equal("obsolete layout", File.ReadAllText(sBack));
+        }
+
+        [Fact]
+        public void TheDeletionOfAChangeRequestIsRecordedThenUndone()
+        {
+            int iCrId = oTools.ConvertToInt(Val("INSERT INTO CR_MST (CR_REF_NO, RAISED_BY, RAISED_ON, STATUS) VALUES (@p0, 'ADMIN', GETDATE(), 1) RETURNING CR_ID", "CR9-" + Uid()));
+            oTools.Execute("INSERT INTO CR_OBJECTS (CR_ID, OBJECT_ID, OBJECT_TYPE) VALUES (@p0, 77, 0)", iCrId);
+            Assert.True(oDocTools.InsertDeleteDetailsforCR(iCrId.ToString(), ref sErr), sErr);
+            Assert.Equal(77, oTools.ConvertToInt(Val("SELECT IDOC_ID FROM CR_MST_DEL WHERE CR_ID = @p0", iCrId)));
+            oDocTools.RemoveDeleteDetailsforCR(iCrId.ToString(), ref sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM CR_MST_DEL WHERE CR_ID = @p0", iCrId)));
+        }
+
+        [Fact]
+        public void AWordInAFilesContentFindsItsDocument()
+        {
+            string sWord = "zephyr" + Uid();
+            int iFileId;
+            int iDocId = NewDocument("the " + sWord + " impeller", out iFileId);
+            NewDocument("nothing to see", out iFileId);
+            CContentSearch oSearch = new CContentSearch(ref oTools);
+            DataSet oResults = new DataSet();
+            Ok(oSearch.SearchContent(sWord, ref oResults, ref sErr));
+            Assert.Single(oResults.Tables["RESULT"].Rows);
+            Assert.Equal(iDocId, oTools.ConvertToInt(oResults.Tables["RESULT"].Rows[0]["IDOC_ID"]));
+
+            CDesktopSearch oDesktop = new CDesktopSearch(ref oTools);
+            DataSet oFound = null;
+            Ok(oDesktop.SearchContent(sWord, 10, ref oFound, ref sErr));
+            Assert.Equal(iDocId, oTools.ConvertToInt(oFound.Tables["RESULT"].Rows[0]["IDOC_ID"]));
+        }
+
+        [Fact]
+        public void TheUserChoosesWhichExternalReferenceFilesMayBeOverwritten()
+        {
+            DataTable oLinks = new DataTable();
+            foreach (string sCol in new[] { "IDOC_ID", "REVISION_NO", "CAN_OVER_WRITE", "NEEDS_OVER_WRITE" }) oLinks.Columns.Add(sCol, typeof(int));
+            foreach (string sCol in new[] { "DOC_NO", "USER_REV_NO", "SHEET_NO", "OVER_WRITE_REASON", "TARGET_LOCATION", "SELECTED_LOCATION", "COUT_BY" })
+                oLinks.Columns.Add(sCol, typeof(string));
+            oLinks.Rows.Add(1, 0, 1, 1, "XREF-A", "A", "1", "Overwrite local file with latest version.", "/x/a.dwg", "", "");
+            oLinks.Rows.Add(2, 0, 1, 1, "XREF-B", "A", "1", "Overwrite local file with latest version.", "/x/b.dwg", "", "");
+            oLinks.Rows.Add(3, 0, 0, 1, "XREF-C", "A", "1", "File is being edited. Do not overwrite.", "/x/c.dwg", "", "");
+            frmExternalLinksOverwritePrompt oForm = new frmExternalLinksOverwritePrompt(ref oTools, DocumentTools.CopyPurpose.Copy) { oDtLinkDetails = oLinks };
+            using (new Dialogs<frmExternalLinksOverwritePrompt>(f => { Dialogs.Click(f, "btnDeselectAll"); Dialogs.Click(f, "btnOk"); }))
+                Assert.Equal(DialogResult.OK, oForm.ShowDialog());
+            Assert.Equal(0, oLinks.Select("CAN_OVER_WRITE = 1").Length);
+            Assert.Equal(3, oLinks.Rows.Count);
+        }
+
+        [Fact]
+        public void TheFilesADocumentReferencesAreCopiedOutWithIt()
+        {
+            int iFile, iRefFile;
+            int iDocId = NewDocument("assembly drawing", out iFile), iRefId = NewDocument("title block", out iRefFile);
+            oTools.Execute("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID, X_INT_REV_NO, LINK_TYPE) VALUES (@p0, 0, @p1, 0, 0)", iDocId, iRefId);
+            string sFolder = Path.Combine(sDir, "xref");
+            Directory.CreateDirectory(sFolder);
+            string sRefName = Convert.ToString(Val("SELECT ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = @p0", iRefFile));
+            using (var oBoxes = new MessageBoxes(DialogResult.No))
+            {
+                Ok(oDocTools.Copy_ExternalLinks(iDocId, 0, 0, sFolder + "/", DocumentTools.CopyPurpose.Copy, false, ref sErr));
+                Assert.Contains("M_7879", oBoxes.All);
+            }
+            Assert.Equal("title block", File.ReadAllText(Path.Combine(sFolder, sRefName)));
+        }
+
+        [Fact]
+        public void AViewableFileAttachedToADocumentIsItsSpecterFile()
+        {
+            int iFileId;
+            int iDocId = NewDocument("pid diagram", out iFileId);
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "G9-" + Uid()));
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 1, 0)", iGeno);
+            oTools.Execute("UPDATE DOC_INFO SET GENO_KEY = @p0 WHERE IDOC_ID = @p1", iGeno, iDocId);
+            DataSet oAsso = AssociationRequest(iDocId, 4, "viewable");
+            Ok(oDocTools.Add_Associated(NewFile("pid.pdf", "%PDF-1.4 viewable"), ref oAsso, ref sErr));
+
+            DataSet oSpecter = null;
+            Ok(oDocTools.Get_SpecterFileConfiguration(iDocId, -1, ref oSpecter, ref sErr));
+            Assert.Equal(oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]), oTools.ConvertToInt(oSpecter.Tables[1].Rows[0]["DOC_ID_ASSO"]));
+            Assert.Equal(1, oTools.ConvertToInt(oSpecter.Tables[0].Rows[0]["SPECTER_DISPOSITION"]));
+        }
+
+        [Fact]
+        public void TheFactsOfADocumentAreLookedUp()
+        {
+            int iFileId;
+            int iDocId = NewDocument("cable schedule", out iFileId);
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "ELEC/" + Uid()));
+            oTools.Execute("UPDATE DOC_INFO SET GENO_KEY = @p0 WHERE IDOC_ID = @p1", iGeno, iDocId);
+            DataSet oDs = new DataSet();
+            Ok(oDocTools.Get_DocumentDetails(iDocId, ref oDs, ref sErr, true));
+            Assert.Equal(iFileId, oTools.ConvertToInt(oDs.Tables[0].Rows[0]["FILE_ID"]));
+            Assert.Equal("Pump spec", Convert.ToString(oDs.Tables[0].Rows[0]["DOC_DESCRIPTION"]));
+            Assert.Equal(".TXT", Convert.ToString(oDs.Tables[0].Rows[0]["FILE_ICONS"]));
+
+            int iStatus = -1, iFile = 0, iGenoKey = 0;
+            Ok(oDocTools.Get_Document_Status(iDocId, ref iStatus, ref sErr));
+            Assert.Equal(0, iStatus);
+            bool bExists = false;
+            Ok(oDocTools.IsDocumentExists(iDocId, ref bExists, ref sErr));
+            Assert.True(bExists);
+            string sType = string.Empty, sGeno = string.Empty;
+            Ok(oDocTools.GetFileType(iDocId, ref iFile, ref sType, ref sGeno, ref iGenoKey));
+            Assert.Equal(iFileId, iFile);
+            Assert.Equal(iGeno, iGenoKey);
+            Assert.StartsWith("ELEC/", sGeno);
+        }
+
+        [Fact]
+        public void AnAssociatedFileIsCheckedOutAndTheCheckOutUndone()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oAsso = AssociationRequest(iDocId, 6, "markups");
+            Ok(oDocTools.Add_Associated(NewFile("notes.txt", "site notes"), ref oAsso, ref sErr));
+            int iAssoId = oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]), iAssoFile = oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["FILE_ID"]);
+            string sTarget = Path.Combine(sDir, "notes-out.txt");
+            Ok(oDocTools.Checkout_Associated(iAssoId, ref sTarget, ref sErr));
+            Assert.Equal("site notes", File.ReadAllText(sTarget));
+            Assert.Equal("ADMIN", Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iAssoFile)));
+            Assert.Equal(-1, oDocTools.Checkout_Associated(iAssoId, ref sTarget, ref sErr));
+            Assert.Equal("M_6232", sErr);
+
+            Ok(oDocTools.UndoCheckout_Assoicated(iAssoId, ref sErr));
+            Assert.Equal(DBNull.Value, Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iAssoFile));
+        }
+
+        [Fact]
+        public void AStoredFileIsReplacedThenRemoved()
+        {
+            int iFileId = -1;
+            Ok(oDocTools.Add_File(ref iFileId, NewFile("layout.txt", "layout v1"), ref sErr));
+            Ok(oDocTools.Replace_File(iFileId, NewFile("layout2.txt", "layout v2"), ref sErr));
+            string sOut = Path.Combine(sDir, "layout-out.txt");
+            Ok(oDocTools.Copy_File(iFileId, ref sOut, ref sErr));
+            Assert.Equal("layout v2", File.ReadAllText(sOut));
+            Assert.Equal("layout2.txt", Convert.ToString(Val("SELECT ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+
+            Ok(oDocTools.Remove_File(iFileId, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+        }
+
+        [Fact]
+        public void AnEditedCheckedOutFileIsCheckedInThroughTheGatewayThenTheDocumentDetailsAreUpdated()
+        {
+            int iFileId;
+            int iDocId = NewDocument("revision 1 text", out iFileId);
+            string sLocal = Path.Combine(sDir, "work", "spec.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(sLocal));
+            DataSet oDs = CheckOutRequest(iDocId, sLocal);
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            File.WriteAllText(sLocal, "revision 1 text, edited");
+
+            // The suite's caller checks the file in: it uploads the edited copy, replaces the stored file and ends the check-out.
+            Nucleus_GateWay.cDocument oGateway = new Nucleus_GateWay.cDocument(ref oTools);
+            Nucleus_GateWay.cFileManager oFiles = new Nucleus_GateWay.cFileManager(ref oTools);
+            string sUrl = string.Empty;
+            int iSize = 0;
+            Ok(oFiles.UploadFile(sLocal, ref sUrl, ref iSize, ref sErr));
+            DataSet oIn = null;
+            oGateway.GetSchemaReplace(ref oIn, ref sErr);
+            oIn.Tables["INPUT_MAIN"].Rows.Add(oIn.Tables["INPUT_MAIN"].NewRow());
+            DataRow oRow = oIn.Tables["INPUT_MAIN"].Rows[0];
+            oRow["PROCESS_ID"] = 1; oRow["FILE_ID"] = iFileId; oRow["TEMP_FILE_URL"] = sUrl; oRow["ORIGINAL_F_NAME"] = "spec.txt"; oRow["SOURCE_LOCATION"] = sLocal;
+            Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Success, oGateway.Replace(ref oIn, ref sErr));
+            Ok(oDocTools.UndoCheckout(iDocId, ref sErr));
+
+            string sOut = Path.Combine(sDir, "after.txt");
+            Ok(oDocTools.Copy_File(iFileId, ref sOut, ref sErr));
+            Assert.Equal("revision 1 text, edited", File.ReadAllText(sOut));
+            Ok(oDocTools.UpdateDocumentDetails(iDocId.ToString(), 0, "D9-NEW-" + iDocId, "C-77", "", "S2", "", ref sErr));
+            Assert.Equal("C-77", Convert.ToString(Val("SELECT CLIENT_DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+            Assert.Equal("S2", Convert.ToString(Val("SELECT SHEET_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
         }
     }
 }
