@@ -9,10 +9,10 @@ using Shared.NucleusEnumerators.Utilities;
 namespace Shared
 {
     /// <summary>
-    /// The plain main window a Host hands in as oTools.oIShowObj. It does the small work itself (adding a file to
-    /// the vault, a document's status, the administrator check); a screen of the main window that this library does
-    /// not hold opens as a plain window with that screen's name; an operation of the main window that is not part of
-    /// this library answers that it is not available here (-1 and the reason).
+    /// The plain main window a Host hands in as oTools.oIShowObj. It does the work of its operations itself (adding a
+    /// file to the vault, a document's status, the administrator check, and those of ShowObjects.*.cs); a screen of
+    /// the main window that this library does not hold opens as a plain window with that screen's name; an operation
+    /// of the main window that is not part of this library answers that it is not available here (-1 and the reason).
     /// </summary>
     public partial class ShowObjects : IShowObjects
     {
