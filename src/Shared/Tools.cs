@@ -55,6 +55,8 @@ namespace Shared
             };
             ConnectionString = oCsb.ConnectionString;
             VaultPath = Setting("VAULT", "PATH", Path.Combine(Path.GetTempPath(), "dms-vault"));
+            // The vault holds the files of one database: another database (DMS_DB) keeps its files in a folder of its own.
+            if (Environment.GetEnvironmentVariable("DMS_DB") != null) VaultPath = Path.Combine(VaultPath, Environment.GetEnvironmentVariable("DMS_DB"));
             MailServer = Setting("MAIL", "SMTP_HOST", MailServer);
             MailPort = ConvertToInt(Setting("MAIL", "SMTP_PORT", MailPort.ToString()));
             LocalUserAppDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DMS");
