@@ -26,3 +26,16 @@ INSERT INTO DOC_ORG_MSTR (ID, CODE, DESCR, IS_DEFAULT) VALUES (0, 'C', 'Customer
 -- Part "tools13": part and project settings (one row each). A part is released when its linked document is.
 INSERT INTO CONFIG_PART (REL_PART_ON_DOC_REL) VALUES (1);
 INSERT INTO CONFIG_ORDER (PROJ_REVISE_ON_LINE_ITEM_REVISION) VALUES (0);
+-- mail12: the mail switches (internal and external mail allowed, Outlook not used) and the mail to a new user.
+INSERT INTO CONFIG_MAIL (ALLOW_INTERNAL_MAIL, ALLOW_EXTERNAL_MAIL, ALLOW_SMS, SEND_MAIL_THROUGH_OUTLOOK, SEND_OUTLOOK_MAIL_IMMEDIATELY, SEND_OUTLOOK_MAIL_LATER)
+VALUES (1, 1, 0, 0, 0, 0);
+INSERT INTO MAIL_TEMPLATE_DEFAULT (TEMPLATE_DEFAULT_ID, SUBJECT, MESSAGE) VALUES (11290021, 'Your account',
+  'Your login name is <<Login Name>> and your temporary password <<Temporary Password>>.<BR>Sign in: <<Internal Web Access Link>> <<External Web Access Link>>');
+-- mail12: the placeholders of task and document mails (MAIL_MESSAGEINTERPRET), as frmConfigureMail offers them.
+INSERT INTO MAPPING_MASTER (OBJECT_TYPE, TABLE_NAME, FIELD_NAME, FIELD_NAME_DISPLAY) VALUES
+  (1, 'ALRARO_DETAILS', 'TASK_NAME', 'Task Name'),
+  (1, 'ALRARO_DETAILS', '(SELECT OM.ORDER_NO FROM ALRARO_HEADER WH JOIN ORDER_MASTER OM ON OM.ORDER_ID = WH.ORDER_ID WHERE WH.ALRARO_ID = ALRARO_DETAILS.ALRARO_ID)', 'Project ID'),
+  (1, 'ALRARO_DETAILS', '(SELECT OM.ORDER_DESCRIPTION FROM ALRARO_HEADER WH JOIN ORDER_MASTER OM ON OM.ORDER_ID = WH.ORDER_ID WHERE WH.ALRARO_ID = ALRARO_DETAILS.ALRARO_ID)', 'Project Description'),
+  (0, 'DOC_INFO', 'DOC_NO', 'Document Number'),
+  (0, 'DOC_INFO', 'DOC_DESCRIPTION', 'Document Description'),
+  (0, 'DOC_INFO', '(SELECT OM.ORDER_NO FROM ORDER_MASTER OM WHERE OM.ORDER_ID = DOC_INFO.ORDER_ID)', 'Project ID');
