@@ -338,3 +338,22 @@ BEGIN
   END LOOP;
   RETURN QUERY SELECT v_text;
 END $$;
+
+-- users6: users and groups administration (frmBasicDetails, frmGroups, frmGroupList, calendars, issue 6) -----------------
+-- Groups: the type flags frmAddNewGroup sets, the last editor, the notification calendar; members and their primary group;
+-- the administrators of a group (USER_GROUP_ACCESS).
+ALTER TABLE USER_GROUP_MSTR ADD COLUMN IS_HOD int DEFAULT 0, ADD COLUMN IS_PM int DEFAULT 0, ADD COLUMN IS_PE int DEFAULT 0,
+  ADD COLUMN IS_TC int DEFAULT 0, ADD COLUMN IS_VCA int DEFAULT 0, ADD COLUMN IS_SEC int DEFAULT 0, ADD COLUMN IS_VEND int DEFAULT 0,
+  ADD COLUMN IS_CUST int DEFAULT 0, ADD COLUMN IS_CONS int DEFAULT 0, ADD COLUMN IS_OU int DEFAULT 0, ADD COLUMN LAST_EDITED_BY citext,
+  ADD COLUMN LAST_EDITED_ON timestamp, ADD COLUMN SRV_ID int, ADD COLUMN CALENDAR_ID int;
+ALTER TABLE USERS_IN_GROUP ADD COLUMN IS_PRIMARY int DEFAULT 0;
+CREATE TABLE USER_GROUP_ACCESS (GROUP_CODE int NOT NULL, LOGIN_NAME citext NOT NULL);
+-- One-row counters that Tools.GetNextID moves on.
+CREATE TABLE SYS_COUNTERS (NEXT_GROUP_CODE int, NEXT_LOGIN_ID int);
+CREATE TABLE COUNTERS_MASTER (NEXT_USER_AUTHENTICATION_ID int);
+-- Working calendars (frmCalendarUserList picks one for a user or a group).
+CREATE TABLE CALENDAR_MASTER (CALENDAR_ID serial PRIMARY KEY, CALENDAR_NAME citext NOT NULL);
+-- Project rights on a genealogy node (OBJECT_TYPE 5: project) for a user and for a group; a project resource's edit right.
+CREATE TABLE SEC_GENEALOGY_USER (GENO_KEY int NOT NULL, OBJECT_TYPE int NOT NULL, LOGIN_NAME citext NOT NULL, CAN_EDIT int DEFAULT 0);
+CREATE TABLE SEC_GENEALOGY_USER_GRP (GENO_KEY int NOT NULL, OBJECT_TYPE int NOT NULL, USER_GROUP_ID int NOT NULL, CAN_EDIT int DEFAULT 0);
+ALTER TABLE ORDER_RESOURCES ADD COLUMN EDIT_PROJECT int DEFAULT 0;

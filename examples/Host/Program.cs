@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Shared;
@@ -18,7 +19,24 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            // users6: users and groups (issue 6). A login name argument names the user a dialog works on.
+            { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
+            { "frmChangeUserPassword", (t, a) => ResetPassword(t, a.Length > 0 ? a[0] : t.LoginName) },
+            { "frmCalendarUserList", (t, a) => { var f = new frmCalendarUserList(ref t); f.ShowDialog(); Console.WriteLine("Calendar " + f.CalenderId + " " + f.Calendername); } },
+            { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
+
+        /// <summary>Sets another user's password as frmBasicDetails does with what frmChangeUserPassword returns (encrypted, temporary).</summary>
+        private static void ResetPassword(Tools oTools, string sLogin)
+        {
+            DataTable oUser = oTools.Query("SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin);
+            if (oUser.Rows.Count == 0) { Console.Error.WriteLine("No user " + sLogin); return; }
+            frmChangeUserPassword f = new frmChangeUserPassword(ref oTools, sLogin, Convert.ToString(oUser.Rows[0][0])) { bFromResetPassword = true };
+            f.ShowDialog();
+            if (!f.bClick) return;
+            oTools.Execute("UPDATE USER_MSTR SET PASSWORD = @p0, TEMP_PASSWORD = @p0, PWD_LAST_EDITED_ON = GETDATE() WHERE LOGIN_NAME = @p1", f.sPwd, sLogin);
+            Console.WriteLine("Password of " + sLogin + " set");
+        }
 
         [STAThread]
         private static int Main(string[] args)

@@ -10,7 +10,7 @@ namespace Nucleus_GateWay
     /// with one INPUT_MAIN row per project (PROCESS_ID numbers them), and gives back OUTPUT_MAIN (one row
     /// per project, with its status after the call) and VALIDATION_ERRORS (PROCESS_ID, ERROR_MESSAGE): Failure when it holds rows.
     /// </summary>
-    public class cProject
+    public partial class cProject
     {
         private const int PROJECT_OBJECT_TYPE = 5;
         private const int ORDER_COMPLETED = 1;
@@ -83,6 +83,7 @@ namespace Nucleus_GateWay
                     oDt.Columns.Add("GROUP_CAPTION", typeof(string));
                 }
             }
+            AddUserRoleSchema(roDs, iSectionIds);
             return ReturnCode_Nucleus.Success;
         }
 
@@ -109,6 +110,7 @@ namespace Nucleus_GateWay
                         foreach (DataRow oRow in roDs.Tables["DETACH_CORRESPONDENCE"].Select("PROCESS_ID = " + oIn["PROCESS_ID"]))
                             oTools.Execute("DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = @p0 AND OBJECT_TYPE = @p1 AND OBJECT_ID = @p2",
                                 oRow["CORR_ID"], PROJECT_OBJECT_TYPE, iOrderId);
+                    UpdateUserRoles(roDs, oIn, iOrderId);
                     oOut.Tables[0].Rows.Add(oIn["PROCESS_ID"], iOrderId, DBNull.Value);
                 }
                 return Answer(ref roDs, oOut, ref rsErr);

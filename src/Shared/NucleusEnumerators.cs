@@ -602,7 +602,8 @@ namespace Shared.NucleusEnumerators
 
     public enum ProjectSectionIds
     {
-        ATTACH_CORRESPONDENCE = 0
+        ATTACH_CORRESPONDENCE = 0,
+        USER_ROLE = 3
     }
 
     public enum DocBrand

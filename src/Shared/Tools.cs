@@ -93,7 +93,8 @@ namespace Shared
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
-            if (roDs == null) roDs = new DataSet();
+            // The answer replaces what roDs held: callers read Tables[0] of a DataSet they filled before.
+            roDs = new DataSet();
             NpgsqlConnection oCon = null;
             try
             {

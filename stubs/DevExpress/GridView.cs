@@ -957,7 +957,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 for (int i = 0; i < oRow.Cells.Count; i++)
                 {
-                    if (oRow.Cells[i] is DataGridViewCheckBoxCell) oRow.Cells[i] = new DataGridViewTextBoxCell();
+                    // Mono's cell setter inserts rather than replaces: the check cell is taken out first.
+                    if (oRow.Cells[i] is DataGridViewCheckBoxCell) { oRow.Cells.RemoveAt(i); oRow.Cells.Insert(i, new DataGridViewTextBoxCell()); }
                     oRow.Cells[i].Value = string.Empty;
                 }
                 string sText = GroupFormat.Replace("[#image]", string.Empty);
