@@ -19,6 +19,9 @@ namespace Host
         private static readonly Dictionary<string, Action<Tools, string[]>> oDialogs = new Dictionary<string, Action<Tools, string[]>>(StringComparer.OrdinalIgnoreCase)
         {
             { "frmHelp", (t, a) => new frmHelp(string.Join(" ", a)).ShowDialog() },
+            { "frmCheckoutOpen", (t, a) => new frmCheckoutOpen(ref t).ShowDialog() },
+            { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
+            { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             // users6: users and groups (issue 6). A login name argument names the user a dialog works on.
             { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
             { "frmChangeUserPassword", (t, a) => ResetPassword(t, a.Length > 0 ? a[0] : t.LoginName) },
