@@ -26,6 +26,8 @@ namespace Host
             { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
             { "frmChangeUserPassword", (t, a) => ResetPassword(t, a.Length > 0 ? a[0] : t.LoginName) },
             { "frmCalendarUserList", (t, a) => { var f = new frmCalendarUserList(ref t); f.ShowDialog(); Console.WriteLine("Calendar " + f.CalenderId + " " + f.Calendername); } },
+            { "frmAuthenticationSettings", (t, a) => new frmAuthenticationSettings(ref t, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
+            { "frmAddAuthenticationDetails", (t, a) => new frmAuthenticationSettings(ref t, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
             { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
 

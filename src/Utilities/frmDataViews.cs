@@ -76,7 +76,10 @@ namespace Utilities
         }
     }
 
-    /// <summary>Lists the Windows logins (USER_AUTHENTICATION_DETAILS) of a user.</summary>
+    /// <summary>
+    /// Lists the Windows logins (USER_AUTHENTICATION_DETAILS) of a user; Add and Edit map one more or change the picked one
+    /// through frmAddAuthenticationDetails, which saves and updates the list.
+    /// </summary>
     public class frmAuthenticationSettings : Form
     {
         /// <summary>What frmAddAuthenticationDetails does with a Windows login of the user.</summary>
@@ -86,20 +89,46 @@ namespace Utilities
             update = 1
         }
 
+        private Tools oTools;
+        private string sLoginName;
+        private DataSet oDsLogins = new DataSet();
+        private DataGridView grdLogins;
+
         public frmAuthenticationSettings(ref Tools roTools, string sLoginName)
         {
+            oTools = roTools;
+            this.sLoginName = sLoginName;
             DialogLayout.Setup(this, "Authentication Settings");
-            DataTable oDt = null;
             try
             {
-                oDt = roTools.Query("SELECT LOGIN_NAME, DOMAIN_MACID, WINDOWS_USER_NAME FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME = @p0 ORDER BY WINDOWS_USER_NAME", sLoginName);
+                oDsLogins.Tables.Add(roTools.Query("SELECT LOGIN_NAME, DOMAIN_MACID, WINDOWS_USER_NAME FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME = @p0 ORDER BY WINDOWS_USER_NAME", sLoginName));
             }
             catch (Exception ex)
             {
                 roTools.ErrorLog(ex.ToString(), ex.Message, "frmAuthenticationSettings", Name, "Utilities");
             }
-            Controls.Add(DialogLayout.Grid("grdLogins", oDt));
-            DialogLayout.Buttons(this, DialogLayout.Button("btnClose", "Close", DialogResult.Cancel));
+            grdLogins = DialogLayout.Grid("grdLogins", oDsLogins.Tables.Count > 0 ? oDsLogins.Tables[0] : null);
+            grdLogins.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            Controls.Add(grdLogins);
+            Button btnAdd = DialogLayout.Button("btnAdd", "Add");
+            Button btnEdit = DialogLayout.Button("btnEdit", "Edit");
+            btnAdd.Click += (s, e) => OpenDetails(WindowsUser.insert);
+            btnEdit.Click += (s, e) => OpenDetails(WindowsUser.update);
+            DialogLayout.Buttons(this, DialogLayout.Button("btnClose", "Close", DialogResult.Cancel), btnEdit, btnAdd);
+        }
+
+        private void OpenDetails(WindowsUser eMode)
+        {
+            if (oDsLogins.Tables.Count == 0) return;
+            DataRowView oRow = grdLogins.CurrentRow == null ? null : grdLogins.CurrentRow.DataBoundItem as DataRowView;
+            if (eMode == WindowsUser.update && oRow == null) return;
+            frmAddAuthenticationDetails oForm = new frmAddAuthenticationDetails(ref oTools, oDsLogins, eMode, sLoginName);
+            if (eMode == WindowsUser.update)
+            {
+                oForm.sWinLoginName = Convert.ToString(oRow["WINDOWS_USER_NAME"]);
+                oForm.sWinDomainName = Convert.ToString(oRow["DOMAIN_MACID"]);
+            }
+            oForm.ShowDialog(this);
         }
     }
 

@@ -54,9 +54,10 @@ namespace Utilities.Tests
         /// <summary>A user (and its groups, by code) made for a test.</summary>
         internal static string NewUser(Tools oTools, string sMail = null, params int[] iGroups)
         {
-            string sLogin = "U6_" + Uid();
-            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_ID, LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID, DEFAULT_SERVER_ID) VALUES (2, @p0, @p1, 'x', @p2, 1)",
-                sLogin, "User " + sLogin, sMail);
+            string sLogin = "U6_" + Uid(), sPassword = string.Empty, sErr = string.Empty;
+            Cryptography.Encrypt_String("Start@123", ref sPassword, ref sErr);
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_ID, LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID, DEFAULT_SERVER_ID) VALUES (2, @p0, @p1, @p2, @p3, 1)",
+                sLogin, "User " + sLogin, sPassword, sMail);
             foreach (int i in iGroups) oTools.Execute("INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME, IS_PRIMARY) VALUES (@p0, @p1, 0)", i, sLogin);
             return sLogin;
         }
@@ -189,6 +190,51 @@ namespace Utilities.Tests
             string sErr = string.Empty;
             Assert.Equal(-2, oForm.LoadDetails(ref sErr));
             Assert.StartsWith("You do not have edit Project right", sErr);
+        }
+    
+        // F11: a Windows login mapped to the user from its authentication settings.
+        [Fact]
+        public void WindowsLoginIsMappedToTheUser()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools), sWindows = "w" + Uid();
+            frmAuthenticationSettings oSettings = new frmAuthenticationSettings(ref oTools, sLogin);
+            oSettings.Show();
+            using (new MessageBoxes())
+            using (new Dialogs<frmAddAuthenticationDetails>(f =>
+            {
+                Dialogs.Find<TextBox>(f, "txtWinloginname").Text = sWindows;
+                Dialogs.Find<TextBox>(f, "txtDomname").Text = "CORP";
+                Dialogs.Click(f, "btnOk");
+            }))
+                Dialogs.Click(oSettings, "btnAdd");
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_AUTHENTICATION_DETAILS A JOIN USER_MSTR U ON U.USER_ID = A.USER_ID "
+                + "WHERE A.LOGIN_NAME = @p0 AND A.WINDOWS_USER_NAME = @p1 AND A.DOMAIN_MACID = 'CORP' AND A.USER_AUTHENTICATION_ID > 0", sLogin, sWindows));
+            Assert.Equal(1, Dialogs.Find<DataGridView>(oSettings, "grdLogins").Rows.Count);
+            string sDomainUser = "CORP\\" + sWindows, sServer = "1", sPassword = string.Empty, sErr = string.Empty;
+            Assert.Equal(1, oTools.ValidateAuthentication(ref sDomainUser, ref sServer, ref sPassword, ref sErr));
+            Assert.Equal(sLogin, sDomainUser);
+        }
+
+        [Fact]
+        public void WindowsLoginOfAnotherUserIsRefused()
+        {
+            Tools oTools = Admin();
+            string sWindows = "w" + Uid();
+            oTools.Execute("INSERT INTO USER_AUTHENTICATION_DETAILS (LOGIN_NAME, WINDOWS_USER_NAME, DOMAIN_MACID) VALUES ('ADMIN', @p0, 'CORP')", sWindows);
+            string sLogin = NewUser(oTools);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oTools.Query("SELECT LOGIN_NAME, DOMAIN_MACID, WINDOWS_USER_NAME FROM USER_AUTHENTICATION_DETAILS WHERE 1 = 0"));
+            frmAddAuthenticationDetails oForm = new frmAddAuthenticationDetails(ref oTools, oDs, frmAuthenticationSettings.WindowsUser.insert, sLogin);
+            oForm.Show();
+            Field<TextBox>(oForm, "txtWinloginname").Text = sWindows;
+            Field<TextBox>(oForm, "txtDomname").Text = "CORP";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Invoke(oForm, "btnOk_Click");
+                Assert.Equal(new[] { "M_1801" }, oBoxes.Texts);
+            }
+            Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME = @p0", sLogin));
         }
     }
 }
