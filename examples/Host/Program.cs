@@ -28,6 +28,13 @@ namespace Host
             { "frmCalendarUserList", (t, a) => { var f = new frmCalendarUserList(ref t); f.ShowDialog(); Console.WriteLine("Calendar " + f.CalenderId + " " + f.Calendername); } },
             { "frmAuthenticationSettings", (t, a) => new frmAuthenticationSettings(ref t, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
             { "frmAddAuthenticationDetails", (t, a) => new frmAuthenticationSettings(ref t, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
+            { "frmGroupList", (t, a) =>
+                {
+                    string s = a.Length > 0 ? a[0] : string.Empty, o = string.Empty;
+                    var f = new frmGroupList(ref t, ref s, ref o) { EditUpdate = s, sCallFrom = "User Details", eCalledFor = frmGroupList.eCalledForOperation.SelectionAndUpdation, bFilterGrp = true, FromBasicDetails = true };
+                    f.ShowDialog();
+                    if (f.bOkclick) Console.WriteLine("Groups: " + f.sGrpsend);
+                } },
             { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
 

@@ -236,5 +236,68 @@ namespace Utilities.Tests
             }
             Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME = @p0", sLogin));
         }
+    
+        /// <summary>A click on a cell of a grid stand-in's rows, as the user's mouse gives it.</summary>
+        internal static void ClickCell(DevExpress.XtraGrid.GridControl oGrid, int iRow, int iColumn)
+        {
+            DataGridView dgv = (DataGridView)oGrid.Controls[0];
+            dgv.CurrentCell = dgv.Rows[iRow].Cells[iColumn];
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dgv,
+                new object[] { new DataGridViewCellMouseEventArgs(iColumn, iRow, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+        }
+
+        internal static int RowOf(DevExpress.XtraGrid.Views.Grid.GridView oView, string sField, object oValue)
+        {
+            for (int i = 0; i < oView.RowCount; i++)
+                if (Convert.ToString(oView.GetRowCellValue(i, sField)) == Convert.ToString(oValue)) return i;
+            return -1;
+        }
+
+        private static frmGroupList GroupsOfUser(Tools oTools, string sLogin)
+        {
+            string sOrigin = string.Empty;
+            frmGroupList oForm = new frmGroupList(ref oTools, ref sLogin, ref sOrigin)
+            {
+                EditUpdate = sLogin, sCallFrom = "User Details", eCalledFor = frmGroupList.eCalledForOperation.SelectionAndUpdation, bFilterGrp = true, FromBasicDetails = true
+            };
+            oForm.Show();
+            return oForm;
+        }
+
+        // F15: a user's groups ticked in the list; the first one ticked is the primary group.
+        [Fact]
+        public void GroupsAreTickedAndTheFirstIsPrimary()
+        {
+            Tools oTools = Admin();
+            string sDesc = "Pick " + Uid();
+            int iGroup = NewGroup(oTools, sDesc);
+            frmGroupList oForm = GroupsOfUser(oTools, "U6_NEW" + Uid());
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups");
+            int iRow = RowOf(oView, "GROUP_CODE", iGroup);
+            oView.FocusedRowHandle = iRow;
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdGroups"), iRow, 0);
+            Dialogs.Click(oForm, "btnok");
+            Assert.True(oForm.bOkclick);
+            Assert.Equal(sDesc, oForm.sGrpsend);
+            Assert.Single(oForm.oRow);
+            Assert.Equal(1, Convert.ToInt32(oForm.oRow[0]["IS_PRIMARY"]));
+        }
+
+        [Fact]
+        public void GroupsWithoutAPrimaryOneAreRefused()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            frmGroupList oForm = GroupsOfUser(oTools, "U6_NEW" + Uid());
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups");
+            oView.GetDataRow(RowOf(oView, "GROUP_CODE", iGroup))["CHK"] = 1;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnok");
+                Assert.Equal(new[] { "M_17216" }, oBoxes.Texts);
+            }
+            oForm.Close();
+            Assert.False(oForm.bOkclick);
+        }
     }
 }

@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Forms;
+
+namespace Shared
+{
+    /// <summary>Members of the tool object that the users and groups dialogs use.</summary>
+    public partial class Tools
+    {
+        /// <summary>Raised when a dialog asks for its help: the main window shows it.</summary>
+        public event EventHandler ShowHelp;
+
+        public void ShowHelp_Event()
+        {
+            ShowHelp?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Localize with the form's number as an int.</summary>
+        public int Localize(Form oForm, int iFormId)
+        {
+            return Localize(oForm, (Enumerators.FormID)iFormId);
+        }
+
+        /// <summary>1 where the system shows numbers with comma separators (SYS_CONFIG), the default of a new user.</summary>
+        public int UseCommaNumericValuesGlobal
+        {
+            get
+            {
+                string sValue = string.Empty, sErr = string.Empty;
+                GetFieldValue("SELECT USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES FROM SYS_CONFIG", ref sValue, ref sErr);
+                return ConvertToInt(sValue);
+            }
+        }
+    }
+}
