@@ -921,24 +921,24 @@ namespace Utilities
 
                     for (j = 0; j < cnt; j++)
                     {
-                        sSql[j] = "DELETE FROM SEC_DOC_UG WHERE USER_GROUP_ID IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM USER_GROUP_ACCESS WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM DISTRIBUTION_LIST_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM PERSONAL_FOLDER_PUBLISHED_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM DP_LEVEL_DOC_GRP_RESOURCE_POOL WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM ORDER_TRANS_TYPE_GRP_LINK WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM ORDER_RES_GROUP WHERE USER_GROUP_ID IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM ORDER_LCS_GRP_LINK WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM SEC_GROUP_PROPERTY_HDR WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM SEC_GROUP_PROPERTY_OBJECT_DTL WHERE SEC_GROUP_PROPERTY_ID IN (SELECT SEC_GROUP_PROPERTY_ID FROM SEC_GROUP_PROPERTY_HDR  WHERE GROUP_CODE IN( " + sColsToDel + "))";
-                        sSql[j] = "DELETE FROM VIEW_PUBLISH WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM WF_TEAM_STAGE_CC_RES_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM WF_TEAM_STAGE_RES_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM WF_TEAM_ESCAL_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
-                        sSql[j] = "DELETE FROM USER_GROUP_MSTR WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM SEC_DOC_UG WHERE USER_GROUP_ID IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM USER_GROUP_ACCESS WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM DISTRIBUTION_LIST_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM PERSONAL_FOLDER_PUBLISHED_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM DP_LEVEL_DOC_GRP_RESOURCE_POOL WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM ORDER_TRANS_TYPE_GRP_LINK WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM ORDER_RES_GROUP WHERE USER_GROUP_ID IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM ORDER_LCS_GRP_LINK WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM SEC_GROUP_PROPERTY_HDR WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM SEC_GROUP_PROPERTY_OBJECT_DTL WHERE SEC_GROUP_PROPERTY_ID IN (SELECT SEC_GROUP_PROPERTY_ID FROM SEC_GROUP_PROPERTY_HDR  WHERE GROUP_CODE IN( " + sColsToDel + "))";
+                        sSql[j++] = "DELETE FROM VIEW_PUBLISH WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM WF_TEAM_STAGE_CC_RES_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM WF_TEAM_STAGE_RES_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM WF_TEAM_ESCAL_GROUP WHERE GROUP_CODE IN( " + sColsToDel + ")";
+                        sSql[j++] = "DELETE FROM USER_GROUP_MSTR WHERE GROUP_CODE IN( " + sColsToDel + ")";
                     }
                     iExecVal = oTools.ExecuteSQL(oTools.Native, sSql, ref arrOutPut, ref sErr);
                     if (iExecVal != 1 && sErr.Length > 0)

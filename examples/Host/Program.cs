@@ -46,6 +46,8 @@ namespace Host
                     f.ShowDialog();
                     if (f.bOkclick) Console.WriteLine("Groups: " + f.sGrpsend);
                 } },
+            { "frmGroups", (t, a) => new frmGroups(ref t).ShowDialog() },
+            { "frmCalendarGroups", (t, a) => new frmCalendarGroups(ref t).ShowDialog() },
             { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
 
@@ -83,6 +85,8 @@ namespace Host
             Console.WriteLine("Logged in: " + oTools.LoginName + " on server " + oTools.ServerID);
             // The main window shows the suite's objects for the dialogs and tools (Shared.IShowObjects).
             oTools.oIShowObj = new ShowObjects(ref oTools);
+            // A dialog's help (Tools.ShowHelp_Event) shows in the main window's help box.
+            oTools.ShowHelp += (s, e) => new frmHelp(Form.ActiveForm == null ? string.Empty : Form.ActiveForm.Text).ShowDialog();
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;
             if (!oDialogs.TryGetValue(args[0], out oOpen))

@@ -79,7 +79,7 @@ namespace Nucleus_GateWay.PersonalFolder
         public int OPERATION_ID { get; set; }
     }
 
-    public class PersonalFolder
+    public partial class PersonalFolder
     {
         public int PROCESS_ID { get; set; }
         public PersonalFolderHeader personalFolderHeader { get; set; }

@@ -13,7 +13,8 @@ namespace Nucleus_GateWay.Utilities
     /// <summary>One named value of a request.</summary>
     public class ObjectProperty
     {
-        public string PROPERTY { get; set; }
+        /// <summary>The property's name, or its number where the caller names it so.</summary>
+        public object PROPERTY { get; set; }
         public object PROPERTY_VALUE { get; set; }
     }
 

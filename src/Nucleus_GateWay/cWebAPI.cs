@@ -96,7 +96,7 @@ namespace Nucleus_GateWay
 
         private static object Property(DataRequest oReq, string sName)
         {
-            ObjectProperty o = oReq.objectProperties?.Find(p => string.Equals(p.PROPERTY, sName, StringComparison.OrdinalIgnoreCase));
+            ObjectProperty o = oReq.objectProperties?.Find(p => string.Equals(Convert.ToString(p.PROPERTY), sName, StringComparison.OrdinalIgnoreCase));
             return o?.PROPERTY_VALUE;
         }
     }

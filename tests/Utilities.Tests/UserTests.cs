@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Shared;
@@ -298,6 +299,163 @@ namespace Utilities.Tests
             }
             oForm.Close();
             Assert.False(oForm.bOkclick);
+        }
+    
+        internal static void Call(object o, string sMethod, params object[] oArgs)
+        {
+            o.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(o, oArgs);
+        }
+
+        /// <summary>Ticks the user in the user picker (PickList) that a job opens, and confirms.</summary>
+        internal static Dialogs<Form> PickUser(string sLogin, int iTick = 1)
+        {
+            return new Dialogs<Form>(f =>
+            {
+                if (f.Controls.Find("grdList", true).Length == 0) return;
+                foreach (DataGridViewRow oRow in Dialogs.Find<DataGridView>(f, "grdList").Rows)
+                {
+                    DataRowView oItem = (DataRowView)oRow.DataBoundItem;
+                    if (Convert.ToString(oItem["LOGIN_NAME"]) == sLogin) oItem["ICHK"] = iTick;
+                }
+                Dialogs.Click(f, "btnOK");
+            });
+        }
+
+        /// <summary>frmGroups as the Host opens it, with the group ticked in its grid.</summary>
+        private static frmGroups GroupsWithTicked(Tools oTools, int iGroup)
+        {
+            frmGroups oForm = new frmGroups(ref oTools);
+            oForm.Show();
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups");
+            if (iGroup > 0) oView.GetDataRow(RowOf(oView, "GROUP_CODE", iGroup))["CHK"] = 1;
+            return oForm;
+        }
+
+        private static ToolStripItem Tool(Form oForm, string sName)
+        {
+            return Field<ToolStrip>(oForm, "TSUsers").Items[sName];
+        }
+
+        // F17: a group made with its flags and given the system's default smart folders.
+        [Fact]
+        public void GroupIsCreatedAndGetsTheDefaultSmartFolders()
+        {
+            Tools oTools = Admin();
+            string sDesc = "DESIGN " + Uid();
+            int iFolder = Convert.ToInt32(Value(oTools, "INSERT INTO PERSONAL_FOLDER (FOLDER_NAME, OBJECT_TYPE, IS_SYSTEM_DEFAULT) VALUES ('Mine', 0, 1) RETURNING FOLDER_ID"));
+            frmGroups oForm = GroupsWithTicked(oTools, 0);
+            using (new Dialogs<frmAddNewGroup>(f =>
+            {
+                Dialogs.Find<TextBox>(f, "txtgrp").Text = sDesc;
+                Dialogs.Find<CheckBox>(f, "chkCust").Checked = true;
+                Dialogs.Click(f, "btnk");
+            }))
+                Tool(oForm, "btnNew").PerformClick();
+            DataTable oGroup = oTools.Query("SELECT GROUP_CODE, IS_CUST, IS_PM, LAST_EDITED_BY FROM USER_GROUP_MSTR WHERE GROUP_DESC = @p0", sDesc);
+            Assert.Equal(1, Convert.ToInt32(oGroup.Rows[0]["IS_CUST"]));
+            Assert.Equal(0, Convert.ToInt32(oGroup.Rows[0]["IS_PM"]));
+            Assert.Equal("ADMIN", Convert.ToString(oGroup.Rows[0]["LAST_EDITED_BY"]).Trim());
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM PERSONAL_FOLDER_PUBLISHED_GROUP WHERE FOLDER_ID = @p0 AND GROUP_CODE = @p1", iFolder, oGroup.Rows[0]["GROUP_CODE"]));
+            Assert.NotEqual(-1, RowOf(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups"), "GROUP_DESC", sDesc));
+        }
+
+        // F17: a group renamed.
+        [Fact]
+        public void GroupIsRenamed()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            string sNew = "Renamed " + Uid();
+            frmGroups oForm = GroupsWithTicked(oTools, iGroup);
+            using (new Dialogs<frmAddNewGroup>(f => { Dialogs.Find<TextBox>(f, "txtgrp").Text = sNew; Dialogs.Click(f, "btnk"); }))
+                Tool(oForm, "btnEdit").PerformClick();
+            Assert.Equal(sNew, Value(oTools, "SELECT GROUP_DESC FROM USER_GROUP_MSTR WHERE GROUP_CODE = @p0", iGroup));
+        }
+
+        // F17: a group with members is kept; an empty one goes, with its administrators.
+        [Fact]
+        public void GroupWithMembersIsKeptAndAnEmptyOneDeleted()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            string sLogin = NewUser(oTools, null, iGroup);
+            oTools.Execute("INSERT INTO USER_GROUP_ACCESS (GROUP_CODE, LOGIN_NAME) VALUES (@p0, @p1)", iGroup, sLogin);
+            frmGroups oForm = GroupsWithTicked(oTools, iGroup);
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Tool(oForm, "btnDeleteUser").PerformClick();
+                Assert.Equal(new[] { "M_295", "Data is used by other modules, cannot proceed" }, oBoxes.Texts);
+            }
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_GROUP_MSTR WHERE GROUP_CODE = @p0", iGroup));
+            oTools.Execute("DELETE FROM USERS_IN_GROUP WHERE GROUP_CODE = @p0", iGroup);
+            oForm = GroupsWithTicked(oTools, iGroup);
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+                Tool(oForm, "btnDeleteUser").PerformClick();
+            Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM USER_GROUP_MSTR WHERE GROUP_CODE = @p0", iGroup));
+            Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM USER_GROUP_ACCESS WHERE GROUP_CODE = @p0", iGroup));
+        }
+
+        // F18: a user put into a group; taking a user out of its only group is refused.
+        [Fact]
+        public void UserIsPutIntoTheGroupButNotTakenOutOfItsOnlyGroup()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools), iOther = NewGroup(oTools);
+            string sLogin = NewUser(oTools, null, iOther), sAlone = NewUser(oTools, null, iGroup);
+            frmGroups oForm = GroupsWithTicked(oTools, iGroup);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            using (PickUser(sLogin))
+            {
+                Tool(oForm, "tsbAssignUsers").PerformClick();
+                Assert.Equal(new[] { "M_1815" }, oBoxes.Texts);
+            }
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USERS_IN_GROUP WHERE GROUP_CODE = @p0 AND LOGIN_NAME = @p1", iGroup, sLogin));
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            using (PickUser(sAlone, 0))
+            {
+                Tool(oForm, "tsbAssignUsers").PerformClick();
+                Assert.Equal(new[] { sAlone + " belongs to this group only." }, oBoxes.Texts);
+            }
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USERS_IN_GROUP WHERE GROUP_CODE = @p0 AND LOGIN_NAME = @p1", iGroup, sAlone));
+        }
+
+        // F19: a user made administrator of the group.
+        [Fact]
+        public void UserIsMadeGroupAdministrator()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            string sLogin = NewUser(oTools, null, iGroup);
+            frmGroups oForm = GroupsWithTicked(oTools, iGroup);
+            using (new MessageBoxes())
+            using (PickUser(sLogin))
+                Tool(oForm, "tsbGrpAdmin").PerformClick();
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_GROUP_ACCESS A JOIN USER_MSTR U ON U.USER_ID = A.USER_ID WHERE A.GROUP_CODE = @p0 AND A.LOGIN_NAME = @p1", iGroup, sLogin));
+        }
+
+        // F20: a notification calendar given to a group, and passed on to its escalation settings.
+        [Fact]
+        public void GroupGetsANotificationCalendar()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            string sCalendar = "Shift " + Uid();
+            int iCalendar = Convert.ToInt32(Value(oTools, "INSERT INTO CALENDAR_MASTER (CALENDAR_NAME) VALUES (@p0) RETURNING CALENDAR_ID", sCalendar));
+            oTools.Execute("INSERT INTO WF_TEAM_ESCAL_GROUP (WF_TEAM_ID, STAGE_ID, GROUP_CODE) VALUES (1, 1, @p0)", iGroup);
+            frmCalendarGroups oForm = new frmCalendarGroups(ref oTools);
+            oForm.Show();
+            DevExpress.XtraTreeList.TreeList oTree = Field<DevExpress.XtraTreeList.TreeList>(oForm, "xtlCGN");
+            oTree.SetFocusedNode(oTree.FindNodeByFieldValue("GROUP_CODE", iGroup));
+            using (new Dialogs<frmCalendarUserList>(f =>
+            {
+                f.Controls.OfType<ToolStrip>().Single().Items["CalCmbSearch"].Text = sCalendar;
+                Call(f, "btnSearch_Click", f, EventArgs.Empty);
+                Call(f, "tsSelect_Click", f, EventArgs.Empty);
+            }))
+                Call(oForm, "ribCalenderList_ButtonClick", oForm, null);
+            Dialogs.Click(oForm, "btnCalGpOk");
+            Assert.Equal(iCalendar, Convert.ToInt32(Value(oTools, "SELECT CALENDAR_ID FROM USER_GROUP_MSTR WHERE GROUP_CODE = @p0", iGroup)));
+            Assert.Equal(iCalendar, Convert.ToInt32(Value(oTools, "SELECT CALENDAR_ID FROM WF_TEAM_ESCAL_GROUP WHERE GROUP_CODE = @p0", iGroup)));
         }
     }
 }
