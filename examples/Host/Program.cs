@@ -48,6 +48,7 @@ namespace Host
                 } },
             { "frmGroups", (t, a) => new frmGroups(ref t).ShowDialog() },
             { "frmCalendarGroups", (t, a) => new frmCalendarGroups(ref t).ShowDialog() },
+            { "frmAssignProjects", (t, a) => new frmAssignProjects(ref t, false, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
             { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
 

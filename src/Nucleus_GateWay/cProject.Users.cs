@@ -21,6 +21,26 @@ namespace Nucleus_GateWay
             }
         }
 
+        /// <summary>Section ORDER_RESOURCES: REMOVE_ORDER_RESOURCES (PROCESS_ID, LOGIN_NAME), users taken off the project.</summary>
+        private static void AddResourceSchema(DataSet roDs, int[] iSectionIds)
+        {
+            if (Array.IndexOf(iSectionIds, (int)NucleusEnumerators.ProjectSectionIds.ORDER_RESOURCES) < 0) return;
+            DataTable oDt = roDs.Tables.Add("REMOVE_ORDER_RESOURCES");
+            oDt.Columns.Add("PROCESS_ID", typeof(int));
+            oDt.Columns.Add("LOGIN_NAME", typeof(string));
+        }
+
+        /// <summary>Takes the users of REMOVE_ORDER_RESOURCES off the project, with their roles there.</summary>
+        private void RemoveResources(DataSet roDs, DataRow oIn, int iOrderId)
+        {
+            if (!roDs.Tables.Contains("REMOVE_ORDER_RESOURCES")) return;
+            foreach (DataRow oRow in roDs.Tables["REMOVE_ORDER_RESOURCES"].Select("PROCESS_ID = " + oIn["PROCESS_ID"]))
+            {
+                oTools.Execute("DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = @p0 AND LOGIN_NAME = @p1", iOrderId, oRow["LOGIN_NAME"]);
+                oTools.Execute("DELETE FROM ORDER_RESOURCES WHERE ORDER_ID = @p0 AND LOGIN_NAME = @p1", iOrderId, oRow["LOGIN_NAME"]);
+            }
+        }
+
         /// <summary>Gives the user the roles of ADD_USER_ROLE on the project and takes those of REMOVE_USER_ROLE away.</summary>
         private void UpdateUserRoles(DataSet roDs, DataRow oIn, int iOrderId)
         {

@@ -84,6 +84,7 @@ namespace Nucleus_GateWay
                 }
             }
             AddUserRoleSchema(roDs, iSectionIds);
+            AddResourceSchema(roDs, iSectionIds);
             return ReturnCode_Nucleus.Success;
         }
 
@@ -111,6 +112,7 @@ namespace Nucleus_GateWay
                             oTools.Execute("DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = @p0 AND OBJECT_TYPE = @p1 AND OBJECT_ID = @p2",
                                 oRow["CORR_ID"], PROJECT_OBJECT_TYPE, iOrderId);
                     UpdateUserRoles(roDs, oIn, iOrderId);
+                    RemoveResources(roDs, oIn, iOrderId);
                     oOut.Tables[0].Rows.Add(oIn["PROCESS_ID"], iOrderId, DBNull.Value);
                 }
                 return Answer(ref roDs, oOut, ref rsErr);

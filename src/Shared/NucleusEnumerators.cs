@@ -615,6 +615,7 @@ namespace Shared.NucleusEnumerators
     public enum ProjectSectionIds
     {
         ATTACH_CORRESPONDENCE = 0,
+        ORDER_RESOURCES = 2,
         USER_ROLE = 3
     }
 

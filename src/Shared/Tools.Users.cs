@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Windows.Forms;
 
 namespace Shared
@@ -18,6 +19,13 @@ namespace Shared
         public int Localize(Form oForm, int iFormId)
         {
             return Localize(oForm, (Enumerators.FormID)iFormId);
+        }
+
+        /// <summary>The USER_ID of a login, or -1.</summary>
+        public int get_UserId(string sLoginName)
+        {
+            DataTable oDt = Query("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLoginName);
+            return oDt.Rows.Count == 0 ? -1 : ConvertToInt(oDt.Rows[0][0]);
         }
 
         /// <summary>1 where the system shows numbers with comma separators (SYS_CONFIG), the default of a new user.</summary>

@@ -457,5 +457,51 @@ namespace Utilities.Tests
             Assert.Equal(iCalendar, Convert.ToInt32(Value(oTools, "SELECT CALENDAR_ID FROM USER_GROUP_MSTR WHERE GROUP_CODE = @p0", iGroup)));
             Assert.Equal(iCalendar, Convert.ToInt32(Value(oTools, "SELECT CALENDAR_ID FROM WF_TEAM_ESCAL_GROUP WHERE GROUP_CODE = @p0", iGroup)));
         }
+    
+        // F13: a project picked for the user makes it the project's resource; taking it off again.
+        [Fact]
+        public void ProjectIsAssignedToTheUserAndTakenOff()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, null, NewGroup(oTools)), sNo = "P" + Uid();
+            int iOrder = Convert.ToInt32(Value(oTools, "INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Assign') RETURNING ORDER_ID", sNo));
+            frmAssignProjects oForm = new frmAssignProjects(ref oTools, false, sLogin);
+            oForm.Show();
+            using (new Dialogs<Form>(f =>
+            {
+                foreach (DataGridViewRow oRow in Dialogs.Find<DataGridView>(f, "grdList").Rows)
+                    if (Convert.ToString(((DataRowView)oRow.DataBoundItem)["ORDER_NO"]) == sNo) ((DataRowView)oRow.DataBoundItem)["ICHK"] = 1;
+                Dialogs.Click(f, "btnOK");
+            }))
+                Dialogs.Click(oForm, "btnAdd");
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM ORDER_RESOURCES WHERE ORDER_ID = @p0 AND LOGIN_NAME = @p1", iOrder, sLogin));
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gridView1");
+            oView.FocusedRowHandle = RowOf(oView, "ORDER_ID", iOrder);
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Dialogs.Click(oForm, "btnRemove");
+                Assert.Equal(new[] { "M_766", "M_3088" }, oBoxes.Texts);
+            }
+            Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM ORDER_RESOURCES WHERE ORDER_ID = @p0 AND LOGIN_NAME = @p1", iOrder, sLogin));
+        }
+
+        [Fact]
+        public void ProjectsTheOperatorMayNotEditStay()
+        {
+            Tools oAdmin = Admin();
+            string sLogin = NewUser(oAdmin), sOperator = NewUser(oAdmin);
+            int iOrder = Convert.ToInt32(Value(oAdmin, "INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", "P" + Uid()));
+            oAdmin.Execute("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (@p0, @p1)", iOrder, sLogin);
+            Tools oTools = LogIn(sOperator, "Start@123");
+            frmAssignProjects oForm = new frmAssignProjects(ref oTools, false, sLogin);
+            oForm.Show();
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gridView1").FocusedRowHandle = 0;
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Dialogs.Click(oForm, "btnRemove");
+                Assert.Equal("You do not have edit permission in selected project(s).", oBoxes.Texts.Last());
+            }
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM ORDER_RESOURCES WHERE ORDER_ID = @p0", iOrder));
+        }
     }
 }
