@@ -274,10 +274,18 @@ ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
 -- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
 -- A user who may get no external mail.
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
+
+ALTER TABLE USER_PLANTS ADD COLUMN IF NOT EXISTS IS_DEFAULT int DEFAULT 0;
+-- mail12: the mail queue (Nucleus_GateWay.cMail), mail settings and templates (MailTools) ----------------------
+-- A user who may get no external mail.
+ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS DENY_EXT_MAIL int DEFAULT 0;
 -- A mail queued by cMail (the internal mail, MAIL_BOX of tools13, from FROM_USER on MAIL_DATE) with its recipients and
 -- attached documents; EXT_STATUS: 1 sent by SMTP, 0 no recipient with an address, -1 failed (EXT_REMARKS). Mails of one
 -- bulk call share BATCH_MAIL_ID.
 CREATE SEQUENCE MAIL_BATCH_SEQ;
+ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
+  ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
+
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID int, ADD COLUMN IF NOT EXISTS PRIORITY int, ADD COLUMN IF NOT EXISTS EXT_MAIL_TYPE int, ADD COLUMN IF NOT EXISTS EXT_STATUS int,
   ADD COLUMN IF NOT EXISTS EXT_REMARKS citext, ADD COLUMN IF NOT EXISTS EXT_SENT_ON timestamp;
 CREATE TABLE MAIL_BOX_RECIPIENTS (RECIPIENT_ID serial PRIMARY KEY, MAIL_ID int NOT NULL, LOGIN_NAME citext, EXTERNAL_MAIL_ID citext,
@@ -338,6 +346,7 @@ BEGIN
   END LOOP;
   RETURN QUERY SELECT v_text;
 END $$;
+
 
 
 -- Tasks (ALRARO): plans (ALRARO_HEADER), their tasks (ALRARO_DETAILS), task links to documents, parts, BOMs and
@@ -884,6 +893,50 @@ CREATE VIEW PDF_COUNTERS AS SELECT NEXT_PDF_QUEUE_ID, NEXT_PROCESS_QUEUE FROM SY
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int;
 -- SQL Server's OBJECT_ID: the table's id, NULL where there is none.
 CREATE FUNCTION object_id(text) RETURNS int LANGUAGE sql STABLE AS $$ SELECT to_regclass($1)::oid::int $$;
+
+-- mail12b: recipients, escalations, transmittals and distribution of the mail jobs (MailTools jobs 1-5, DocumentTools job 16) -----
+-- A date compared with a date written as text (SQL Server converts the text): WFST.PLAN_FINISH_DATE < CONVERT(NVARCHAR, GETDATE(), 102).
+CREATE FUNCTION sqlserver_ts_lt_text(timestamp, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT $1 < $2::timestamp $$;
+CREATE OPERATOR < (LEFTARG = timestamp, RIGHTARG = text, FUNCTION = sqlserver_ts_lt_text);
+-- The users of each stage of a workflow run (its resources), and the routing step that opened a stage.
+CREATE TABLE WF_RUN_STAGE_RES_LIST (RUN_ID int NOT NULL, STAGE_ID int NOT NULL, LOGIN_NAME citext NOT NULL);
+ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS ROUTING_ID int;
+-- Escalation of a stage of a workflow team: ESC_MAIL_MODE 1 when a task rule of the stage passes its planned or forecast
+-- finish, 0 when the stage is open longer than TIME_ALLOT hours; the stage's own escalation mail (ESC_MAIL_SUB, ESC_MAIL_MESS);
+-- FILTER_ESC_MAIL_USR/GRP_USING_PRJ 1: only users who are resources of the object's project. The users and groups escalated to,
+-- ESC_DAYS hours later, on their calendar (else the user's or group's).
+ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS TIME_ALLOT numeric(18,2), ADD COLUMN IF NOT EXISTS ESC_MAIL_MODE int DEFAULT 0,
+  ADD COLUMN IF NOT EXISTS ESC_MAIL_SUB citext, ADD COLUMN IF NOT EXISTS ESC_MAIL_MESS citext,
+  ADD COLUMN IF NOT EXISTS FILTER_ESC_MAIL_USR_USING_PRJ int DEFAULT 0, ADD COLUMN IF NOT EXISTS FILTER_ESC_MAIL_GRP_USING_PRJ int DEFAULT 0;
+CREATE TABLE WF_TEAM_ESCAL_USER (WF_TEAM_ID int NOT NULL, STAGE_ID int NOT NULL, LOGIN_NAME citext NOT NULL, ESC_DAYS numeric(18,2) DEFAULT 0, CALENDAR_ID int);
+CREATE TABLE WF_TEAM_ESCAL_GROUP (WF_TEAM_ID int NOT NULL, STAGE_ID int NOT NULL, GROUP_CODE int NOT NULL, ESC_DAYS numeric(18,2) DEFAULT 0, CALENDAR_ID int);
+ALTER TABLE USER_GROUP_MSTR ADD COLUMN IF NOT EXISTS CALENDAR_ID int;
+-- The escalation mails sent (MAIL_TYPE 0 stage open too long, 1 planned finish passed, 2 forecast finish passed; PLAN_ID the task
+-- rule), so that each goes out once.
+CREATE TABLE WF_MAIL_ESCAL_USERS (LOGIN_NAME citext NOT NULL, ROUTING_ID int NOT NULL, ROUTING_SUB_ID int NOT NULL DEFAULT 0,
+  MAIL_TYPE int NOT NULL, PLAN_ID int NOT NULL DEFAULT 0, SENT_ON timestamp DEFAULT LOCALTIMESTAMP(0));
+-- When an escalation falls due: p_hours hours after p_date (calendars keep no working hours here, so every hour counts).
+CREATE FUNCTION WF_ESCALATION(p_calendar_id int, p_date timestamp, p_hours numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE
+  AS $$ SELECT p_date + make_interval(secs => COALESCE(p_hours, 0) * 3600) $$;
+-- Transmittals: the documents waiting for one (TRANS_QUEUE, from the routing ROUTING_ID of the object OBJECT_TYPE/OBJECT_ID),
+-- the documents sent (TRANS_DOC_DET, at INT_REV_NO, from the queue entry QUEUE_ID), its attached files and its recipients
+-- (TO_CC_DL 0 to, 1 cc, 2 distribution list; USER_ID the login).
+CREATE TABLE TRANS_QUEUE (QUEUE_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, IDOC_ID int, INT_REV_NO int, ROUTING_ID int,
+  OBJECT_ID int, OBJECT_TYPE citext, QUEUE_TYPE int DEFAULT 0, STATUS int DEFAULT 0);
+CREATE TABLE TRANS_DOC_DET (TRANS_ID int NOT NULL, IDOC_ID int NOT NULL, INT_REV_NO int NOT NULL DEFAULT 0, REV_NO_VALUE citext, QUEUE_ID int,
+  APP_STAT_CODE citext, CLIENT_REF citext);
+CREATE TABLE TRANSMITTAL_ATTACHMENT (TRANS_ID int NOT NULL, FILE_ID int NOT NULL);
+CREATE TABLE TRANS_TO_CC_DL_DET (TRANS_ID int NOT NULL, SL_NO int, USER_ID citext NOT NULL, TO_CC_DL int NOT NULL DEFAULT 0);
+-- Print requests of documents (PRINT_STATUS 1 waiting, 2 printing).
+CREATE TABLE PRINT_MANAGER (REQUEST_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, IDOC_ID int, REQUEST_FROM citext,
+  PRINT_STATUS int DEFAULT 0, REQUESTED_ON timestamp);
+-- Who a document level notifies of changes to its documents: groups and users, FILTER_PROJECTS 1 only those on the project.
+CREATE TABLE DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL (GENO_KEY int NOT NULL, GROUP_CODE int NOT NULL, FILTER_PROJECTS int NOT NULL DEFAULT 0);
+CREATE TABLE DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY int NOT NULL, LOGIN_NAME citext NOT NULL, FILTER_PROJECTS int NOT NULL DEFAULT 0);
+-- What a document level distributes by mail: its specter settings, and which files (DOC_TYPE 1 the main file, 3/5/6/7/8/9 the
+-- associations of that kind, -1 the referenced documents, 18 the transmittal's attachments).
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION int DEFAULT 0, ADD COLUMN IF NOT EXISTS DISTRIBUTION_OPTION int DEFAULT 0;
+CREATE TABLE DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY int NOT NULL, DOC_TYPE int NOT NULL, NEED_REF_DOC int NOT NULL DEFAULT 0);
 -- users6: users and groups administration (frmBasicDetails, frmGroups, frmGroupList, calendars, issue 6) -----------------
 -- Groups: the type flags frmAddNewGroup sets, the last editor, the notification calendar; members and their primary group;
 -- the administrators of a group (USER_GROUP_ACCESS).
@@ -904,12 +957,8 @@ CREATE TABLE IF NOT EXISTS SEC_GENEALOGY_USER_GRP (GENO_KEY int NOT NULL, OBJECT
 ALTER TABLE ORDER_RESOURCES ADD COLUMN IF NOT EXISTS EDIT_PROJECT int DEFAULT 0;
 -- Numbers shown with comma separators: the system default that a new user takes.
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS USE_COMMA_SEPERATD_FOR_NUMERIC_VALUES int DEFAULT 0;
--- Notification calendars passed on to escalation and notification settings (frmCalendarGroups, frmUserDetails); the users
--- notified of a task; smart folders published to a group.
-CREATE TABLE IF NOT EXISTS WF_TEAM_ESCAL_USER (WF_TEAM_ID int NOT NULL, STAGE_ID int NOT NULL, LOGIN_NAME citext NOT NULL, ESC_DAYS numeric(18,2) DEFAULT 0, CALENDAR_ID int);
-CREATE TABLE IF NOT EXISTS WF_TEAM_ESCAL_GROUP (WF_TEAM_ID int NOT NULL, STAGE_ID int NOT NULL, GROUP_CODE int NOT NULL, ESC_DAYS numeric(18,2) DEFAULT 0, CALENDAR_ID int);
-CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL (GENO_KEY int NOT NULL, GROUP_CODE int NOT NULL, FILTER_PROJECTS int NOT NULL DEFAULT 0);
-CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL (GENO_KEY int NOT NULL, LOGIN_NAME citext NOT NULL, FILTER_PROJECTS int NOT NULL DEFAULT 0);
+-- The calendar of notification settings (frmCalendarGroups, frmUserDetails); the users notified of a task; smart folders
+-- published to a group.
 ALTER TABLE DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL ADD COLUMN IF NOT EXISTS CALENDAR_ID int;
 ALTER TABLE DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL ADD COLUMN IF NOT EXISTS CALENDAR_ID int;
 CREATE TABLE IF NOT EXISTS ALRARO_NOTIFICATION (TASK_ID int NOT NULL, LOGIN_NAME citext NOT NULL);
