@@ -2,7 +2,7 @@
 
 -- Login: system settings (LIC_MODE stays empty: a fresh install with no licence runs as the demo version),
 -- this machine as the one server, the administrator ADMIN (password Admin@123, stored encrypted by
--- Shared.Cryptography) in the group ADMIN, the password policy (not enforced while IS_STRONG_PWD is 0).
+-- Shared.Cryptography) in the group ADMIN, the password policy (enforced where IS_STRONG_PWD is 1: users6 sets it below).
 INSERT INTO SYS_CONFIG (ALLOW_SEL_CONNECTION, ALLOW_LOGIN_WITH_EMAIL, ALLOW_LOGIN_WITH_MOBILE_NO, TASK_SECURITY, ENABLE_ERR_LOG,
   DISABLE_PRINT_SCREEN, IS_STRONG_PWD, MAINTENANCE_MODE) VALUES (0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO SERVER_MST (SERVER_ID, SERVER_DESC, SERVER_URL, WEB_API_SERVER_URL, DISABLED) VALUES (1, 'localhost', 'http://localhost/', 'http://localhost/', 0);
@@ -71,6 +71,9 @@ INSERT INTO GENEALOGY_VIEW_SETTINGS (OBJECT, VIEW_TYPE) VALUES (0, 0), (1, 0), (
 -- users6: the counters go on after the seeded rows (group ADMIN is 1, login ADMIN 1); one working calendar.
 INSERT INTO SYS_COUNTERS (NEXT_GROUP_CODE, NEXT_LOGIN_ID) VALUES (100, 100);
 UPDATE USERS_IN_GROUP SET IS_PRIMARY = 1 WHERE LOGIN_NAME = 'ADMIN' AND GROUP_CODE = 1;
+-- Passwords follow the policy (checked at login and on a change), and a new one must differ from the user's last three.
+UPDATE SYS_CONFIG SET IS_STRONG_PWD = 1;
+UPDATE PASSWORD_POLICIES SET DIFF_PREV_PASS_COUNT = 3;
 INSERT INTO COUNTERS_MASTER (NEXT_USER_AUTHENTICATION_ID) VALUES (1);
 INSERT INTO CALENDAR_MASTER (CALENDAR_ID, CALENDAR_NAME) VALUES (1, 'Standard');
 ALTER SEQUENCE CALENDAR_MASTER_CALENDAR_ID_SEQ RESTART WITH 100;

@@ -34,6 +34,7 @@ namespace Host
                 : new frmAddNewSmartFolder(1, 0, 0, 0, 0, 0, ref t, -1, SmartFolderDetails(t, int.Parse(a[0]))); f.ShowDialog(); Console.WriteLine(f.iFolderIdEdit); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
             // users6: users and groups (issue 6). A login name argument names the user a dialog works on.
+            { "frmChangePassword", (t, a) => new frmChangePassword(ref t, t.LoginName, t.UserName, a.Length > 0 && a[0] == "stamp" ? 1 : 0).ShowDialog() },
             { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
             { "frmChangeUserPassword", (t, a) => ResetPassword(t, a.Length > 0 ? a[0] : t.LoginName) },
             { "frmCalendarUserList", (t, a) => { var f = new frmCalendarUserList(ref t); f.ShowDialog(); Console.WriteLine("Calendar " + f.CalenderId + " " + f.Calendername); } },

@@ -221,6 +221,11 @@ namespace Shared
                 if (bOk && bNewPassword)
                     foreach (string sName in new[] { sLoginName, sUserName })
                         if (!string.IsNullOrWhiteSpace(sName) && s.IndexOf(sName.Trim(), StringComparison.OrdinalIgnoreCase) >= 0) bOk = false;
+                if (bOk && bNewPassword && IsRecentPassword(s, sLoginName))
+                {
+                    rsErr = "The password is one of the last ones used; choose another one.";
+                    return 0;
+                }
                 if (bOk) return 1;
                 rsErr = Convert.ToString(r["DISPLAY_POLICIES"]);
                 return 0;

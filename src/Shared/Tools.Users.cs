@@ -21,6 +21,27 @@ namespace Shared
             return Localize(oForm, (Enumerators.FormID)iFormId);
         }
 
+        /// <summary>The logged-in user's password (as typed), kept for a new session.</summary>
+        public string msPassword
+        {
+            get { return Password; }
+            set { Password = value; }
+        }
+
+        /// <summary>The password policy (PASSWORD_POLICIES, one row). Returns 1, or -1 with rsErr set.</summary>
+        public int GetPasswordPolicies(ref DataSet roDs, ref string rsErr)
+        {
+            return GetData(Native, new[] { "*,SELECT * FROM PASSWORD_POLICIES" }, ref roDs, ref rsErr);
+        }
+
+        /// <summary>True where the password is among the login's last passwords (USER_RECENT_PASSWORD, stored encrypted).</summary>
+        private bool IsRecentPassword(string sPassword, string sLoginName)
+        {
+            string sEncrypted = string.Empty, sErr = string.Empty;
+            if (string.IsNullOrWhiteSpace(sLoginName) || Cryptography.Encrypt_String(sPassword, ref sEncrypted, ref sErr) != 1) return false;
+            return Query("SELECT 1 FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME = @p0 AND PASSWORD = @p1", sLoginName.Trim(), sEncrypted).Rows.Count > 0;
+        }
+
         /// <summary>The USER_ID of a login, or -1.</summary>
         public int get_UserId(string sLoginName)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
@@ -133,7 +134,11 @@ namespace Utilities.Tests
             }
             Assert.False(oForm.bClick);
             Field<TextBox>(oForm, "txtConfirmPwd").Text = "Secret@123";
-            Invoke(oForm, "btnOk_Click");
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Invoke(oForm, "btnOk_Click");
+                Assert.Empty(oBoxes.Texts);
+            }
             string sPlain = string.Empty, sErr = string.Empty;
             Cryptography.Decrypt_String(oForm.sPwd, ref sPlain, ref sErr);
             Assert.Equal("Secret@123", sPlain);
@@ -502,6 +507,92 @@ namespace Utilities.Tests
                 Assert.Equal("You do not have edit permission in selected project(s).", oBoxes.Texts.Last());
             }
             Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM ORDER_RESOURCES WHERE ORDER_ID = @p0", iOrder));
+        }
+    
+        /// <summary>frmChangePassword of the logged-in user, as the Host opens it, with the three passwords typed and Save clicked.</summary>
+        private static List<string> ChangeOwnPassword(Tools oTools, string sOld, string sNew)
+        {
+            frmChangePassword oForm = new frmChangePassword(ref oTools, oTools.LoginName, oTools.UserName, 0);
+            oForm.Show();
+            Field<TextBox>(oForm, "txtExistingPwd").Text = sOld;
+            Field<TextBox>(oForm, "txtNewPassword").Text = sNew;
+            Field<TextBox>(oForm, "txtConfirmPassword").Text = sNew;
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
+            {
+                Invoke(oForm, "btnSave_Click");
+                oForm.Dispose();
+                return oBoxes.Texts;
+            }
+        }
+
+        private static string Encrypted(string sPassword)
+        {
+            string sEncrypted = string.Empty, sErr = string.Empty;
+            Cryptography.Encrypt_String(sPassword, ref sEncrypted, ref sErr);
+            return sEncrypted;
+        }
+
+        /// <summary>An SMTP receiver on a free port that the tool object sends to; Mails() waits for n mails and gives them.</summary>
+        internal sealed class Smtp : IDisposable
+        {
+            private readonly SmtpSink.SmtpReceiver oReceiver;
+            private readonly string sDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "users6-" + Uid());
+
+            public Smtp(Tools oTools)
+            {
+                System.Net.Sockets.TcpListener oFree = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                oFree.Start();
+                oTools.MailServer = "127.0.0.1";
+                oTools.MailPort = ((System.Net.IPEndPoint)oFree.LocalEndpoint).Port;
+                oFree.Stop();
+                oReceiver = new SmtpSink.SmtpReceiver("127.0.0.1", oTools.MailPort, sDir).Start();
+            }
+
+            public string Mails(int n)
+            {
+                for (int i = 0; i < 100 && System.IO.Directory.GetFiles(sDir, "*.eml").Length < n; i++) System.Threading.Thread.Sleep(100);
+                return string.Join("\n", System.IO.Directory.GetFiles(sDir, "*.eml").Select(System.IO.File.ReadAllText));
+            }
+
+            public void Dispose()
+            {
+                oReceiver.Dispose();
+                try { System.IO.Directory.Delete(sDir, true); } catch { }
+            }
+        }
+
+        // F3: the own password changed; it is kept among the recent ones, mailed about, and the next login takes it.
+        [Fact]
+        public void OwnPasswordIsChangedAndTheNextLoginTakesIt()
+        {
+            Tools oAdmin = Admin();
+            string sLogin = NewUser(oAdmin, "own.password@example.com");
+            Tools oTools = LogIn(sLogin, "Start@123");
+            using (Smtp oSmtp = new Smtp(oTools))
+            {
+                Assert.Equal(new[] { "M_2351" }, ChangeOwnPassword(oTools, "Start@123", "Better@456"));
+                Assert.Contains("own.password@example.com", oSmtp.Mails(1));
+            }
+            Assert.Equal(Encrypted("Better@456"), Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME = @p0 AND PASSWORD = @p1", sLogin, Encrypted("Better@456")));
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM MAIL_BOX M JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = M.MAIL_ID WHERE R.LOGIN_NAME = @p0 AND M.OPERATION_ID = 129", sLogin));
+            Assert.Equal("Better@456", oTools.Password);
+            LogIn(sLogin, "Better@456");
+        }
+
+        [Fact]
+        public void PasswordsThePolicyOrTheHistoryRefuseAreNotStored()
+        {
+            Tools oAdmin = Admin();
+            string sLogin = NewUser(oAdmin);
+            Tools oTools = LogIn(sLogin, "Start@123");
+            Assert.Equal(new[] { Convert.ToString(Value(oTools, "SELECT DISPLAY_POLICIES FROM PASSWORD_POLICIES")) }, ChangeOwnPassword(oTools, "Start@123", "Ab@1"));
+            Assert.Equal(new[] { "M_6262" }, ChangeOwnPassword(oTools, "Wrong@123", "Better@456"));
+            Assert.Equal(Encrypted("Start@123"), Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+            ChangeOwnPassword(oTools, "Start@123", "Better@456");
+            ChangeOwnPassword(oTools, "Better@456", "Third@789");
+            Assert.Single(ChangeOwnPassword(oTools, "Third@789", "Better@456"), "The password is one of the last ones used; choose another one.");
+            Assert.Equal(Encrypted("Third@789"), Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
         }
     }
 }
