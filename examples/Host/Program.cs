@@ -50,6 +50,12 @@ namespace Host
             { "frmGroups", (t, a) => new frmGroups(ref t).ShowDialog() },
             { "frmCalendarGroups", (t, a) => new frmCalendarGroups(ref t).ShowDialog() },
             { "frmAssignProjects", (t, a) => new frmAssignProjects(ref t, false, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
+            { "frmUserDetails", (t, a) =>
+                {
+                    string s = a.Length > 0 ? a[0] : t.LoginName, n = Convert.ToString(t.Query("SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", s).Rows[0][0]);
+                    var f = new frmUserDetails(ref t, ref s, ref n) { sLoginName = s, sEmailId = Convert.ToString(t.Query("SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", s).Rows[0][0]) };
+                    f.ShowDialog();
+                } },
             { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
 
@@ -88,6 +94,7 @@ namespace Host
             // The main window shows the suite's objects for the dialogs and tools (Shared.IShowObjects).
             oTools.oIShowObj = new ShowObjects(ref oTools);
             // A dialog's help (Tools.ShowHelp_Event) shows in the main window's help box.
+            oTools.oICorrObj = new CorrObjects(ref oTools);
             oTools.ShowHelp += (s, e) => new frmHelp(Form.ActiveForm == null ? string.Empty : Form.ActiveForm.Text).ShowDialog();
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;

@@ -7,6 +7,9 @@ namespace Shared
     /// <summary>Members of the tool object that the users and groups dialogs use.</summary>
     public partial class Tools
     {
+        /// <summary>The suite's correspondence module, as the library reaches it (the Host sets it to a CorrObjects).</summary>
+        public ICorrObj oICorrObj;
+
         /// <summary>Raised when a dialog asks for its help: the main window shows it.</summary>
         public event EventHandler ShowHelp;
 

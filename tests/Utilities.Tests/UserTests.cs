@@ -594,5 +594,62 @@ namespace Utilities.Tests
             Assert.Single(ChangeOwnPassword(oTools, "Third@789", "Better@456"), "The password is one of the last ones used; choose another one.");
             Assert.Equal(Encrypted("Third@789"), Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
         }
+    
+        private static frmUserDetails AdvancedOf(Tools oTools, string sLogin)
+        {
+            string sName = "User " + sLogin;
+            frmUserDetails oForm = new frmUserDetails(ref oTools, ref sLogin, ref sName)
+            {
+                sLoginName = sLogin, sEmailId = Convert.ToString(Value(oTools, "SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin))
+            };
+            oForm.Show();
+            return oForm;
+        }
+
+        // F9: a user's advanced properties: initials, city, a VIP user, a notify calendar.
+        [Fact]
+        public void AdvancedPropertiesAreSaved()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "advanced@example.com"), sInitial = "I" + Uid().Substring(0, 4);
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I' WHERE LOGIN_NAME = @p0", sLogin);
+            frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+            Field<TextBox>(oForm, "txtInitial").Text = sInitial;
+            Field<TextBox>(oForm, "txtcity").Text = "Pune";
+            Field<CheckBox>(oForm, "chkVIPUser").Checked = true;
+            using (new Dialogs<frmCalendarUserList>(f => Call(f, "tsSelect_Click", f, EventArgs.Empty)))
+                Dialogs.Click(oForm, "btnNtfyCalendar");
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "button5");
+                Assert.Empty(oBoxes.Texts);
+            }
+            DataRow oRow = oTools.Query("SELECT INITIAL, CITY, IS_VIP_USER, CALENDAR_ID, EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0];
+            Assert.Equal(new object[] { sInitial, "Pune", 1, 1, "advanced@example.com" }, new[] { oRow[0], oRow[1], oRow[2], oRow[3], oRow[4] });
+        }
+
+        [Fact]
+        public void AdvancedPropertiesWithABadMailOrMobileAreRefused()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "ok@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I' WHERE LOGIN_NAME = @p0", sLogin);
+            frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+            Field<TextBox>(oForm, "txtmobile").Text = "+4412345";
+            Field<TextBox>(oForm, "txtCountryCode").Text = "44";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "button5");
+                Assert.Equal(new[] { "Please enter country code and mobile number separately." }, oBoxes.Texts);
+            }
+            Field<TextBox>(oForm, "txtmobile").Text = "12345";
+            Field<TextBox>(oForm, "txtEmailId").Text = "not a mail";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "button5");
+                Assert.Equal(new[] { "M_1845" }, oBoxes.Texts);
+            }
+            Assert.Equal("ok@example.com", Value(oTools, "SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
     }
 }
