@@ -56,8 +56,18 @@ namespace Host
                     var f = new frmUserDetails(ref t, ref s, ref n) { sLoginName = s, sEmailId = Convert.ToString(t.Query("SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", s).Rows[0][0]) };
                     f.ShowDialog();
                 } },
+            { "frmBasicDetails", (t, a) => (a.Length == 0 ? new frmBasicDetails(ref t) : EditUser(t, a[0])).ShowDialog() },
             { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
+
+        /// <summary>frmBasicDetails on an existing user, as the suite's user list opens it for editing.</summary>
+        private static frmBasicDetails EditUser(Tools oTools, string sLogin)
+        {
+            DataTable oUser = oTools.Query("SELECT USER_NAME, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin);
+            string sName = Convert.ToString(oUser.Rows[0]["USER_NAME"]), sId = Convert.ToString(oUser.Rows[0]["USER_ID"]);
+            bool bFlag = false;
+            return new frmBasicDetails(ref oTools, ref sLogin, ref sName, ref sId, ref bFlag) { bEdit = true };
+        }
 
         /// <summary>Sets another user's password as frmBasicDetails does with what frmChangeUserPassword returns (encrypted, temporary).</summary>
         private static void ResetPassword(Tools oTools, string sLogin)

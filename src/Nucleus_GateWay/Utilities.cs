@@ -4,7 +4,7 @@ using System.Data;
 namespace Nucleus_GateWay.Utilities
 {
     /// <summary>A request to the gateway: the session token and the request's properties.</summary>
-    public class DataRequest
+    public partial class DataRequest
     {
         public string Token = string.Empty;
         public List<ObjectProperty> objectProperties = new List<ObjectProperty>();

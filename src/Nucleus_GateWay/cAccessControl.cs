@@ -5,7 +5,7 @@ using Shared.NucleusEnumerators;
 namespace Nucleus_GateWay
 {
     /// <summary>Client side of the gateway's AccessControl/* endpoints.</summary>
-    public class cAccessControl
+    public partial class cAccessControl
     {
         private Shared.Tools oTools;
 

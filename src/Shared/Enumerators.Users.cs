@@ -9,3 +9,12 @@ namespace Shared.Enumerators
         }
     }
 }
+
+namespace Shared
+{
+    /// <summary>The kinds of objects that carry custom properties (frmBasicDetails: a user's).</summary>
+    public enum CustomPropertyTypes
+    {
+        User = 1
+    }
+}

@@ -551,7 +551,15 @@ namespace Utilities.Tests
             public string Mails(int n)
             {
                 for (int i = 0; i < 100 && System.IO.Directory.GetFiles(sDir, "*.eml").Length < n; i++) System.Threading.Thread.Sleep(100);
-                return string.Join("\n", System.IO.Directory.GetFiles(sDir, "*.eml").Select(System.IO.File.ReadAllText));
+                return string.Join("\n", System.IO.Directory.GetFiles(sDir, "*.eml").OrderBy(f => f).Select(f => Decode(System.IO.File.ReadAllText(f))));
+            }
+
+            /// <summary>The mail with its body decoded where it came base64.</summary>
+            private static string Decode(string sMail)
+            {
+                int iBody = sMail.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (iBody < 0 || !sMail.Substring(0, iBody).Contains("Content-Transfer-Encoding: base64")) return sMail;
+                return sMail.Substring(0, iBody) + "\r\n\r\n" + System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(sMail.Substring(iBody + 4).Replace("\r\n", "")));
             }
 
             public void Dispose()
@@ -650,6 +658,91 @@ namespace Utilities.Tests
                 Assert.Equal(new[] { "M_1845" }, oBoxes.Texts);
             }
             Assert.Equal("ok@example.com", Value(oTools, "SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+    
+        /// <summary>frmBasicDetails on an existing user, as the Host opens it for editing.</summary>
+        internal static frmBasicDetails EditUser(Tools oTools, string sLogin)
+        {
+            DataTable oUser = oTools.Query("SELECT USER_NAME, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin);
+            string sName = Convert.ToString(oUser.Rows[0]["USER_NAME"]), sId = Convert.ToString(oUser.Rows[0]["USER_ID"]);
+            bool bFlag = false;
+            frmBasicDetails oForm = new frmBasicDetails(ref oTools, ref sLogin, ref sName, ref sId, ref bFlag) { bEdit = true };
+            oForm.Show();
+            return oForm;
+        }
+
+        /// <summary>Picks the row with the value in the column in the list picker a job opens, and confirms.</summary>
+        internal static Dialogs<Form> PickRow(string sColumn, string sValue)
+        {
+            return new Dialogs<Form>(f =>
+            {
+                if (f.Controls.Find("grdList", true).Length == 0) return;
+                DataGridView oGrid = Dialogs.Find<DataGridView>(f, "grdList");
+                foreach (DataGridViewRow oRow in oGrid.Rows)
+                    if (Convert.ToString(((DataRowView)oRow.DataBoundItem)[sColumn]) == sValue) oGrid.CurrentCell = oRow.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Dialogs.Click(f, "btnOK");
+            });
+        }
+
+        /// <summary>Fills a new user in frmBasicDetails as the administrator does: name, designation, mail, discipline, the group, the plant.</summary>
+        internal static void FillNewUser(frmBasicDetails oForm, string sLogin, string sName, string sMail, int iGroup, string sPlant)
+        {
+            Field<TextBox>(oForm, "txtlginname").Text = sLogin;
+            Field<TextBox>(oForm, "txtusername").Text = sName;
+            Field<TextBox>(oForm, "txtDesg").Text = "Engineer";
+            Field<TextBox>(oForm, "txtEmailId").Text = sMail;
+            using (PickRow("DISPLN_CODE", "GEN"))
+                Dialogs.Click(oForm, "btnSearch");
+            using (new Dialogs<frmGroupList>(f =>
+            {
+                DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gvGroups");
+                int iRow = RowOf(oView, "GROUP_CODE", iGroup);
+                oView.FocusedRowHandle = iRow;
+                ClickCell(Field<DevExpress.XtraGrid.GridControl>(f, "grdGroups"), iRow, 0);
+                Dialogs.Click(f, "btnok");
+            }))
+                Dialogs.Click(oForm, "btnAddnwGroup");
+            using (new Dialogs<frmAssignPlantToUser>(f =>
+            {
+                DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gvPlantlist");
+                oView.FocusedRowHandle = RowOf(oView, "PLANT_DESC", sPlant);
+                Dialogs.Click(f, "btnSelect");
+                DevExpress.XtraGrid.Views.Grid.GridView oAssigned = Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gvAssignedPlants");
+                oAssigned.GetDataRow(RowOf(oAssigned, "PLANT_DESC", sPlant))["IS_DEFAULT"] = 1;
+                Dialogs.Click(f, "btnOk");
+            }))
+                Dialogs.Click(oForm, "btnAssignPlant");
+        }
+
+        // F8: a user made with name, designation, mail, origin, discipline, a group and a plant; opened again it shows them.
+        [Fact]
+        public void UserIsCreatedAndShowsItsDetailsAgain()
+        {
+            Tools oTools = Admin();
+            string sLogin = "U6_" + Uid(), sPlant = "Plant " + Uid();
+            int iGroup = NewGroup(oTools);
+            oTools.Execute("INSERT INTO PLANT_MASTER (PLANT_CODE, PLANT_DESC) VALUES (@p0, @p1)", "P" + Uid(), sPlant);
+            frmBasicDetails oForm = new frmBasicDetails(ref oTools);
+            oForm.Show();
+            FillNewUser(oForm, sLogin, "John Smith", "jsmith@example.com", iGroup, sPlant);
+            using (Smtp oSmtp = new Smtp(oTools))
+            {
+                using (MessageBoxes oBoxes = new MessageBoxes())
+                {
+                    Dialogs.Click(oForm, "btnOk");
+                    Assert.Equal(new[] { "M_85" }, oBoxes.Texts);
+                }
+                Assert.Contains("Your login name is " + sLogin, oSmtp.Mails(1));
+            }
+            DataRow oUser = oTools.Query("SELECT USER_NAME, DESIGNATION, EXT_MAIL_ID, ORIGIN_CODE, DISPLN_CODE, TEMP_PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0];
+            Assert.Equal(new object[] { "John Smith", "Engineer", "jsmith@example.com", "I", "GEN" }, new[] { oUser[0], oUser[1], oUser[2], oUser[3], oUser[4] });
+            Assert.NotEqual(DBNull.Value, oUser["TEMP_PASSWORD"]);
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USERS_IN_GROUP WHERE LOGIN_NAME = @p0 AND GROUP_CODE = @p1 AND IS_PRIMARY = 1", sLogin, iGroup));
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_PLANTS U JOIN PLANT_MASTER P ON P.PLANT_ID = U.PLANT_ID WHERE U.LOGIN_NAME = @p0 AND P.PLANT_DESC = @p1 AND U.IS_DEFAULT = 1", sLogin, sPlant));
+
+            frmBasicDetails oAgain = EditUser(oTools, sLogin);
+            Assert.Equal(new[] { sLogin, "John Smith", "Engineer", "jsmith@example.com", "Internal", "General" },
+                new[] { "txtlginname", "txtusername", "txtDesg", "txtEmailId", "cboorigin", "txtdiscipline" }.Select(n => oAgain.Controls.Find(n, true)[0].Text));
         }
     }
 }
