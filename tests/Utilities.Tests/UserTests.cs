@@ -13,7 +13,7 @@ namespace Utilities.Tests
     public class UserTests
     {
         /// <summary>A tool object logged in through frmLogin, as the Host does.</summary>
-        internal static Tools LogIn(string sLogin, string sPassword)
+        internal static Tools LogIn(string sLogin, string sPassword, List<string> oShown = null)
         {
             Tools oTools = new Tools();
             frmLogin oLogin = new frmLogin(ref oTools);
@@ -21,7 +21,10 @@ namespace Utilities.Tests
             Field<TextBox>(oLogin, "txtLogin").Text = sLogin;
             Field<TextBox>(oLogin, "txtPWD").Text = sPassword;
             using (MessageBoxes oBoxes = new MessageBoxes())
+            {
                 Invoke(oLogin, "btnLogin_Click");
+                if (oShown != null) oShown.AddRange(oBoxes.Texts);
+            }
             Assert.Equal(1, oLogin.LoginStatus);
             oLogin.Dispose();
             oTools.oIShowObj = new ShowObjects(ref oTools);
@@ -743,6 +746,115 @@ namespace Utilities.Tests
             frmBasicDetails oAgain = EditUser(oTools, sLogin);
             Assert.Equal(new[] { sLogin, "John Smith", "Engineer", "jsmith@example.com", "Internal", "General" },
                 new[] { "txtlginname", "txtusername", "txtDesg", "txtEmailId", "cboorigin", "txtdiscipline" }.Select(n => oAgain.Controls.Find(n, true)[0].Text));
+        }
+    
+        [Fact]
+        public void EmptyUserNameAndTakenLoginNameAreRefused()
+        {
+            Tools oTools = Admin();
+            string sTaken = NewUser(oTools);
+            frmBasicDetails oForm = new frmBasicDetails(ref oTools);
+            oForm.Show();
+            Field<TextBox>(oForm, "txtlginname").Text = sTaken;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnOk");
+                Assert.Equal(new[] { "M_2513" }, oBoxes.Texts);
+            }
+            FillNewUser(oForm, sTaken, "Somebody Else", "else@example.com", NewGroup(oTools), "Main Plant");
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnOk");
+                Assert.Equal(new[] { "M_3845" }, oBoxes.Texts);
+            }
+            Assert.Equal("User " + sTaken, Value(oTools, "SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", sTaken));
+        }
+    
+        /// <summary>The password in the last account mail ("... temporary password X.").</summary>
+        private static string MailedPassword(string sMails)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(sMails, @"temporary password (\w+)").Cast<System.Text.RegularExpressions.Match>().Last().Groups[1].Value;
+        }
+
+        // The issue's "Try, as a new user would", end to end.
+        [Fact]
+        public void TryAsANewUserWould()
+        {
+            Tools oAdmin = Admin();
+            string sLogin = "JSMITH_" + Uid(), sDesign = "DESIGN " + Uid(), sTemp, sReset;
+            int iGroup = NewGroup(oAdmin);
+            using (Smtp oSmtp = new Smtp(oAdmin))
+            {
+                // The administrator makes JSMITH and opens it again.
+                frmBasicDetails oNew = new frmBasicDetails(ref oAdmin);
+                oNew.Show();
+                FillNewUser(oNew, sLogin, "John Smith", "john.smith@example.com", iGroup, "Main Plant");
+                using (new MessageBoxes())
+                    Dialogs.Click(oNew, "btnOk");
+                sTemp = MailedPassword(oSmtp.Mails(1));
+                frmBasicDetails oEdit = EditUser(oAdmin, sLogin);
+                Assert.Equal("John Smith", Field<TextBox>(oEdit, "txtusername").Text);
+
+                // ... resets its password (made up and mailed) and saves.
+                using (new Dialogs<frmChangeUserPassword>(f => Dialogs.Click(f, "btnOk")))
+                    Dialogs.Click(oEdit, "btnpwd");
+                using (MessageBoxes oBoxes = new MessageBoxes())
+                {
+                    Dialogs.Click(oEdit, "btnOk");
+                    Assert.Equal(new[] { "M_4393" }, oBoxes.Texts);
+                }
+                sReset = MailedPassword(oSmtp.Mails(2));
+                Assert.NotEqual(sTemp, sReset);
+            }
+
+            // JSMITH logs in with it; the policy refuses it, so the password is changed: too short first, then a good one.
+            List<string> oShown = new List<string>();
+            using (new Dialogs<frmChangePassword>(f =>
+            {
+                Field<TextBox>(f, "txtExistingPwd").Text = sReset;
+                Field<TextBox>(f, "txtNewPassword").Text = Field<TextBox>(f, "txtConfirmPassword").Text = "Ab@1";
+                Invoke(f, "btnSave_Click");
+                Field<TextBox>(f, "txtExistingPwd").Text = sReset;
+                Field<TextBox>(f, "txtNewPassword").Text = Field<TextBox>(f, "txtConfirmPassword").Text = "Smith@2468";
+                Invoke(f, "btnSave_Click");
+            }))
+                LogIn(sLogin, sReset, oShown);
+            Assert.Equal(new[] { Convert.ToString(Value(oAdmin, "SELECT DISPLAY_POLICIES FROM PASSWORD_POLICIES")), "M_2351" }, oShown);
+            LogIn(sLogin, "Smith@2468");
+
+            // The administrator makes group DESIGN, puts JSMITH in it, makes JSMITH its administrator, gives it a calendar.
+            frmGroups oGroups = GroupsWithTicked(oAdmin, 0);
+            using (new Dialogs<frmAddNewGroup>(f => { Dialogs.Find<TextBox>(f, "txtgrp").Text = sDesign; Dialogs.Click(f, "btnk"); }))
+                Tool(oGroups, "btnNew").PerformClick();
+            int iDesign = Convert.ToInt32(Value(oAdmin, "SELECT GROUP_CODE FROM USER_GROUP_MSTR WHERE GROUP_DESC = @p0", sDesign));
+            oGroups = GroupsWithTicked(oAdmin, iDesign);
+            using (new MessageBoxes())
+            using (PickUser(sLogin))
+                Tool(oGroups, "tsbAssignUsers").PerformClick();
+            using (new MessageBoxes())
+            using (PickUser(sLogin))
+                Tool(oGroups, "tsbGrpAdmin").PerformClick();
+            frmCalendarGroups oCalendars = new frmCalendarGroups(ref oAdmin);
+            oCalendars.Show();
+            DevExpress.XtraTreeList.TreeList oTree = Field<DevExpress.XtraTreeList.TreeList>(oCalendars, "xtlCGN");
+            oTree.SetFocusedNode(oTree.FindNodeByFieldValue("GROUP_CODE", iDesign));
+            using (new Dialogs<frmCalendarUserList>(f => Call(f, "tsSelect_Click", f, EventArgs.Empty)))
+                Call(oCalendars, "ribCalenderList_ButtonClick", oCalendars, null);
+            Dialogs.Click(oCalendars, "btnCalGpOk");
+            DataRow oDesign = oAdmin.Query("SELECT G.CALENDAR_ID, (SELECT COUNT(*) FROM USERS_IN_GROUP U WHERE U.GROUP_CODE = G.GROUP_CODE AND U.LOGIN_NAME = @p1) MEMBER, "
+                + "(SELECT COUNT(*) FROM USER_GROUP_ACCESS A WHERE A.GROUP_CODE = G.GROUP_CODE AND A.LOGIN_NAME = @p1) ADMIN FROM USER_GROUP_MSTR G WHERE G.GROUP_CODE = @p0", iDesign, sLogin).Rows[0];
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { Convert.ToInt32(oDesign[0]), Convert.ToInt32(oDesign[1]), Convert.ToInt32(oDesign[2]) });
+
+            // The group is deleted (its member taken out first, as the code refuses a group with members) and is gone from JSMITH's groups.
+            using (new MessageBoxes())
+            using (PickUser(sLogin, 0))
+                Tool(oGroups, "tsbAssignUsers").PerformClick();
+            oGroups = GroupsWithTicked(oAdmin, iDesign);
+            using (new MessageBoxes(DialogResult.Yes))
+                Tool(oGroups, "btnDeleteUser").PerformClick();
+            DevExpress.XtraGrid.Views.Grid.GridView oUserGroups = Field<DevExpress.XtraGrid.Views.Grid.GridView>(GroupsOfUser(oAdmin, sLogin), "gvGroups");
+            Assert.Equal(-1, RowOf(oUserGroups, "GROUP_CODE", iDesign));
+            Assert.Equal(1, Convert.ToInt32(oUserGroups.GetRowCellValue(RowOf(oUserGroups, "GROUP_CODE", iGroup), "CHK")));
         }
     }
 }
