@@ -4,7 +4,7 @@ using System.Data;
 namespace Nucleus_GateWay.Utilities
 {
     /// <summary>A request to the gateway: the session token and the request's properties.</summary>
-    public class DataRequest
+    public partial class DataRequest
     {
         public string Token = string.Empty;
         public List<ObjectProperty> objectProperties = new List<ObjectProperty>();
@@ -13,7 +13,8 @@ namespace Nucleus_GateWay.Utilities
     /// <summary>One named value of a request.</summary>
     public class ObjectProperty
     {
-        public string PROPERTY { get; set; }
+        /// <summary>The property's name, or its number where the caller names it so.</summary>
+        public object PROPERTY { get; set; }
         public object PROPERTY_VALUE { get; set; }
     }
 
