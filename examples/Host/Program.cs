@@ -32,7 +32,15 @@ namespace Host
             // A smart folder: a new document folder (no argument), or the folder FOLDER_ID edited as the explorer opens it.
             { "frmAddNewSmartFolder", (t, a) => { var f = a.Length == 0 ? new frmAddNewSmartFolder(0, 0, 0, 0, 0, 0, ref t, -1)
                 : new frmAddNewSmartFolder(1, 0, 0, 0, 0, 0, ref t, -1, SmartFolderDetails(t, int.Parse(a[0]))); f.ShowDialog(); Console.WriteLine(f.iFolderIdEdit); } },
+            // Smart folders imported from a spreadsheet under the folder FOLDER_ID of type TYPE (none: top level, the type picked).
+            { "frmBulkImportPersonalFolder", (t, a) => new frmBulkImportPersonalFolder(ref t, a.Length > 0 ? int.Parse(a[0]) : 0, a.Length > 1 ? int.Parse(a[1]) : -1, 0).ShowDialog() },
+            // A workspace rule for items of a kind (TSK, DOC, DCR, DCN, MOM, MYD, PRT, BOM; default MYD).
+            { "frmCreateRule", (t, a) => { var f = new frmCreateRule(ref t) { ObjectType = a.Length > 0 ? a[0] : "MYD" }; f.ShowDialog(); Console.WriteLine(f.SelectedFolderId); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
+            { "frmAddEmailAttachments", (t, a) => AddEmailAttachments(t, a) },
+            // F47 (job 5 of ALRAROPublicTools): the documents IDOC_ID ... referred to tasks, the tasks shown in frmBulkTasksAdding.
+            { "frmBulkTasksAdding", (t, a) => { DataTable oDt = new DataTable(); oDt.Columns.Add("IDOC_ID", typeof(int));
+                foreach (string s in a) oDt.Rows.Add(int.Parse(s)); Console.WriteLine(new ALRAROPublicTools(ref t).Refer_Link_Doc(ref oDt)); } },
             // users6: users and groups (issue 6). A login name argument names the user a dialog works on.
             { "frmChangePassword", (t, a) => new frmChangePassword(ref t, t.LoginName, t.UserName, a.Length > 0 && a[0] == "stamp" ? 1 : 0).ShowDialog() },
             { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
@@ -91,6 +99,31 @@ namespace Host
             return oApi.ConvertDataListToDataSet(oApi.Post<Nucleus_GateWay.Utilities.DataRequest, Nucleus_GateWay.Utilities.DataResponse>("PersonalFolder/GetPersonalFolderDetails", oReq).DataList);
         }
 
+        /// <summary>
+        /// F46: the mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" ...,
+        /// one mail per subject, without attachments) filed under the task.
+        /// </summary>
+        private static void AddEmailAttachments(Tools oTools, string[] asArgs)
+        {
+            DataSet oDsMails = new DataSet(), oDsTasks = new DataSet(), oDsItems = new DataSet();
+            DataTable oDt = oDsMails.Tables.Add("Mails");
+            oDt.Columns.Add("MailID", typeof(int));
+            oDt.Columns.Add("Subject", typeof(string));
+            for (int i = 1; i < asArgs.Length; i++) oDt.Rows.Add(i - 1, asArgs[i]);
+            oDsMails.Tables.Add("Recipients");
+            oDt = oDsMails.Tables.Add("Attachments");
+            oDt.Columns.Add("ATT_ID", typeof(int));
+            oDt.Columns.Add("MailID", typeof(int));
+            oDt.Columns.Add("FileName", typeof(string));
+            int iTaskId = oTools.ConvertToInt(asArgs.Length > 0 ? asArgs[0] : "0");
+            oDsTasks.Tables.Add(oTools.Query("SELECT TASK_ID, DOC_NO, SHEET_NO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
+            oDsTasks.Tables[0].TableName = "TASKS";
+            oDsItems.Tables.Add("ITEMS").Columns.Add("OBJECT_ID", typeof(int));
+            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
+            oForm.ITask_ID = iTaskId;
+            oForm.ShowDialog();
+        }
+
         [STAThread]
         private static int Main(string[] args)
         {
@@ -108,9 +141,9 @@ namespace Host
             oTools.ShowHelp += (s, e) => new frmHelp(Form.ActiveForm == null ? string.Empty : Form.ActiveForm.Text).ShowDialog();
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;
-            if (!oDialogs.TryGetValue(args[0], out oOpen))
+            if (!oDialogs.TryGetValue(args[0], out oOpen) && !DocsHost.Jobs.TryGetValue(args[0], out oOpen))
             {
-                Console.Error.WriteLine("Unknown dialog " + args[0] + "; known: " + string.Join(", ", oDialogs.Keys));
+                Console.Error.WriteLine("Unknown dialog " + args[0] + "; known: " + string.Join(", ", oDialogs.Keys.Concat(DocsHost.Jobs.Keys)));
                 return 2;
             }
             oOpen(oTools, args.Skip(1).ToArray());

@@ -36,6 +36,15 @@ namespace DBTranslator
             { "UNIQUEIDENTIFIER", "UUID" }, { "FLOAT", "DOUBLE PRECISION" }, { "MONEY", "NUMERIC(19,4)" }
         };
 
+        /// <summary>Words PostgreSQL reserves that the suite's SQL uses as column names in brackets.</summary>
+        private static readonly HashSet<string> oReserved = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "LEFT", "RIGHT", "USER", "ORDER", "GROUP", "DEFAULT", "CHECK", "COLUMN", "TABLE", "END", "DESC", "ASC", "FROM", "TO", "LIMIT",
+            "OFFSET", "WINDOW", "FULL", "INNER", "OUTER", "CROSS", "JOIN", "IS", "LIKE", "ALL", "ANY", "SOME", "ONLY", "PRIMARY", "UNIQUE",
+            "WHERE", "WHEN", "THEN", "ELSE", "CASE", "AND", "OR", "NOT", "NULL", "IN", "ON", "AS", "FOR", "WITH", "UNION", "CAST", "DISTINCT",
+            "SELECT", "HAVING", "INTO", "FETCH", "CREATE", "GRANT", "BOTH", "ARRAY", "CURRENT_USER", "SESSION_USER"
+        };
+
         // CONVERT(varchar, date, style) styles and their to_char patterns.
         private static readonly Dictionary<int, string> oDateStyles = new Dictionary<int, string>
         {
@@ -52,18 +61,23 @@ namespace DBTranslator
             if (string.IsNullOrEmpty(sSql)) return sSql;
             List<Token> oTokens = Tokenise(sSql);
             oTokens = RewriteNamesAndLiterals(oTokens);
+            oTokens = RewriteTimeLiterals(oTokens);
             oTokens = SeparateNumbers(oTokens);
             oTokens = SeparateStatements(oTokens);
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteUnpivot(oTokens);
             oTokens = RewriteExec(oTokens);
+            oTokens = RewriteUpdateFrom(oTokens);
             oTokens = RewriteDateUnits(oTokens);
             oTokens = RewriteConvert(oTokens);
             oTokens = RewriteUnionOrder(oTokens);
             oTokens = RewriteTop(oTokens);
+            oTokens = RewriteSelectAliases(oTokens);
             oTokens = RewriteSelectIf(oTokens);
             oTokens = RewriteIf(oTokens);
             oTokens = RewriteWith(oTokens);
+            oTokens = RewriteInsertColumns(oTokens);
+            oTokens = TrimComparedLiterals(oTokens);
             StringBuilder oSb = new StringBuilder();
             foreach (Token t in oTokens) oSb.Append(t.Value);
             return oSb.ToString();
@@ -153,6 +167,8 @@ namespace DBTranslator
                 {
                     string sName = t.Value.Substring(1, Math.Max(0, t.Value.Length - 2));
                     if (t.Value == "[dbo]" && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
+                    // [LEFT], [ORDER], ...: a column named by a word PostgreSQL reserves keeps its quotes (lower case, as created).
+                    if (t.Value[0] == '[' && oReserved.Contains(sName)) { oOut.Add(new Token(Kind.QuotedName, "\"" + sName.ToLowerInvariant() + "\"")); continue; }
                     if (IsPlainName(sName) && (t.Value[0] == '[' || sName == sName.ToUpperInvariant()))
                         oOut.Add(new Token(Kind.Word, sName));
                     else
@@ -261,6 +277,18 @@ namespace DBTranslator
             return oOut;
         }
 
+        private static readonly System.Text.RegularExpressions.Regex oColonMilliseconds =
+            new System.Text.RegularExpressions.Regex(@"^'(\d{4}[/-]\d{1,2}[/-]\d{1,2} \d{1,2}:\d{2}:\d{2}):(\d{1,3})'$");
+
+        /// <summary>A date-time text in SQL Server's 'yyyy/MM/dd HH:mm:ss:fff' (milliseconds after a colon) gets a dot there.</summary>
+        private static List<Token> RewriteTimeLiterals(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+                if (l[i].Kind == Kind.Text && oColonMilliseconds.IsMatch(l[i].Value))
+                    l[i] = new Token(Kind.Text, oColonMilliseconds.Replace(l[i].Value, "'$1.$2'"));
+            return l;
+        }
+
         private static int Next(List<Token> l, int i)
         {
             int k = i + 1;
@@ -309,6 +337,54 @@ namespace DBTranslator
             return oSb.ToString().Trim();
         }
 
+        /// <summary>
+        /// SQL Server compares text ignoring trailing spaces: a text compared with "=" (in a condition, not a SET) loses
+        /// its trailing spaces ("X = N'ab '" becomes "X = 'ab'").
+        /// </summary>
+        private static List<Token> TrimComparedLiterals(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (l[i].Kind != Kind.Text || !l[i].Value.EndsWith(" '")) continue;
+                int p = Prev(l, i);
+                if (p < 0 || !l[p].Is("=")) continue;
+                bool bCondition = false;
+                for (int k = p - 1; k >= 0; k--)
+                {
+                    if (l[k].Is("SET") || l[k].Is("VALUES")) break;
+                    if (l[k].Is("WHERE") || l[k].Is("ON") || l[k].Is("AND") || l[k].Is("OR") || l[k].Is("WHEN") || l[k].Is("HAVING")) { bCondition = true; break; }
+                }
+                if (bCondition) l[i] = new Token(Kind.Text, l[i].Value.Substring(0, l[i].Value.Length - 1).TrimEnd(' ') + "'");
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// The column list of INSERT INTO t (a.x, y) names its columns without a table ("a.x" becomes "x"), as SQL Server
+        /// reads it.
+        /// </summary>
+        private static List<Token> RewriteInsertColumns(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!l[i].Is("INSERT")) continue;
+                int k = Next(l, i);
+                if (k < l.Count && l[k].Is("INTO")) k = Next(l, k);
+                while (k < l.Count && (l[k].Kind == Kind.Word || l[k].Kind == Kind.QuotedName || l[k].Is("."))) k = Next(l, k);
+                if (k >= l.Count || !l[k].Is("(")) continue;
+                int c = Close(l, k);
+                for (int j = c - 1; j > k; j--)
+                    if (l[j].Is(".") && j + 1 < c && l[j + 1].Kind == Kind.Word && j - 1 > k && l[j - 1].Kind == Kind.Word)
+                    {
+                        l.RemoveRange(j - 1, 2);
+                        c -= 2;
+                        j--;
+                    }
+                i = c;
+            }
+            return l;
+        }
+
         /// <summary>EXEC name a, b (or a bare "name a, b" statement) becomes SELECT * FROM name(a, b).</summary>
         private static List<Token> RewriteExec(List<Token> oIn)
         {
@@ -347,7 +423,7 @@ namespace DBTranslator
         {
             List<Token> oOut = new List<Token>();
             int iDepth = 0;
-            bool bHadSelect = false;
+            bool bHadSelect = false, bHadStatement = false;
             for (int i = 0; i < l.Count; i++)
             {
                 Token t = l[i];
@@ -361,7 +437,64 @@ namespace DBTranslator
                     if (bHadSelect && !bContinues) oOut.Add(new Token(Kind.Symbol, ";"));
                     bHadSelect = true;
                 }
+                else if (iDepth == 0 && (t.Is("INSERT") || t.Is("UPDATE") || t.Is("DELETE")))
+                {
+                    // "DELETE ... INSERT ...": a statement written after another one without ";".
+                    int p = Prev(oOut, oOut.Count);
+                    if (bHadStatement && p >= 0 && !(oOut[p].Is(";") || oOut[p].Is("ELSE") || oOut[p].Is("BEGIN") || oOut[p].Is("THEN")
+                        || oOut[p].Is("ON") || oOut[p].Is("FOR") || oOut[p].Is(")")))
+                        oOut.Add(new Token(Kind.Symbol, ";"));
+                    bHadStatement = true;
+                    bHadSelect = false;
+                }
+                if (iDepth == 0 && t.Is("SELECT")) bHadStatement = true;
+                if (t.Is(";") && iDepth == 0) bHadStatement = false;
                 oOut.Add(t);
+            }
+            return oOut;
+        }
+
+        /// <summary>
+        /// UPDATE A SET ... FROM T A INNER JOIN T2 B ON c [WHERE w] (the updated table named by its alias) becomes
+        /// UPDATE T A SET ... FROM T2 B WHERE (c) [AND (w)].
+        /// </summary>
+        private static List<Token> RewriteUpdateFrom(List<Token> l)
+        {
+            int iUpdate = Next(l, -1);
+            if (iUpdate >= l.Count || !l[iUpdate].Is("UPDATE")) return l;
+            int iTarget = Next(l, iUpdate);
+            int iFrom = -1, iJoin = -1, iOn = -1, iWhere = -1, iDepth = 0;
+            for (int k = iTarget + 1; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+                else if (iDepth > 0) continue;
+                else if (l[k].Is(";")) return l;
+                else if (iFrom < 0 && l[k].Is("FROM")) iFrom = k;
+                else if (iFrom >= 0 && iJoin < 0 && l[k].Is("JOIN")) iJoin = k;
+                else if (iJoin >= 0 && iOn < 0 && l[k].Is("ON")) iOn = k;
+                else if (iOn >= 0 && iWhere < 0 && l[k].Is("WHERE")) iWhere = k;
+            }
+            if (iTarget >= l.Count || iFrom < 0 || iJoin < 0 || iOn < 0) return l;
+            int iTable = Next(l, iFrom), iAlias = Next(l, iTable);
+            if (iAlias >= l.Count || !string.Equals(l[iAlias].Value, l[iTarget].Value, StringComparison.OrdinalIgnoreCase)) return l;
+            int iJoinEnd = Prev(l, iJoin);
+            if (l[iJoinEnd].Is("INNER")) iJoinEnd = Prev(l, iJoinEnd);
+            if (iJoinEnd != iAlias) return l;
+            List<Token> oOut = new List<Token>();
+            oOut.AddRange(l.GetRange(0, iTarget));
+            oOut.Add(new Token(Kind.Word, l[iTable].Value + " " + l[iAlias].Value));
+            oOut.AddRange(l.GetRange(iTarget + 1, iFrom + 1 - iTarget - 1));
+            oOut.AddRange(l.GetRange(iJoin + 1, iOn - iJoin - 1));
+            int iCondEnd = iWhere < 0 ? l.Count : iWhere;
+            oOut.Add(new Token(Kind.Space, " WHERE ("));
+            oOut.AddRange(l.GetRange(iOn + 1, iCondEnd - iOn - 1));
+            oOut.Add(new Token(Kind.Space, ")"));
+            if (iWhere >= 0)
+            {
+                oOut.Add(new Token(Kind.Space, " AND ("));
+                oOut.AddRange(l.GetRange(iWhere + 1, l.Count - iWhere - 1));
+                oOut.Add(new Token(Kind.Space, ")"));
             }
             return oOut;
         }
@@ -489,6 +622,38 @@ namespace DBTranslator
                 if (l[i].Kind == Kind.Number && l[i + 1].Kind == Kind.Word && !System.Text.RegularExpressions.Regex.IsMatch(l[i + 1].Value, "^[eE][0-9]*$"))
                     l.Insert(i + 1, new Token(Kind.Space, " "));
             return l;
+        }
+
+        /// <summary>In a SELECT list, SQL Server's "NAME = expr" becomes "expr AS NAME".</summary>
+        private static List<Token> RewriteSelectAliases(List<Token> l)
+        {
+            List<Token> oOut = new List<Token>(l);
+            for (int iSel = oOut.Count - 1; iSel >= 0; iSel--)
+            {
+                if (!oOut[iSel].Is("SELECT")) continue;
+                // The list's items: from after SELECT to the FROM (or the end) of its own level, split at its commas.
+                List<int> liStarts = new List<int> { iSel + 1 };
+                int iDepth = 0, iEnd = oOut.Count;
+                for (int k = iSel + 1; k < oOut.Count; k++)
+                {
+                    if (oOut[k].Is("(")) iDepth++;
+                    else if (oOut[k].Is(")")) { if (--iDepth < 0) { iEnd = k; break; } }
+                    else if (iDepth == 0 && (oOut[k].Is("FROM") || oOut[k].Is("UNION") || oOut[k].Is(";") || oOut[k].Is("WHERE") || oOut[k].Is("INTO"))) { iEnd = k; break; }
+                    else if (iDepth == 0 && oOut[k].Is(",")) liStarts.Add(k + 1);
+                }
+                for (int n = liStarts.Count - 1; n >= 0; n--)
+                {
+                    int a = Next(oOut, liStarts[n] - 1), b = a < iEnd ? Next(oOut, a) : iEnd;
+                    int iItemEnd = n + 1 < liStarts.Count ? liStarts[n + 1] - 1 : iEnd;
+                    if (a >= iItemEnd || b >= iItemEnd || oOut[a].Kind != Kind.Word || !IsPlainName(oOut[a].Value) || oStatementWords.Contains(oOut[a].Value)
+                        || !oOut[b].Is("=") || (b + 1 < oOut.Count && (oOut[b + 1].Is("=") || oOut[b + 1].Is(">") || oOut[b + 1].Is("<")))) continue;
+                    string sExpr = Join(oOut.GetRange(b + 1, iItemEnd - b - 1));
+                    Token oItem = new Token(Kind.Space, " " + sExpr + " AS " + oOut[a].Value + " ");
+                    oOut.RemoveRange(a, iItemEnd - a);
+                    oOut.Insert(a, oItem);
+                }
+            }
+            return oOut;
         }
 
         /// <summary>SELECT [DISTINCT] TOP n ... becomes SELECT [DISTINCT] ... LIMIT n, at the end of that SELECT's level.</summary>

@@ -36,7 +36,6 @@ namespace Shared
         public string LocalUserAppDataPath;
         public string sLocalDateTimeFormat = "dd/MM/yyyy HH:mm:ss";
         public string sLocalDateFormat = "dd/MM/yyyy";
-        public string sStatusMessage = string.Empty;
 
         public Tools() : this(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SettingsFileName)) { }
 
@@ -56,6 +55,8 @@ namespace Shared
             };
             ConnectionString = oCsb.ConnectionString;
             VaultPath = Setting("VAULT", "PATH", Path.Combine(Path.GetTempPath(), "dms-vault"));
+            // The vault holds the files of one database: another database (DMS_DB) keeps its files in a folder of its own.
+            if (Environment.GetEnvironmentVariable("DMS_DB") != null) VaultPath = Path.Combine(VaultPath, Environment.GetEnvironmentVariable("DMS_DB"));
             MailServer = Setting("MAIL", "SMTP_HOST", MailServer);
             MailPort = ConvertToInt(Setting("MAIL", "SMTP_PORT", MailPort.ToString()));
             LocalUserAppDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DMS");
@@ -134,10 +135,6 @@ namespace Shared
             finally { if (oCon != null) CloseConnection(oCon); }
         }
 
-        public int GetData(string sNative, string sQuery, ref DataSet roDs, ref string rsErr)
-        {
-            return GetData(sNative, new[] { sQuery }, ref roDs, ref rsErr);
-        }
 
         /// <summary>
         /// Runs the statements in one transaction (or in the one DBTransaction began). rsaResults[i] gets the
@@ -177,10 +174,6 @@ namespace Shared
             }
         }
 
-        public int ExecuteSQL(string sNative, string sSql, ref string[] rsaResults, ref string rsErr)
-        {
-            return ExecuteSQL(sNative, new[] { sSql }, ref rsaResults, ref rsErr);
-        }
 
         /// <summary>
         /// Runs one PostgreSQL query of the suite's own new code, its values handed in as parameters @p0, @p1, ...
@@ -329,14 +322,11 @@ namespace Shared
             catch { }
         }
 
-        /// <summary>The status-bar message of the main window; the Host shows it.</summary>
+        /// <summary>The status-bar message of the main window: the Host, which has no status bar, traces it.</summary>
         public void Msg(string sMessage = "")
         {
-            sStatusMessage = sMessage ?? string.Empty;
-            StatusMessageChanged?.Invoke(sStatusMessage);
+            Trace.WriteLine(sMessage);
         }
-
-        public event Action<string> StatusMessageChanged;
 
         /// <summary>The message text for the user's language; texts are kept as the code gives them.</summary>
         public string GetMessage(string sMessage, int iMessageId, bool bDefault)

@@ -287,5 +287,156 @@ namespace Utilities.Tests
             Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors));
             Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME IN (@p0, @p1)", sResource, sEscalateTo));
         }
+
+        [Fact]
+        public void TransmittalCreationIsMailedOnceToItsToAndCcUsers()
+        {
+            int iUid = Uid();
+            string sTo = NewUser("@example.com"), sCc = NewUser("@example.org");
+            int iDoc = NewDocument("D12-" + iUid, "ADMIN", "ADMIN");
+            int iTrans = Id("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_CATEGORY) VALUES (@p0, 1) RETURNING TRANS_ID", "TR-" + iUid);
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, INT_REV_NO) VALUES (@p0, @p1, 0)", iTrans, iDoc);
+            oTools.Execute("INSERT INTO TRANS_TO_CC_DL_DET (TRANS_ID, SL_NO, USER_ID, TO_CC_DL) VALUES (@p0, 1, @p1, 0), (@p0, 2, @p2, 1)", iTrans, sTo, sCc);
+            MailTools oMailTools = new MailTools(ref oTools);
+
+            Assert.True(oMailTools.SendMailOnTransmittalCreation(iTrans));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Matches("To: [^\\r]*" + Regex.Escape(MailOf(sTo)), sMail);
+            Assert.Matches("Cc: [^\\r]*" + Regex.Escape(MailOf(sCc)), sMail);
+            Assert.Contains("Subject: Transmittal Created", sMail);
+            Assert.Matches("Transmittal Number *: *TR-" + iUid, sMail);
+            Assert.Contains("D12-" + iUid, sMail);
+            Assert.True(oMailTools.SendMailOnTransmittalCreation(iTrans));
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM MAIL_BOX WHERE OPERATION_ID = 11 AND OBJECT_ID = @p0", iTrans));
+        }
+
+        [Fact]
+        public void RecipientListsAreCheckedAndTheSendersMailSettingsRead()
+        {
+            string sUser1 = NewUser("@example.com"), sUser2 = NewUser("@example.com");
+            MailTools oMailTools = new MailTools(ref oTools);
+            DataSet oDs = null;
+
+            Assert.Equal(1, oMailTools.ValidateLoginAndMailId(ref oDs, sUser1 + ";" + sUser2 + "(Second user)", "guest@example.net", "", true, true, ref sErr));
+            Assert.Equal(new[] { sUser1 + "|0|0", sUser2 + "|0|0", "guest@example.net|1|1" },
+                oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"] + "|" + r["CC"] + "|" + r["EXT_MAIL_ID"]).ToArray());
+            Assert.Equal(-1, oMailTools.ValidateLoginAndMailId(ref oDs, sUser1 + ";NOBODY" + Uid(), "", "", true, true, ref sErr));
+            Assert.StartsWith("To contains invalid or Duplicate Login Names.", sErr);
+            Assert.Equal(1, oMailTools.ValidateLoginAndMailId(ref oDs, sUser1, sUser1 + ";" + sUser2, "", true, true, ref sErr));
+            Assert.Equal(new[] { sUser1 + "|0", sUser2 + "|1" }, oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"] + "|" + r["CC"]).ToArray());
+
+            int iInternal = -1, iExternal = -1;
+            oTools.Execute("INSERT INTO CONFIG_EXTERNAL_MAIL (LOGIN_NAME, OPERATION_ID, SEND_MAIL_USER, SEND_INTR_MAIL_USER) VALUES (@p0, 2, 0, 1)", sUser1);
+            Assert.Equal(1, oMailTools.ReadInternalExternalMailConfig(sUser1, 2, ref sErr, ref iInternal, ref iExternal));
+            Assert.Equal(new[] { 1, 0 }, new[] { iInternal, iExternal });
+        }
+
+        [Fact]
+        public void TransmittalMailIsComposedFromItsTypesTemplate()
+        {
+            int iUid = Uid();
+            int iOrder = Id("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Refinery') RETURNING ORDER_ID", "P-" + iUid);
+            int iType = Id("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE, TRANS_DESC) VALUES (@p0, 'For approval') RETURNING TRANS_TYPE_ID", "TT" + iUid);
+            int iTemplate = Id("INSERT INTO TRANS_MAIL_TMPL_MSTR (CODE, SUBJECT, HEADER_MESSGE) VALUES (@p0, @p1, @p2) RETURNING TRANS_MAIL_TMPL_ID", "T" + iUid,
+                "Transmittal <<Transmittal Number>> issued", "Please find <<Transmittal Number>> of project <<Project ID>>:<<Insert Table>>Regards");
+            foreach (string[] asField in new[] { new[] { "Document Number", "DOC_NO", "1" }, new[] { "Title", "DOC_DESCRIPTION", "2" } })
+                oTools.Execute("WITH F AS (INSERT INTO TRANS_MAIL_TMPL_FIELD_DTLS (FIELD_CAPTION, FIELD_NAME) VALUES (@p1, @p2) RETURNING FIELD_ID) " +
+                    "INSERT INTO TRANS_MAIL_TMPL_DTLS (TRANS_MAIL_TMPL_ID, FIELD_ID, SLNO) SELECT @p0, FIELD_ID, @p3 FROM F", iTemplate, asField[0], asField[1], int.Parse(asField[2]));
+            oTools.Execute("INSERT INTO TYPE_MAIL_TEMP_DTLS (TRANS_TYPE_ID, OPERATION_ID, MAIL_TMPL_ID) VALUES (@p0, 1, @p1)", iType, iTemplate);
+            int iTrans = Id("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_TYPE_CODE, PROJECT_ID, TRANS_CATEGORY) VALUES (@p0, @p1, @p2, 1) RETURNING TRANS_ID",
+                "TR-" + iUid, "TT" + iUid, iOrder);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID) VALUES (@p0, 'Valve list', @p1) RETURNING IDOC_ID", "D12-" + iUid, iOrder);
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, INT_REV_NO) VALUES (@p0, @p1, 0)", iTrans, iDoc);
+            DataSet oDocs = new DataSet();
+            oDocs.Tables.Add(oTools.Query("SELECT TRANS_ID, DI.IDOC_ID, DI.INT_REV_NO, DI.VERSION_NO, DOC_NO, DOC_DESCRIPTION FROM TRANS_DOC_DET TD " +
+                "INNER JOIN DOC_INFO DI ON DI.IDOC_ID = TD.IDOC_ID WHERE TRANS_ID = @p0", iTrans));
+            string sMessage = string.Empty, sSubject = string.Empty;
+
+            Assert.Equal(1, new MailTools(ref oTools).GenerateMessageandSubjectforTransMail(1, true, iTrans, oDocs, "TT" + iUid, ref sMessage, ref sSubject, ref sErr));
+
+            Assert.Equal("Transmittal TR-" + iUid + " issued", sSubject);
+            Assert.StartsWith("Please find TR-" + iUid + " of project P-" + iUid + ":", sMessage);
+            Assert.Matches("> Document Number <.*> Title <.*>D12-" + iUid + "</span></td><td[^>]*><span[^>]*>Valve list<", sMessage);
+            Assert.EndsWith("Regards", sMessage);
+        }
+
+        [Fact]
+        public void ClientCommentsOnTwoDeliverablesGoOutAsOneBatchMail()
+        {
+            int iUid = Uid();
+            string sCreator = NewUser("@example.com");
+            DataTable oComments = new DataTable();
+            oComments.Columns.Add("DOC_ID_ASSO", typeof(int));
+            oComments.Columns.Add("DOC_NO_ASSO", typeof(string));
+            oComments.Columns.Add("PARENT_DOC_NO", typeof(string));
+            for (int k = 1; k <= 2; k++)
+                oComments.Rows.Add(NewDocument("CC-" + iUid + "-" + k, sCreator, sCreator), "CC-" + iUid + "-" + k, "D12-" + iUid + "-" + k);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oComments);
+
+            Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocModification(oDs, DocumentTools.DocumentModificationType.Clientcomment_add, false, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sCreator), sMail);
+            Assert.Contains("Subject: Client comments have been added/modified for some documents.", sMail);
+            for (int k = 1; k <= 2; k++)
+                Assert.Contains("Client Comment 'CC-" + iUid + "-" + k + "' has been added against the deliverable 'D12-" + iUid + "-" + k + "'", sMail);
+        }
+
+        [Fact]
+        public void WorkflowAlertIsMailedWhenItsDateHasComeAndThenMarked()
+        {
+            string sUser = NewUser("@example.com");
+            int iDoc = NewDocument("D12-" + Uid(), "ADMIN", "ADMIN"), iTeam;
+            int iRouting = NewRouting("DOC", iDoc, "Review", 1, 1, out iTeam);
+            oTools.Execute("UPDATE WF_RUN_ROUTING_HISTORY SET SENT_TO = @p1, ALERT_DATE = GETDATE() - interval '1 hour' WHERE ROUTING_ID = @p0", iRouting, sUser);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Workflow_Alert_Guided, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal("Workflow Alert", Val("SELECT MB.SUBJECT FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0", sUser));
+            Assert.Equal(1, Id("SELECT ALERT_STATUS FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = @p0", iRouting));
+        }
+
+        [Fact]
+        public void TransmittalIsMailedWithItsDocumentsAndFilesAttached()
+        {
+            int iUid = Uid();
+            string sTo = NewUser("@example.com");
+            int iDoc = NewDocument("D12-" + iUid, "ADMIN", "ADMIN");
+            int iTrans = Id("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_CATEGORY, FILE_ID) VALUES (@p0, 1, 4343) RETURNING TRANS_ID", "TR-" + iUid);
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, INT_REV_NO) VALUES (@p0, @p1, 0)", iTrans, iDoc);
+            oTools.Execute("INSERT INTO TRANSMITTAL_ATTACHMENT (TRANS_ID, FILE_ID) VALUES (@p0, 4242)", iTrans);
+            MailTools oMailTools = new MailTools(ref oTools) { iTransId = iTrans };
+
+            Assert.Equal(1, oMailTools.SendMail("ADMIN", MailInfo(new[] { sTo }), "Transmittal TR-" + iUid, "Please find the documents.", 1, "TRANSMITTAL", true, iTrans,
+                Shared.Enumerators.Mail.ExternalMailList.xTransmittal, ref sErr));
+
+            string sMail = Assert.Single(Received(1));
+            Assert.Contains(MailOf(sTo), sMail);
+            Assert.Contains("Subject: Transmittal TR-" + iUid, sMail);
+            Assert.Equal(new[] { "4343|1", "4242|0", iDoc + "|1" }, oTools.Query("SELECT A.IDOC_ID || '|' || A.DOC_ASSODOC FROM MAIL_BOX_ATTACHMENTS A INNER JOIN MAIL_BOX M " +
+                "ON M.MAIL_ID = A.MAIL_ID WHERE M.OBJECT_ID = @p0 AND M.OPERATION_ID = @p2 ORDER BY A.IDOC_ID = @p1, 1 DESC", iTrans, iDoc,
+                (int)Shared.Enumerators.Mail.ExternalMailList.xTransmittal).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+        }
+
+        [Fact]
+        public void DelayedMeetingItemIsMailedAsOftenAsItsEscalationAllows()
+        {
+            string sUser = NewUser("@example.com");
+            int iMom = Id("INSERT INTO MOM_MASTER (MOM_REF_NO) VALUES (@p0) RETURNING MOM_ID", "MOM-" + Uid());
+            int iItem = Id("INSERT INTO MOM_DETAILS (MOM_ID, ITEM_DESCRIPTION, COMP_DATE) VALUES (@p0, 'Send the valve list', GETDATE() - interval '1 day') RETURNING ITEM_ID", iMom);
+            oTools.Execute("INSERT INTO MOM_AI_ACTIONEE (MOM_ID, ITEM_ID, ACTIONEE) VALUES (@p0, @p1, 'ADMIN')", iMom, iItem);
+            oTools.Execute("INSERT INTO MOM_ESCAL (MOM_ID, ITEM_ID, LOGIN_NAME, ALERT_INTERVAL, NO_OF_ALERTS) VALUES (@p0, @p1, @p2, 24, 1)", iMom, iItem, sUser);
+            List<string> lsErrors = new List<string>();
+
+            for (int i = 0; i < 2; i++)
+                Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckMOMEscalation, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Matches("ITEM DESCRIPTION *: *Send the valve list", Assert.Single(oTools.Query("SELECT MB.MESSAGE FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R " +
+                "ON R.MAIL_ID = MB.MAIL_ID WHERE R.LOGIN_NAME = @p0 AND MB.SUBJECT = 'MOM Delayed'", sUser).Rows.Cast<DataRow>())[0].ToString());
+            Assert.Equal(1, Id("SELECT ALERT_COUNT FROM MOM_ESCAL WHERE ITEM_ID = @p0", iItem));
+        }
     }
 }

@@ -145,5 +145,135 @@ namespace Utilities.Tests
             Assert.Equal("4,13", oRules.Rows[0]["PROPERTY_ID"] + "," + oRules.Rows[0]["OPERATOR"]);
             Assert.Equal(iA.ToString(), oTools.Query("SELECT PROPERTY_KEY_VALUE FROM PERSONAL_FOLDER_RULES WHERE FOLDER_ID = @p0", oDt.Rows[1]["FOLDER_ID"]).Rows[0][0]);
         }
+
+        /// <summary>Names the file in the Open / Save As dialog and opens or saves it, as the user types and clicks.</summary>
+        internal static void FileName(Form oDialog, string sPath)
+        {
+            oDialog.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = sPath;
+            oDialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        }
+
+        [Fact]
+        public void FoldersAreImportedFromASpreadsheetAndTheRowInErrorIsReported()
+        {
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, @p0)", oTools.LoginName);
+            string sFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "folders_" + Uid() + ".xlsx"), sId = Uid().ToString();
+            frmBulkImportPersonalFolder oForm = new frmBulkImportPersonalFolder(ref oTools, 0, -1, 0);
+            oForm.Show();
+            // The template, saved where the user names it.
+            using (new Dialogs<Form>(f => { if (f.GetType().Name == "DialogForm") FileName(f, sFile); else if (f is frmCopyComplete) f.Close(); }))
+                Call(oForm, "llbGenerateTemplate_LinkClicked", null, null);
+            NPOI.SS.UserModel.IWorkbook oBook;
+            using (var oIn = System.IO.File.OpenRead(sFile)) oBook = new NPOI.XSSF.UserModel.XSSFWorkbook(oIn);
+            NPOI.SS.UserModel.ISheet oSheet = oBook.GetSheetAt(0);
+            Assert.Equal("Hierarchy,Folder Name", oSheet.GetRow(0).GetCell(0).StringCellValue + "," + oSheet.GetRow(0).GetCell(1).StringCellValue);
+            string[][] aRows = { new[] { "1", "Civil " + sId }, new[] { "1.1", "Drawings " + sId }, new[] { "2", "Mechanical " + sId }, new[] { "3", "" } };
+            for (int i = 0; i < aRows.Length; i++)
+            {
+                NPOI.SS.UserModel.IRow oRow = oSheet.CreateRow(i + 1);
+                oRow.CreateCell(0).SetCellValue(aRows[i][0]);
+                oRow.CreateCell(1).SetCellValue(aRows[i][1]);
+            }
+            using (var oOut = System.IO.File.Create(sFile)) oBook.Write(oOut);
+
+            // Read: the row without a name is reported, the other three are imported as Document folders.
+            DataSet oErrors = null;
+            using (new Dialogs<Form>(f =>
+            {
+                if (f.GetType().Name == "DialogForm") FileName(f, sFile);
+                else if (f is frmMessageDetails) { oErrors = ((frmMessageDetails)f).oDsDetails; Dialogs.Click(f, "btnOK"); }
+            }))
+                Dialogs.Click(oForm, "btnBrowse");
+            Assert.Equal("3::M_17536", string.Join("|", oErrors.Tables[0].Rows.Cast<DataRow>().Select(r => r["Hierarchy"] + ":" + r["Folder Name"] + ":" + r["Error"])));
+            Focus(Field<DevExpress.XtraTreeList.TreeList>(oForm, "xtlWrenchFolder"), "OBJ_INDEX", 0);
+            using (var oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnImport");
+                Assert.Equal("Folders successfully created.", oBoxes.All);
+            }
+            DataTable oDt = oTools.Query("SELECT F.FOLDER_NAME, P.FOLDER_NAME AS PARENT, F.OBJECT_TYPE FROM PERSONAL_FOLDER F LEFT JOIN PERSONAL_FOLDER P ON P.FOLDER_ID = F.PARENT_FOLDER_ID "
+                + "WHERE F.LOGIN_NAME = @p0 ORDER BY F.FOLDER_NAME", oTools.LoginName);
+            Assert.Equal("Civil " + sId + ":/0,Drawings " + sId + ":Civil " + sId + "/0,Mechanical " + sId + ":/0",
+                string.Join(",", oDt.Rows.Cast<DataRow>().Select(r => r["FOLDER_NAME"] + ":" + r["PARENT"] + "/" + r["OBJECT_TYPE"])));
+        }
+
+        private int Folder(string sName, object oSysCriteria = null)
+        {
+            return oTools.ConvertToInt(oTools.Query("INSERT INTO PERSONAL_FOLDER (FOLDER_NAME, PARENT_FOLDER_ID, OBJECT_TYPE, VIEW_MODE, SYS_CRITERIA_ID, LOGIN_NAME) "
+                + "VALUES (@p0, 0, 0, 1, @p1, @p2) RETURNING FOLDER_ID", sName, oSysCriteria ?? DBNull.Value, oTools.LoginName).Rows[0][0]);
+        }
+
+        [Fact]
+        public void DocumentsPickedInAGridAreSentToASmartFolderAndTheRecentList()
+        {
+            string sName = "Vendor drawings " + Uid();
+            int iFolder = Folder(sName);
+            DataTable oDt = oTools.Query("INSERT INTO DOC_INFO (DOC_NO) VALUES (@p0), (@p1) RETURNING IDOC_ID, DOC_NO", "VD-" + Uid(), "VD-" + Uid());
+            GridControl oGrid = new GridControl();
+            GridView gv = new GridView();
+            oGrid.MainView = gv;
+            gv.OptionsSelection.MultiSelect = true;
+            oGrid.DataSource = oDt.DefaultView;
+            Form oHost = new Form();
+            oHost.Controls.Add(oGrid);
+            oHost.Show();
+            gv.SelectRow(0);
+            gv.SelectRow(1);
+            string sErr = string.Empty;
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            using (var oBoxes = new MessageBoxes())
+            {
+                using (new Dialogs<frmPersonalFolderList>(f =>
+                {
+                    DataGridView oList = Dialogs.Find<DataGridView>(f, "grdFolders");
+                    oList.CurrentCell = oList.Rows.Cast<DataGridViewRow>().First(r => ((DataRowView)r.DataBoundItem)["FOLDER_NAME"].ToString() == sName).Cells[0];
+                    Dialogs.Click(f, "btnOk");
+                }))
+                    Assert.True(oDocTools.SendToPersonalFolder(gv, (int)Shared.Enumerators.PersonFolder.DocumentListNode, "IDOC_ID", ref sErr));
+                Assert.Equal("M_51", oBoxes.All);
+            }
+            Assert.Equal(2, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0", iFolder).Rows[0][0]));
+            int iDoc = oTools.ConvertToInt(oDt.Rows[0]["IDOC_ID"]);
+            Assert.Equal(1, oDocTools.UnPinItemsFromExplorer(iDoc, 0, 1, oDt.Rows[0]["DOC_NO"].ToString(), "DOC", oTools.LoginName, ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM RESENT_LIST WHERE OBJECT_ID = @p0 AND LOGIN_NAME = @p1 AND LAST_USED_DATE IS NOT NULL", iDoc, oTools.LoginName).Rows[0][0]));
+            oHost.Close();
+        }
+
+        [Fact]
+        public void AnObjectIsNotPutByHandIntoAFolderBuiltOnASystemRule()
+        {
+            int iFolder = Folder("System " + Uid(), 6);
+            string sErr = string.Empty;
+            Assert.Equal(-1, new DocumentTools(ref oTools).UpdateInPersonalFolder(iFolder, 1, ref sErr));
+            Assert.Equal("M_17420", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0", iFolder).Rows[0][0]));
+        }
+
+        [Fact]
+        public void ToolMakesFoldersFromRowsAndRefusesARuleWithoutValue()
+        {
+            string sId = Uid().ToString();
+            DataSet oDs = new DataSet();
+            DataTable oDt = oDs.Tables.Add();
+            foreach (string sCol in new[] { "SL_NO", "PARENT_SL_NO", "PARENT_ID", "FOLDER_NAME" }) oDt.Columns.Add(sCol);
+            oDt.Rows.Add("1", "", "", "Area " + sId);
+            oDt.Rows.Add("2", "1", "", "Unit " + sId);
+            ALRAROPublicTools oTool = new ALRAROPublicTools(ref oTools);
+            using (var oBoxes = new MessageBoxes())
+            {
+                Assert.Equal(1, oTool.BulkSmartFolderCreation(1, oDs, 0, 5, 0, 2, -1));
+                Assert.Equal("Folders successfully created.", oBoxes.All);
+            }
+            Assert.Equal("Area " + sId, oTools.Query("SELECT P.FOLDER_NAME FROM PERSONAL_FOLDER F INNER JOIN PERSONAL_FOLDER P ON P.FOLDER_ID = F.PARENT_FOLDER_ID "
+                + "WHERE F.FOLDER_NAME = @p0 AND F.OBJECT_TYPE = 5 AND F.VIEW_MODE = 2", "Unit " + sId).Rows[0][0]);
+
+            DataSet oRules = new DataSet();
+            DataTable oRule = oRules.Tables.Add();
+            foreach (string sCol in new[] { "SL_NO", "CONDITION1", "CONDITION2", "PF_PROPERTY_ID", "OPERATOR", "PROPERTY_VALUE", "CONDITION3", "ROW_STATUS" }) oRule.Columns.Add(sCol);
+            oRule.Rows.Add(1, "", "", "51", 1, "", "", "A");
+            string sErr = string.Empty;
+            Assert.Equal(-1, oTool.SmartFRuleBasicValidation(oRules, ref sErr));
+            Assert.Equal("M_9559", sErr);
+        }
     }
 }

@@ -1,0 +1,141 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    /// <summary>Issue 10: workflow and task security of the current user, viewing, markups and commenting, through DocumentTools.</summary>
+    public class WorkflowViewTests : Docs10Base
+    {
+        private const int Released = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED;
+
+        /// <summary>A running workflow of the document whose open step (stage 1) is with sSentTo, with the access given.</summary>
+        private int NewRunWithStepFor(int iDoc, string sSentTo, int iAccess)
+        {
+            int iRun = oTools.ConvertToInt(Val("INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, STATUS, GUIDED_UNGUIDED) VALUES (@p0, 'DOC', 0, 0) RETURNING RUN_ID", iDoc));
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, 1, 1, 0)", iRun);
+            oTools.Execute("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, STATUS, SENT_TO, SENT_TO_STAGE_ID, USR_ACCESS, SENT_BY) "
+                + "VALUES (@p0, 1, 0, 0, @p1, 1, @p2, 'ADMIN')", iRun, sSentTo, iAccess);
+            return iRun;
+        }
+
+        [Fact]
+        public void TheUserWhoseStepIsOpenOnADocumentIsInItsActiveStageWithTheStepsAccess()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile), iOther = NewDocument(Released, out iFile);
+            NewRunWithStepFor(iDoc, "ADMIN", 2);
+            NewRunWithStepFor(iOther, "SOMEONE", 1);
+
+            bool bHasWF = false, bInStage = false;
+            int iNotActive = -1, iAccess = 0;
+            Ok(oDocTools.HasWorkFlow(iDoc, "DOC", ref bHasWF, ref iNotActive, ref sErr));
+            Assert.True(bHasWF);
+            Assert.Equal(0, iNotActive);
+            Ok(oDocTools.CurrUsrInActStage(iDoc, "DOC", ref bInStage, ref sErr));
+            Assert.True(bInStage);
+            Ok(oDocTools.GetUserAccess("DOC", iDoc, ref iAccess, ref sErr));
+            Assert.Equal(1, iAccess);
+
+            Ok(oDocTools.CurrUsrInActStage(iOther, "DOC", ref bInStage, ref sErr));
+            Assert.False(bInStage);
+            Ok(oDocTools.GetUserAccess("DOC", iOther, ref iAccess, ref sErr));
+            Assert.Equal(-1, iAccess);
+        }
+
+        [Fact]
+        public void AnObjectTypeWithoutWorkflowsIsRefused()
+        {
+            bool bHasWF = false;
+            int iNotActive = 0;
+            Assert.Equal(-1, oDocTools.HasWorkFlow(5, "XYZ", ref bHasWF, ref iNotActive, ref sErr));
+            Assert.Equal("M_6565", sErr);
+        }
+
+        /// <summary>Text files open in AutoVue to mark up (EDIT) and to view (SpecterView).</summary>
+        private void TextFilesInAutoVue()
+        {
+            oTools.Execute("DELETE FROM FILE_VIEWER WHERE FILE_TYPE = '.txt'");
+            oTools.Execute("INSERT INTO FILE_VIEWER (FILE_TYPE, VIEW_MODE, VIEWER) VALUES ('.txt', 3, 3), ('.txt', 1, 3)");
+        }
+
+        [Fact]
+        public void AMarkupMadeInTheViewerIsSavedWithTheDocumentAndShownWithItAgain()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "pump.txt");
+            TextFilesInAutoVue();
+            string sShown = null;
+            DataSet oMarkups = new DataSet();
+            // In the viewer the user draws a redline and saves it into the markup folder it was given.
+            using (new Dialogs<AutoVue.frmAutoView>(f =>
+            {
+                sShown = f.SourceFile;
+                File.WriteAllText(Path.Combine(f.MarkupFileLocation, "redline.mkp"), "circle 10 10 5");
+                f.Close();
+            }))
+                Ok(oDocTools.CreateMarkup(iDoc, 0, 0, -1, -1, -1, ref oMarkups, false, ref sErr));
+            Assert.Equal("pump.txt", Path.GetFileName(sShown.Replace('\\', '/')));
+            DataRow oMarkup = oTools.Query("SELECT DA.DOC_ID_ASSO, DA.FILE_ID, DA.CREATED_BY, FI.ORIGINAL_F_NAME FROM DOC_INFO_ASSO DA INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DA.FILE_ID "
+                + "WHERE DA.LINK_OBJECT_ID = @p0 AND DA.ASSOCIATION_TYPE = 0", iDoc).Rows[0];
+            Assert.Equal("redline.mkp", oMarkup["ORIGINAL_F_NAME"]);
+            Assert.Equal("ADMIN", oMarkup["CREATED_BY"]);
+            Assert.Equal(oMarkup["DOC_ID_ASSO"].ToString(), oMarkups.Tables["MARKUP"].Rows[0]["MARKUP_ID"].ToString());
+
+            string[] saMarkupsShown = null;
+            using (new Dialogs<AutoVue.frmAutoView>(f =>
+            {
+                sShown = f.SourceFile;
+                saMarkupsShown = Directory.GetFiles(f.MarkupFileLocation.Replace('\\', '/')).Select(Path.GetFileName).ToArray();
+                f.Close();
+            }))
+                Ok(oDocTools.ViewMarkups(iDoc, new[] { oTools.ConvertToInt(oMarkup["DOC_ID_ASSO"]) }, ref sErr));
+            Assert.Equal("pump.txt", Path.GetFileName(sShown.Replace('\\', '/')));
+            Assert.Equal(new[] { "redline.mkp_0" }, saMarkupsShown);
+        }
+
+        [Fact]
+        public void ThePdfViewerIsNotOpenedOnAMachineWithoutIt()
+        {
+            // The copy-complete window that follows is closed.
+            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oDocTools.CallPDFViewer(Path.Combine(sDir, "any.pdf"), false, false, -1);
+                Assert.Equal(new[] { "M_4142" }, oBoxes.Texts.ToArray());
+            }
+        }
+
+        [Fact]
+        public void ADocumentOpenedForCommentingIsCopiedUnderTheCommentersNameAndRecorded()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "pump.txt");
+            DataTable oFiles = new DataTable();
+            oFiles.Columns.Add("FILE_ID", typeof(int));
+            oFiles.Columns.Add("VERSION_NO", typeof(int));
+            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
+            oFiles.Rows.Add(iFile, 0, "A");
+            string sFolder = Path.Combine(sDir, "comments") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(sFolder);
+            oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
+            string sMsg = string.Empty;
+            // The copy-complete window that follows is closed.
+            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
+                finally { oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'ADMIN'"); }
+                Assert.Empty(oBoxes.Texts);
+            }
+            DataRow oRow = oTools.Query("SELECT LOGIN_NAME, PATH, VERSION_NO FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc).Rows[0];
+            string sCopy = Convert.ToString(oRow["PATH"]).Replace('\\', '/');
+            Assert.Equal("pump_Comment_ADMIN_A.0.txt", Path.GetFileName(sCopy));
+            Assert.Equal("pump curve data", File.ReadAllText(sCopy));
+            Assert.Equal("ADMIN", oRow["LOGIN_NAME"]);
+        }
+    }
+}
