@@ -243,6 +243,7 @@ namespace Utilities
                     sShowUtilities = string.Empty;
                     sAuthUserName = string.Empty;
                     sAuthMacaddress = string.Empty;
+                    bTempPassword = false; sPwdEncrypted = string.Empty;
                     sErr1 = string.Empty;
                     sLookupErr = string.Empty;
                     sIdErr = string.Empty;
@@ -713,7 +714,7 @@ namespace Utilities
 
                         if (sAuthUserName.Length > 0 && sAuthMacaddress.Length > 0)
                         {
-                            if (oTools.GetNextID("NEXT_USER_AUTHENTICATION_ID", "COUNTERS_MASTER", ref nAuthId, ref sErr1) < 1)
+                            if (oTools.GetNextID("NEXT_USER_AUTHENTICATION_ID", "COUNTERS_MASTER", ref nAuthId, ref sErr1) == 1)
                                 sQuery = "IF NOT EXISTS(SELECT * FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME =  N'" + oTools.CompileSQL(sLoginName.ToUpper()) + " ' AND DOMAIN_MACID =  N'" + oTools.CompileSQL(sAuthMacaddress) + "  ' AND WINDOWS_USER_NAME =  N'" + oTools.CompileSQL(sAuthUserName.ToUpper()) + " ') \r\n                                            BEGIN \r\n                                            INSERT INTO USER_AUTHENTICATION_DETAILS (LOGIN_NAME,WINDOWS_USER_NAME,DOMAIN_MACID,USER_ID,USER_AUTHENTICATION_ID) \r\n                                            VALUES ( \r\n                                             N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "', \r\n                                             N'" + oTools.CompileSQL(sAuthUserName.ToUpper()) + " ', \r\n                                             N'" + oTools.CompileSQL(sAuthMacaddress) + "'," + decLogId.ToString() + "," + nAuthId.ToString() + ")\r\n                                            END                                            \r\n                                        ";
                             arrErrList.Add(sQuery);
                         }
@@ -879,14 +880,14 @@ namespace Utilities
                         // as the Windows user name and the domain in DOMAIN_MACID.
                         if (sDomainName.Length > 0)
                         {
-                            if (oTools.GetNextID("NEXT_USER_AUTHENTICATION_ID", "COUNTERS_MASTER", ref nAuthId, ref sErr1) < 1)
+                            if (oTools.GetNextID("NEXT_USER_AUTHENTICATION_ID", "COUNTERS_MASTER", ref nAuthId, ref sErr1) == 1)
                                 sQuery = "IF NOT EXISTS(SELECT * FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME =  N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "' AND DOMAIN_MACID =  N'" + oTools.CompileSQL(sDomainName) + "' AND WINDOWS_USER_NAME =  N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "')  BEGIN  INSERT INTO USER_AUTHENTICATION_DETAILS (LOGIN_NAME,WINDOWS_USER_NAME,USER_ID,DOMAIN_MACID,USER_AUTHENTICATION_ID)  VALUES (   N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "',   N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "', " + decLogId.ToString() + ",  N'" + oTools.CompileSQL(sDomainName) + "'," + nAuthId.ToString() + ")  END ";
                             arrErrList.Add(sQuery);
                         }
 
                         if (sAuthUserName.Length > 0 && sAuthMacaddress.Length > 0)
                         {
-                            if (oTools.GetNextID("NEXT_USER_AUTHENTICATION_ID", "COUNTERS_MASTER", ref nAuthId, ref sErr1) < 1)
+                            if (oTools.GetNextID("NEXT_USER_AUTHENTICATION_ID", "COUNTERS_MASTER", ref nAuthId, ref sErr1) == 1)
                                 sQuery = "IF NOT EXISTS(SELECT * FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME =  N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "' AND DOMAIN_MACID =  N'" + oTools.CompileSQL(sAuthMacaddress) + "' AND WINDOWS_USER_NAME =  N'" + oTools.CompileSQL(sAuthUserName.ToUpper()) + "')  BEGIN  INSERT INTO USER_AUTHENTICATION_DETAILS (LOGIN_NAME,WINDOWS_USER_NAME,USER_ID,DOMAIN_MACID,USER_AUTHENTICATION_ID)  VALUES (   N'" + oTools.CompileSQL(sLoginName.ToUpper()) + "',   N'" + oTools.CompileSQL(sAuthUserName.ToUpper()) + "', " + decLogId.ToString() + ",  N'" + oTools.CompileSQL(sAuthMacaddress) + "'," + nAuthId.ToString() + ")  END ";
                             arrErrList.Add(sQuery);
                         }

@@ -856,5 +856,80 @@ namespace Utilities.Tests
             Assert.Equal(-1, RowOf(oUserGroups, "GROUP_CODE", iDesign));
             Assert.Equal(1, Convert.ToInt32(oUserGroups.GetRowCellValue(RowOf(oUserGroups, "GROUP_CODE", iGroup), "CHK")));
         }
+
+        /// <summary>A table of users to import, one row per login name, with the columns DocumentTools reads.</summary>
+        private static DataSet Import(params object[][] oRows)
+        {
+            DataTable oDt = new DataTable();
+            foreach (string s in new[] { "LOGIN_NAME", "USER_NAME", "DESIGNATION", "ORIGIN_CODE", "ORIGIN_NAME", "GROUP_CODE", "EXT_MAIL_ID", "WINDOWS_USER_NAME", "DOMAIN_MACID" }) oDt.Columns.Add(s);
+            foreach (object[] o in oRows) oDt.Rows.Add(o);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            return oDs;
+        }
+
+        // Job 22: users imported from a table (group, default plant, sign-on, mailed password), then listed as active.
+        [Fact]
+        public void ImportedUsersGetGroupPlantSignOnAndMail()
+        {
+            Tools oTools = Admin();
+            string sLogin = "IMP_" + Uid(), sGroup = "G" + Uid(), sErr = string.Empty;
+            int iGroup = NewGroup(oTools, sGroup);
+            DocumentTools oDocTools = new DocumentTools(ref oTools);
+            using (Smtp oSmtp = new Smtp(oTools))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                oDocTools.AddUsers(Import(new object[] { sLogin.ToLower(), "Imported User", "Engineer", "Internal", "GEN", sGroup, "imported@example.com", "jdoe", "AA-BB" }), "", ref sErr);
+                Assert.Equal(new[] { "M_9446" }, oBoxes.Texts);
+                Assert.Contains("Login name is " + sLogin, oSmtp.Mails(1), StringComparison.OrdinalIgnoreCase);
+            }
+            Assert.Equal("", sErr);
+            DataRow oUser = oTools.Query("SELECT USER_NAME, DESIGNATION, ORIGIN_CODE, DISPLN_CODE, TEMP_PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0];
+            Assert.Equal(new object[] { "Imported User", "Engineer", "I", "GEN" }, oUser.ItemArray.Take(4));
+            Assert.NotEqual("", oUser["TEMP_PASSWORD"]);
+            Assert.Equal(1, Count(oTools, "SELECT IS_PRIMARY FROM USERS_IN_GROUP WHERE LOGIN_NAME = @p0 AND GROUP_CODE = @p1", sLogin, iGroup));
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_PLANTS WHERE LOGIN_NAME = @p0 AND PLANT_ID = 1 AND IS_DEFAULT = 1", sLogin));
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME = @p0 AND WINDOWS_USER_NAME = 'JDOE' AND DOMAIN_MACID = 'AA-BB'", sLogin));
+            DataSet oActive = new DataSet();
+            oDocTools.LoadActiveUser(ref oActive);
+            Assert.Contains(oActive.Tables[0].Rows.Cast<DataRow>(), r => r["DISPLAY_NAME"].ToString() == sLogin + "(Imported User)");
+        }
+
+        // Job 22: an imported row with its LOGIN_ID updates that user.
+        [Fact]
+        public void ImportedRowWithLoginIdUpdatesTheUser()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools), sErr = string.Empty;
+            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = 4711 WHERE LOGIN_NAME = @p0", sLogin);
+            DataSet oDs = Import(new object[] { sLogin, "Renamed User", "Manager", "", "", "", "moved@example.com", "", "" });
+            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            oDs.Tables[0].Columns.Add("EMAIL_ID");
+            oDs.Tables[0].Rows[0]["LOGIN_ID"] = 4711;
+            oDs.Tables[0].Rows[0]["EMAIL_ID"] = "moved@example.com";
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).UpdateUsers(oDs, "", ref sErr);
+            Assert.Equal("", sErr);
+            Assert.Equal(new object[] { "Renamed User", "Manager", "moved@example.com" },
+                oTools.Query("SELECT USER_NAME, DESIGNATION, EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
+        }
+
+        // Job 22: a login name already taken is not imported again; a row with neither mail nor password gets no password.
+        [Fact]
+        public void ImportRefusesATakenLoginAndGivesNoPasswordUnasked()
+        {
+            Tools oTools = Admin();
+            string sTaken = NewUser(oTools), sBare = "IMP_" + Uid(), sErr = string.Empty;
+            DataSet oDs = Import(new object[] { "first_" + Uid(), "", "", "", "", "", "", "", "" }, new object[] { sBare, "", "", "", "", "", "", "", "" });
+            oDs.Tables[0].Columns.Add("PASSWORD");
+            oDs.Tables[0].Rows[0]["PASSWORD"] = "Given@123";
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
+            Assert.Equal("", Value(oTools, "SELECT COALESCE(PASSWORD, '') FROM USER_MSTR WHERE LOGIN_NAME = @p0", sBare));
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).AddUsers(Import(new object[] { sTaken, "Somebody Else", "", "", "", "", "", "", "" }), "", ref sErr);
+            Assert.NotEqual("", sErr);
+            Assert.Equal("User " + sTaken, Value(oTools, "SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", sTaken));
+        }
     }
 }
