@@ -1055,6 +1055,7 @@ ALTER TABLE CUSTOM_OBJECT_CHAR_LOV_VALUES ADD COLUMN IF NOT EXISTS OBJECT_REV_NO
 -- A document's mails copied to its task when a proposal asks for it (frmBulkTasksAdding.LinkDocToTask, GENO_CORRES 1).
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS MAIL_ID int, ADD COLUMN IF NOT EXISTS MAIL_SUBJECT citext;
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_CORR_ID int;
+
 -- users6: users and groups administration (frmBasicDetails, frmGroups, frmGroupList, calendars, issue 6) -----------------
 -- Groups: the type flags frmAddNewGroup sets, the last editor, the notification calendar; members and their primary group;
 -- the administrators of a group (USER_GROUP_ACCESS).
