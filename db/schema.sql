@@ -1055,3 +1055,24 @@ ALTER TABLE CUSTOM_OBJECT_CHAR_LOV_VALUES ADD COLUMN IF NOT EXISTS OBJECT_REV_NO
 -- A document's mails copied to its task when a proposal asks for it (frmBulkTasksAdding.LinkDocToTask, GENO_CORRES 1).
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS MAIL_ID int, ADD COLUMN IF NOT EXISTS MAIL_SUBJECT citext;
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_CORR_ID int;
+
+-- gaps: specter files, transmittal support, plan notifications, template synchronisation ----------------------------
+-- An association's id comes from CONFIG_DOC.NEXT_DOC_ID, as DocumentTools' own inserts of DOC_INFO_ASSO take it
+-- (Get_NextDocumentObjectID), also where a row is inserted without one (the gateway's AddAssoDocument).
+ALTER TABLE DOC_INFO_ASSO ALTER COLUMN DOC_ID_ASSO DROP IDENTITY IF EXISTS;
+ALTER TABLE DOC_INFO_ASSO ALTER COLUMN DOC_ID_ASSO SET DEFAULT next_doc_id();
+-- Transmittal support (DocumentTools.IsTransmittalCreated, RemoveTransmittalQueue): the TRANS_QUEUE entries a workflow
+-- run made for the object when it reached a release transmittal stage (STAGE_TYPE 2: QUEUE_TYPE 1 release) or a final
+-- release stage (STAGE_TYPE 4: QUEUE_TYPE 0 final release).
+-- The number of transmittals made from those entries (their documents in TRANS_DOC_DET by QUEUE_ID).
+CREATE FUNCTION DOC_IS_TRANSMITTAL_CREATED(p_object_id int, p_run_id int, p_next_stage_type int) RETURNS int LANGUAGE sql STABLE AS $$
+  SELECT COUNT(DISTINCT TM.TRANS_ID)::int FROM TRANS_QUEUE TQ INNER JOIN TRANS_DOC_DET TD ON TD.QUEUE_ID = TQ.QUEUE_ID
+    INNER JOIN TRANSMITTAL_MST TM ON TM.TRANS_ID = TD.TRANS_ID
+  WHERE TQ.OBJECT_ID = p_object_id AND TQ.RUN_ID = p_run_id
+    AND TQ.QUEUE_TYPE = CASE p_next_stage_type WHEN 2 THEN 1 WHEN 4 THEN 0 END $$;
+-- Takes those entries that no transmittal was made from off the queue; gives the number taken off.
+CREATE FUNCTION UTIL_DOC_REMOVE_TRANS_QUEUE(p_run_id int, p_object_id int, p_next_stage_type int) RETURNS int LANGUAGE sql AS $$
+  WITH d AS (DELETE FROM TRANS_QUEUE TQ WHERE TQ.OBJECT_ID = p_object_id AND TQ.RUN_ID = p_run_id
+      AND TQ.QUEUE_TYPE = CASE p_next_stage_type WHEN 2 THEN 1 WHEN 4 THEN 0 END
+      AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET TD WHERE TD.QUEUE_ID = TQ.QUEUE_ID) RETURNING 1)
+  SELECT COUNT(*)::int FROM d $$;

@@ -495,8 +495,8 @@ namespace Utilities
                 DataRow oDr = oDSAssociated.Tables[0].NewRow();
                 oDr["ASSOCIATION_TYPE"] = (int)Shared.NucleusEnumerators.Link_ObjectType.FICHE;
                 oDr["LINK_OBJECT_ID"] = viDocID;
-                oDr["LINK_OBJECT_REV_NO"] = viRevisionNo;
-                oDr["LINK_OBJECT_TYPE"] = "DOC";
+                oDr["LINK_OBJECT_INT_REV_NO"] = viRevisionNo;
+                oDr["LINK_OBJECT_TYPE"] = 0;
                 // The description includes the login name and the local machine's long date. Its
                 // format therefore follows the client culture, unlike the server date used for
                 // DOC_INFO.
@@ -554,8 +554,8 @@ namespace Utilities
                 DataRow oDr = oDSAssociated.Tables[0].NewRow();
                 oDr["ASSOCIATION_TYPE"] = (int)Shared.NucleusEnumerators.Link_ObjectType.FICHE;
                 oDr["LINK_OBJECT_ID"] = viDocID;
-                oDr["LINK_OBJECT_REV_NO"] = viRevisionNo;
-                oDr["LINK_OBJECT_TYPE"] = "DOC";
+                oDr["LINK_OBJECT_INT_REV_NO"] = viRevisionNo;
+                oDr["LINK_OBJECT_TYPE"] = 0;
                 oDr["DESCRIPTION"] = "Bulk imported by " + oTools.CompileSQL(oTools.LoginName) + " on " + DateTime.Now.ToLongDateString();
                 oDr["LINK_OBJECT_VER_NO"] = 0;
                 oDr["RUN_ID"] = -1;

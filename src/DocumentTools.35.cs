@@ -122,7 +122,7 @@ namespace Utilities
                             // non-numeric text value would still throw and be caught below.
                             lVersionNo = roDs.Tables[0].Rows[0]["ASSO_VER_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(roDs.Tables[0].Rows[0]["ASSO_VER_NO"].ToString());
                             lLinkObjectId = System.Convert.ToInt32(roDs.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
-                            lLinkObjectInternalRevNo = roDs.Tables[0].Rows[0]["LINK_OBJECT_REV_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(roDs.Tables[0].Rows[0]["LINK_OBJECT_REV_NO"].ToString());
+                            lLinkObjectInternalRevNo = roDs.Tables[0].Rows[0]["LINK_OBJECT_INT_REV_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(roDs.Tables[0].Rows[0]["LINK_OBJECT_INT_REV_NO"].ToString());
                             sAssoPurpose = (roDs.Tables[0].Rows[0]["ASSOC_PURPOSE"] == (object)string.Empty ? sAssoPurpose : roDs.Tables[0].Rows[0]["ASSOC_PURPOSE"].ToString());
                             lLinkObjectVersionNo = roDs.Tables[0].Rows[0]["LINK_OBJECT_VER_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(roDs.Tables[0].Rows[0]["LINK_OBJECT_VER_NO"].ToString());
                             lRunId = roDs.Tables[0].Rows[0]["RUN_ID"] == System.DBNull.Value ? 0 : Convert.ToInt32(roDs.Tables[0].Rows[0]["RUN_ID"].ToString());
@@ -137,7 +137,7 @@ namespace Utilities
                             // LINK_OBJECT_TYPE is parsed as an int and then written as N'..' text.
                             asSql[0] =
 								"Insert into DOC_INFO_ASSO " +
-                                "(DOC_ID_ASSO, ASSOCIATION_TYPE,   ASSO_VER_NO, LINK_OBJECT_ID, LINK_OBJECT_TYPE, LINK_OBJECT_REV_NO, LINK_OBJECT_VER_NO, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, DESCRIPTION,   FILE_ID,   CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON,ASSOC_PURPOSE) " +
+                                "(DOC_ID_ASSO, ASSOCIATION_TYPE,   ASSO_VER_NO, LINK_OBJECT_ID, LINK_OBJECT_TYPE, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, DESCRIPTION,   FILE_ID,   CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON,ASSOC_PURPOSE) " +
                                 "Values" +
                                 "(" + iAssociativeId.ToString() + ", " + lAssociationType.ToString() + ", " + lVersionNo.ToString() + ", " +
                                       lLinkObjectId.ToString() + ", N'" +

@@ -575,7 +575,8 @@ namespace Shared.NucleusEnumerators
 
     public enum Link_ObjectType
     {
-        FICHE = 17
+        // A specter (viewable) file, as DOC_INFO_ASSO.ASSOCIATION_TYPE (Association.Specter): Add_Specter.
+        FICHE = 4
     }
 
     public enum DocumentPDFAssociationType

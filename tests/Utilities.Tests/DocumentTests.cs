@@ -309,6 +309,23 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void SpecterFilesAreAddedToARevisionOfADocumentFromAPathAndFromAStoredFile()
+        {
+            int iFileId, iStored = -1;
+            int iDocId = NewDocument("isometric", out iFileId);
+            oTools.Execute("UPDATE DOC_INFO SET INT_REV_NO = 2 WHERE IDOC_ID = @p0", iDocId);
+            Ok(oDocTools.Add_Specter(iDocId, 2, NewFile("iso.pdf", "%PDF-1.4 iso"), ref sErr));
+            Ok(oDocTools.Add_File(ref iStored, NewFile("iso2.pdf", "%PDF-1.4 iso 2"), ref sErr));
+            Ok(oDocTools.Add_Specter(iDocId, 2, iStored, "iso2.pdf", ref sErr));
+            DataTable oDt = oTools.Query("SELECT FILE_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0 AND LINK_OBJECT_INT_REV_NO = 2 "
+                + "AND LINK_OBJECT_TYPE = 0 AND ASSOCIATION_TYPE = 4 ORDER BY DOC_ID_ASSO", iDocId);
+            Assert.Equal(2, oDt.Rows.Count);
+            Assert.Equal(iStored, oTools.ConvertToInt(oDt.Rows[1]["FILE_ID"]));
+            Assert.Equal(-1, oDocTools.Add_Specter(0, 2, iStored, "iso2.pdf", ref sErr));
+            Assert.Contains("M_6373", sErr);
+        }
+
+        [Fact]
         public void TheFactsOfADocumentAreLookedUp()
         {
             int iFileId;

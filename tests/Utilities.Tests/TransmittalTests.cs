@@ -43,6 +43,27 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AQueueEntryNoTransmittalWasMadeFromIsTakenOffTheQueueOneWithATransmittalStays()
+        {
+            int iFile, iRun = Uid();
+            int iDoc = NewDocument(Released, out iFile);
+            int iFinal = Queue(iDoc, 1), iRelease = Queue(iDoc, 0, 1);
+            oTools.Execute("UPDATE TRANS_QUEUE SET RUN_ID = @p0 WHERE QUEUE_ID IN (@p1, @p2)", iRun, iFinal, iRelease);
+            int iTrans = oTools.ConvertToInt(Val("INSERT INTO TRANSMITTAL_MST (TRANS_REF_NO, TRANS_CATEGORY) VALUES (@p0, 0) RETURNING TRANS_ID", "TR-" + Uid()));
+            oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, QUEUE_ID) VALUES (@p0, @p1, @p2)", iTrans, iDoc, iFinal);
+            // Next stage types: 4 final release, 2 release transmittal.
+            int iCreated = -1;
+            Ok(oDocTools.IsTransmittalCreated(iDoc, iRun, 4, ref iCreated, ref sErr));
+            Assert.Equal(1, iCreated);
+            Ok(oDocTools.IsTransmittalCreated(iDoc, iRun, 2, ref iCreated, ref sErr));
+            Assert.Equal(0, iCreated);
+            Ok(oDocTools.RemoveTransmittalQueue(iDoc, iRun, 2, ref sErr));
+            Ok(oDocTools.RemoveTransmittalQueue(iDoc, iRun, 4, ref sErr));
+            Assert.Equal(new[] { iFinal }, oTools.Query("SELECT QUEUE_ID FROM TRANS_QUEUE WHERE OBJECT_ID = @p0", iDoc).Rows.Cast<DataRow>()
+                .Select(r => Convert.ToInt32(r[0])).ToArray());
+        }
+
+        [Fact]
         public void NoDocumentsAreCollectedForAnEmptySelection()
         {
             DataSet oDocs = null;
