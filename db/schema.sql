@@ -1076,3 +1076,8 @@ CREATE FUNCTION UTIL_DOC_REMOVE_TRANS_QUEUE(p_run_id int, p_object_id int, p_nex
       AND TQ.QUEUE_TYPE = CASE p_next_stage_type WHEN 2 THEN 1 WHEN 4 THEN 0 END
       AND NOT EXISTS (SELECT 1 FROM TRANS_DOC_DET TD WHERE TD.QUEUE_ID = TQ.QUEUE_ID) RETURNING 1)
   SELECT COUNT(*)::int FROM d $$;
+-- SQL Server's STUFF(text, start, length, insert): the text with length characters from start replaced (NULL for a start
+-- outside the text), as the given SQL takes the leading separator off a list joined with FOR XML PATH (string_agg here).
+CREATE FUNCTION STUFF(p_text text, p_start int, p_length int, p_insert text) RETURNS citext LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE WHEN p_start < 1 OR p_start > length(p_text) OR p_length < 0 THEN NULL
+    ELSE overlay(p_text placing p_insert from p_start for p_length)::citext END $$;

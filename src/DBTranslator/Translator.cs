@@ -63,6 +63,8 @@ namespace DBTranslator
             oTokens = RewriteNamesAndLiterals(oTokens);
             oTokens = RewriteTimeLiterals(oTokens);
             oTokens = SeparateNumbers(oTokens);
+            oTokens = RewriteForXmlPath(oTokens);
+            oTokens = RewriteNotEmptyText(oTokens);
             oTokens = SeparateStatements(oTokens);
             oTokens = RewriteApply(oTokens);
             oTokens = RewriteUnpivot(oTokens);
@@ -611,6 +613,79 @@ namespace DBTranslator
                 if (iOpen >= l.Count || !l[iOpen].Is("(")) continue;
                 int iUnit = Next(l, iOpen);
                 if (iUnit < l.Count && l[iUnit].Kind == Kind.Word) l[iUnit] = new Token(Kind.Text, "'" + l[iUnit].Value.ToLowerInvariant() + "'");
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// (SELECT sep + x [alias] FROM ... [ORDER BY o] FOR XML PATH('')[, ROOT('r')][, TYPE])[.value(...)], SQL Server's
+        /// way of joining the rows' texts into one, becomes (SELECT string_agg(CAST((sep + x) AS TEXT), '' [ORDER BY o]) FROM
+        /// ...). The alias goes: the typed form's .value reads the text of the elements it names.
+        /// </summary>
+        private static List<Token> RewriteForXmlPath(List<Token> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                int iXml = Next(l, i);
+                if (!l[i].Is("FOR") || iXml >= l.Count || !l[iXml].Is("XML")) continue;
+                int iOpen = -1, iDepth = 0;
+                for (int k = i - 1; k >= 0 && iOpen < 0; k--)
+                {
+                    if (l[k].Is(")")) iDepth++;
+                    else if (l[k].Is("(") && iDepth-- == 0) iOpen = k;
+                }
+                int iSelect = Next(l, iOpen);
+                if (iOpen < 0 || !l[iSelect].Is("SELECT")) continue;
+                int iFrom = -1, iOrder = -1;
+                iDepth = 0;
+                for (int k = iSelect + 1; k < i; k++)
+                {
+                    if (l[k].Is("(")) iDepth++;
+                    else if (l[k].Is(")")) iDepth--;
+                    else if (iDepth == 0 && iFrom < 0 && l[k].Is("FROM")) iFrom = k;
+                    else if (iDepth == 0 && iFrom > 0 && l[k].Is("ORDER")) iOrder = k;
+                }
+                if (iFrom < 0) continue;
+                List<Token> oList = l.GetRange(iSelect + 1, iFrom - iSelect - 1);
+                int a = Prev(oList, oList.Count), b = a > 0 ? Prev(oList, a) : -1;
+                if (b >= 0 && oList[a].Kind == Kind.Word && (oList[b].Is(")") || oList[b].Kind == Kind.Text || oList[b].Kind == Kind.Number
+                    || (oList[b].Kind == Kind.Word && !oList[b].Is("DISTINCT") && !oList[b].Is("ALL"))))
+                    oList = oList.GetRange(0, oList[b].Is("AS") ? b : a);
+                int iLast = Close(l, iOpen), iDot = Next(l, iLast), iValue = Next(l, iDot), iArgs = Next(l, iValue);
+                if (iArgs < l.Count && l[iDot].Is(".") && l[iValue].Is("value") && l[iArgs].Is("(")) iLast = Close(l, iArgs);
+                List<Token> oNew = new List<Token>(l.GetRange(0, iSelect + 1)) { new Token(Kind.Space, " string_agg(CAST((") };
+                oNew.AddRange(oList);
+                oNew.Add(new Token(Kind.Space, ") AS TEXT), ''"));
+                if (iOrder > 0) { oNew.Add(new Token(Kind.Space, " ")); oNew.AddRange(l.GetRange(iOrder, i - iOrder)); }
+                oNew.Add(new Token(Kind.Space, ") "));
+                oNew.AddRange(l.GetRange(iFrom, (iOrder > 0 ? iOrder : i) - iFrom));
+                oNew.Add(new Token(Kind.Symbol, ")"));
+                oNew.AddRange(l.GetRange(iLast + 1, l.Count - iLast - 1));
+                l = oNew;
+                i = iSelect;
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// In a condition, "column <> ''" compares the column as text: SQL Server takes '' for a date column as an empty date
+        /// (1900-01-01), which PostgreSQL refuses; so a set date (or text) is not empty ("D <> ''" becomes "CAST(D AS TEXT) <> ''").
+        /// </summary>
+        private static List<Token> RewriteNotEmptyText(List<Token> l)
+        {
+            for (int i = 2; i < l.Count; i++)
+            {
+                int iGt = Prev(l, i), iLt = iGt - 1;
+                if (l[i].Kind != Kind.Text || l[i].Value != "''" || iLt < 0 || !l[iGt].Is(">") || !l[iLt].Is("<")) continue;
+                int iEnd = Prev(l, iLt), iStart = iEnd;
+                while (iStart >= 2 && l[iStart].Kind == Kind.Word && l[iStart - 1].Is(".") && l[iStart - 2].Kind == Kind.Word) iStart -= 2;
+                int p = Prev(l, iStart);
+                if (iEnd < 0 || l[iEnd].Kind != Kind.Word || oStatementWords.Contains(l[iEnd].Value) || p < 0
+                    || !(l[p].Is("WHERE") || l[p].Is("AND") || l[p].Is("OR") || l[p].Is("WHEN") || l[p].Is("ON") || l[p].Is("(") || l[p].Is("NOT"))) continue;
+                List<Token> oNew = new List<Token>(l.GetRange(0, iStart)) { new Token(Kind.Space, "CAST(" + Join(l.GetRange(iStart, iEnd - iStart + 1)) + " AS TEXT)") };
+                oNew.AddRange(l.GetRange(iEnd + 1, l.Count - iEnd - 1));
+                i -= l.Count - oNew.Count;
+                l = oNew;
             }
             return l;
         }

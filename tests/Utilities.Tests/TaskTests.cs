@@ -307,6 +307,52 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AReferredDocumentIsLinkedToTheTaskWithTheSameListOfValues()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            string sField = "AREAS_" + oPlan.sId;
+            int iChar = oPlan.Int("SELECT COALESCE(MAX(CHAR_ID), 0) + 1 FROM CUSTOM_CHAR_MSTR");
+            oPlan.oTools.Execute("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, DATA_TYPE, TABLE_ID, LOV_TYPE) VALUES (@p0, @p1, 0, 1, 1)", iChar, sField);
+            oPlan.oTools.Execute("INSERT INTO CUSTOM_OBJECT_TYPE_CHAR_LINK (CHAR_ID, OBJECT_TYPE, FIELD_NAME) VALUES (@p0, 0, @p1)", iChar, sField);
+            oPlan.oTools.Execute("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN " + sField + " citext");
+            int iDocGeno = oPlan.Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "Areas " + oPlan.sId);
+            oPlan.oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, AUTO_TSK_LINK, AUTO_TSK_LINK_BASED_ON, DEF_TSK_GENO) VALUES (@p0, 1, @p1, @p2)", iDocGeno, iChar, oPlan.iGenoKey);
+            int iDoc = oPlan.Int("INSERT INTO DOC_INFO (DOC_NO, ORDER_ID, GENO_KEY) VALUES (@p0, @p1, @p2) RETURNING IDOC_ID", "L-" + oPlan.sId, oPlan.iOrderId, iDocGeno);
+            oPlan.oTools.Execute("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_ID, OBJECT_REV_NO, " + sField + ") VALUES (@p0, 0, 'NORTH,SOUTH')", iDoc);
+            foreach (string sValue in new[] { "NORTH", "SOUTH", "EAST" })
+                oPlan.oTools.Execute("INSERT INTO CUSTOM_LOV_MSTR (CHAR_ID, LOV_VALUE) VALUES (@p0, @p1)", iChar, sValue);
+            // The document and the drawings task have NORTH and SOUTH, the calculations task NORTH and EAST.
+            foreach (object[] oValue in new[] { new object[] { iDoc, 0, "SOUTH" }, new object[] { iDoc, 0, "NORTH" }, new object[] { oPlan.iDrawings, 1, "SOUTH" },
+                new object[] { oPlan.iDrawings, 1, "NORTH" }, new object[] { oPlan.iCalculations, 1, "NORTH" }, new object[] { oPlan.iCalculations, 1, "EAST" } })
+                oPlan.oTools.Execute("INSERT INTO CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_ID, OBJECT_TYPE, CHAR_ID, LOV_ID) VALUES (@p0, @p1, @p2, "
+                    + "(SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = @p2 AND LOV_VALUE = @p3))", oValue[0], oValue[1], iChar, oValue[2]);
+            DataTable oDtDocs = new DataTable();
+            oDtDocs.Columns.Add("IDOC_ID", typeof(int));
+            oDtDocs.Rows.Add(iDoc);
+            using (new Dialogs<frmBulkTasksAdding>(f => f.Close()))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Assert.Equal(1, oPlan.TaskTools().Refer_Link_Doc(ref oDtDocs));
+                Assert.Equal("", oBoxes.All);
+            }
+            Assert.Equal(oPlan.iDrawings, oPlan.Int("SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = @p0", iDoc));
+        }
+
+        [Fact]
+        public void ATaskPastItsPlannedFinishIsScheduledFull()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET PLAN_FINISH_DATE = GETDATE() - interval '1 day' WHERE TASK_ID = @p0", oPlan.iDrawings);
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET PLAN_FINISH_DATE = GETDATE() + interval '1 day' WHERE TASK_ID = @p0", oPlan.iCalculations);
+            DataSet oDs = null;
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().CollectTaskScheduledetails(oPlan.iAlraroId, ref oDs, ref sErr));
+            Assert.Equal(100, oPlan.oTools.ConvertToInt(oDs.Tables[0].Select("TASK_ID = " + oPlan.iDrawings)[0]["TASK_PERCENTAGE"]));
+            Assert.Equal(0, oPlan.oTools.ConvertToInt(oDs.Tables[0].Select("TASK_ID = " + oPlan.iCalculations)[0]["TASK_PERCENTAGE"]));
+            Assert.Equal(DBNull.Value, oDs.Tables[0].Select("TASK_ID = " + oPlan.iParent)[0]["TASK_PERCENTAGE"]);
+        }
+
+        [Fact]
         public void CorrespondenceIsLinkedToATaskAndTakenOff()
         {
             TaskPlan oPlan = new TaskPlan();

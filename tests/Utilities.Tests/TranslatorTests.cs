@@ -42,6 +42,12 @@ namespace Utilities.Tests
         [InlineData("INSERT INTO [dbo].[PDF_CONVERSION_REQUEST]  ([QUEUE_ID] ,[DOC_ID])VALUES (1, 2)", "INSERT INTO PDF_CONVERSION_REQUEST  (QUEUE_ID ,DOC_ID)VALUES (1, 2)")]
         [InlineData("IF OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL  SELECT * FROM PDF_CONVERSION_REQUEST ", "SELECT * FROM (SELECT * FROM PDF_CONVERSION_REQUEST) dms_if WHERE OBJECT_ID('PDF_CONVERSION_REQUEST') IS NOT NULL")]
         [InlineData("UPDATE OM SET P = WH.E FROM ORDER_MASTER OM INNER JOIN ALRARO_HEADER WH ON OM.ORDER_ID = WH.ORDER_ID WHERE WH.ALRARO_ID = 5", "UPDATE ORDER_MASTER OM SET P = WH.E FROM ALRARO_HEADER WH  WHERE ( OM.ORDER_ID = WH.ORDER_ID ) AND ( WH.ALRARO_ID = 5)")]
+        [InlineData("SELECT STUFF((SELECT ','+ CONVERT(VARCHAR,LM.V) FROM L LM WHERE LM.C = C1.C ORDER BY LM.V FOR XML PATH('') ),1,1,'') AS V FROM C C1",
+            "SELECT STUFF((SELECT string_agg(CAST(( ','+ CAST(LM.V AS TEXT) ) AS TEXT), '' ORDER BY LM.V ) FROM L LM WHERE LM.C = C1.C ),1,1,'') AS V FROM C C1")]
+        [InlineData("SELECT STUFF((SELECT ', ' + ISNULL(D.NO,E.NO) NO FROM R ORDER BY R.K FOR XML PATH(''), ROOT('X'), TYPE).value('/X[1]', 'VARCHAR(MAX)'),1,1,'') N FROM T",
+            "SELECT STUFF((SELECT string_agg(CAST(( ', ' + ISNULL(D.NO,E.NO) ) AS TEXT), '' ORDER BY R.K ) FROM R ),1,1,'') N FROM T")]
+        [InlineData("SELECT case when PLAN_FINISH_DATE<>'' then 1 end FROM T WHERE T.D<>'' AND ISNULL(X,'')<>''",
+            "SELECT case when CAST(PLAN_FINISH_DATE AS TEXT)<>'' then 1 end FROM T WHERE CAST(T.D AS TEXT)<>'' AND ISNULL(X,'')<>''")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
