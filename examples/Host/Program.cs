@@ -41,7 +41,53 @@ namespace Host
             // F47 (job 5 of ALRAROPublicTools): the documents IDOC_ID ... referred to tasks, the tasks shown in frmBulkTasksAdding.
             { "frmBulkTasksAdding", (t, a) => { DataTable oDt = new DataTable(); oDt.Columns.Add("IDOC_ID", typeof(int));
                 foreach (string s in a) oDt.Rows.Add(int.Parse(s)); Console.WriteLine(new ALRAROPublicTools(ref t).Refer_Link_Doc(ref oDt)); } },
+            // users6: users and groups (issue 6). A login name argument names the user a dialog works on.
+            { "frmChangePassword", (t, a) => new frmChangePassword(ref t, t.LoginName, t.UserName, a.Length > 0 && a[0] == "stamp" ? 1 : 0).ShowDialog() },
+            { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
+            { "frmChangeUserPassword", (t, a) => ResetPassword(t, a.Length > 0 ? a[0] : t.LoginName) },
+            { "frmCalendarUserList", (t, a) => { var f = new frmCalendarUserList(ref t); f.ShowDialog(); Console.WriteLine("Calendar " + f.CalenderId + " " + f.Calendername); } },
+            { "frmAuthenticationSettings", (t, a) => new frmAuthenticationSettings(ref t, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
+            { "frmAddAuthenticationDetails", (t, a) => new frmAuthenticationSettings(ref t, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
+            { "frmGroupList", (t, a) =>
+                {
+                    string s = a.Length > 0 ? a[0] : string.Empty, o = string.Empty;
+                    var f = new frmGroupList(ref t, ref s, ref o) { EditUpdate = s, sCallFrom = "User Details", eCalledFor = frmGroupList.eCalledForOperation.SelectionAndUpdation, bFilterGrp = true, FromBasicDetails = true };
+                    f.ShowDialog();
+                    if (f.bOkclick) Console.WriteLine("Groups: " + f.sGrpsend);
+                } },
+            { "frmGroups", (t, a) => new frmGroups(ref t).ShowDialog() },
+            { "frmCalendarGroups", (t, a) => new frmCalendarGroups(ref t).ShowDialog() },
+            { "frmAssignProjects", (t, a) => new frmAssignProjects(ref t, false, a.Length > 0 ? a[0] : t.LoginName).ShowDialog() },
+            { "frmUserDetails", (t, a) =>
+                {
+                    string s = a.Length > 0 ? a[0] : t.LoginName, n = Convert.ToString(t.Query("SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", s).Rows[0][0]);
+                    var f = new frmUserDetails(ref t, ref s, ref n) { sLoginName = s, sEmailId = Convert.ToString(t.Query("SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", s).Rows[0][0]) };
+                    f.ShowDialog();
+                } },
+            { "frmBasicDetails", (t, a) => (a.Length == 0 ? new frmBasicDetails(ref t) : EditUser(t, a[0])).ShowDialog() },
+            { "frmAssignProjectRoles", (t, a) => { string s = a.Length > 0 ? a[0] : t.LoginName, e = string.Empty; var f = new frmAssignProjectRoles(ref t, ref s); if (f.LoadDetails(ref e) == 1) f.ShowDialog(); else Console.Error.WriteLine(e); } },
         };
+
+        /// <summary>frmBasicDetails on an existing user, as the suite's user list opens it for editing.</summary>
+        private static frmBasicDetails EditUser(Tools oTools, string sLogin)
+        {
+            DataTable oUser = oTools.Query("SELECT USER_NAME, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin);
+            string sName = Convert.ToString(oUser.Rows[0]["USER_NAME"]), sId = Convert.ToString(oUser.Rows[0]["USER_ID"]);
+            bool bFlag = false;
+            return new frmBasicDetails(ref oTools, ref sLogin, ref sName, ref sId, ref bFlag) { bEdit = true };
+        }
+
+        /// <summary>Sets another user's password as frmBasicDetails does with what frmChangeUserPassword returns (encrypted, temporary).</summary>
+        private static void ResetPassword(Tools oTools, string sLogin)
+        {
+            DataTable oUser = oTools.Query("SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin);
+            if (oUser.Rows.Count == 0) { Console.Error.WriteLine("No user " + sLogin); return; }
+            frmChangeUserPassword f = new frmChangeUserPassword(ref oTools, sLogin, Convert.ToString(oUser.Rows[0][0])) { bFromResetPassword = true };
+            f.ShowDialog();
+            if (!f.bClick) return;
+            oTools.Execute("UPDATE USER_MSTR SET PASSWORD = @p0, TEMP_PASSWORD = @p0, PWD_LAST_EDITED_ON = GETDATE() WHERE LOGIN_NAME = @p1", f.sPwd, sLogin);
+            Console.WriteLine("Password of " + sLogin + " set");
+        }
 
         /// <summary>A smart folder's header and rules (PersonalFolder/GetPersonalFolderDetails), as the explorer hands them to its dialog.</summary>
         private static System.Data.DataSet SmartFolderDetails(Tools t, int iFolderId)
@@ -90,6 +136,9 @@ namespace Host
             Console.WriteLine("Logged in: " + oTools.LoginName + " on server " + oTools.ServerID);
             // The main window shows the suite's objects for the dialogs and tools (Shared.IShowObjects).
             oTools.oIShowObj = new ShowObjects(ref oTools);
+            // A dialog's help (Tools.ShowHelp_Event) shows in the main window's help box.
+            oTools.oICorrObj = new CorrObjects(ref oTools);
+            oTools.ShowHelp += (s, e) => new frmHelp(Form.ActiveForm == null ? string.Empty : Form.ActiveForm.Text).ShowDialog();
             if (args.Length == 0) return 0;
             Action<Tools, string[]> oOpen;
             if (!oDialogs.TryGetValue(args[0], out oOpen) && !DocsHost.Jobs.TryGetValue(args[0], out oOpen))

@@ -615,7 +615,9 @@ namespace Shared.NucleusEnumerators
 
     public enum ProjectSectionIds
     {
-        ATTACH_CORRESPONDENCE = 0
+        ATTACH_CORRESPONDENCE = 0,
+        ORDER_RESOURCES = 2,
+        USER_ROLE = 3
     }
 
     public enum DocBrand
