@@ -1177,3 +1177,8 @@ CREATE FUNCTION UTIL_DOC_REMOVE_TRANS_QUEUE(p_run_id int, p_object_id int, p_nex
 CREATE FUNCTION STUFF(p_text text, p_start int, p_length int, p_insert text) RETURNS citext LANGUAGE sql IMMUTABLE AS $$
   SELECT CASE WHEN p_start < 1 OR p_start > length(p_text) OR p_length < 0 THEN NULL
     ELSE overlay(p_text placing p_insert from p_start for p_length)::citext END $$;
+-- Plan notifications mailed (cWorkBreakdownStructure.ProcessALRARONotification): a user notified of a task
+-- (ALRARO_NOTIFICATION) gets the mail of each event (ALRARO_NOTIFICATION_CONTENTS.MAIL_EVENT 0 scheduled, 1 actually
+-- completed) once.
+CREATE TABLE ALRARO_NOTIFICATION_MAILED (TASK_ID int NOT NULL, LOGIN_NAME citext NOT NULL, MAIL_EVENT int NOT NULL, MAIL_ID int,
+  MAILED_ON timestamp, PRIMARY KEY (TASK_ID, LOGIN_NAME, MAIL_EVENT));

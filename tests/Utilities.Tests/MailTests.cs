@@ -98,6 +98,30 @@ namespace Utilities.Tests
             Assert.Equal(1, Id("SELECT EXT_STATUS FROM MAIL_BOX WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = '1'", iTask));
         }
 
+        [Fact]
+        public void PlanNotificationsGoOnceToTheUserNotifiedOfATaskAsTheTaskIsScheduledAndCompleted()
+        {
+            int iUid = Uid();
+            int iOrder = Id("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", "P-" + iUid);
+            int iPlan = Id("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrder);
+            string sUser = NewUser("@example.com");
+            foreach (object[] oTask in new[] { new object[] { "Piping ", 1 }, new object[] { "Civil ", 4 }, new object[] { "Survey ", 0 } })
+                oTools.Execute("INSERT INTO ALRARO_NOTIFICATION (TASK_ID, LOGIN_NAME) VALUES (@p0, @p1)", Id("INSERT INTO ALRARO_DETAILS (ALRARO_ID, TASK_NAME, STATUS) "
+                    + "VALUES (@p0, @p1, @p2) RETURNING TASK_ID", iPlan, oTask[0] + "" + iUid, oTask[1]), sUser);
+            oTools.Execute("INSERT INTO ALRARO_NOTIFICATION_CONTENTS (ALRARO_ID, MAIL_EVENT, MAIL_SUBJECT, MAIL_MESSAGE) VALUES (@p0, 0, '<<Task Name>> is scheduled', 'Start.'), "
+                + "(@p0, 1, '<<Task Name>> is complete', 'Check.')", iPlan);
+            List<string> lsErrors = new List<string>();
+            MailTools oMailTools = new MailTools(ref oTools);
+
+            Assert.True(oMailTools.GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.ACONotification, sUser, lsErrors), string.Join(";", lsErrors));
+            Assert.Contains("Subject: Civil " + iUid + " is complete", Assert.Single(Received(1)));
+            Assert.True(oMailTools.GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.ALRARONotification, sUser, lsErrors));
+            Assert.Contains("Subject: Piping " + iUid + " is scheduled", Received(2)[1]);
+            Assert.True(oMailTools.GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.ALRARONotification, sUser, lsErrors));
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+            Assert.Empty(lsErrors);
+        }
+
         private int NewDocument(string sDocNo, string sCreator, string sEditor)
         {
             return Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, CREATED_BY, LAST_EDITED_BY) VALUES (@p0, 'Pump datasheet', @p1, @p2) RETURNING IDOC_ID",
