@@ -91,3 +91,8 @@ INSERT INTO PLANT_MASTER (PLANT_ID, PLANT_CODE, PLANT_DESC) VALUES (1, 'MAIN', '
 ALTER SEQUENCE PLANT_MASTER_PLANT_ID_SEQ RESTART WITH 100;
 INSERT INTO DISCIPLINE_MSTR (DISPLN_CODE, DISPLN_NAME) VALUES ('GEN', 'General');
 INSERT INTO CONFIG_WS DEFAULT VALUES;
+
+-- gaps: the file types template properties are written into (MAPPING_FILE_EXTENTIONS.FILE_TYPE as Synchronize_WriteAll
+-- takes it: 0 Word, 1 Excel, 2 AutoCAD, 3 MicroStation, 4 Solid Edge, 5 SolidWorks, 6 Inventor, 7 Outlook, 8 HTML).
+INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_TYPE, FILE_EXTETION) VALUES (0, '.DOC'), (0, '.DOCX'), (1, '.XLS'), (1, '.XLSX'), (2, '.DWG'),
+  (3, '.DGN'), (4, '.PAR'), (4, '.PSM'), (5, '.SLDPRT'), (5, '.SLDASM'), (5, '.SLDDRW'), (6, '.IPT'), (6, '.IAM'), (6, '.IDW'), (7, '.MSG'), (8, '.HTML');

@@ -158,7 +158,7 @@ namespace DBTranslator
             return true;
         }
 
-        /// <summary>[name] and "NAME" lose their quotes where plain; WITH (NOLOCK) and dbo. go; type names map.</summary>
+        /// <summary>[name] and "NAME" lose their quotes where plain; WITH (NOLOCK) and dbo. and a leading dot go; type names map; INFORMATION_SCHEMA.COLUMNS.</summary>
         private static List<Token> RewriteNamesAndLiterals(List<Token> oIn)
         {
             List<Token> oOut = new List<Token>();
@@ -178,6 +178,11 @@ namespace DBTranslator
                     continue;
                 }
                 if (t.Is("dbo") && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
+                // ", .T.C" (a name written with an empty first part, which SQL Server reads as "T.C") loses its leading dot.
+                if (t.Is(".") && i + 1 < oIn.Count && oIn[i + 1].Kind == Kind.Word && Prev(oOut, oOut.Count) >= 0 && oOut[Prev(oOut, oOut.Count)].Is(",")) continue;
+                // INFORMATION_SCHEMA.COLUMNS: the view db/schema.sql gives of it as SQL Server names its tables, columns and types.
+                if (t.Is("INFORMATION_SCHEMA") && i + 2 < oIn.Count && oIn[i + 1].Is(".") && oIn[i + 2].Is("COLUMNS"))
+                { oOut.Add(new Token(Kind.Word, "SQLSERVER_COLUMNS")); i += 2; continue; }
                 if (t.Is("WITH") || t.Is("("))
                 {
                     // WITH (NOLOCK) / (NOLOCK)

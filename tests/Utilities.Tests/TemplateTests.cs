@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -28,6 +29,29 @@ namespace Utilities.Tests
             Assert.Equal(new[] { "Document Property Mapping", "Custom Document Property Mapping" }, saPages);
             Assert.Equal(new[] { "Document Number|File Properties|Title|docno", "Approved By|Custom File Properties|Approver|approver" },
                 oMapping.Rows.Cast<DataRow>().Select(r => r["Wrench Property"] + "|" + r["Character Mode"] + "|" + r["Location"] + "|" + r["BOOKMARK_MSG"]).ToArray());
+        }
+
+        [Fact]
+        public void ADocumentsPropertiesAreWrittenIntoTheBookmarksOfItsHtmlTemplate()
+        {
+            int iFile;
+            int iDoc = NewDocument(0, out iFile), iRef1 = NewDocument(0, out iFile), iRef2 = NewDocument(0, out iFile);
+            oTools.Execute("INSERT INTO DOC_REF_DOC (IDOC_ID, REF_IDOC_ID) VALUES (@p0, @p1), (@p0, @p2)", iDoc, iRef1, iRef2);
+            int iTemplate = oTools.ConvertToInt(Val("INSERT INTO TEMPLATE_HDR (TEMPLATE_NAME, TEMPLATE_TYPE) VALUES ('Cover', '.HTML') RETURNING TEMPLATE_ID"));
+            oTools.Execute("INSERT INTO TEMPLATE_DTL (TEMPLATE_ID, WRENCH_TABLE, WRENCH_FIELD, CHAR_MODE, OBJECT_TYPE, INTEGRATED_OBJECT, QUERY_NAME, QUERY_FIELD, BOOKMARK_MSG) "
+                + "VALUES (@p0, 'DOC_INFO', 'DOC_NO', 1, 0, 0, 'DOC_INFO.DOC_NO', 'DOC_NO', 'docno'), (@p0, 'DOC_INFO', 'APPROVED_BY', 1, 0, 0, "
+                + "'DOC_INFO_VIEW.APPROVED_BY_NAME', 'APPROVED_BY_NAME', 'approver'), (@p0, 'DOC_REF_DOC', 'REF_DOC_NO', 1, 0, 0, 'REF_DOC.REF_DOC_NO', 'REF_DOC_NO', 'refs')", iTemplate);
+            oTools.Execute("UPDATE DOC_INFO SET TEMPLATE_ID = @p0, APPROVED_BY = 'ADMIN' WHERE IDOC_ID = @p1", iTemplate, iDoc);
+            oTools.Execute("UPDATE DP_LEVEL_DOC SET CHAR_UPDATION_MODE = 1 WHERE GENO_KEY = (SELECT GENO_KEY FROM DOC_INFO WHERE IDOC_ID = @p0)", iDoc);
+            string sFile = Path.Combine(sDir, "cover.html");
+            File.WriteAllText(sFile, "<html><body><a name=\"docno\"></a>|<a name=\"approver\"></a>|<a name=\"refs\"></a></body></html>");
+            bool bMapping = false;
+            using (new Dialogs<frmMappMessage>(f => { f.miMapp = 1; f.Close(); }))
+            using (new Dialogs<frmTemplateAttributeValues>(f => { f.iContinue = 1; f.Close(); }))
+                Ok(oDocTools.Synchronize_With_DocumentTemplate(iDoc, sFile, false, "", null, ref bMapping, ref sErr));
+            Func<int, object> DocNo = i => Val("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", i);
+            Assert.Contains("<a name=\"docno\">" + DocNo(iDoc) + "</a>|<a name=\"approver\">Administrator</a>|<a name=\"refs\"> " + DocNo(iRef1) + ", " + DocNo(iRef2) + "</a>",
+                File.ReadAllText(sFile));
         }
 
         [Fact]

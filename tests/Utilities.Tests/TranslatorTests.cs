@@ -48,6 +48,8 @@ namespace Utilities.Tests
             "SELECT STUFF((SELECT string_agg(CAST(( ', ' + ISNULL(D.NO,E.NO) ) AS TEXT), '' ORDER BY R.K ) FROM R ),1,1,'') N FROM T")]
         [InlineData("SELECT case when PLAN_FINISH_DATE<>'' then 1 end FROM T WHERE T.D<>'' AND ISNULL(X,'')<>''",
             "SELECT case when CAST(PLAN_FINISH_DATE AS TEXT)<>'' then 1 end FROM T WHERE CAST(T.D AS TEXT)<>'' AND ISNULL(X,'')<>''")]
+        [InlineData("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = T.WRENCH_TABLE", "SELECT DATA_TYPE FROM SQLSERVER_COLUMNS WHERE TABLE_NAME = T.WRENCH_TABLE")]
+        [InlineData("SELECT C.CHAR_NAME,.T.BOOKMARK_MSG FROM T", "SELECT C.CHAR_NAME,T.BOOKMARK_MSG FROM T")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
