@@ -48,6 +48,14 @@ namespace Utilities.Tests
             "UPDATE D AS M SET A = (SELECT MAX(A) FROM D M1 WHERE M1.K = M.K) WHERE M.ctid IN (SELECT M.ctid FROM D M INNER JOIN F ON F.K = M.K WHERE F.B = 1) ")]
         [InlineData("DELETE VD FROM V VD INNER JOIN H VH ON VD.K = VH.K WHERE VH.M = 0 ;", "DELETE FROM V AS VD WHERE VD.ctid IN (SELECT VD.ctid FROM V VD INNER JOIN H VH ON VD.K = VH.K WHERE VH.M = 0) ;")]
         [InlineData("UPDATE OM SET P = WH.E FROM ORDER_MASTER OM INNER JOIN ALRARO_HEADER WH ON OM.ORDER_ID = WH.ORDER_ID WHERE WH.ALRARO_ID = 5", "UPDATE ORDER_MASTER OM SET P = WH.E FROM ALRARO_HEADER WH  WHERE ( OM.ORDER_ID = WH.ORDER_ID ) AND ( WH.ALRARO_ID = 5)")]
+        [InlineData("SELECT STUFF((SELECT ','+ CONVERT(VARCHAR,LM.V) FROM L LM WHERE LM.C = C1.C ORDER BY LM.V FOR XML PATH('') ),1,1,'') AS V FROM C C1",
+            "SELECT STUFF((SELECT string_agg(CAST(( ','+ CAST(LM.V AS TEXT) ) AS TEXT), '' ORDER BY LM.V ) FROM L LM WHERE LM.C = C1.C ),1,1,'') AS V FROM C C1")]
+        [InlineData("SELECT STUFF((SELECT ', ' + ISNULL(D.NO,E.NO) NO FROM R ORDER BY R.K FOR XML PATH(''), ROOT('X'), TYPE).value('/X[1]', 'VARCHAR(MAX)'),1,1,'') N FROM T",
+            "SELECT STUFF((SELECT string_agg(CAST(( ', ' + ISNULL(D.NO,E.NO) ) AS TEXT), '' ORDER BY R.K ) FROM R ),1,1,'') N FROM T")]
+        [InlineData("SELECT case when PLAN_FINISH_DATE<>'' then 1 end FROM T WHERE T.D<>'' AND ISNULL(X,'')<>''",
+            "SELECT case when CAST(PLAN_FINISH_DATE AS TEXT)<>'' then 1 end FROM T WHERE CAST(T.D AS TEXT)<>'' AND ISNULL(X,'')<>''")]
+        [InlineData("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = T.WRENCH_TABLE", "SELECT DATA_TYPE FROM SQLSERVER_COLUMNS WHERE TABLE_NAME = T.WRENCH_TABLE")]
+        [InlineData("SELECT C.CHAR_NAME,.T.BOOKMARK_MSG FROM T", "SELECT C.CHAR_NAME,T.BOOKMARK_MSG FROM T")]
         public void RewritesWhatPostgreSqlCannotTake(string sSqlServer, string sPostgres)
         {
             Assert.Equal(sPostgres, DBTranslator.Translator.Translate(sSqlServer));
