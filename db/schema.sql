@@ -1279,3 +1279,5 @@ CREATE VIEW DOC_CORRESPONDENCE_VIEW AS
   FROM DOC_CORRESPONDENCE DC LEFT JOIN USER_MSTR UT ON UT.LOGIN_NAME = DC.TO_BE_REPLIED_BY LEFT JOIN USER_MSTR UR ON UR.LOGIN_NAME = DC.REPLY_RECEIVED_BY;
 -- a user's choice of the Excel writer (1 with header and footer) for template properties (Synchronize_WriteAll).
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS ENABLE_HEADER_FOOTER int DEFAULT 0;
+-- The origins a file is shared with (SHARE_TYPE 2: not shared), as DocumentTools.Get_Attachments_Accessible_For_User reads them.
+CREATE TABLE FILE_ORIGIN (FILE_ID int NOT NULL, ORIGIN_ID int NOT NULL, SHARE_TYPE int NOT NULL DEFAULT 0);
