@@ -2,41 +2,19 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Shared;
 using WBizLogics;
 using Enumerators = Shared.Enumerators;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
     /// <summary>Issue 9: documents and their files through DocumentTools, called after login with ref Tools.</summary>
-    public class DocumentTests : IDisposable
+    public class DocumentTests : DocumentToolsTest
     {
-        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
-        private Tools oTools;
-        private DocumentTools oDocTools;
-        private readonly string sDir;
-        private string sErr = string.Empty;
-
-        public DocumentTests()
-        {
-            oTools = new Tools { LoginName = "ADMIN", UserName = "Administrator" };
-            CAccessGateway.moTools = oTools;
-            oDocTools = new DocumentTools(ref oTools);
-            sDir = Path.Combine(Path.GetTempPath(), "docs9-" + Uid());
-            Directory.CreateDirectory(sDir);
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(sDir, true); } catch { }
-        }
-
-        private static int Uid() { return Interlocked.Increment(ref iSeq); }
-        private void Ok(int iRet) { Assert.True(iRet == 1, "returned " + iRet + ": " + sErr); }
-        private object Val(string sSql, params object[] oa) { return oTools.Query(sSql, oa).Rows[0][0]; }
+        public DocumentTests() : base(new Tools { LoginName = "ADMIN", UserName = "Administrator" }, "docs9-") { }
 
         private string NewFile(string sName, string sText)
         {

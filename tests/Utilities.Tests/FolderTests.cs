@@ -1,33 +1,19 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using Shared;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
     /// <summary>Issue 8: workspace folders, folder kinds, genealogy and list-of-values pickers (F24, F27, F29-F31).</summary>
     public class FolderTests
     {
-        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
         private Tools oTools = new Tools { LoginName = "f8_" + Uid(), UserName = "Folders" };
-
-        internal static int Uid() { return Interlocked.Increment(ref iSeq); }
-
-        internal static T Field<T>(object o, string sName)
-        {
-            return (T)o.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
-        internal static void Call(object o, string sMethod, params object[] oa)
-        {
-            o.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, oa);
-        }
 
         /// <summary>Focuses the tree's node whose field holds the value, as a click on it does.</summary>
         internal static TreeListNode Focus(TreeList oTree, string sField, object oValue)
@@ -35,15 +21,6 @@ namespace Utilities.Tests
             TreeListNode oNode = oTree.FindNodeByFieldValue(sField, oValue);
             oTree.FocusedNode = oNode;
             return oNode;
-        }
-
-        /// <summary>A click on the focused node's cell of the column (display index), as the user's mouse gives it.</summary>
-        internal static void ClickCell(TreeList oTree, TreeListNode oNode, int iColumn)
-        {
-            DataGridView dgv = oTree.Controls.OfType<DataGridView>().Single();
-            int iRow = dgv.CurrentCell.RowIndex;
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dgv,
-                new object[] { new DataGridViewCellMouseEventArgs(iColumn, iRow, 200, 5, new MouseEventArgs(MouseButtons.Left, 1, 200, 5, 0)) });
         }
 
         private int WsFolder(string sName)

@@ -1,46 +1,24 @@
 using System;
 using System.Data;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Shared;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
     /// <summary>Logging in (job F1) through frmLogin as the Host joins it: the form shown, name and password typed, Login clicked.</summary>
     public class LoginTests
     {
-        private static frmLogin Fill(Tools oTools, string sLogin, string sPassword)
-        {
-            frmLogin oForm = new frmLogin(ref oTools);
-            oForm.Show();
-            Control(oForm, "txtLogin").Text = sLogin;
-            Control(oForm, "txtPWD").Text = sPassword;
-            return oForm;
-        }
-
-        private static Control Control(Form oForm, string sName)
-        {
-            return (Control)oForm.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm);
-        }
-
-        private static void ClickLogin(frmLogin oForm)
-        {
-            typeof(frmLogin).GetMethod("btnLogin_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oForm, new object[] { oForm, System.EventArgs.Empty });
-        }
-
         [Fact]
         public void SeededAdministratorLogsIn()
         {
             Tools oTools = new Tools();
-            frmLogin oForm = Fill(oTools, "admin", "Admin@123");
+            frmLogin oForm = LoginForm(oTools, "admin", "Admin@123");
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                ClickLogin(oForm);
+                Call(oForm, "btnLogin_Click");
                 Assert.Empty(oBoxes.Texts);
             }
             Assert.Equal(1, oForm.LoginStatus);
@@ -58,10 +36,10 @@ namespace Utilities.Tests
         public void WrongPasswordIsRefused()
         {
             Tools oTools = new Tools();
-            frmLogin oForm = Fill(oTools, "ADMIN", "not-the-password");
+            frmLogin oForm = LoginForm(oTools, "ADMIN", "not-the-password");
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                ClickLogin(oForm);
+                Call(oForm, "btnLogin_Click");
                 Assert.Equal(new[] { "M_6262" }, oBoxes.Texts);
             }
             Assert.Equal(0, oForm.LoginStatus);
@@ -73,10 +51,10 @@ namespace Utilities.Tests
         public void EmptyLoginNameIsCaught()
         {
             Tools oTools = new Tools();
-            frmLogin oForm = Fill(oTools, "", "");
+            frmLogin oForm = LoginForm(oTools, "", "");
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                ClickLogin(oForm);
+                Call(oForm, "btnLogin_Click");
                 Assert.Equal(new[] { "M_2504" }, oBoxes.Texts);
             }
             Assert.Equal(0, oForm.LoginStatus);
@@ -90,48 +68,23 @@ namespace Utilities.Tests
             string sLogin = "FORGOT_" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
             oTools.Execute("INSERT INTO USER_MSTR (LOGIN_ID, USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, EXT_MAIL_ID, DEFAULT_SERVER_ID) VALUES (2, 2, @p0, 'Forgot', 'x', @p1, 1)",
                 sLogin, sLogin + "@example.com");
-            TcpListener oSmtp = new TcpListener(IPAddress.Loopback, 0);
-            oSmtp.Start();
-            oTools.MailPort = ((IPEndPoint)oSmtp.LocalEndpoint).Port;
-            string sMail = string.Empty;
-            Thread oServer = new Thread(() => sMail = ReceiveOneMail(oSmtp)) { IsBackground = true };
-            oServer.Start();
-            frmLogin oForm = Fill(oTools, sLogin, "");
-            using (MessageBoxes oBoxes = new MessageBoxes())
+            string sMail;
+            frmLogin oForm;
+            using (Smtp oSmtp = new Smtp(oTools))
             {
-                typeof(frmLogin).GetMethod("lnkForgotPwd_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oForm, new object[] { oForm, null });
-                Assert.Equal(new[] { "M_9407" }, oBoxes.Texts);
+                oForm = LoginForm(oTools, sLogin, "");
+                using (MessageBoxes oBoxes = new MessageBoxes())
+                {
+                    typeof(frmLogin).GetMethod("lnkForgotPwd_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oForm, new object[] { oForm, null });
+                    Assert.Equal(new[] { "M_9407" }, oBoxes.Texts);
+                }
+                sMail = oSmtp.Mails(1);
             }
-            oServer.Join(5000);
-            oSmtp.Stop();
             string sPassword = string.Empty, sErr = string.Empty;
             Cryptography.Decrypt_String(Convert.ToString(oTools.Query("SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0][0]), ref sPassword, ref sErr);
             Assert.NotEmpty(sPassword);
             Assert.Contains(sPassword, sMail);
             oForm.Dispose();
-        }
-
-        /// <summary>A mail server for one mail: answers the SMTP dialogue and gives back what was sent.</summary>
-        private static string ReceiveOneMail(TcpListener oListener)
-        {
-            using (TcpClient oClient = oListener.AcceptTcpClient())
-            using (StreamReader oIn = new StreamReader(oClient.GetStream()))
-            using (StreamWriter oOut = new StreamWriter(oClient.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
-            {
-                string sAll = string.Empty, sLine;
-                oOut.WriteLine("220 test");
-                while ((sLine = oIn.ReadLine()) != null)
-                {
-                    if (sLine.StartsWith("DATA", StringComparison.OrdinalIgnoreCase))
-                    {
-                        oOut.WriteLine("354 go on");
-                        while ((sLine = oIn.ReadLine()) != null && sLine != ".") sAll += sLine + "\n";
-                    }
-                    else if (sLine.StartsWith("QUIT", StringComparison.OrdinalIgnoreCase)) { oOut.WriteLine("221 bye"); break; }
-                    oOut.WriteLine("250 ok");
-                }
-                return sAll;
-            }
         }
     }
 }

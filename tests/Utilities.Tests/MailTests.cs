@@ -3,46 +3,32 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Shared;
-using SmtpSink;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
     /// <summary>Issue 12: MailTools jobs 1-5 and DocumentTools job 16, after login with ref Tools; mail goes to the SMTP receiver.</summary>
     public class MailTests : IDisposable
     {
-        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
         private Tools oTools;
-        private readonly SmtpReceiver oSmtp;
-        private readonly string sMailDir;
+        private readonly Smtp oSmtp;
         private string sErr = string.Empty;
 
         public MailTests()
         {
             oTools = new Tools { LoginName = "ADMIN", UserName = "Administrator" };
             WBizLogics.CAccessGateway.moTools = oTools;
-            TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
-            oFree.Start();
-            oTools.MailServer = "127.0.0.1";
-            oTools.MailPort = ((IPEndPoint)oFree.LocalEndpoint).Port;
-            oFree.Stop();
-            sMailDir = Path.Combine(Path.GetTempPath(), "mail12b-" + Uid());
-            oSmtp = new SmtpReceiver("127.0.0.1", oTools.MailPort, sMailDir).Start();
+            oSmtp = new Smtp(oTools);
         }
 
         public void Dispose()
         {
             oSmtp.Dispose();
-            try { Directory.Delete(sMailDir, true); } catch { }
         }
 
-        private static int Uid() { return Interlocked.Increment(ref iSeq); }
         private object Val(string sSql, params object[] oa) { return oTools.Query(sSql, oa).Rows[0][0]; }
         private int Id(string sSql, params object[] oa) { return Convert.ToInt32(Val(sSql, oa)); }
 
@@ -56,24 +42,6 @@ namespace Utilities.Tests
         }
 
         private string MailOf(string sLogin) { return Val("SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).ToString(); }
-
-        /// <summary>The messages received once n have come (waits up to 10 s), decoded: envelope, headers and body.</summary>
-        private List<string> Received(int n)
-        {
-            for (int i = 0; i < 100 && Directory.GetFiles(sMailDir, "*.eml").Length < n; i++) Thread.Sleep(100);
-            return Directory.GetFiles(sMailDir, "*.eml").OrderBy(f => f).Select(f => Decode(File.ReadAllText(f))).ToList();
-        }
-
-        private static string Decode(string sMail)
-        {
-            sMail = Regex.Replace(sMail, @"=\?utf-8\?B\?([^?]*)\?=", m => Encoding.UTF8.GetString(Convert.FromBase64String(m.Groups[1].Value)), RegexOptions.IgnoreCase);
-            int iBody = sMail.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-            string sHead = Regex.Replace(sMail.Substring(0, iBody), @"\r\n\s+", " "), sBody = sMail.Substring(iBody + 4);
-            if (sHead.Contains("Content-Transfer-Encoding: base64")) sBody = Encoding.UTF8.GetString(Convert.FromBase64String(sBody.Replace("\r\n", "")));
-            else sBody = Regex.Replace(sBody.Replace("=\r\n", ""), "(=[0-9A-F]{2})+",
-                m => Encoding.UTF8.GetString(Enumerable.Range(0, m.Length / 3).Select(k => Convert.ToByte(m.Value.Substring(k * 3 + 1, 2), 16)).ToArray()));
-            return sHead + "\r\n\r\n" + sBody;
-        }
 
         [Fact]
         public void TaskScheduledMailFillsTheTemplateForTheTaskUsers()
@@ -90,7 +58,7 @@ namespace Utilities.Tests
 
             Assert.True(new MailTools(ref oTools).SendMailOnTaskScheduling(1, iTask, iPlan, iOrder, "ADMIN", ref sErr), sErr);
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Contains(MailOf(sUser1), sMail);
             Assert.Contains(MailOf(sUser2), sMail);
             Assert.Contains("Subject: Task Pump layout " + iUid + " is scheduled", sMail);
@@ -114,9 +82,9 @@ namespace Utilities.Tests
             MailTools oMailTools = new MailTools(ref oTools);
 
             Assert.True(oMailTools.GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.ACONotification, sUser, lsErrors), string.Join(";", lsErrors));
-            Assert.Contains("Subject: Civil " + iUid + " is complete", Assert.Single(Received(1)));
+            Assert.Contains("Subject: Civil " + iUid + " is complete", Assert.Single(oSmtp.Received(1)));
             Assert.True(oMailTools.GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.ALRARONotification, sUser, lsErrors));
-            Assert.Contains("Subject: Piping " + iUid + " is scheduled", Received(2)[1]);
+            Assert.Contains("Subject: Piping " + iUid + " is scheduled", oSmtp.Received(2)[1]);
             Assert.True(oMailTools.GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.ALRARONotification, sUser, lsErrors));
             Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
             Assert.Empty(lsErrors);
@@ -136,7 +104,7 @@ namespace Utilities.Tests
 
             Assert.Equal(1, new DocumentTools(ref oTools).SendMail(iDoc, 0, true, ref sErr));
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Contains(MailOf(sCreator), sMail);
             Assert.Contains(MailOf(sEditor), sMail);
             Assert.Contains("Document number:" + sDocNo + " is obsolete.", sMail);
@@ -153,7 +121,7 @@ namespace Utilities.Tests
 
             Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocumentModification(iDoc, DocumentTools.DocumentModificationType.RevisionChange, false, ref sErr));
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Matches("X-Envelope-To: [^\\r]*" + Regex.Escape(MailOf(sCreator)), sMail);
             Assert.Contains(MailOf(sViewer), sMail);
             Assert.Contains("Subject: The following document has been revised. Document '" + sDocNo, sMail);
@@ -211,7 +179,7 @@ namespace Utilities.Tests
             string[] asNames = { "calc" + iUid + ".txt", "sketch" + iUid + ".txt" };
             foreach (string sName in asNames)
             {
-                string sPath = Path.Combine(sMailDir, sName);
+                string sPath = Path.Combine(oSmtp.Folder, sName);
                 File.WriteAllText(sPath, "content of " + sName);
                 int iFile = -1;
                 Assert.Equal(1, oDocTools.Add_File(ref iFile, sPath, ref sErr));
@@ -246,7 +214,7 @@ namespace Utilities.Tests
             Assert.Equal(1, oMailTools.SendMail("ADMIN", MailInfo(new[] { sUser1, sUser2 }, iDoc), "", "", 0, "DOC", iDoc,
                 Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, ref sErr));
 
-            List<string> lsMails = Received(2);
+            List<string> lsMails = oSmtp.Received(2);
             Assert.Equal(2, lsMails.Count);
             foreach (string sUser in new[] { sUser1, sUser2 })
             {
@@ -299,7 +267,7 @@ namespace Utilities.Tests
 
             Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.Escalation, sEscalateTo, lsErrors), string.Join(";", lsErrors));
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Contains(MailOf(sEscalateTo), sMail);
             Assert.Contains("Subject: Review of D12-" + iUid + " is overdue", sMail);
             Assert.Contains("The following activity has been escalated for your action.", sMail);
@@ -325,7 +293,7 @@ namespace Utilities.Tests
 
             Assert.True(oMailTools.SendMailOnTransmittalCreation(iTrans));
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Matches("To: [^\\r]*" + Regex.Escape(MailOf(sTo)), sMail);
             Assert.Matches("Cc: [^\\r]*" + Regex.Escape(MailOf(sCc)), sMail);
             Assert.Contains("Subject: Transmittal Created", sMail);
@@ -401,7 +369,7 @@ namespace Utilities.Tests
 
             Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocModification(oDs, DocumentTools.DocumentModificationType.Clientcomment_add, false, ref sErr));
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Contains(MailOf(sCreator), sMail);
             Assert.Contains("Subject: Client comments have been added/modified for some documents.", sMail);
             for (int k = 1; k <= 2; k++)
@@ -437,7 +405,7 @@ namespace Utilities.Tests
             Assert.Equal(1, oMailTools.SendMail("ADMIN", MailInfo(new[] { sTo }), "Transmittal TR-" + iUid, "Please find the documents.", 1, "TRANSMITTAL", true, iTrans,
                 Shared.Enumerators.Mail.ExternalMailList.xTransmittal, ref sErr));
 
-            string sMail = Assert.Single(Received(1));
+            string sMail = Assert.Single(oSmtp.Received(1));
             Assert.Contains(MailOf(sTo), sMail);
             Assert.Contains("Subject: Transmittal TR-" + iUid, sMail);
             Assert.Equal(new[] { "4343|1", "4242|0", iDoc + "|1" }, oTools.Query("SELECT A.IDOC_ID || '|' || A.DOC_ASSODOC FROM MAIL_BOX_ATTACHMENTS A INNER JOIN MAIL_BOX M " +

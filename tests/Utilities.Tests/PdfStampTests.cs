@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Shared;
 using Enumerators = Shared.Enumerators;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {

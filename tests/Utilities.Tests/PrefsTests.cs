@@ -2,10 +2,10 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Shared;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
@@ -25,18 +25,6 @@ namespace Utilities.Tests
             oTools.oIShowObj = new ShowObjects(ref oTools);
             WBizLogics.CAccessGateway.Initialise(WBizLogics.CEnum.AppLocation.Application, ref oTools);
             return oTools;
-        }
-
-        internal static T Field<T>(object o, string sName)
-        {
-            return (T)o.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o);
-        }
-
-        /// <summary>Calls the form's private handler (a button's click) as the control does.</summary>
-        internal static void Call(object o, string sMethod, params object[] oaArgs)
-        {
-            MethodInfo m = o.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
-            m.Invoke(o, m.GetParameters().Length == 2 && oaArgs.Length == 0 ? new object[] { o, EventArgs.Empty } : oaArgs);
         }
 
         /// <summary>Presses the button as the user's click does: the focus moves to it first (an open cell editor posts).</summary>
@@ -67,20 +55,9 @@ namespace Utilities.Tests
             Assert.Equal(1, oTools.ExecuteSQL(oTools.Native, oSql.Cast<string>().Where(s => s.Length > 0).ToArray(), ref saResults, ref sErr));
         }
 
-        /// <summary>A click on a cell of the grid's rows, as the user's mouse gives it.</summary>
-        internal static void ClickCell(DevExpress.XtraGrid.GridControl oGrid, int iRow, int iColumn)
-        {
-            DataGridView dgv = oGrid.Controls.OfType<DataGridView>().Single();
-            dgv.CurrentCell = dgv.Rows[iRow].Cells[iColumn];
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dgv,
-                new object[] { new DataGridViewCellMouseEventArgs(iColumn, iRow, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
-        }
-
         internal static int Row(DevExpress.XtraGrid.Views.Grid.GridView oView, string sColumn, string sValue)
         {
-            for (int i = 0; i < oView.RowCount; i++)
-                if (string.Equals(Convert.ToString(oView.GetRowCellValue(i, sColumn)), sValue, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
+            return RowOf(oView, sColumn, sValue, StringComparison.OrdinalIgnoreCase);
         }
 
         [Fact]

@@ -1,18 +1,17 @@
 using System;
 using System.Data;
-using System.Threading;
 using System.Windows.Forms;
 using Shared;
 using WBizLogics;
 using Enumerators = Shared.Enumerators;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
     /// <summary>Issue 13: OrderTools, PartTools, BOMTools, CustomPropertyTools, called after login with ref Tools.</summary>
     public class ProjectPartBomTests
     {
-        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
         private Tools oTools;
         private string sErr = string.Empty;
 
@@ -24,7 +23,6 @@ namespace Utilities.Tests
             CAccessGateway.msLoginName = oTools.LoginName;
         }
 
-        private static int Uid() { return Interlocked.Increment(ref iSeq); }
         private int Int(string sSql, params object[] oa) { return oTools.ConvertToInt(oTools.Query(sSql, oa).Rows[0][0]); }
         private string Str(string sSql, params object[] oa) { return Convert.ToString(oTools.Query(sSql, oa).Rows[0][0]); }
 

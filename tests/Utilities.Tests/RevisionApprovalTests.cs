@@ -1,11 +1,11 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Threading;
 using Shared;
 using WBizLogics;
 using Enumerators = Shared.Enumerators;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
@@ -13,37 +13,21 @@ namespace Utilities.Tests
     /// Issue 10: revision, approval, obsolete, PDF requests, stamps, transmittals... through DocumentTools and
     /// TransmittalTools, called after login as ADMIN with ref Tools.
     /// </summary>
-    public class Docs10Base : IDisposable
+    public class Docs10Base : DocumentToolsTest
     {
-        private static int iSeq = (int)(DateTime.Now.Ticks % 100000000);
-        protected Tools oTools;
-        protected DocumentTools oDocTools;
-        protected readonly string sDir;
-        protected string sErr = string.Empty;
+        public Docs10Base() : base(LoggedIn(), "docs10-") { }
 
-        public Docs10Base()
+        /// <summary>As frmLogin does: the encrypted password to the server, then the session's user.</summary>
+        private static Tools LoggedIn()
         {
-            // As frmLogin does: the encrypted password to the server, then the session's user.
-            oTools = new Tools();
+            Tools oTools = new Tools();
             string sPassword = string.Empty, sLoginErr = string.Empty;
             Cryptography.Encrypt_String("Admin@123", ref sPassword, ref sLoginErr);
             Assert.Equal(1, oTools.Login("ADMIN", sPassword, "1", ref sLoginErr));
             oTools.LoginName = "ADMIN";
             oTools.UserName = "Administrator";
-            CAccessGateway.moTools = oTools;
-            oDocTools = new DocumentTools(ref oTools);
-            sDir = Path.Combine(Path.GetTempPath(), "docs10-" + Uid());
-            Directory.CreateDirectory(sDir);
+            return oTools;
         }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(sDir, true); } catch { }
-        }
-
-        protected static int Uid() { return Interlocked.Increment(ref iSeq); }
-        protected void Ok(int iRet) { Assert.True(iRet == 1, "returned " + iRet + ": " + sErr); }
-        protected object Val(string sSql, params object[] oa) { return oTools.Query(sSql, oa).Rows[0][0]; }
 
         /// <summary>A revision series A, B, C (internal 0, 1, 2).</summary>
         protected int NewSeries()
@@ -79,6 +63,18 @@ namespace Utilities.Tests
 
     public class RevisionApprovalTests : Docs10Base
     {
+        /// <summary>The documents an approval code is given to, as the caller hands them: IDOC_ID, LINK_TYPE (0).</summary>
+        private static DataSet ApprovalInput(int iDoc)
+        {
+            DataTable oDt = new DataTable();
+            oDt.Columns.Add("IDOC_ID", typeof(int));
+            oDt.Columns.Add("LINK_TYPE", typeof(int));
+            oDt.Rows.Add(iDoc, 0);
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add(oDt);
+            return oDs;
+        }
+
         [Fact]
         public void AReleasedDocumentIsRevisedToRevisionBWithItsCommentThenApprovedWithAnApprovalCode()
         {
@@ -95,12 +91,7 @@ namespace Utilities.Tests
             Assert.Equal("A", oOld["REV_NO_VALUE"]);
             Assert.Equal("Overridden by ADMIN", oOld["REVISION_REMARKS"]);
 
-            DataTable oDt = new DataTable();
-            oDt.Columns.Add("IDOC_ID", typeof(int));
-            oDt.Columns.Add("LINK_TYPE", typeof(int));
-            oDt.Rows.Add(iDoc, 0);
-            DataSet oDs = new DataSet();
-            oDs.Tables.Add(oDt);
+            DataSet oDs = ApprovalInput(iDoc);
             Ok(oDocTools.Update_ApprovalCodes(oDs, "FA", "A1", "CL-7", DBNull.Value, 0, ref sErr));
             Assert.True(oDocTools.CanApprove(iDoc, ref sErr), sErr);
             Ok(oDocTools.Approve(iDoc, true, ref sErr));
@@ -151,12 +142,7 @@ namespace Utilities.Tests
         {
             int iFileId;
             int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
-            DataTable oDt = new DataTable();
-            oDt.Columns.Add("IDOC_ID", typeof(int));
-            oDt.Columns.Add("LINK_TYPE", typeof(int));
-            oDt.Rows.Add(iDoc, 0);
-            DataSet oDs = new DataSet();
-            oDs.Tables.Add(oDt);
+            DataSet oDs = ApprovalInput(iDoc);
             Assert.Equal(-1, oDocTools.Update_ApprovalCodes(oDs, "FA", " ", DBNull.Value, DBNull.Value, 0, ref sErr));
             Assert.Equal("M_5375", sErr);
             Assert.Equal(DBNull.Value, Val("SELECT APP_STAT_CODE FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));

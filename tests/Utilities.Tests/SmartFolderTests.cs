@@ -10,6 +10,7 @@ using Nucleus_GateWay.Utilities;
 using Shared;
 using Xunit;
 using static Utilities.Tests.FolderTests;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {

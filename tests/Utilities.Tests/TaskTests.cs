@@ -1,9 +1,9 @@
 using System;
 using System.Data;
-using System.Reflection;
 using System.Windows.Forms;
 using Shared;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
@@ -19,17 +19,7 @@ namespace Utilities.Tests
 
         public TaskPlan()
         {
-            Tools t = new Tools();
-            frmLogin oLogin = new frmLogin(ref t);
-            oLogin.Show();
-            Field<TextBox>(oLogin, "txtLogin").Text = "ADMIN";
-            Field<TextBox>(oLogin, "txtPWD").Text = "Admin@123";
-            using (MessageBoxes oBoxes = new MessageBoxes())
-                Call(oLogin, "btnLogin_Click", oLogin, EventArgs.Empty);
-            Assert.Equal(1, oLogin.LoginStatus);
-            oLogin.Dispose();
-            t.oIShowObj = new ShowObjects(ref t);
-            oTools = t;
+            oTools = Admin();
             iOrderId = Int("INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, @p1) RETURNING ORDER_ID", "P" + sId, "Plant " + sId);
             iGenoKey = Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (1, @p0) RETURNING GENO_KEY", "Engineering " + sId);
             iAlraroId = Int("INSERT INTO ALRARO_HEADER (ORDER_ID) VALUES (@p0) RETURNING ALRARO_ID", iOrderId);
@@ -45,8 +35,7 @@ namespace Utilities.Tests
 
         public object Value(string sSql, params object[] oaValues)
         {
-            DataTable oDt = oTools.Query(sSql, oaValues);
-            return oDt.Rows.Count == 0 ? null : oDt.Rows[0][0];
+            return Kit.Value(oTools, sSql, oaValues);
         }
 
         /// <summary>A task id as the plan's tools reserve them (ALRARO_COUNTERS).</summary>
@@ -91,16 +80,6 @@ namespace Utilities.Tests
         {
             Tools t = oTools;
             return new ALRAROPublicTools(ref t);
-        }
-
-        public static object Call(object oTarget, string sMethod, params object[] oaArgs)
-        {
-            return oTarget.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oTarget, oaArgs);
-        }
-
-        public static T Field<T>(object oTarget, string sName)
-        {
-            return (T)oTarget.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oTarget);
         }
     }
 
@@ -147,7 +126,7 @@ namespace Utilities.Tests
                 oForm.Show();
                 Assert.Equal("", oBoxes.All);
             }
-            TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
+            Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
             using (MessageBoxes oBoxes = new MessageBoxes())
             using (new Dialogs<Form>(f =>
             {
@@ -156,7 +135,7 @@ namespace Utilities.Tests
                 Dialogs.Click(f, "btnOK");
             }))
             {
-                TaskPlan.Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
+                Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
                 Assert.Equal("", oBoxes.All);
             }
 
@@ -186,9 +165,9 @@ namespace Utilities.Tests
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
                 oForm.Show();
-                TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
-                TaskPlan.Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
-                TaskPlan.Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
+                Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
+                Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
+                Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
                 Assert.Equal(new[] { "M_2203" }, oBoxes.Texts);
             }
             Assert.Equal(0, oPlan.Int("SELECT COUNT(*) FROM ALRARO_OBJECTS WHERE TASK_ID = @p0", oPlan.iCalculations));
@@ -285,7 +264,7 @@ namespace Utilities.Tests
                 oDtDocs.Rows.Add(oPlan.Int("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID, GENO_KEY) VALUES (@p0, @p1, @p2, @p3) RETURNING IDOC_ID",
                     sNo, "Layout " + sNo, oPlan.iOrderId, iDocGeno));
             int iShown = -1;
-            using (new Dialogs<frmBulkTasksAdding>(f => { iShown = TaskPlan.Field<DataSet>(f, "oDsDetails").Tables[0].Rows.Count; f.Close(); }))
+            using (new Dialogs<frmBulkTasksAdding>(f => { iShown = Field<DataSet>(f, "oDsDetails").Tables[0].Rows.Count; f.Close(); }))
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
                 int iR = oPlan.TaskTools().Refer_Link_Doc(ref oDtDocs);
@@ -477,11 +456,11 @@ namespace Utilities.Tests
             Tools oTools = oPlan.oTools;
             frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
             oForm.Show();
-            DevExpress.XtraGrid.Views.Grid.GridView oView = TaskPlan.Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask");
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask");
             for (int i = 0; i < oView.RowCount; i++) oView.SelectRow(i);
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                TaskPlan.Call(oForm, "tbnAddtoWrench_Click", oForm, EventArgs.Empty);
+                Call(oForm, "tbnAddtoWrench_Click", oForm, EventArgs.Empty);
                 Assert.Equal("", oBoxes.All);
             }
             return oForm;
@@ -528,7 +507,7 @@ namespace Utilities.Tests
             DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
             frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
             int iTaskId = (int)oDs.Tables[0].Rows[0]["TASK_ID"];
-            System.Windows.Forms.ToolStripSplitButton oButton = TaskPlan.Field<System.Windows.Forms.ToolStripSplitButton>(oForm, "cmnuScheduleOpt");
+            System.Windows.Forms.ToolStripSplitButton oButton = Field<System.Windows.Forms.ToolStripSplitButton>(oForm, "cmnuScheduleOpt");
             using (new Dialogs<frmMessageBox>(f => Dialogs.Click(f, "btnNo")))
             using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.No))
             {
@@ -553,12 +532,12 @@ namespace Utilities.Tests
             iTaskId = (int)oDs.Tables[0].Rows[0]["TASK_ID"];
             // The team: picked in the grid (the main window's team picker), saved when the schedule asks to save edits.
             using (new Dialogs<Form>(f => { Dialogs.Find<TextBox>(f, "txtFilter").Text = "Checkers " + oPlan.sId; Dialogs.PickFirstRow(f); Dialogs.Click(f, "btnOK"); }))
-                TaskPlan.Call(oForm, "SelectWorkFlowTeam");
+                Call(oForm, "SelectWorkFlowTeam");
             Assert.Equal(iNewTeam.ToString(), oDs.Tables[0].Rows[0]["T_WF_TEAM_ID"].ToString());
             using (new Dialogs<frmMessageBox>(f => Dialogs.Click(f, sAssignNow)))
             using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
             {
-                TaskPlan.Call(oForm, "cmnuSchAndStartWF_Click", oForm, EventArgs.Empty);
+                Call(oForm, "cmnuSchAndStartWF_Click", oForm, EventArgs.Empty);
                 Assert.Equal(new[] { "M_8066" }, oBoxes.Texts);
             }
             Assert.Equal(2, oPlan.Int("SELECT STATUS FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
@@ -573,7 +552,7 @@ namespace Utilities.Tests
             TaskPlan oPlan = new TaskPlan();
             int iTaskId, iTeam;
             frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnYes", out iTaskId, out iTeam);
-            Assert.Equal("Task is sent successfully.", TaskPlan.Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
+            Assert.Equal("Task is sent successfully.", Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
             oForm.Dispose();
         }
 
@@ -583,7 +562,7 @@ namespace Utilities.Tests
             TaskPlan oPlan = new TaskPlan();
             int iTaskId, iTeam;
             frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnNo", out iTaskId, out iTeam);
-            Assert.Equal("Task is scheduled and sent successfully.", TaskPlan.Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
+            Assert.Equal("Task is scheduled and sent successfully.", Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
             oForm.Dispose();
         }
     }

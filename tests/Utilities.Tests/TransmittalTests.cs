@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using Shared;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {

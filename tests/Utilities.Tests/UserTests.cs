@@ -2,54 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Shared;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
     /// <summary>Users and groups administration (issue 6): the dialogs as the Host opens them, logged in as ADMIN.</summary>
     public class UserTests
     {
-        /// <summary>A tool object logged in through frmLogin, as the Host does.</summary>
-        internal static Tools LogIn(string sLogin, string sPassword, List<string> oShown = null)
-        {
-            Tools oTools = new Tools();
-            frmLogin oLogin = new frmLogin(ref oTools);
-            oLogin.Show();
-            Field<TextBox>(oLogin, "txtLogin").Text = sLogin;
-            Field<TextBox>(oLogin, "txtPWD").Text = sPassword;
-            using (MessageBoxes oBoxes = new MessageBoxes())
-            {
-                Invoke(oLogin, "btnLogin_Click");
-                if (oShown != null) oShown.AddRange(oBoxes.Texts);
-            }
-            Assert.Equal(1, oLogin.LoginStatus);
-            oLogin.Dispose();
-            oTools.oIShowObj = new ShowObjects(ref oTools);
-            return oTools;
-        }
-
-        internal static Tools Admin() { return LogIn("ADMIN", "Admin@123"); }
-
         internal static string Uid() { return Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper(); }
-
-        internal static T Field<T>(object o, string sName)
-        {
-            return (T)o.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o);
-        }
-
-        internal static void Invoke(object o, string sMethod)
-        {
-            o.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { o, EventArgs.Empty });
-        }
-
-        internal static object Value(Tools oTools, string sSql, params object[] oValues)
-        {
-            DataTable oDt = oTools.Query(sSql, oValues);
-            return oDt.Rows.Count == 0 ? null : oDt.Rows[0][0];
-        }
 
         internal static int Count(Tools oTools, string sSql, params object[] oValues)
         {
@@ -84,7 +47,7 @@ namespace Utilities.Tests
             Field<TextBox>(oForm, "txtgrp").Text = "  Design ";
             Field<CheckBox>(oForm, "chkPPE").Checked = true;
             Field<CheckBox>(oForm, "chkVendor").Checked = true;
-            Invoke(oForm, "btnk_Click");
+            Call(oForm, "btnk_Click");
             Assert.True(oForm.bclickOk);
             Assert.Equal("Design", oForm.sGrpdesc);
             Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { oForm.iChecked, oForm.iCustomer, oForm.iVendor, oForm.iOthertunit });
@@ -98,7 +61,7 @@ namespace Utilities.Tests
             oForm.Show();
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                Invoke(oForm, "btnk_Click");
+                Call(oForm, "btnk_Click");
                 Assert.Equal(new[] { "M_2995" }, oBoxes.Texts);
             }
             oForm.Close();
@@ -114,7 +77,7 @@ namespace Utilities.Tests
             frmChangeUserPassword oForm = new frmChangeUserPassword(ref oTools, sLogin, "Reset") { bFromResetPassword = true };
             oForm.Show();
             Assert.True(Field<CheckBox>(oForm, "chkCreatePassword").Checked);
-            Invoke(oForm, "btnOk_Click");
+            Call(oForm, "btnOk_Click");
             Assert.True(oForm.bClick);
             string sPlain = string.Empty, sErr = string.Empty;
             Assert.Equal(1, Cryptography.Decrypt_String(oForm.sPwd, ref sPlain, ref sErr));
@@ -132,14 +95,14 @@ namespace Utilities.Tests
             Field<TextBox>(oForm, "txtConfirmPwd").Text = "Secret@124";
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                Invoke(oForm, "btnOk_Click");
+                Call(oForm, "btnOk_Click");
                 Assert.Equal(new[] { "M_2349" }, oBoxes.Texts);
             }
             Assert.False(oForm.bClick);
             Field<TextBox>(oForm, "txtConfirmPwd").Text = "Secret@123";
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                Invoke(oForm, "btnOk_Click");
+                Call(oForm, "btnOk_Click");
                 Assert.Empty(oBoxes.Texts);
             }
             string sPlain = string.Empty, sErr = string.Empty;
@@ -157,8 +120,8 @@ namespace Utilities.Tests
             frmCalendarUserList oForm = new frmCalendarUserList(ref oTools);
             oForm.Show();
             Field<ToolStripComboBox>(oForm, "CalCmbSearch").Text = sName.Substring(0, 8);
-            Invoke(oForm, "btnSearch_Click");
-            Invoke(oForm, "tsSelect_Click");
+            Call(oForm, "btnSearch_Click");
+            Call(oForm, "tsSelect_Click");
             Assert.Equal(iId, oForm.CalenderId);
             Assert.Equal(sName, oForm.Calendername);
         }
@@ -181,10 +144,10 @@ namespace Utilities.Tests
             while (Convert.ToInt32(oView.GetRowCellValue(iRow, "ORDER_ID")) != iOrder) iRow++;
             oView.FocusedRowHandle = iRow;
             oView.SetRowCellValue(iRow, "STATUS", 1);
-            Invoke(oForm, "chkSelect_CheckStateChanged");
+            Call(oForm, "chkSelect_CheckStateChanged");
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                Invoke(oForm, "btnOk_Click");
+                Call(oForm, "btnOk_Click");
                 Assert.Equal(new[] { "Roles assigned successfully." }, oBoxes.Texts);
             }
             Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM ORDER_RES_GROUP WHERE ORDER_ID = @p0 AND USER_GROUP_ID = @p1 AND LOGIN_NAME = @p2", iOrder, iGroup, sLogin));
@@ -240,28 +203,12 @@ namespace Utilities.Tests
             Field<TextBox>(oForm, "txtDomname").Text = "CORP";
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                Invoke(oForm, "btnOk_Click");
+                Call(oForm, "btnOk_Click");
                 Assert.Equal(new[] { "M_1801" }, oBoxes.Texts);
             }
             Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM USER_AUTHENTICATION_DETAILS WHERE LOGIN_NAME = @p0", sLogin));
         }
     
-        /// <summary>A click on a cell of a grid stand-in's rows, as the user's mouse gives it.</summary>
-        internal static void ClickCell(DevExpress.XtraGrid.GridControl oGrid, int iRow, int iColumn)
-        {
-            DataGridView dgv = (DataGridView)oGrid.Controls[0];
-            dgv.CurrentCell = dgv.Rows[iRow].Cells[iColumn];
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dgv,
-                new object[] { new DataGridViewCellMouseEventArgs(iColumn, iRow, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
-        }
-
-        internal static int RowOf(DevExpress.XtraGrid.Views.Grid.GridView oView, string sField, object oValue)
-        {
-            for (int i = 0; i < oView.RowCount; i++)
-                if (Convert.ToString(oView.GetRowCellValue(i, sField)) == Convert.ToString(oValue)) return i;
-            return -1;
-        }
-
         private static frmGroupList GroupsOfUser(Tools oTools, string sLogin)
         {
             string sOrigin = string.Empty;
@@ -309,11 +256,6 @@ namespace Utilities.Tests
             Assert.False(oForm.bOkclick);
         }
     
-        internal static void Call(object o, string sMethod, params object[] oArgs)
-        {
-            o.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(o, oArgs);
-        }
-
         /// <summary>Ticks the user in the user picker (PickList) that a job opens, and confirms.</summary>
         internal static Dialogs<Form> PickUser(string sLogin, int iTick = 1)
         {
@@ -522,7 +464,7 @@ namespace Utilities.Tests
             Field<TextBox>(oForm, "txtConfirmPassword").Text = sNew;
             using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.Yes))
             {
-                Invoke(oForm, "btnSave_Click");
+                Call(oForm, "btnSave_Click");
                 oForm.Dispose();
                 return oBoxes.Texts;
             }
@@ -533,43 +475,6 @@ namespace Utilities.Tests
             string sEncrypted = string.Empty, sErr = string.Empty;
             Cryptography.Encrypt_String(sPassword, ref sEncrypted, ref sErr);
             return sEncrypted;
-        }
-
-        /// <summary>An SMTP receiver on a free port that the tool object sends to; Mails() waits for n mails and gives them.</summary>
-        internal sealed class Smtp : IDisposable
-        {
-            private readonly SmtpSink.SmtpReceiver oReceiver;
-            private readonly string sDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "users6-" + Uid());
-
-            public Smtp(Tools oTools)
-            {
-                System.Net.Sockets.TcpListener oFree = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                oFree.Start();
-                oTools.MailServer = "127.0.0.1";
-                oTools.MailPort = ((System.Net.IPEndPoint)oFree.LocalEndpoint).Port;
-                oFree.Stop();
-                oReceiver = new SmtpSink.SmtpReceiver("127.0.0.1", oTools.MailPort, sDir).Start();
-            }
-
-            public string Mails(int n)
-            {
-                for (int i = 0; i < 100 && System.IO.Directory.GetFiles(sDir, "*.eml").Length < n; i++) System.Threading.Thread.Sleep(100);
-                return string.Join("\n", System.IO.Directory.GetFiles(sDir, "*.eml").OrderBy(f => f).Select(f => Decode(System.IO.File.ReadAllText(f))));
-            }
-
-            /// <summary>The mail with its body decoded where it came base64.</summary>
-            private static string Decode(string sMail)
-            {
-                int iBody = sMail.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                if (iBody < 0 || !sMail.Substring(0, iBody).Contains("Content-Transfer-Encoding: base64")) return sMail;
-                return sMail.Substring(0, iBody) + "\r\n\r\n" + System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(sMail.Substring(iBody + 4).Replace("\r\n", "")));
-            }
-
-            public void Dispose()
-            {
-                oReceiver.Dispose();
-                try { System.IO.Directory.Delete(sDir, true); } catch { }
-            }
         }
 
         // F3: the own password changed; it is kept among the recent ones, mailed about, and the next login takes it.
@@ -813,10 +718,10 @@ namespace Utilities.Tests
             {
                 Field<TextBox>(f, "txtExistingPwd").Text = sReset;
                 Field<TextBox>(f, "txtNewPassword").Text = Field<TextBox>(f, "txtConfirmPassword").Text = "Ab@1";
-                Invoke(f, "btnSave_Click");
+                Call(f, "btnSave_Click");
                 Field<TextBox>(f, "txtExistingPwd").Text = sReset;
                 Field<TextBox>(f, "txtNewPassword").Text = Field<TextBox>(f, "txtConfirmPassword").Text = "Smith@2468";
-                Invoke(f, "btnSave_Click");
+                Call(f, "btnSave_Click");
             }))
                 LogIn(sLogin, sReset, oShown);
             Assert.Equal(new[] { Convert.ToString(Value(oAdmin, "SELECT DISPLAY_POLICIES FROM PASSWORD_POLICIES")), "M_2351" }, oShown);
