@@ -10,35 +10,23 @@ namespace CustomProperties
     /// Picks one value of a characteristic's list (CUSTOM_LOV_MSTR of the CHAR_ID); OK hands its LOV_VALUE back as
     /// sSelectedValue.
     /// </summary>
-    public class frmSearchWrenchLOV : Form
+    public class frmSearchWrenchLOV : PickForm
     {
-        private Tools oTools;
-        private readonly PickList oList;
         private readonly int iCharID;
 
         public string sSelectedValue = string.Empty;
 
         public frmSearchWrenchLOV(ref Tools roTools, int iLovType, int iCharId)
+            : base(roTools, "Select Value")
         {
-            oTools = roTools;
             iCharID = iCharId;
-            oList = new PickList(this, "Select Value");
-            Load += frmSearchWrenchLOV_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
-        private void frmSearchWrenchLOV_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                DataTable oDt = oTools.Query("SELECT DISTINCT LOV_VALUE, LOV_DESCRIPTION FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = @p0 ORDER BY LOV_VALUE", iCharID);
-                oList.Bind(oDt, false, null, "LOV_VALUE", null);
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmSearchWrenchLOV_Load", Name, "CustomProperties");
-            }
+            DataTable oDt = oTools.Query("SELECT DISTINCT LOV_VALUE, LOV_DESCRIPTION FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = @p0 ORDER BY LOV_VALUE", iCharID);
+            oList.Bind(oDt, false, null, "LOV_VALUE", null);
         }
 
         private void btnOK_Click(object sender, EventArgs e)

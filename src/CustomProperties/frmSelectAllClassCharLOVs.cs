@@ -11,37 +11,25 @@ namespace CustomProperties
     /// the class too when iClassID is above 0). OK hands the picked row back as oDrSelectLovDet (LOV_ID, LOV_VALUE,
     /// LOV_DISPLAY, LOV_DESCRIPTION, CLASS_ID, CHAR_ID).
     /// </summary>
-    public class frmSelectAllClassCharLOVs : Form
+    public class frmSelectAllClassCharLOVs : PickForm
     {
-        private Tools oTools;
-        private readonly PickList oList;
         private readonly int iClassID, iCharID;
 
         public DataRow oDrSelectLovDet = null;
 
         public frmSelectAllClassCharLOVs(ref Tools roTools, int iClassId, int iCharId)
+            : base(roTools, "Select Value")
         {
-            oTools = roTools;
             iClassID = iClassId;
             iCharID = iCharId;
-            oList = new PickList(this, "Select Value");
-            Load += frmSelectAllClassCharLOVs_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
-        private void frmSelectAllClassCharLOVs_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                DataTable oDt = oTools.Query("SELECT LOV_DISPLAY, LOV_VALUE, LOV_DESCRIPTION, LOV_ID, CLASS_ID, CHAR_ID FROM CUSTOM_LOV_MSTR "
-                    + "WHERE CHAR_ID = @p0 AND (@p1 <= 0 OR CLASS_ID = @p1) ORDER BY LOV_DISPLAY", iCharID, iClassID);
-                oList.Bind(oDt, false, null, "LOV_ID", null, "LOV_ID", "CLASS_ID", "CHAR_ID");
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmSelectAllClassCharLOVs_Load", Name, "CustomProperties");
-            }
+            DataTable oDt = oTools.Query("SELECT LOV_DISPLAY, LOV_VALUE, LOV_DESCRIPTION, LOV_ID, CLASS_ID, CHAR_ID FROM CUSTOM_LOV_MSTR "
+                + "WHERE CHAR_ID = @p0 AND (@p1 <= 0 OR CLASS_ID = @p1) ORDER BY LOV_DISPLAY", iCharID, iClassID);
+            oList.Bind(oDt, false, null, "LOV_ID", null, "LOV_ID", "CLASS_ID", "CHAR_ID");
         }
 
         private void btnOK_Click(object sender, EventArgs e)

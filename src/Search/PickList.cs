@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Shared;
 
 namespace Search
 {
@@ -151,6 +152,38 @@ namespace Search
         public static string[] Split(string sList, string sSeparator = ",")
         {
             return string.IsNullOrEmpty(sList) ? new string[0] : sList.Split(new[] { sSeparator }, StringSplitOptions.RemoveEmptyEntries);
+        }
+    }
+
+    /// <summary>
+    /// A picker dialog on the PickList body: Fill binds the rows to pick from as the form loads; an error there is
+    /// shown and logged under "&lt;form&gt;_Load" and the form's namespace.
+    /// </summary>
+    public abstract class PickForm : Form
+    {
+        protected Tools oTools;
+        private protected readonly PickList oList;
+
+        private protected PickForm(Tools roTools, string sTitle)
+        {
+            oTools = roTools;
+            oList = new PickList(this, sTitle);
+            Load += PickForm_Load;
+        }
+
+        private protected abstract void Fill();
+
+        private void PickForm_Load(object sender, EventArgs e)
+        {
+            try
+            {
+                Fill();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                oTools.ErrorLog(ex.ToString(), ex.Message, GetType().Name + "_Load", Name, GetType().Namespace);
+            }
         }
     }
 

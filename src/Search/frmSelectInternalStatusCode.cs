@@ -9,11 +9,8 @@ namespace Search
     /// Picks internal approval status codes of INT_STAT_MSTR (INTR_STAT_ID, INTR_STAT_CODE, INTR_STAT_DESC).
     /// coDs: the picked row, or with bCallForMultiSel every row with its CHK flag (1 = ticked); sSelIDs open ticked.
     /// </summary>
-    public class frmSelectInternalStatusCode : Form
+    public class frmSelectInternalStatusCode : PickForm
     {
-        private Tools oTools;
-        private readonly PickList oList;
-
         public bool bCallForPF = false;
         public bool bCallForMultiSel = false;
         public bool bCallFromDocSearch = false;
@@ -21,25 +18,15 @@ namespace Search
         public DataSet coDs = null;
 
         public frmSelectInternalStatusCode(ref Tools roTools)
+            : base(roTools, "Select Internal Approval Status Code")
         {
-            oTools = roTools;
-            oList = new PickList(this, "Select Internal Approval Status Code");
-            Load += frmSelectInternalStatusCode_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
-        private void frmSelectInternalStatusCode_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                DataTable oDt = oTools.Query("SELECT INTR_STAT_ID, INTR_STAT_CODE, INTR_STAT_DESC FROM INT_STAT_MSTR ORDER BY INTR_STAT_CODE");
-                oList.Bind(oDt, bCallForMultiSel, "CHK", "INTR_STAT_ID", PickList.Split(sSelIDs), "INTR_STAT_ID");
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmSelectInternalStatusCode_Load", Name, "Search");
-            }
+            DataTable oDt = oTools.Query("SELECT INTR_STAT_ID, INTR_STAT_CODE, INTR_STAT_DESC FROM INT_STAT_MSTR ORDER BY INTR_STAT_CODE");
+            oList.Bind(oDt, bCallForMultiSel, "CHK", "INTR_STAT_ID", PickList.Split(sSelIDs), "INTR_STAT_ID");
         }
 
         private void btnOK_Click(object sender, EventArgs e)

@@ -10,11 +10,8 @@ namespace Search
     /// iOriginType (ORIGIN, -1 when nothing is picked), sOriginCode, sOriginName. bIsMultySelect: the ticked rows
     /// in oDsSelected. sSelOriginIDs / sSelOriginNames name the rows ticked or current when it opens.
     /// </summary>
-    public class frmSelectOrigin : Form
+    public class frmSelectOrigin : PickForm
     {
-        private Tools oTools;
-        private readonly PickList oList;
-
         public bool bIsMultySelect = false;
         public string sSelOriginIDs = string.Empty;
         public string sSelOriginNames = string.Empty;
@@ -25,27 +22,17 @@ namespace Search
         public DataSet oDsSelected = new DataSet();
 
         public frmSelectOrigin(ref Tools roTools)
+            : base(roTools, "Select Origin")
         {
-            oTools = roTools;
-            oList = new PickList(this, "Select Origin");
-            Load += frmSelectOrigin_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
-        private void frmSelectOrigin_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                DataTable oDt = oTools.Query("SELECT ORIGIN_ID, ORIGIN, ORIGIN_TYPE, ORIGIN_CODE, ORIGIN_NAME FROM ORIGIN ORDER BY ORIGIN, ORIGIN_CODE");
-                bool bByName = sSelOriginIDs.Trim().Length == 0 && sSelOriginNames.Trim().Length > 0;
-                oList.Bind(oDt, bIsMultySelect, "ICHK", bByName ? "ORIGIN_NAME" : "ORIGIN_ID",
-                    PickList.Split(bByName ? sSelOriginNames : sSelOriginIDs), "ORIGIN");
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmSelectOrigin_Load", Name, "Search");
-            }
+            DataTable oDt = oTools.Query("SELECT ORIGIN_ID, ORIGIN, ORIGIN_TYPE, ORIGIN_CODE, ORIGIN_NAME FROM ORIGIN ORDER BY ORIGIN, ORIGIN_CODE");
+            bool bByName = sSelOriginIDs.Trim().Length == 0 && sSelOriginNames.Trim().Length > 0;
+            oList.Bind(oDt, bIsMultySelect, "ICHK", bByName ? "ORIGIN_NAME" : "ORIGIN_ID",
+                PickList.Split(bByName ? sSelOriginNames : sSelOriginIDs), "ORIGIN");
         }
 
         private void btnOK_Click(object sender, EventArgs e)

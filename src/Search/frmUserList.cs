@@ -12,22 +12,18 @@ namespace Search
     /// Its users open ticked; on OK an unticked one is marked ROW_STATUS "D" and a newly ticked user is added as
     /// a row "A", and bOKClick is set.
     /// </summary>
-    public class frmUserList : Form
+    public class frmUserList : PickForm
     {
-        private Tools oTools;
         private readonly DataSet oDsUsers;
-        private readonly PickList oList;
 
         public bool bIsGroupAdmin = false;
         public bool bFromBasicDetails = false;
         public bool bOKClick = false;
 
         public frmUserList(ref Tools roTools, ref DataSet roDsUsers)
+            : base(roTools, "Users")
         {
-            oTools = roTools;
             oDsUsers = roDsUsers;
-            oList = new PickList(this, "Users");
-            Load += frmUserList_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
@@ -41,18 +37,10 @@ namespace Search
             return Users.AsEnumerable().Where(r => r.RowState != DataRowState.Deleted && Convert.ToString(r["ROW_STATUS"]) != "D");
         }
 
-        private void frmUserList_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                DataTable oDt = oTools.Query("SELECT LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE COALESCE(USERDISABLED, 0) = 0 ORDER BY LOGIN_NAME");
-                oList.Bind(oDt, true, "ICHK", "LOGIN_NAME", Listed().Select(r => Convert.ToString(r["LOGIN_NAME"])));
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmUserList_Load", Name, "Search");
-            }
+            DataTable oDt = oTools.Query("SELECT LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE COALESCE(USERDISABLED, 0) = 0 ORDER BY LOGIN_NAME");
+            oList.Bind(oDt, true, "ICHK", "LOGIN_NAME", Listed().Select(r => Convert.ToString(r["LOGIN_NAME"])));
         }
 
         private void btnOK_Click(object sender, EventArgs e)

@@ -10,11 +10,8 @@ namespace Utilities
     /// Picks task rules (RULE_ID, RULE_DESCRIPTION of ALRARO_TASK_RULES). Single: iRuleID / sRuleDesc. AllowMultiple:
     /// the ticked rows in oDsRuleSetRef; sSelectedRuleId (ids) open ticked.
     /// </summary>
-    public class frmRuleSetSearch : Form
+    public class frmRuleSetSearch : PickForm
     {
-        private Tools oTools;
-        private readonly PickList oList;
-
         public bool AllowMultiple = false;
         public string sSelectedRuleId = string.Empty;
         public DataSet oDsRuleSetRef = null;
@@ -22,25 +19,15 @@ namespace Utilities
         public string sRuleDesc = string.Empty;
 
         public frmRuleSetSearch(ref Tools roTools)
+            : base(roTools, "Rule Search")
         {
-            oTools = roTools;
-            oList = new PickList(this, "Rule Search");
-            Load += frmRuleSetSearch_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
-        private void frmRuleSetSearch_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                oList.Bind(oTools.Query("SELECT DISTINCT RULE_ID, RULE_DESCRIPTION FROM ALRARO_TASK_RULES ORDER BY RULE_DESCRIPTION"),
-                    AllowMultiple, "ICHK", "RULE_ID", PickList.Split(sSelectedRuleId), "RULE_ID");
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmRuleSetSearch_Load", Name, "Utilities");
-            }
+            oList.Bind(oTools.Query("SELECT DISTINCT RULE_ID, RULE_DESCRIPTION FROM ALRARO_TASK_RULES ORDER BY RULE_DESCRIPTION"),
+                AllowMultiple, "ICHK", "RULE_ID", PickList.Split(sSelectedRuleId), "RULE_ID");
         }
 
         private void btnOK_Click(object sender, EventArgs e)
@@ -58,11 +45,8 @@ namespace Utilities
     /// Picks work-breakdown levels: tasks of ALRARO_DETAILS that are the parent of others (TASK_ID, TASK_NAME).
     /// Single: iTaskId / sTasklevel. AllowMultiple: the ticked rows in oDsWBSlevelRef; sSelectedLevelId opens ticked.
     /// </summary>
-    public class frmWBSlevelSearch : Form
+    public class frmWBSlevelSearch : PickForm
     {
-        private Tools oTools;
-        private readonly PickList oList;
-
         public bool AllowMultiple = false;
         public string sSelectedLevelId = string.Empty;
         public DataSet oDsWBSlevelRef = null;
@@ -70,26 +54,16 @@ namespace Utilities
         public string sTasklevel = string.Empty;
 
         public frmWBSlevelSearch(ref Tools roTools)
+            : base(roTools, "Work Breakdown Levels")
         {
-            oTools = roTools;
-            oList = new PickList(this, "Work Breakdown Levels");
-            Load += frmWBSlevelSearch_Load;
             oList.btnOK.Click += btnOK_Click;
         }
 
-        private void frmWBSlevelSearch_Load(object sender, EventArgs e)
+        private protected override void Fill()
         {
-            try
-            {
-                oList.Bind(oTools.Query("SELECT P.TASK_ID, P.TASK_NAME FROM ALRARO_DETAILS P WHERE EXISTS "
-                    + "(SELECT 1 FROM ALRARO_DETAILS C WHERE C.PARENT_ID = P.TASK_ID) ORDER BY P.TASK_NAME"),
-                    AllowMultiple, "ICHK", "TASK_ID", PickList.Split(sSelectedLevelId), "TASK_ID");
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                oTools.ErrorLog(ex.ToString(), ex.Message, "frmWBSlevelSearch_Load", Name, "Utilities");
-            }
+            oList.Bind(oTools.Query("SELECT P.TASK_ID, P.TASK_NAME FROM ALRARO_DETAILS P WHERE EXISTS "
+                + "(SELECT 1 FROM ALRARO_DETAILS C WHERE C.PARENT_ID = P.TASK_ID) ORDER BY P.TASK_NAME"),
+                AllowMultiple, "ICHK", "TASK_ID", PickList.Split(sSelectedLevelId), "TASK_ID");
         }
 
         private void btnOK_Click(object sender, EventArgs e)
