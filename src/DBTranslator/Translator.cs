@@ -1003,15 +1003,7 @@ namespace DBTranslator
             }
             while (i < iEnd && l[i].Is(";")) i = Next(l, i);
             if (i >= iEnd || !l[i].Is("SELECT")) return iEnd;
-            int j = i, iParens = 0, iCase = 0;
-            for (; j < iEnd; j++)
-            {
-                if (l[j].Is("(")) iParens++;
-                else if (l[j].Is(")")) iParens--;
-                else if (l[j].Is("CASE")) iCase++;
-                else if (iParens == 0 && iCase > 0 && l[j].Is("END")) iCase--;
-                else if (iParens == 0 && iCase == 0 && (l[j].Is(";") || l[j].Is("ELSE") || l[j].Is("END"))) break;
-            }
+            int j = StatementEnd(l, i, iEnd);
             if (iAfter >= 0)
                 for (int k = j; k < iEnd; k++) if (l[k].Kind != Kind.Space && !l[k].Is(";")) return iEnd;
             rsSelect = Join(l.GetRange(i, j - i));
@@ -1051,7 +1043,16 @@ namespace DBTranslator
                 oSb.Append(" END IF; ");
                 return iNext;
             }
-            // A plain statement runs to a top-level ";", ELSE or END (CASE ... END aside).
+            int j = StatementEnd(l, i, iEnd);
+            string sStmt = Join(l.GetRange(i, j - i));
+            if (l[i].Is("SELECT")) sStmt = "PERFORM" + sStmt.Substring(6);
+            oSb.Append(sStmt + "; ");
+            return j < iEnd && l[j].Is(";") ? j + 1 : j;
+        }
+
+        /// <summary>Where the plain statement at i ends (iEnd at the latest): at a top-level ";", ELSE or END (CASE ... END aside).</summary>
+        private static int StatementEnd(List<Token> l, int i, int iEnd)
+        {
             int j = i, iParens = 0, iCase = 0;
             for (; j < iEnd; j++)
             {
@@ -1061,10 +1062,7 @@ namespace DBTranslator
                 else if (iParens == 0 && iCase > 0 && l[j].Is("END")) iCase--;
                 else if (iParens == 0 && iCase == 0 && (l[j].Is(";") || l[j].Is("ELSE") || l[j].Is("END"))) break;
             }
-            string sStmt = Join(l.GetRange(i, j - i));
-            if (l[i].Is("SELECT")) sStmt = "PERFORM" + sStmt.Substring(6);
-            oSb.Append(sStmt + "; ");
-            return j < iEnd && l[j].Is(";") ? j + 1 : j;
+            return j;
         }
 
         /// <summary>Index of the END closing the BEGIN at iBegin (CASE ... END counted).</summary>
