@@ -36,18 +36,8 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus GetSchemaSaveCustomProperties(ref DataSet roDs, ref string rsErr)
         {
             roDs = new DataSet();
-            DataTable oMain = roDs.Tables.Add("INPUT_MAIN");
-            oMain.Columns.Add("PROCESS_ID", typeof(int));
-            oMain.Columns.Add("OBJECT_TYPE", typeof(int));
-            oMain.Columns.Add("OBJECT_ID", typeof(int));
-            oMain.Columns.Add("OBJECT_REV_NO", typeof(int));
-            oMain.Columns.Add("_PROCESS_STATUS_", typeof(int));
-            oMain.Columns.Add("_NUCLEUS_ERROR_MESSAGE_", typeof(string));
-            DataTable oProps = roDs.Tables.Add("INPUT_PROPERTIES");
-            oProps.Columns.Add("PROCESS_ID", typeof(int));
-            oProps.Columns.Add("CHAR_FIELD", typeof(string));
-            oProps.Columns.Add("CHAR_VALUE", typeof(string));
-            oProps.Columns.Add("LOV_ID", typeof(int));
+            InputSchema.Add(roDs, "INPUT_MAIN", "OBJECT_TYPE:int", "OBJECT_ID:int", "OBJECT_REV_NO:int");
+            InputSchema.Add(roDs, "INPUT_PROPERTIES", "CHAR_FIELD", "CHAR_VALUE", "LOV_ID:int");
             return ReturnCode_Nucleus.Success;
         }
 

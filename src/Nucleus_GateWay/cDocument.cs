@@ -132,64 +132,44 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus CheckOut(ref DataSet roInput, ref DataSet roOutput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            ReturnCode_Nucleus eRet = EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
-                    DataTable oDt = oTools.Query("SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, FI.VAULT_PATH, FI.COUT_BY, FI.UPLOAD_STATUS, DI.IDOC_ID "
-                        + "FROM FILE_INDEX FI LEFT JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.FILE_ID = @p0", iFileId);
-                    if (oDt.Rows.Count == 0) throw new Exception("The file " + iFileId + " is not in the vault.");
-                    DataRow oFile = oDt.Rows[0];
-                    string sBy = Convert.ToString(oFile["COUT_BY"]);
-                    if (sBy.Length > 0)
-                        throw new Exception("'" + sBy + "' has checked out this file. Cannot proceed.");
-                    if (oTools.ConvertToInt(oFile["UPLOAD_STATUS"]) == 0)
-                        throw new Exception("Failed to check out. File not yet uploaded.");
-                    oTools.Execute("UPDATE FILE_INDEX SET COUT_BY = @p0, COUT_ON = GETDATE(), COUT_PATH = @p1, COUT_PC = @p2, COUT_MCID = @p2, "
-                        + "COUT_COMMENT = @p3 WHERE FILE_ID = @p4 AND COALESCE(COUT_BY, '') = ''",
-                        oTools.LoginName, Convert.ToString(oRow["COUT_PATH"]), Convert.ToString(oRow["MAC_ID"]), Convert.ToString(oRow["COUT_COMMENT"]), iFileId);
-                    if (oFile["IDOC_ID"] != DBNull.Value)
-                        oTools.Execute("UPDATE DOC_INFO SET IS_CHECKEDOUT = 1 WHERE FILE_ID = @p0", iFileId);
-                    oRow["FILE_URL"] = Convert.ToString(oFile["VAULT_PATH"]);
-                    oRow["ORIGINAL_F_NAME"] = Convert.ToString(oFile["ORIGINAL_F_NAME"]);
-                    oRow["IDOC_ID"] = oFile["IDOC_ID"];
-                    oRow["PROCESS_ID"] = 1;
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    oRow["PROCESS_ID"] = -1;
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
+                int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
+                DataTable oDt = oTools.Query("SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, FI.VAULT_PATH, FI.COUT_BY, FI.UPLOAD_STATUS, DI.IDOC_ID "
+                    + "FROM FILE_INDEX FI LEFT JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.FILE_ID = @p0", iFileId);
+                if (oDt.Rows.Count == 0) throw new Exception("The file " + iFileId + " is not in the vault.");
+                DataRow oFile = oDt.Rows[0];
+                string sBy = Convert.ToString(oFile["COUT_BY"]);
+                if (sBy.Length > 0)
+                    throw new Exception("'" + sBy + "' has checked out this file. Cannot proceed.");
+                if (oTools.ConvertToInt(oFile["UPLOAD_STATUS"]) == 0)
+                    throw new Exception("Failed to check out. File not yet uploaded.");
+                oTools.Execute("UPDATE FILE_INDEX SET COUT_BY = @p0, COUT_ON = GETDATE(), COUT_PATH = @p1, COUT_PC = @p2, COUT_MCID = @p2, "
+                    + "COUT_COMMENT = @p3 WHERE FILE_ID = @p4 AND COALESCE(COUT_BY, '') = ''",
+                    oTools.LoginName, Convert.ToString(oRow["COUT_PATH"]), Convert.ToString(oRow["MAC_ID"]), Convert.ToString(oRow["COUT_COMMENT"]), iFileId);
+                if (oFile["IDOC_ID"] != DBNull.Value)
+                    oTools.Execute("UPDATE DOC_INFO SET IS_CHECKEDOUT = 1 WHERE FILE_ID = @p0", iFileId);
+                oRow["FILE_URL"] = Convert.ToString(oFile["VAULT_PATH"]);
+                oRow["ORIGINAL_F_NAME"] = Convert.ToString(oFile["ORIGINAL_F_NAME"]);
+                oRow["IDOC_ID"] = oFile["IDOC_ID"];
+                oRow["PROCESS_ID"] = 1;
+            }, ref rsErr, (oRow, ex) => oRow["PROCESS_ID"] = -1);
             roOutput = roInput.Copy();
-            return Result(oIn, ref rsErr);
+            return eRet;
         }
 
         /// <summary>Clears the check-out of each row's FILE_ID.</summary>
         public ReturnCode_Nucleus UndoCheckOut(ref DataSet roInput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
-                    if (oTools.Execute("UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_ON = NULL, COUT_PATH = NULL, COUT_PC = NULL, COUT_MCID = NULL, "
-                        + "COUT_COMMENT = NULL WHERE FILE_ID = @p0", iFileId) == 0)
-                        throw new Exception("The file " + iFileId + " is not in the vault.");
-                    oTools.Execute("UPDATE DOC_INFO SET IS_CHECKEDOUT = 0 WHERE FILE_ID = @p0", iFileId);
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
+                if (oTools.Execute("UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_ON = NULL, COUT_PATH = NULL, COUT_PC = NULL, COUT_MCID = NULL, "
+                    + "COUT_COMMENT = NULL WHERE FILE_ID = @p0", iFileId) == 0)
+                    throw new Exception("The file " + iFileId + " is not in the vault.");
+                oTools.Execute("UPDATE DOC_INFO SET IS_CHECKEDOUT = 0 WHERE FILE_ID = @p0", iFileId);
+            }, ref rsErr);
         }
 
         // Add / update documents ----------------------------------------------------------------------------
@@ -200,55 +180,46 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus AddDocument(ref DataSet roInput, ref string rsErr, bool bCheckSecurity, bool bLogOperation)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            DataSet oInput = roInput;
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
+                string sErr = string.Empty;
+                int iDocId = 0;
+                if (oTools.GetNextID("NEXT_DOC_ID", "CONFIG_DOC", ref iDocId, ref sErr) < 1) throw new Exception(sErr);
+                bool bNoFile = oRow["IS_PHYSICAL_FILE_AVAILABLE"] != DBNull.Value
+                    && oTools.ConvertToInt(oRow["IS_PHYSICAL_FILE_AVAILABLE"]) == (int)AvaliablityType.PHYSICAL_FILE_UNAVAILABLE;
+                int iFileId = Convert.ToInt32(oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, "
+                    + "STORED_BY, STORED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
+                    IntOr(oRow["DOC_TYPE"], 0), oTools.ServerID, bNoFile ? 1 : 0, oTools.LoginName).Rows[0][0]);
+                int iStatus = oTools.ConvertToInt(oRow["IS_RELEASED"]) == 1 ? (int)Document_Status.DOCUMENT_RELEASED : IntOr(oRow["DOC_STATUS"], 0);
+                oTools.Execute("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, GENO_KEY, "
+                    + "FILE_ID, SHEET_NO, NO_OF_SHEETS, SHEET_SIZE, REV_SERIES_ID, REV_NO_INDEX, REV_NO_VALUE, ORDER_ID, DOC_STATUS, FILE_COMPOSITION, "
+                    + "SRV_ID, IS_CHECKEDOUT, CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, RELEASED_BY, RELEASED_ON) "
+                    + "VALUES (@p0, 0, 0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, 0, @p17, GETDATE(), @p17, GETDATE(), "
+                    + "CASE WHEN @p14 = 1 THEN CAST(@p17 AS citext) END, CASE WHEN @p14 = 1 THEN GETDATE() END)",
+                    iDocId, Convert.ToString(oRow["DOC_NO"]), Convert.ToString(oRow["DOC_DESCRIPTION"]), Convert.ToString(oRow["CLIENT_DOC_NO"]),
+                    Convert.ToString(oRow["VENDOR_DOC_NO"]), IntOr(oRow["GENO_KEY"], -1), iFileId, Convert.ToString(oRow["SHEET_NO"]),
+                    IntOr(oRow["NO_OF_SHEETS"], 1), NullIfNegative(oRow["SHEET_SIZE"]), IntOr(oRow["REV_SERIES_ID"], -1), IntOr(oRow["REV_NO_INDEX"], 0),
+                    Convert.ToString(oRow["REV_NO_VALUE"]), IntOr(oRow["ORDER_ID"], -1), iStatus, IntOr(oRow["FILE_COMPOSITION"], 0), oTools.ServerID,
+                    oTools.LoginName);
+                oRow["IDOC_ID"] = iDocId;
+                oRow["INT_REV_NO"] = 0;
+                oRow["VERSION_NO"] = 0;
+                oRow["FILE_ID"] = iFileId;
+                DataRow[] oProps = oInput.Tables.Contains("DOCUMENT_CUSTOM_PROPERTY")
+                    ? oInput.Tables["DOCUMENT_CUSTOM_PROPERTY"].Select("PROCESS_ID = " + oTools.ConvertToInt(oRow["PROCESS_ID"])) : new DataRow[0];
+                if (oProps.Length > 0)
                 {
-                    string sErr = string.Empty;
-                    int iDocId = 0;
-                    if (oTools.GetNextID("NEXT_DOC_ID", "CONFIG_DOC", ref iDocId, ref sErr) < 1) throw new Exception(sErr);
-                    bool bNoFile = oRow["IS_PHYSICAL_FILE_AVAILABLE"] != DBNull.Value
-                        && oTools.ConvertToInt(oRow["IS_PHYSICAL_FILE_AVAILABLE"]) == (int)AvaliablityType.PHYSICAL_FILE_UNAVAILABLE;
-                    int iFileId = Convert.ToInt32(oTools.Query("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, DOC_TYPE, SERVER_ID, UPLOAD_STATUS, "
-                        + "STORED_BY, STORED_ON) VALUES ('', @p0, @p1, @p2, @p3, GETDATE()) RETURNING FILE_ID",
-                        IntOr(oRow["DOC_TYPE"], 0), oTools.ServerID, bNoFile ? 1 : 0, oTools.LoginName).Rows[0][0]);
-                    int iStatus = oTools.ConvertToInt(oRow["IS_RELEASED"]) == 1 ? (int)Document_Status.DOCUMENT_RELEASED : IntOr(oRow["DOC_STATUS"], 0);
-                    oTools.Execute("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, GENO_KEY, "
-                        + "FILE_ID, SHEET_NO, NO_OF_SHEETS, SHEET_SIZE, REV_SERIES_ID, REV_NO_INDEX, REV_NO_VALUE, ORDER_ID, DOC_STATUS, FILE_COMPOSITION, "
-                        + "SRV_ID, IS_CHECKEDOUT, CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, RELEASED_BY, RELEASED_ON) "
-                        + "VALUES (@p0, 0, 0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, 0, @p17, GETDATE(), @p17, GETDATE(), "
-                        + "CASE WHEN @p14 = 1 THEN CAST(@p17 AS citext) END, CASE WHEN @p14 = 1 THEN GETDATE() END)",
-                        iDocId, Convert.ToString(oRow["DOC_NO"]), Convert.ToString(oRow["DOC_DESCRIPTION"]), Convert.ToString(oRow["CLIENT_DOC_NO"]),
-                        Convert.ToString(oRow["VENDOR_DOC_NO"]), IntOr(oRow["GENO_KEY"], -1), iFileId, Convert.ToString(oRow["SHEET_NO"]),
-                        IntOr(oRow["NO_OF_SHEETS"], 1), NullIfNegative(oRow["SHEET_SIZE"]), IntOr(oRow["REV_SERIES_ID"], -1), IntOr(oRow["REV_NO_INDEX"], 0),
-                        Convert.ToString(oRow["REV_NO_VALUE"]), IntOr(oRow["ORDER_ID"], -1), iStatus, IntOr(oRow["FILE_COMPOSITION"], 0), oTools.ServerID,
-                        oTools.LoginName);
-                    oRow["IDOC_ID"] = iDocId;
-                    oRow["INT_REV_NO"] = 0;
-                    oRow["VERSION_NO"] = 0;
-                    oRow["FILE_ID"] = iFileId;
-                    DataRow[] oProps = roInput.Tables.Contains("DOCUMENT_CUSTOM_PROPERTY")
-                        ? roInput.Tables["DOCUMENT_CUSTOM_PROPERTY"].Select("PROCESS_ID = " + oTools.ConvertToInt(oRow["PROCESS_ID"])) : new DataRow[0];
-                    if (oProps.Length > 0)
-                    {
-                        cCustomProperties oCustom = new cCustomProperties(ref oTools);
-                        DataSet oCp = null;
-                        string sCpErr = string.Empty;
-                        oCustom.GetSchemaSaveCustomProperties(ref oCp, ref sCpErr);
-                        oCp.Tables["INPUT_MAIN"].Rows.Add(1, 0, iDocId, 0);
-                        foreach (DataRow oProp in oProps) oCp.Tables["INPUT_PROPERTIES"].Rows.Add(1, oProp["CHAR_FIELD"], oProp["CHAR_VALUE"]);
-                        if (oCustom.SaveCustomProperties(ref oCp, ref sCpErr) != ReturnCode_Nucleus.Success) throw new Exception(sCpErr);
-                    }
-                    if (bLogOperation) Log(1, iDocId, iFileId, 0, 0, "Document Added");
-                    Done(oRow);
+                    cCustomProperties oCustom = new cCustomProperties(ref oTools);
+                    DataSet oCp = null;
+                    string sCpErr = string.Empty;
+                    oCustom.GetSchemaSaveCustomProperties(ref oCp, ref sCpErr);
+                    oCp.Tables["INPUT_MAIN"].Rows.Add(1, 0, iDocId, 0);
+                    foreach (DataRow oProp in oProps) oCp.Tables["INPUT_PROPERTIES"].Rows.Add(1, oProp["CHAR_FIELD"], oProp["CHAR_VALUE"]);
+                    if (oCustom.SaveCustomProperties(ref oCp, ref sCpErr) != ReturnCode_Nucleus.Success) throw new Exception(sCpErr);
                 }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                if (bLogOperation) Log(1, iDocId, iFileId, 0, 0, "Document Added");
+            }, ref rsErr);
         }
 
         /// <summary>
@@ -285,51 +256,32 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus Replace(ref DataSet roInput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
-                    string sName = Convert.ToString(oRow["ORIGINAL_F_NAME"]);
-                    string sType = Convert.ToString(oRow["FILE_TYPE"]);
-                    if (ManageFile(ref iFileId, sName, Convert.ToString(oRow["TEMP_FILE_URL"]), Convert.ToString(oRow["SOURCE_LOCATION"]), 0,
-                        ref rsErr, sType.Length > 0 && !sType.StartsWith(".") ? "." + sType.ToUpperInvariant() : sType.ToUpperInvariant()) != ReturnCode_Nucleus.Success)
-                        throw new Exception(rsErr);
-                    oTools.Execute("UPDATE FILE_INDEX SET CIN_COMMENT = @p0 WHERE FILE_ID = @p1", Convert.ToString(oRow["COMMENTS"]), iFileId);
-                    oTools.Execute("UPDATE DOC_INFO_ASSO SET LAST_EDITED_BY = @p0, LAST_EDITED_ON = GETDATE() WHERE FILE_ID = @p1", oTools.LoginName, iFileId);
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
+                string sName = Convert.ToString(oRow["ORIGINAL_F_NAME"]);
+                string sType = Convert.ToString(oRow["FILE_TYPE"]);
+                string sErr = string.Empty;
+                if (ManageFile(ref iFileId, sName, Convert.ToString(oRow["TEMP_FILE_URL"]), Convert.ToString(oRow["SOURCE_LOCATION"]), 0,
+                    ref sErr, sType.Length > 0 && !sType.StartsWith(".") ? "." + sType.ToUpperInvariant() : sType.ToUpperInvariant()) != ReturnCode_Nucleus.Success)
+                    throw new Exception(sErr);
+                oTools.Execute("UPDATE FILE_INDEX SET CIN_COMMENT = @p0 WHERE FILE_ID = @p1", Convert.ToString(oRow["COMMENTS"]), iFileId);
+                oTools.Execute("UPDATE DOC_INFO_ASSO SET LAST_EDITED_BY = @p0, LAST_EDITED_ON = GETDATE() WHERE FILE_ID = @p1", oTools.LoginName, iFileId);
+            }, ref rsErr);
         }
 
         /// <summary>Sets the given fields of each row's document (DOC_STATUS, GENO_KEY, DOC_WF_TEAM_ID where given).</summary>
         public ReturnCode_Nucleus UpdateDocument(ref DataSet roInput, ref string rsErr, bool bCheckSecurity)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
-                    foreach (string sColumn in new[] { "DOC_STATUS", "GENO_KEY", "DOC_WF_TEAM_ID" })
-                        if (oRow[sColumn] != DBNull.Value)
-                            oTools.Execute("UPDATE DOC_INFO SET " + sColumn + " = @p0, LAST_EDITED_BY = @p1, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p2",
-                                oTools.ConvertToInt(oRow[sColumn]), oTools.LoginName, iDocId);
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
+                foreach (string sColumn in new[] { "DOC_STATUS", "GENO_KEY", "DOC_WF_TEAM_ID" })
+                    if (oRow[sColumn] != DBNull.Value)
+                        oTools.Execute("UPDATE DOC_INFO SET " + sColumn + " = @p0, LAST_EDITED_BY = @p1, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p2",
+                            oTools.ConvertToInt(oRow[sColumn]), oTools.LoginName, iDocId);
+            }, ref rsErr);
         }
 
         /// <summary>The columns of DOC_INFO that an earlier revision keeps in DOC_INFO_REV.</summary>
@@ -378,7 +330,7 @@ namespace Nucleus_GateWay
                         + "LAST_EDITED_BY = @p2, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p0", iDocId, iNewFile, oTools.LoginName, iIndex, sRevisionNumber);
                     oRow["INT_REV_NO"] = iRev + 1;
                     Log(2, iDocId, iNewFile, iRev + 1, 0, "Document Revised");
-                    Done(oRow);
+                    InputSchema.Done(oRow);
                 }
                 catch (Exception ex)
                 {
@@ -395,24 +347,14 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus ReleaseDocs(ref DataSet roInput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
-                    if (oTools.Execute("UPDATE DOC_INFO SET DOC_STATUS = @p1, RELEASED_BY = @p2, RELEASED_ON = GETDATE(), LAST_EDITED_BY = @p2, "
-                        + "LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p0", iDocId, (int)Document_Status.DOCUMENT_RELEASED, oTools.LoginName) == 0)
-                        throw new Exception("The document " + iDocId + " does not exist.");
-                    Log(3, iDocId, 0, 0, 0, "Document Released");
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
+                if (oTools.Execute("UPDATE DOC_INFO SET DOC_STATUS = @p1, RELEASED_BY = @p2, RELEASED_ON = GETDATE(), LAST_EDITED_BY = @p2, "
+                    + "LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p0", iDocId, (int)Document_Status.DOCUMENT_RELEASED, oTools.LoginName) == 0)
+                    throw new Exception("The document " + iDocId + " does not exist.");
+                Log(3, iDocId, 0, 0, 0, "Document Released");
+            }, ref rsErr);
         }
 
         /// <summary>
@@ -425,74 +367,53 @@ namespace Nucleus_GateWay
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
             DataTable oCfg = oTools.Query("SELECT COALESCE(PERMENANT_DELETE_DOCUMENT, 0) AS PERMENANT_DELETE_DOCUMENT FROM SYS_CONFIG");
             bool bPermanent = oCfg.Rows.Count > 0 && oTools.ConvertToInt(oCfg.Rows[0][0]) == 1;
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
+                int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
+                DataTable oDt = oTools.Query("SELECT DI.FILE_ID, FI.COUT_BY FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = @p0", iDocId);
+                if (oDt.Rows.Count == 0) throw new Exception("The document " + iDocId + " does not exist.");
+                if (Convert.ToString(oDt.Rows[0]["COUT_BY"]).Length > 0)
+                    throw new Exception("'" + oDt.Rows[0]["COUT_BY"] + "' has checked out this document. Cannot proceed.");
+                string sErr = string.Empty;
+                if (bPermanent)
                 {
-                    int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
-                    DataTable oDt = oTools.Query("SELECT DI.FILE_ID, FI.COUT_BY FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = @p0", iDocId);
-                    if (oDt.Rows.Count == 0) throw new Exception("The document " + iDocId + " does not exist.");
-                    if (Convert.ToString(oDt.Rows[0]["COUT_BY"]).Length > 0)
-                        throw new Exception("'" + oDt.Rows[0]["COUT_BY"] + "' has checked out this document. Cannot proceed.");
-                    string sErr = string.Empty;
-                    if (bPermanent)
-                    {
-                        FileManager.FileManager oFm = new FileManager.FileManager(ref oTools);
-                        foreach (DataRow oFile in oTools.Query("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = @p0 UNION SELECT FILE_ID FROM DOC_INFO_ASSO "
-                            + "WHERE LINK_OBJECT_ID = @p0 AND COALESCE(LINK_OBJECT_TYPE, 0) = 0", iDocId).Rows)
-                            oFm.Delete(oTools.ConvertToInt(oFile["FILE_ID"]), ref sErr);
-                    }
-                    else
-                    {
-                        oTools.Execute("INSERT INTO DOC_INFO_DEL (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, REV_NO_VALUE, FILE_ID, DOC_STATUS, "
-                            + "GENO_KEY, ORDER_ID, CREATED_BY, CREATED_ON, DELETED_BY, DELETED_ON) SELECT IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, "
-                            + "REV_NO_VALUE, FILE_ID, DOC_STATUS, GENO_KEY, ORDER_ID, CREATED_BY, CREATED_ON, @p1, GETDATE() FROM DOC_INFO WHERE IDOC_ID = @p0",
-                            iDocId, oTools.LoginName);
-                    }
-                    oTools.Execute("DELETE FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0 AND COALESCE(LINK_OBJECT_TYPE, 0) = 0", iDocId);
-                    oTools.Execute("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @p0 OR REF_IDOC_ID = @p0", iDocId);
-                    oTools.Execute("DELETE FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId);
-                    Log(4, iDocId, oTools.ConvertToInt(oDt.Rows[0]["FILE_ID"]), 0, 0, bPermanent ? "Document Deleted" : "Document moved to the recycle bin");
-                    Done(oRow);
+                    FileManager.FileManager oFm = new FileManager.FileManager(ref oTools);
+                    foreach (DataRow oFile in oTools.Query("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = @p0 UNION SELECT FILE_ID FROM DOC_INFO_ASSO "
+                        + "WHERE LINK_OBJECT_ID = @p0 AND COALESCE(LINK_OBJECT_TYPE, 0) = 0", iDocId).Rows)
+                        oFm.Delete(oTools.ConvertToInt(oFile["FILE_ID"]), ref sErr);
                 }
-                catch (Exception ex)
+                else
                 {
-                    oRow["RIGHT_ERROR"] = ex.Message;
-                    Failed(oRow, ex);
+                    oTools.Execute("INSERT INTO DOC_INFO_DEL (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, REV_NO_VALUE, FILE_ID, DOC_STATUS, "
+                        + "GENO_KEY, ORDER_ID, CREATED_BY, CREATED_ON, DELETED_BY, DELETED_ON) SELECT IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_DESCRIPTION, "
+                        + "REV_NO_VALUE, FILE_ID, DOC_STATUS, GENO_KEY, ORDER_ID, CREATED_BY, CREATED_ON, @p1, GETDATE() FROM DOC_INFO WHERE IDOC_ID = @p0",
+                        iDocId, oTools.LoginName);
                 }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                oTools.Execute("DELETE FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0 AND COALESCE(LINK_OBJECT_TYPE, 0) = 0", iDocId);
+                oTools.Execute("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @p0 OR REF_IDOC_ID = @p0", iDocId);
+                oTools.Execute("DELETE FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId);
+                Log(4, iDocId, oTools.ConvertToInt(oDt.Rows[0]["FILE_ID"]), 0, 0, bPermanent ? "Document Deleted" : "Document moved to the recycle bin");
+            }, ref rsErr, (oRow, ex) => oRow["RIGHT_ERROR"] = ex.Message);
         }
 
         /// <summary>Gives each row's FILE_ID its vault address (FILE_URL) and name, and whether the login may copy it.</summary>
         public ReturnCode_Nucleus CopyDocument(ref DataSet roInput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
-                    DataTable oDt = oTools.Query("SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, FI.VAULT_PATH, DI.IDOC_ID FROM FILE_INDEX FI "
-                        + "LEFT JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.FILE_ID = @p0", iFileId);
-                    if (oDt.Rows.Count == 0) throw new Exception("The file " + iFileId + " is not in the vault.");
-                    string sVault = Convert.ToString(oDt.Rows[0]["VAULT_PATH"]);
-                    oRow["FILE_URL"] = sVault;
-                    oRow["ORIGINAL_F_NAME"] = oDt.Rows[0]["ORIGINAL_F_NAME"];
-                    oRow["IDOC_ID"] = oDt.Rows[0]["IDOC_ID"];
-                    oRow["CAN_COPY"] = File.Exists(Manager.LocalPath(sVault)) ? 1 : 0;
-                    oRow["CAN_OVERWRITE"] = 1;
-                    if (oTools.ConvertToInt(oRow["CAN_COPY"]) != 1) throw new Exception("The vault copy of file " + iFileId + " is missing.");
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                int iFileId = oTools.ConvertToInt(oRow["FILE_ID"]);
+                DataTable oDt = oTools.Query("SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, FI.VAULT_PATH, DI.IDOC_ID FROM FILE_INDEX FI "
+                    + "LEFT JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.FILE_ID = @p0", iFileId);
+                if (oDt.Rows.Count == 0) throw new Exception("The file " + iFileId + " is not in the vault.");
+                string sVault = Convert.ToString(oDt.Rows[0]["VAULT_PATH"]);
+                oRow["FILE_URL"] = sVault;
+                oRow["ORIGINAL_F_NAME"] = oDt.Rows[0]["ORIGINAL_F_NAME"];
+                oRow["IDOC_ID"] = oDt.Rows[0]["IDOC_ID"];
+                oRow["CAN_COPY"] = File.Exists(Manager.LocalPath(sVault)) ? 1 : 0;
+                oRow["CAN_OVERWRITE"] = 1;
+                if (oTools.ConvertToInt(oRow["CAN_COPY"]) != 1) throw new Exception("The vault copy of file " + iFileId + " is missing.");
+            }, ref rsErr);
         }
 
         /// <summary>
@@ -533,86 +454,67 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus AddAssoDocument(ref DataSet roInput, ref string rsErr)
         {
             DataTable oAtt = roInput.Tables["INPUT_DOC_ATTACHMENTS"];
-            foreach (DataRow oRow in oAtt.Rows)
+            DataSet oInput = roInput;
+            return EachRow(roInput, oAtt, oRow =>
             {
-                try
+                int iProcess = oTools.ConvertToInt(oRow["PROCESS_ID"]);
+                DataRow[] oMain = oInput.Tables["INPUT_MAIN"].Select("PROCESS_ID = " + iProcess);
+                if (oMain.Length == 0) throw new Exception("No main document is given for attachment " + iProcess + ".");
+                int iMainDoc = oTools.ConvertToInt(oMain[0]["MAIN_DOC_ID"]);
+                int iMainRev = IntOr(oMain[0]["MAIN_DOC_REV_NO"], 0);
+                int iLinkType = IntOr(oMain[0]["LINK_OBJECT_TYPE"], 0);
+                string sName = Convert.ToString(oRow["FILE_NAME"]);
+                int iFileId = IntOr(oRow["FILE_ID"], -1);
+                string sUrl = Convert.ToString(oRow["TEMP_FILE_URL"]);
+                if (sUrl.Length > 0)
                 {
-                    int iProcess = oTools.ConvertToInt(oRow["PROCESS_ID"]);
-                    DataRow[] oMain = roInput.Tables["INPUT_MAIN"].Select("PROCESS_ID = " + iProcess);
-                    if (oMain.Length == 0) throw new Exception("No main document is given for attachment " + iProcess + ".");
-                    int iMainDoc = oTools.ConvertToInt(oMain[0]["MAIN_DOC_ID"]);
-                    int iMainRev = IntOr(oMain[0]["MAIN_DOC_REV_NO"], 0);
-                    int iLinkType = IntOr(oMain[0]["LINK_OBJECT_TYPE"], 0);
-                    string sName = Convert.ToString(oRow["FILE_NAME"]);
-                    int iFileId = IntOr(oRow["FILE_ID"], -1);
-                    string sUrl = Convert.ToString(oRow["TEMP_FILE_URL"]);
-                    if (sUrl.Length > 0)
-                    {
-                        iFileId = -1;
-                        string sErr = string.Empty;
-                        if (ManageFile(ref iFileId, sName, sUrl, Convert.ToString(oRow["SOURCE_LOCATION"]), 0, ref sErr, Convert.ToString(oRow["FILE_TYPE"]),
-                            Shared.NucleusEnumerators.Document.DocumentType.Other_Document) != ReturnCode_Nucleus.Success) throw new Exception(sErr);
-                    }
-                    if (iFileId <= 0) throw new Exception("No file is given for attachment " + iProcess + ".");
-                    DataTable oVer = oTools.Query("SELECT VERSION_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iMainDoc);
-                    int iAssoId = Convert.ToInt32(oTools.Query("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, LINK_OBJECT_TYPE, LINK_OBJECT_INT_REV_NO, "
-                        + "LINK_OBJECT_VER_NO, ASSOCIATION_TYPE, SHARE_TYPE, FILE_ID, DESCRIPTION, ASSOC_PURPOSE, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, AUTO_ATTACH, "
-                        + "CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, "
-                        + "@p13, GETDATE(), @p13, GETDATE()) RETURNING DOC_ID_ASSO",
-                        iMainDoc, iLinkType, iMainRev, oVer.Rows.Count > 0 ? oTools.ConvertToInt(oVer.Rows[0][0]) : 0, IntOr(oRow["ASSO_TYPE"], 0),
-                        IntOr(oRow["SHARE_TYPE"], 0), iFileId, Convert.ToString(oRow["DESCRIPTION"]), Convert.ToString(oRow["ASSO_PURPOSE"]),
-                        IntOr(oRow["RUN_ID"], 0), IntOr(oRow["ROUTING_ID"], 0), IntOr(oRow["ROUTING_SUB_ID"], 0), IntOr(oRow["AUTO_ATTACH"], 0),
-                        oTools.LoginName).Rows[0][0]);
-                    oTools.Execute("UPDATE DOC_INFO_ASSO SET ASSO_ID = DOC_ID_ASSO WHERE DOC_ID_ASSO = @p0", iAssoId);
-                    if (roInput.Tables.Contains("INPUT_DOC_ANNOT_COMMENTS"))
-                        foreach (DataRow oComment in roInput.Tables["INPUT_DOC_ANNOT_COMMENTS"].Select("PROCESS_ID = " + iProcess))
-                            oTools.Execute("INSERT INTO DOC_ASSO_COMMENTS (DOC_ID_ASSO, TITLE, COMMENT_TEXT, CREATED_BY, CREATED_ON) VALUES (@p0, @p1, @p2, @p3, GETDATE())",
-                                iAssoId, Convert.ToString(oComment["TITLE"]), Convert.ToString(oComment["COMMENT_TEXT"]), oTools.LoginName);
-                    oRow["DOC_ID_ASSO"] = iAssoId;
-                    oRow["ASSO_ID"] = iAssoId;
-                    oRow["FILE_ID"] = iFileId;
-                    Done(oRow);
+                    iFileId = -1;
+                    string sErr = string.Empty;
+                    if (ManageFile(ref iFileId, sName, sUrl, Convert.ToString(oRow["SOURCE_LOCATION"]), 0, ref sErr, Convert.ToString(oRow["FILE_TYPE"]),
+                        Shared.NucleusEnumerators.Document.DocumentType.Other_Document) != ReturnCode_Nucleus.Success) throw new Exception(sErr);
                 }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oAtt, ref rsErr);
+                if (iFileId <= 0) throw new Exception("No file is given for attachment " + iProcess + ".");
+                DataTable oVer = oTools.Query("SELECT VERSION_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iMainDoc);
+                int iAssoId = Convert.ToInt32(oTools.Query("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, LINK_OBJECT_TYPE, LINK_OBJECT_INT_REV_NO, "
+                    + "LINK_OBJECT_VER_NO, ASSOCIATION_TYPE, SHARE_TYPE, FILE_ID, DESCRIPTION, ASSOC_PURPOSE, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, AUTO_ATTACH, "
+                    + "CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, "
+                    + "@p13, GETDATE(), @p13, GETDATE()) RETURNING DOC_ID_ASSO",
+                    iMainDoc, iLinkType, iMainRev, oVer.Rows.Count > 0 ? oTools.ConvertToInt(oVer.Rows[0][0]) : 0, IntOr(oRow["ASSO_TYPE"], 0),
+                    IntOr(oRow["SHARE_TYPE"], 0), iFileId, Convert.ToString(oRow["DESCRIPTION"]), Convert.ToString(oRow["ASSO_PURPOSE"]),
+                    IntOr(oRow["RUN_ID"], 0), IntOr(oRow["ROUTING_ID"], 0), IntOr(oRow["ROUTING_SUB_ID"], 0), IntOr(oRow["AUTO_ATTACH"], 0),
+                    oTools.LoginName).Rows[0][0]);
+                oTools.Execute("UPDATE DOC_INFO_ASSO SET ASSO_ID = DOC_ID_ASSO WHERE DOC_ID_ASSO = @p0", iAssoId);
+                if (oInput.Tables.Contains("INPUT_DOC_ANNOT_COMMENTS"))
+                    foreach (DataRow oComment in oInput.Tables["INPUT_DOC_ANNOT_COMMENTS"].Select("PROCESS_ID = " + iProcess))
+                        oTools.Execute("INSERT INTO DOC_ASSO_COMMENTS (DOC_ID_ASSO, TITLE, COMMENT_TEXT, CREATED_BY, CREATED_ON) VALUES (@p0, @p1, @p2, @p3, GETDATE())",
+                            iAssoId, Convert.ToString(oComment["TITLE"]), Convert.ToString(oComment["COMMENT_TEXT"]), oTools.LoginName);
+                oRow["DOC_ID_ASSO"] = iAssoId;
+                oRow["ASSO_ID"] = iAssoId;
+                oRow["FILE_ID"] = iFileId;
+            }, ref rsErr);
         }
 
         /// <summary>Removes each row's association (ASSO_ID) and its file, unless the file is still a document's own.</summary>
         public ReturnCode_Nucleus DeleteAssoDocument(ref DataSet roInput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
+                int iAssoId = oTools.ConvertToInt(oRow["ASSO_ID"]);
+                DataTable oDt = oTools.Query("SELECT DA.FILE_ID, FI.COUT_BY FROM DOC_INFO_ASSO DA LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DA.FILE_ID "
+                    + "WHERE DA.DOC_ID_ASSO = @p0", iAssoId);
+                if (oDt.Rows.Count == 0) throw new Exception("The associated file " + iAssoId + " does not exist.");
+                if (Convert.ToString(oDt.Rows[0]["COUT_BY"]).Length > 0)
+                    throw new Exception("'" + oDt.Rows[0]["COUT_BY"] + "' has checked out this file. Cannot proceed.");
+                int iFileId = oTools.ConvertToInt(oDt.Rows[0]["FILE_ID"]);
+                oTools.Execute("DELETE FROM DOC_ASSO_COMMENTS WHERE DOC_ID_ASSO = @p0", iAssoId);
+                oTools.Execute("DELETE FROM DOC_INFO_ASSO WHERE DOC_ID_ASSO = @p0", iAssoId);
+                if (oTools.Query("SELECT 1 FROM DOC_INFO WHERE FILE_ID = @p0 UNION ALL SELECT 1 FROM DOC_INFO_ASSO WHERE FILE_ID = @p0", iFileId).Rows.Count == 0)
                 {
-                    int iAssoId = oTools.ConvertToInt(oRow["ASSO_ID"]);
-                    DataTable oDt = oTools.Query("SELECT DA.FILE_ID, FI.COUT_BY FROM DOC_INFO_ASSO DA LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DA.FILE_ID "
-                        + "WHERE DA.DOC_ID_ASSO = @p0", iAssoId);
-                    if (oDt.Rows.Count == 0) throw new Exception("The associated file " + iAssoId + " does not exist.");
-                    if (Convert.ToString(oDt.Rows[0]["COUT_BY"]).Length > 0)
-                        throw new Exception("'" + oDt.Rows[0]["COUT_BY"] + "' has checked out this file. Cannot proceed.");
-                    int iFileId = oTools.ConvertToInt(oDt.Rows[0]["FILE_ID"]);
-                    oTools.Execute("DELETE FROM DOC_ASSO_COMMENTS WHERE DOC_ID_ASSO = @p0", iAssoId);
-                    oTools.Execute("DELETE FROM DOC_INFO_ASSO WHERE DOC_ID_ASSO = @p0", iAssoId);
-                    if (oTools.Query("SELECT 1 FROM DOC_INFO WHERE FILE_ID = @p0 UNION ALL SELECT 1 FROM DOC_INFO_ASSO WHERE FILE_ID = @p0", iFileId).Rows.Count == 0)
-                    {
-                        string sErr = string.Empty;
-                        new FileManager.FileManager(ref oTools).Delete(iFileId, ref sErr);
-                    }
-                    Done(oRow);
+                    string sErr = string.Empty;
+                    new FileManager.FileManager(ref oTools).Delete(iFileId, ref sErr);
                 }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+            }, ref rsErr);
         }
 
         // Operation log and PDF requests -------------------------------------------------------------------
@@ -620,21 +522,11 @@ namespace Nucleus_GateWay
         public ReturnCode_Nucleus LogOperation(ref DataSet roInput, ref string rsErr)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
-            foreach (DataRow oRow in oIn.Rows)
+            return EachRow(roInput, oIn, oRow =>
             {
-                try
-                {
-                    Log(IntOr(oRow["OPERATION_TYPE"], 0), IntOr(oRow["IDOC_ID"], 0), IntOr(oRow["FILE_ID"], 0), IntOr(oRow["INT_REV_NO"], 0),
-                        IntOr(oRow["VERSION_NO"], 0), Convert.ToString(oRow["DESCRIPTION"]));
-                    Done(oRow);
-                }
-                catch (Exception ex)
-                {
-                    Failed(oRow, ex);
-                }
-            }
-            roInput.AcceptChanges();
-            return Result(oIn, ref rsErr);
+                Log(IntOr(oRow["OPERATION_TYPE"], 0), IntOr(oRow["IDOC_ID"], 0), IntOr(oRow["FILE_ID"], 0), IntOr(oRow["INT_REV_NO"], 0),
+                    IntOr(oRow["VERSION_NO"], 0), Convert.ToString(oRow["DESCRIPTION"]));
+            }, ref rsErr);
         }
 
         /// <summary>Queues a PDF conversion of the file (PDF_CONVERSION_REQUEST) and marks the file as waiting for it.</summary>
@@ -724,16 +616,32 @@ namespace Nucleus_GateWay
             return typeof(string);
         }
 
-        private static void Done(DataRow oRow)
+        /// <summary>
+        /// Does the work of each row of oIn: the row is marked done, or failed with the error (fFailed marks it first where
+        /// given); then the input's changes are accepted, and the first error is the call's result.
+        /// </summary>
+        private ReturnCode_Nucleus EachRow(DataSet oInput, DataTable oIn, Action<DataRow> fWork, ref string rsErr, Action<DataRow, Exception> fFailed = null)
         {
-            oRow[StatusColumn] = 1;
-            oRow[ErrorColumn] = DBNull.Value;
+            foreach (DataRow oRow in oIn.Rows)
+            {
+                try
+                {
+                    fWork(oRow);
+                    InputSchema.Done(oRow);
+                }
+                catch (Exception ex)
+                {
+                    if (fFailed != null) fFailed(oRow, ex);
+                    Failed(oRow, ex);
+                }
+            }
+            oInput.AcceptChanges();
+            return Result(oIn, ref rsErr);
         }
 
         private void Failed(DataRow oRow, Exception ex)
         {
-            oRow[StatusColumn] = -1;
-            oRow[ErrorColumn] = ex.Message;
+            InputSchema.Failed(oRow, ex.Message);
             oTools.ErrorLog(ex.ToString(), ex.Message, "", "cDocument", "Nucleus_GateWay");
         }
 
