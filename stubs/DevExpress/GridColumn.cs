@@ -42,19 +42,14 @@ namespace DevExpress.XtraGrid.Columns
     {
     }
 
-    public class GridColumn : Component
+    public class GridColumn : ShownColumn
     {
         private readonly OptionsColumn oOptionsColumn = new OptionsColumn();
         private readonly OptionsColumnFilter oOptionsFilter = new OptionsColumnFilter();
         private readonly AppearanceObject oAppearanceCell = new AppearanceObject();
         private readonly AppearanceObject oAppearanceHeader = new AppearanceObject();
         private readonly FormatInfo oDisplayFormat = new FormatInfo();
-        private string sCaption = string.Empty;
-        private string sFieldName = string.Empty;
-        private int iVisibleIndex = -1;
-        private int iWidth = 75;
         private int iGroupIndex = -1;
-        private RepositoryItem oColumnEdit;
         private ColumnSortOrder eSortOrder;
 
         public GridColumn() { FilterInfo = new ColumnFilterInfo(); }
@@ -62,7 +57,6 @@ namespace DevExpress.XtraGrid.Columns
         /// <summary>The view the column belongs to.</summary>
         internal ColumnView View { get; set; }
 
-        public string Name { get; set; }
         public object Tag { get; set; }
         public string FieldNameSortGroup { get; set; }
         public int MinWidth { get; set; }
@@ -74,47 +68,6 @@ namespace DevExpress.XtraGrid.Columns
         public AppearanceObject AppearanceHeader { get { return oAppearanceHeader; } }
         public FormatInfo DisplayFormat { get { return oDisplayFormat; } }
         public ColumnFilterInfo FilterInfo { get; set; }
-
-        public string Caption
-        {
-            get { return sCaption; }
-            set { sCaption = value ?? string.Empty; Changed(); }
-        }
-
-        public string FieldName
-        {
-            get { return sFieldName; }
-            set { sFieldName = value ?? string.Empty; Changed(); }
-        }
-
-        public int Width
-        {
-            get { return iWidth; }
-            set { iWidth = value; Changed(); }
-        }
-
-        /// <summary>Position among the shown columns; -1 hides the column.</summary>
-        public int VisibleIndex
-        {
-            get { return iVisibleIndex; }
-            set { iVisibleIndex = value < 0 ? -1 : value; Changed(); }
-        }
-
-        public bool Visible
-        {
-            get { return iVisibleIndex >= 0; }
-            set
-            {
-                if (value == Visible) return;
-                VisibleIndex = value ? (View == null ? 0 : View.VisibleColumnCount()) : -1;
-            }
-        }
-
-        public RepositoryItem ColumnEdit
-        {
-            get { return oColumnEdit; }
-            set { oColumnEdit = value; Changed(); }
-        }
 
         public ColumnSortOrder SortOrder
         {
@@ -136,10 +89,15 @@ namespace DevExpress.XtraGrid.Columns
 
         internal string DisplayCaption
         {
-            get { return sCaption.Length > 0 ? sCaption : sFieldName; }
+            get { return Caption.Length > 0 ? Caption : FieldName; }
         }
 
-        private void Changed()
+        internal override int ShownCount()
+        {
+            return View == null ? 0 : View.VisibleColumnCount();
+        }
+
+        internal override void Changed()
         {
             if (View != null) View.LayoutChanged();
         }

@@ -20,13 +20,7 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
-            dgvRows.Dock = DockStyle.Fill;
-            dgvRows.AllowUserToAddRows = false;
-            dgvRows.AllowUserToDeleteRows = false;
-            dgvRows.AllowUserToResizeRows = false;
-            dgvRows.ReadOnly = true;
-            dgvRows.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            dgvRows.BackgroundColor = System.Drawing.SystemColors.Window;
+            DevExpress.Utils.InnerGrid.Setup(dgvRows);
             dgvRows.MouseDoubleClick += delegate (object sender, MouseEventArgs e) { OnMouseDoubleClick(e); OnDoubleClick(e); };
             Controls.Add(dgvRows);
         }

@@ -794,16 +794,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 dgv.Rows.Clear();
                 dgv.Columns.Clear();
                 foreach (GridColumn oColumn in oColumns.Where(c => c.Visible && c.GroupIndex < 0).OrderBy(c => c.VisibleIndex))
-                {
-                    DataGridViewColumn oDisplay = oColumn.ColumnEdit is RepositoryItemCheckEdit
-                        ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
-                    oDisplay.HeaderText = oColumn.DisplayCaption;
-                    oDisplay.Width = Math.Max(oColumn.Width, 5);
-                    oDisplay.FillWeight = Math.Max(oColumn.Width, 5);
-                    oDisplay.SortMode = DataGridViewColumnSortMode.NotSortable;
-                    oDisplay.Tag = oColumn;
-                    dgv.Columns.Add(oDisplay);
-                }
+                    InnerGrid.AddColumn(dgv, oColumn, oColumn.ColumnEdit is RepositoryItemCheckEdit, oColumn.DisplayCaption, oColumn.Width);
             }
             finally
             {
@@ -939,21 +930,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             bSync = true;
             try
             {
-                dgv.MultiSelect = oOptionsSelection.MultiSelect;
-                dgv.ColumnHeadersVisible = oOptionsView.ShowColumnHeaders;
-                dgv.RowHeadersVisible = oOptionsView.ShowIndicator;
-                dgv.AutoSizeColumnsMode = oOptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
-                dgv.Rows.Clear();
-                if (dgv.Columns.Count > 0)
-                {
-                    foreach (int iHandle in lstDisplay)
-                    {
-                        DataGridViewRow oRow = new DataGridViewRow();
-                        oRow.CreateCells(dgv);
-                        FillRow(oRow, iHandle);
-                        dgv.Rows.Add(oRow);
-                    }
-                }
+                InnerGrid.Fill(dgv, oOptionsSelection.MultiSelect, oOptionsView.ShowColumnHeaders, oOptionsView.ShowIndicator, oOptionsView.ColumnAutoWidth,
+                    lstDisplay, FillRow);
             }
             finally
             {

@@ -36,7 +36,8 @@ namespace DevExpress.XtraNavBar
         public int ExpandedWidth { get; set; }
     }
 
-    public class NavBarItem : Component
+    /// <summary>What a group and an item of the nav bar share: name, caption, visibility; a change lays the nav bar out again.</summary>
+    public abstract class NavElement : Component
     {
         private string sCaption = string.Empty;
         private bool bVisible = true;
@@ -57,6 +58,14 @@ namespace DevExpress.XtraNavBar
             set { bVisible = value; Changed(); }
         }
 
+        internal void Changed()
+        {
+            if (NavBar != null) NavBar.Relayout();
+        }
+    }
+
+    public class NavBarItem : NavElement
+    {
         /// <summary>The links to this item in the nav bar's groups.</summary>
         public NavReadOnlyLinkCollection Links
         {
@@ -76,11 +85,6 @@ namespace DevExpress.XtraNavBar
         internal void RaiseLinkClicked()
         {
             if (LinkClicked != null) LinkClicked(this, new NavBarLinkEventArgs());
-        }
-
-        private void Changed()
-        {
-            if (NavBar != null) NavBar.Relayout();
         }
     }
 
@@ -141,42 +145,20 @@ namespace DevExpress.XtraNavBar
         public IEnumerator GetEnumerator() { return lstLinks.GetEnumerator(); }
     }
 
-    public class NavBarGroup : Component
+    public class NavBarGroup : NavElement
     {
         private readonly NavLinkCollection oItemLinks;
-        private string sCaption = string.Empty;
-        private bool bVisible = true;
         private bool bExpanded;
 
         public NavBarGroup() { oItemLinks = new NavLinkCollection(this); }
 
-        internal NavBarControl NavBar { get; set; }
-
-        public string Name { get; set; }
         public NavBarGroupStyle GroupStyle { get; set; }
         public NavLinkCollection ItemLinks { get { return oItemLinks; } }
-
-        public string Caption
-        {
-            get { return sCaption; }
-            set { sCaption = value ?? string.Empty; Changed(); }
-        }
-
-        public bool Visible
-        {
-            get { return bVisible; }
-            set { bVisible = value; Changed(); }
-        }
 
         public bool Expanded
         {
             get { return bExpanded; }
             set { bExpanded = value; Changed(); }
-        }
-
-        internal void Changed()
-        {
-            if (NavBar != null) NavBar.Relayout();
         }
     }
 

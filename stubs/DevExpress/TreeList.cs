@@ -40,14 +40,9 @@ namespace DevExpress.XtraTreeList.Columns
         public bool ShowInCustomizationForm { get; set; }
     }
 
-    public class TreeListColumn
+    public class TreeListColumn : ShownColumn
     {
         private readonly TreeListOptionsColumn oOptionsColumn = new TreeListOptionsColumn();
-        private string sCaption = string.Empty;
-        private string sFieldName = string.Empty;
-        private int iVisibleIndex = -1;
-        private int iWidth = 75;
-        private RepositoryItem oColumnEdit;
         private SortOrder eSortOrder;
 
         internal TreeList TreeList { get; set; }
@@ -59,50 +54,9 @@ namespace DevExpress.XtraTreeList.Columns
             set { eSortOrder = value; if (TreeList != null) TreeList.RefreshDataSource(); }
         }
 
-        public string Name { get; set; }
         public TreeListOptionsColumn OptionsColumn { get { return oOptionsColumn; } }
         public ShowButtonModeEnum ShowButtonMode { get; set; }
         public UnboundColumnType UnboundType { get; set; }
-
-        public string Caption
-        {
-            get { return sCaption; }
-            set { sCaption = value ?? string.Empty; Changed(); }
-        }
-
-        public string FieldName
-        {
-            get { return sFieldName; }
-            set { sFieldName = value ?? string.Empty; Changed(); }
-        }
-
-        public int Width
-        {
-            get { return iWidth; }
-            set { iWidth = value; Changed(); }
-        }
-
-        public int VisibleIndex
-        {
-            get { return iVisibleIndex; }
-            set { iVisibleIndex = value < 0 ? -1 : value; Changed(); }
-        }
-
-        public bool Visible
-        {
-            get { return iVisibleIndex >= 0; }
-            set
-            {
-                if (value == Visible) return;
-                VisibleIndex = value ? (TreeList == null ? 0 : TreeList.Columns.Count(c => c.Visible)) : -1;
-            }
-        }
-
-        public RepositoryItem ColumnEdit
-        {
-            get { return oColumnEdit; }
-            set { oColumnEdit = value; Changed(); }
-        }
 
         /// <summary>Sizes the column to its widest cell.</summary>
         public void BestFit()
@@ -110,7 +64,12 @@ namespace DevExpress.XtraTreeList.Columns
             if (TreeList != null) TreeList.BestFit(this);
         }
 
-        private void Changed()
+        internal override int ShownCount()
+        {
+            return TreeList == null ? 0 : TreeList.Columns.Count(c => c.Visible);
+        }
+
+        internal override void Changed()
         {
             if (TreeList != null) TreeList.LayoutChanged();
         }
@@ -348,13 +307,7 @@ namespace DevExpress.XtraTreeList
         {
             oColumns = new TreeListColumnCollection(this);
             oSelection = new TreeListMultiSelection(this);
-            dgvRows.Dock = DockStyle.Fill;
-            dgvRows.AllowUserToAddRows = false;
-            dgvRows.AllowUserToDeleteRows = false;
-            dgvRows.AllowUserToResizeRows = false;
-            dgvRows.ReadOnly = true;
-            dgvRows.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            dgvRows.BackgroundColor = SystemColors.Window;
+            InnerGrid.Setup(dgvRows);
             dgvRows.CurrentCellChanged += OnCurrentCellChanged;
             dgvRows.SelectionChanged += OnGridSelectionChanged;
             dgvRows.CellMouseClick += OnCellMouseClick;
@@ -652,16 +605,8 @@ namespace DevExpress.XtraTreeList
                 dgvRows.Rows.Clear();
                 dgvRows.Columns.Clear();
                 foreach (TreeListColumn oColumn in oColumns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex))
-                {
-                    DataGridViewColumn oDisplay = oColumn.ColumnEdit is RepositoryItemCheckEdit
-                        ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
-                    oDisplay.HeaderText = oColumn.Caption.Length > 0 ? oColumn.Caption : oColumn.FieldName;
-                    oDisplay.Width = Math.Max(oColumn.Width, 5);
-                    oDisplay.FillWeight = Math.Max(oColumn.Width, 5);
-                    oDisplay.SortMode = DataGridViewColumnSortMode.NotSortable;
-                    oDisplay.Tag = oColumn;
-                    dgvRows.Columns.Add(oDisplay);
-                }
+                    InnerGrid.AddColumn(dgvRows, oColumn, oColumn.ColumnEdit is RepositoryItemCheckEdit,
+                        oColumn.Caption.Length > 0 ? oColumn.Caption : oColumn.FieldName, oColumn.Width);
             }
             finally
             {
@@ -688,21 +633,8 @@ namespace DevExpress.XtraTreeList
             bSync = true;
             try
             {
-                dgvRows.MultiSelect = oOptionsSelection.MultiSelect;
-                dgvRows.ColumnHeadersVisible = oOptionsView.ShowColumns;
-                dgvRows.RowHeadersVisible = oOptionsView.ShowIndicator;
-                dgvRows.AutoSizeColumnsMode = oOptionsView.AutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
-                dgvRows.Rows.Clear();
-                if (dgvRows.Columns.Count > 0)
-                {
-                    foreach (TreeListNode oNode in lstDisplay)
-                    {
-                        DataGridViewRow oRow = new DataGridViewRow();
-                        oRow.CreateCells(dgvRows);
-                        FillRow(oRow, oNode);
-                        dgvRows.Rows.Add(oRow);
-                    }
-                }
+                InnerGrid.Fill(dgvRows, oOptionsSelection.MultiSelect, oOptionsView.ShowColumns, oOptionsView.ShowIndicator, oOptionsView.AutoWidth,
+                    lstDisplay, FillRow);
             }
             finally
             {
