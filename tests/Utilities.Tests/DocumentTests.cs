@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Shared;
-using WBizLogics;
 using Enumerators = Shared.Enumerators;
 using Xunit;
 using static Utilities.Tests.Kit;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using Shared;
-using WBizLogics;
 using Enumerators = Shared.Enumerators;
 using Xunit;
 using static Utilities.Tests.Kit;
