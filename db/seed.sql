@@ -52,7 +52,7 @@ INSERT INTO MAPPING_MASTER (OBJECT_TYPE, TABLE_NAME, FIELD_NAME, FIELD_NAME_DISP
 INSERT INTO ALRARO_COUNTERS (NEXT_ALRARO_ID) VALUES (1);
 INSERT INTO CONFIG_ALRARO (DEF_GENO_KEY, ALLOW_START_WF_WITHOUT_SCHEDULING) VALUES (NULL, 0);
 -- docs9: document statuses and sheet sizes.
-INSERT INTO DOC_STATUS_MSTR (DOC_STATUS_ID, DOC_STATUS_DESC) VALUES (0, 'Work in progress'), (1, 'Released'), (2, 'Issued'), (4, 'Obsolete');
+INSERT INTO DOC_STATUS_MSTR (DOC_STATUS_ID, DOC_STATUS_DESC) VALUES (0, 'Work in progress'), (1, 'Released'), (2, 'Issued'), (3, 'Approved'), (4, 'Obsolete');
 INSERT INTO DOC_SIZE_MSTR (SHT_SIZE, SHT_DESC) VALUES (0, 'A0'), (1, 'A1'), (2, 'A2'), (3, 'A3'), (4, 'A4');
 
 -- Part "folders8": the shared workspace folders (the root WS and one folder per kind of item under it).

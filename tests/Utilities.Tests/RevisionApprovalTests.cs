@@ -101,6 +101,8 @@ namespace Utilities.Tests
             Assert.Equal("ADMIN", oDoc["APPROVED_BY"]);
             Assert.Equal("B", oDoc["REV_NO_VALUE"]);
             Assert.Equal(100, oTools.ConvertToInt(oDoc["PERCENTAGE_COMPLETED_DOC"]));
+            // The searches join the status master: an approved document must still be found.
+            Assert.Equal("Approved", Val("SELECT S.DOC_STATUS_DESC FROM DOC_INFO D INNER JOIN DOC_STATUS_MSTR S ON S.DOC_STATUS_ID = D.DOC_STATUS WHERE D.IDOC_ID = @p0", iDoc));
         }
 
         [Fact]
