@@ -114,7 +114,7 @@ namespace FileManager
                 oDt.TableName = "PDF_SERVERS";
                 roDsServers.Tables.Add(oDt);
                 riDefault = oDt.Rows.Count > 0 ? oTools.ConvertToInt(oDt.Rows[0]["SERVER_ID"]) : -1;
-                return oDt.Rows.Count > 0 ? 1 : 0;
+                return 1; // none: an empty table, which the caller reports
             }
             catch (Exception ex)
             {

@@ -76,6 +76,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void WithNoPublishingServerThePdfRequestIsRefusedWithItsMessage()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "pump.dwg");
+            oTools.Execute("UPDATE PUBLISH_MST SET IS_DELETED = 1");
+            DataSet oQueue = Queue(iDoc), oErr = new DataSet();
+            using (new MessageBoxes(DialogResult.Yes))
+                Assert.NotEqual(1, oDocTools.RaisePDFRequest(ref oQueue, ref oErr, (int)Enumerators.PDFGenerationInstances.GenerationRequest, iDoc, ref sErr));
+            Assert.Equal("M_5980", sErr);
+        }
+
+        [Fact]
         public void TheQueueRequestOfADocumentListTakesOnlyReleasedDrawings()
         {
             int iFile1, iFile2, iFile3;
