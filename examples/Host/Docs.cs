@@ -3,7 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Shared;
+using Enumerators = Shared.Enumerators;
 using Utilities;
 
 namespace Host
@@ -27,7 +29,7 @@ namespace Host
                 Run(d.CheckOut(ref o, ref e), e); Console.WriteLine(o.Tables[0].Rows[0]["REASON"]); } },
             { "UndoCheckout", (t, a) => { string e = ""; Run(new DocumentTools(ref t).UndoCheckout(int.Parse(a[0]), ref e), e); } },
             // Associated files of a document: attach (type 6, or as given), replace, remove.
-            { "AddAssociated", (t, a) => { string e = ""; DataSet o = Association(int.Parse(a[0]), a.Length > 2 ? int.Parse(a[2]) : 6);
+            { "AddAssociated", (t, a) => { string e = ""; DataSet o = Association(int.Parse(a[0]), a.Length > 2 ? int.Parse(a[2]) : 6, t.Query("SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = @p0", int.Parse(a[0])).Rows[0][0]);
                 Run(new DocumentTools(ref t).Add_Associated(a[1], ref o, ref e), e); Console.WriteLine("DOC_ID_ASSO " + o.Tables[0].Rows[0]["DOC_ID_ASSO"] + " FILE_ID " + o.Tables[0].Rows[0]["FILE_ID"]); } },
             { "ReplaceAssociated", (t, a) => { string e = ""; Run(new DocumentTools(ref t).Replace_Associated(a[2], int.Parse(a[0]), int.Parse(a[1]), "", Path.GetFileName(a[2]), ref e), e); } },
             { "RemoveAssociated", (t, a) => { string e = ""; Run(new DocumentTools(ref t).Remove_Associated(int.Parse(a[0]), ref e), e); } },
@@ -52,6 +54,27 @@ namespace Host
             { "frmExternalLinksOverwritePrompt", (t, a) => { DataTable l = References(t, int.Parse(a[0]), a[1]);
                 var f = new frmExternalLinksOverwritePrompt(ref t, DocumentTools.CopyPurpose.Copy) { oDtLinkDetails = l };
                 if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK) foreach (DataRow r in l.Rows) Console.WriteLine(r["DOC_NO"] + " overwrite " + r["CAN_OVER_WRITE"]); } },
+            // docs10: revise a released document; approve it with an approval status code (and requirement code); make it obsolete.
+            { "Revise", (t, a) => { string e = ""; Run(new DocumentTools(ref t).Revise(int.Parse(a[0]), Enumerators.Document.ReviseSource.InternalWorkspace, 0, true, ref e), e);
+                Run(e.Length == 0 ? 1 : -1, e); Console.WriteLine("Revision " + t.Query("SELECT REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = @p0", int.Parse(a[0])).Rows[0][0]); } },
+            { "Approve", (t, a) => { var d = new DocumentTools(ref t); string e = ""; int i = int.Parse(a[0]); DataSet o = new DataSet(); DataTable l = o.Tables.Add();
+                l.Columns.Add("IDOC_ID", typeof(int)); l.Columns.Add("LINK_TYPE", typeof(int)); l.Rows.Add(i, 0);
+                Run(d.Update_ApprovalCodes(o, a.Length > 2 ? a[2] : "", a[1], DBNull.Value, DBNull.Value, 0, ref e), e); Run(d.CanApprove(i, ref e) ? 1 : -1, e); Run(d.Approve(i, true, ref e), e); } },
+            { "MakeObsolete", (t, a) => { var g = new Nucleus_GateWay.cDocument(ref t); string e = ""; bool b = false; DataSet o = new DataSet(); g.GetSchemaUpdateDocument(ref o, ref e);
+                DataRow r = o.Tables["INPUT_MAIN"].NewRow(); r["PROCESS_ID"] = 1; r["IDOC_ID"] = int.Parse(a[0]); r["DOC_STATUS"] = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_OBSOLETE;
+                o.Tables["INPUT_MAIN"].Rows.Add(r); Run((int)g.UpdateDocument(ref o, ref e, true), e); DataRow v = t.Query("SELECT INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = @p0", int.Parse(a[0])).Rows[0];
+                Run(new DocumentTools(ref t).IsDocumentObsolete(int.Parse(a[0]), t.ConvertToInt(v[0]), t.ConvertToInt(v[1]), ref b, ref e), e); Console.WriteLine("Obsolete " + b); } },
+            // The PDFs of documents queued for the publishing server; a PDF file copied out and stamped with the stamps its specter has, and the log read.
+            { "PDFRequest", (t, a) => { string e = ""; DataSet o = new DataSet(), x = new DataSet(); o.Tables.Add(t.Query("SELECT DI.IDOC_ID, DI.INT_REV_NO AS DOC_REV_NO, DI.VERSION_NO, DI.FILE_ID, FI.ORIGINAL_F_NAME "
+                + "FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = ANY(@p0) ORDER BY DI.IDOC_ID", a.Select(int.Parse).ToArray()));
+                Run(new DocumentTools(ref t).RaisePDFRequest(ref o, ref x, (int)Enumerators.PDFGenerationInstances.GenerationRequest, int.Parse(a[0]), ref e), e); } },
+            { "Stamp", (t, a) => { var d = new DocumentTools(ref t); string e = ""; DataSet o = null; Run(new FileManager.FileManager(ref t).Copy(int.Parse(a[0]), a[1], ref e, 0), e); Run(d.AffixStamp(int.Parse(a[0]), a[1], ref e), e);
+                Run(d.GetLogDetails(t.ConvertToInt(t.Query("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE FILE_ID = @p0", int.Parse(a[0])).Rows[0][0]), ref o), "");
+                foreach (DataRow r in o.Tables["LOG"].Rows) Console.WriteLine(r["PURPOSE"] + " " + r["LOGIN_NAME"] + " " + r["STATUS"]); } },
+            // Documents collected for a final-release transmittal, those not at their final stage left out.
+            { "Transmittal", (t, a) => { var d = new TransmittalTools(ref t); string e = ""; bool b = false; DataSet o = null; Run(d.GetDocDetailsForTransmittal(string.Join(",", a), ref o, ref e), e);
+                o.Tables[0].Columns.Add("ERROR"); o.Tables[0].Columns.Add("TASK_ID", typeof(int)); Run(d.RemoveNonFinalStageDocs(ref o, ref b, ref e), e);
+                foreach (DataRow r in o.Tables[0].Rows) Console.WriteLine(r["IDOC_ID"] + " " + r["DOC_NO"]); Console.WriteLine("Left out " + b); } },
         };
 
         private static void Run(int iRet, string sErr)
@@ -68,7 +91,7 @@ namespace Host
             return o;
         }
 
-        private static DataSet Association(int iDocId, int iType)
+        private static DataSet Association(int iDocId, int iType, object oRevNo)
         {
             DataSet o = new DataSet();
             DataTable d = o.Tables.Add();
@@ -76,7 +99,7 @@ namespace Host
                 "RUN_ID", "ROUTING_ID", "ROUTING_SUB_ID", "AUTO_ATTACH", "DESCRIPTION", "DOC_ID_ASSO", "ASSO_ID", "ORIGINAL_F_NAME", "FILE_ID", "CREATED_BY", "CREATED_ON",
                 "LAST_EDITED_BY", "LAST_EDITED_ON" }) d.Columns.Add(s);
             DataRow r = d.NewRow();
-            r["ASSOCIATION_TYPE"] = iType; r["LINK_OBJECT_ID"] = iDocId; r["LINK_OBJECT_TYPE"] = 0; r["LINK_OBJECT_INT_REV_NO"] = 0; r["DESCRIPTION"] = "";
+            r["ASSOCIATION_TYPE"] = iType; r["LINK_OBJECT_ID"] = iDocId; r["LINK_OBJECT_TYPE"] = 0; r["LINK_OBJECT_INT_REV_NO"] = oRevNo; r["DESCRIPTION"] = "";
             d.Rows.Add(r);
             return o;
         }
