@@ -43,7 +43,8 @@ namespace Utilities
             Controls.Add(pnlGrid);
             DialogLayout.Buttons(this, DialogLayout.Button("btnCancel", "Cancel", DialogResult.Cancel), DialogLayout.Button("btnOK", "OK", DialogResult.OK));
             Load += (s, e) => pnlGrid.Controls.Add(DialogLayout.Grid("grdTasks", oDsTasks != null && oDsTasks.Tables.Count > 0 ? oDsTasks.Tables[0] : null, false));
-            FormClosing += (s, e) => { foreach (Control c in pnlGrid.Controls) ((DataGridView)c).EndEdit(); };
+            // The typed cell and its row: the caller copies the rows' current values.
+            FormClosing += (s, e) => { foreach (DataGridView c in pnlGrid.Controls) { c.EndEdit(); if (c.DataSource != null) c.BindingContext[c.DataSource].EndCurrentEdit(); } };
         }
     }
 

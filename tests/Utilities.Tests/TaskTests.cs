@@ -501,6 +501,29 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TaskPropertiesTypedInTheDialogComeBackToTheGrid()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            oDs.Tables[0].Columns.Remove("IDOC_ID");  // the task rows of Refer_Link_Doc, as the Host shows them
+            Tools oTools = oPlan.oTools;
+            frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
+            oForm.Show();
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask").SelectRow(0);
+            using (new Dialogs<frmTaskProperties>(f =>
+            {
+                DataGridView g = Dialogs.Find<DataGridView>(f, "grdTasks");
+                g.CurrentCell = g.Rows[0].Cells["T_TASK_NAME"];
+                g.BeginEdit(true);
+                g.EditingControl.Text = "Sections " + oPlan.sId;
+                Dialogs.Click(f, "btnOK");
+            }))
+                Assert.Equal(1, Call(oForm, "SetTaskProperty"));
+            Assert.Equal("Sections " + oPlan.sId, oDs.Tables[0].Rows[0]["T_TASK_NAME"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void TheScheduleButtonSchedulesTheAddedTasks()
         {
             TaskPlan oPlan = new TaskPlan();
