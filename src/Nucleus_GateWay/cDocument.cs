@@ -240,7 +240,12 @@ namespace Nucleus_GateWay
                     if (oFm.Save(ref iNew, sStored, sFileName, ref sErr, false, (int)eDocType, true) < 1) throw new Exception(sErr);
                     riFileId = iNew;
                 }
-                else if (oFm.Overwrite(riFileId, sStored, ref sErr) < 1) throw new Exception(sErr);
+                else
+                {
+                    // The name first: a file that AddDocument left waiting is stored in the vault under it.
+                    oTools.Execute("UPDATE FILE_INDEX SET ORIGINAL_F_NAME = @p0 WHERE FILE_ID = @p1", sFileName, riFileId);
+                    if (oFm.Overwrite(riFileId, sStored, ref sErr) < 1) throw new Exception(sErr);
+                }
                 oTools.Execute("UPDATE FILE_INDEX SET ORIGINAL_F_NAME = @p0, FILE_TYPE = @p1, UPLOAD_STATUS = 1, CIN_PATH = @p2 WHERE FILE_ID = @p3",
                     sFileName, string.IsNullOrEmpty(sFileType) ? Path.GetExtension(sFileName).ToUpperInvariant() : sFileType, sSourcePath, riFileId);
                 DropUpload(sFileUrl);

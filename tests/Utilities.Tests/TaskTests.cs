@@ -139,7 +139,7 @@ namespace Utilities.Tests
                 Assert.Equal("", oBoxes.All);
             }
 
-            DataTable oDtLinks = oTools.Query("SELECT D.DOC_DESCRIPTION, O.LINK_TYPE, D.GENO_KEY, F.ORIGINAL_F_NAME, F.UPLOAD_STATUS FROM ALRARO_OBJECTS O "
+            DataTable oDtLinks = oTools.Query("SELECT D.DOC_DESCRIPTION, O.LINK_TYPE, D.GENO_KEY, F.ORIGINAL_F_NAME, F.UPLOAD_STATUS, F.VAULT_PATH FROM ALRARO_OBJECTS O "
                 + "INNER JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID INNER JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID "
                 + "WHERE O.TASK_ID = @p0 AND O.OBJECT_TYPE = 0 ORDER BY D.DOC_NO", oPlan.iDrawings);
             Assert.Equal(2, oDtLinks.Rows.Count);
@@ -147,6 +147,7 @@ namespace Utilities.Tests
             Assert.Equal(0, oDtLinks.Rows[1]["LINK_TYPE"]);
             Assert.Equal(iDocGeno, oDtLinks.Rows[1]["GENO_KEY"]);
             Assert.Equal("Mail 1.eml", oDtLinks.Rows[1]["ORIGINAL_F_NAME"]);
+            Assert.EndsWith("_Mail 1.eml", Convert.ToString(oDtLinks.Rows[1]["VAULT_PATH"]));
             Assert.Equal(1, oDtLinks.Rows[1]["UPLOAD_STATUS"]);
             Assert.Equal(iDocGeno, oPlan.Int("SELECT DOC_GENO_KEY FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oPlan.iDrawings));
             Assert.True(oForm.IsDisposed || !oForm.Visible);
