@@ -53,6 +53,14 @@ namespace Search
             {
                 if (sCheckColumn == null && e.RowIndex >= 0) btnOK.PerformClick();
             };
+            // Mono shows and toggles a check box only on a bool value: the grid's check column is unbound and
+            // mirrors the table's int column both ways.
+            grdList.DataBindingComplete += (s, e) => ShowChecks();
+            grdList.CellValueChanged += (s, e) =>
+            {
+                if (sCheckColumn != null && e.RowIndex >= 0 && grdList.Columns[e.ColumnIndex].Name == sCheckColumn)
+                    ((DataRowView)grdList.Rows[e.RowIndex].DataBoundItem).Row[sCheckColumn] = true.Equals(grdList.Rows[e.RowIndex].Cells[e.ColumnIndex].Value) ? 1 : 0;
+            };
         }
 
         /// <summary>
@@ -79,7 +87,7 @@ namespace Search
                 DataGridViewColumn oGridCol;
                 if (bMulti && oCol.ColumnName == sCheck)
                 {
-                    oGridCol = new DataGridViewCheckBoxColumn { TrueValue = 1, FalseValue = 0, HeaderText = "", FillWeight = 20 };
+                    oGridCol = new DataGridViewCheckBoxColumn { HeaderText = "", FillWeight = 20 };
                     oGridCol.DisplayIndex = 0;
                 }
                 else
@@ -87,11 +95,12 @@ namespace Search
                     oGridCol = new DataGridViewTextBoxColumn { HeaderText = oCol.Caption, ReadOnly = true };
                 }
                 oGridCol.Name = oCol.ColumnName;
-                oGridCol.DataPropertyName = oCol.ColumnName;
+                oGridCol.DataPropertyName = bMulti && oCol.ColumnName == sCheck ? null : oCol.ColumnName;
                 grdList.Columns.Add(oGridCol);
             }
             if (bMulti) grdList.Columns[sCheck].DisplayIndex = 0;
             grdList.DataSource = new DataView(oDt);
+            ShowChecks();
             if (!bMulti && sKeyColumn != null && oPicked.Count > 0)
             {
                 foreach (DataGridViewRow oRow in grdList.Rows)
@@ -103,6 +112,12 @@ namespace Search
                     }
                 }
             }
+        }
+
+        private void ShowChecks()
+        {
+            if (sCheckColumn != null) foreach (DataGridViewRow oRow in grdList.Rows)
+                oRow.Cells[sCheckColumn].Value = Convert.ToString(((DataRowView)oRow.DataBoundItem)[sCheckColumn]) == "1";
         }
 
         private int FirstVisibleColumn()
@@ -120,9 +135,10 @@ namespace Search
                 .Replace("\u0001", "[[]").Replace("*", "[*]").Replace("%", "[%]");
             List<string> saParts = new List<string>();
             foreach (DataGridViewColumn oCol in grdList.Columns)
-                if (oCol.DataPropertyName != sCheckColumn)
+                if (oCol.Name != sCheckColumn)
                     saParts.Add("CONVERT([" + oCol.DataPropertyName + "], 'System.String') LIKE '%" + sText + "%'");
             oView.RowFilter = sText.Length == 0 || saParts.Count == 0 ? string.Empty : string.Join(" OR ", saParts);
+            ShowChecks();
         }
 
         /// <summary>

@@ -72,5 +72,26 @@ namespace Utilities.Tests
             Assert.Equal("O,D,A", string.Join(",", oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["ROW_STATUS"])));
             Assert.Equal("ua" + sRun, oDs.Tables[0].Rows[2]["LOGIN_NAME"]);
         }
+
+        [Fact]
+        public void UserPickerShowsCurrentUsersTickedAndUntickingDropsThem()
+        {
+            Tools oTools = new Tools();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, 'Shown')", "us" + sRun);
+            DataSet oDs = new DataSet();
+            string sErr = string.Empty;
+            oTools.GetData(oTools.Native, new[] { "*,SELECT LOGIN_NAME, USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = N'us" + sRun + "'" }, ref oDs, ref sErr);
+            bool bShown = false;
+            using (new Dialogs<Form>(f =>
+            {
+                DataGridViewRow oRow = Dialogs.Find<DataGridView>(f, "grdList").Rows.Cast<DataGridViewRow>().Single(r => ((DataRowView)r.DataBoundItem)["LOGIN_NAME"].ToString() == "us" + sRun);
+                bShown = true.Equals(oRow.Cells["ICHK"].Value);
+                oRow.Cells["ICHK"].Value = false;
+                Dialogs.Click(f, "btnOK");
+            }))
+                Assert.Equal(1, new Search.CommomSearch(ref oTools).Get_SelectUsers(ref oDs, ref sErr, false, null));
+            Assert.True(bShown);
+            Assert.Equal("D", oDs.Tables[0].Rows[0]["ROW_STATUS"]);
+        }
     }
 }
