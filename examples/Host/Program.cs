@@ -140,9 +140,12 @@ namespace Host
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Tools oTools = new Tools();
-            frmLogin oLogin = new frmLogin(ref oTools);
-            oLogin.ShowDialog();
-            if (oLogin.LoginStatus != 1) return 1;
+            // Disposed here: left to the finalizer after a message box of the login, Mono's Form.Dispose fails at exit.
+            using (frmLogin oLogin = new frmLogin(ref oTools))
+            {
+                oLogin.ShowDialog();
+                if (oLogin.LoginStatus != 1) return 1;
+            }
             Console.WriteLine("Logged in: " + oTools.LoginName + " on server " + oTools.ServerID);
             // The main window shows the suite's objects for the dialogs and tools (Shared.IShowObjects).
             oTools.oIShowObj = new ShowObjects(ref oTools);
