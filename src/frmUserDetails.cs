@@ -1663,9 +1663,9 @@ namespace Utilities
           txtpin.Text = ods.Tables[0].Rows[0]["PIN"].ToString();
 
 
-          dtpValidFrom.Text = ods.Tables[0].Rows[0]["VALID_FROM"].ToString();
-          dtpvalidTo.Text = ods.Tables[0].Rows[0]["VALID_TO"].ToString();
-          dtpWithvalidFrom.Text = ods.Tables[0].Rows[0]["WITH_VALID_FROM"].ToString();
+          // Through Value (checked, as a date set shows): Mono's DateTimePicker takes Text only in its custom format.
+          foreach (DateTimePicker oDtp in new[] { dtpValidFrom, dtpvalidTo, dtpWithvalidFrom })
+            if (ods.Tables[0].Rows[0][oDtp == dtpValidFrom ? "VALID_FROM" : oDtp == dtpvalidTo ? "VALID_TO" : "WITH_VALID_FROM"] is DateTime dtDate) { oDtp.Value = dtDate; oDtp.Checked = true; }
           txtphone.Text = ods.Tables[0].Rows[0]["PHONE"].ToString();
           txtCountryCode.Text = ods.Tables[0].Rows[0]["COUNTRY_CODE"].ToString();
           txtmobile.Text = ods.Tables[0].Rows[0]["MOBILE_NO"].ToString();

@@ -544,6 +544,24 @@ namespace Utilities.Tests
             Assert.Equal(new object[] { sInitial, "Pune", 1, 1, "advanced@example.com" }, new[] { oRow[0], oRow[1], oRow[2], oRow[3], oRow[4] });
         }
 
+        // A user made by frmBasicDetails has WITH_VALID_FROM: it opens with no message and is kept on OK.
+        [Fact]
+        public void AdvancedPropertiesOpenAndKeepAnEffectiveDate()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "dated@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I', WITH_VALID_FROM = '2026-03-04 05:06', CREATED_ON = '2026-03-04 05:06' WHERE LOGIN_NAME = @p0", sLogin);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+                Assert.Empty(oBoxes.Texts);
+                Assert.Equal("04/03/2026", Field<TextBox>(oForm, "txtCreatedOn").Text);
+                Dialogs.Click(oForm, "button5");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 0), Value(oTools, "SELECT WITH_VALID_FROM FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         [Fact]
         public void AdvancedPropertiesWithABadMailOrMobileAreRefused()
         {
