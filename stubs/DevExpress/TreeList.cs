@@ -182,6 +182,14 @@ namespace DevExpress.XtraTreeList.Nodes
         internal TreeListNode Owner { get; private set; }
 
         public TreeListNode FirstNode { get { return Count > 0 ? this[0] : null; } }
+
+        /// <summary>Removing a node deletes its record from the data source, as a bound tree list does.</summary>
+        protected override void RemoveItem(int index)
+        {
+            DataRow oRow = this[index].Row;
+            base.RemoveItem(index);
+            if (oRow.RowState != DataRowState.Deleted && oRow.RowState != DataRowState.Detached) oRow.Delete();
+        }
     }
 }
 

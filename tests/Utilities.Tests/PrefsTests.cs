@@ -253,6 +253,7 @@ namespace Utilities.Tests
                 Press(oForm, "btnDelete");
                 Assert.Equal(new[] { "M_226", "M_4441" }, oBoxes.Texts);
             }
+            Assert.Empty(xtlPrivate.Nodes);
             Assert.Equal(0, fViews().Rows.Count);
             Assert.Equal(0, oTools.Query("SELECT 1 FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId).Rows.Count);
             oForm.Dispose();
