@@ -417,7 +417,8 @@ namespace Utilities
 
                         oDr["NAVBAR_GROUP_NAME"] = txtGroupName.Text;
                         oDr["NAVBAR_GROUP_CAPTION"] = txtGroupName.Text;
-                        oDr["IS_NEW"] = 2;
+                        // A group added in this session stays new (1) for the caller, which adds it under its latest name.
+                        oDr["IS_NEW"] = oDr["IS_NEW"].ToString() == "1" ? 1 : 2;
 
                         if (oTools.ExecuteSQL(oTools.Native, s, ref sMessage, ref sReturn_Message) <= 0)
                             throw new Exception(sReturn_Message);

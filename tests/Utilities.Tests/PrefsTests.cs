@@ -141,8 +141,13 @@ namespace Utilities.Tests
             Tools oTools = Session("navgrp");
             DevExpress.XtraNavBar.NavBarControl oNavBar = new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocs" };
             frmCustomNavBar oForm = NavBarGroups(oTools, oNavBar, 3);
-            Field<TextBox>(oForm, "txtGroupName").Text = "My group";
+            Field<TextBox>(oForm, "txtGroupName").Text = "Mine";
             Press(oForm, "btnSave");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdNavBar"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "grvNavBar"), "NAVBAR_GROUP_NAME", "Mine"), 0);
+            Field<TextBox>(oForm, "txtGroupName").Text = "My group";
+            Press(oForm, "btnRename");
+            // Renamed in the session that added it, it is still a new group for the caller (frmConfigureOperations).
+            Assert.Equal("My group", oForm.oDs_GroupDetails.Tables[0].Select("IS_NEW = 1").Single()["NAVBAR_GROUP_NAME"]);
             Func<DataTable> fGroups = () => oTools.Query("SELECT NAVBAR_ID, NAVBAR_GROUP_NAME FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME = @p0 AND OBJECT_TYPE = 3", oTools.LoginName);
             Assert.Equal("My group", fGroups().Rows.Cast<DataRow>().Single()["NAVBAR_GROUP_NAME"]);
             oForm.Dispose();
