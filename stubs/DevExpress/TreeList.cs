@@ -351,11 +351,13 @@ namespace DevExpress.XtraTreeList
             set
             {
                 if (dvSource != null) dvSource.ListChanged -= OnListChanged;
+                bool bSame = value != null && value == oDataSource;
                 oDataSource = value;
                 dvSource = value as DataView;
                 if (dvSource == null && value is IListSource) dvSource = ((IListSource)value).GetList() as DataView;
                 if (dvSource != null) dvSource.ListChanged += OnListChanged;
-                oNodes.Clear();
+                // The same source given again keeps its nodes' expanded and selected state, as the control does.
+                if (!bSame) oNodes.Clear();
                 LayoutChanged();
             }
         }

@@ -103,7 +103,11 @@ namespace Utilities.Tests
             oForm.Show();
             TreeList oTree = Field<TreeList>(oForm, "xtlDocGeno");
             foreach (int iKey in new[] { iA, iB })
+            {
                 ClickCell(oTree, Focus(oTree, "GENO_KEY", iKey), 0);
+                // A tick leaves the tree as it was: the ticked genealogy stays in view under its open parent.
+                Assert.True(oTree.FindNodeByFieldValue("GENO_KEY", iRoot).Expanded);
+            }
             Dialogs.Click(oForm, "btnOK");
             Assert.True(oForm.GetFormResult);
             Assert.Equal(new[] { iA, iB }.Select(k => "'" + k + "'").OrderBy(s => s), oForm.sGeno.Split(',').OrderBy(s => s));
