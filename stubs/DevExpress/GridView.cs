@@ -362,7 +362,10 @@ namespace DevExpress.XtraGrid.Views.Grid
         public string GetRowCellDisplayText(int rowHandle, GridColumn column)
         {
             if (column == null) return string.Empty;
-            RepositoryItem oItem = column.ColumnEdit ?? oDefaultEdit;
+            // A cell shows its value through the editor CustomRowCellEdit gives it, as it edits through it.
+            CustomRowCellEditEventArgs e = new CustomRowCellEditEventArgs(rowHandle, column, column.ColumnEdit);
+            if (CustomRowCellEdit != null) CustomRowCellEdit(this, e);
+            RepositoryItem oItem = e.RepositoryItem ?? oDefaultEdit;
             return oItem.GetDisplayText(GetRowCellValue(rowHandle, column));
         }
 

@@ -93,6 +93,7 @@ namespace Utilities.Tests
                 Assert.Equal(2, gv.RowCount);
                 Assert.Equal("Released", gv.GetRowCellValue(0, "PROPERTY_VALUE"));
                 Assert.Equal("DWG", gv.GetRowCellValue(1, "PROPERTY_VALUE"));
+                Assert.Equal("Starts with", gv.GetRowCellDisplayText(1, Field<DevExpress.XtraGrid.Columns.GridColumn>(oEdit, "gcOperator")));
                 gv.SetRowCellValue(1, "PROPERTY_VALUE", "DRG");
                 Dialogs.Click(oEdit, "btnOK");
                 Assert.DoesNotContain("rror", oBoxes.All);
