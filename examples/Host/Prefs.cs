@@ -49,6 +49,17 @@ namespace Host
             foreach (string sItem in new[] { "&Open", "&Edit", "&Delete", "&Print", "Configure Menu" }) oMenu.Items.Add(new ToolStripMenuItem(sItem));
             object[] oItems = oMenu.Items.Cast<object>().ToArray();
             new DocumentTools(ref oTools).CorrectMenuPosition(ref oMenu, sForm, sMenu, sProject, Shared.Enumerators.ConfigureDetail.CONTEXT_MENU);
+            // The user's stored layout, as frmConfigureDetails lays out the menu on closing: the visible items (SL_NO their
+            // place in the menu's items) by MENU_ORDER, Configure Menu last.
+            DataTable oDtLayout = oTools.Query("SELECT MID.SL_NO FROM MENU_ITEM_DETAILS MID INNER JOIN FORM_MENU_MSTR F ON F.MENU_ID = MID.MENU_ID "
+                + "WHERE F.LOGIN_NAME = @p0 AND F.FORM_NAME = @p1 AND F.MENU_NAME = @p2 AND F.OBJECT = @p3 AND MID.VISIBLE = 1 ORDER BY MID.MENU_ORDER",
+                oTools.LoginName, sForm, sMenu, (int)Shared.Enumerators.ConfigureDetail.CONTEXT_MENU);
+            if (oDtLayout.Rows.Count > 0)
+            {
+                oMenu.Items.Clear();
+                foreach (DataRow oRow in oDtLayout.Rows) oMenu.Items.Add((ToolStripItem)oItems[Convert.ToInt32(oRow["SL_NO"])]);
+                oMenu.Items.Add((ToolStripItem)oItems[oItems.Length - 1]);
+            }
             Form oScreen = new Form { Text = "Documents (right-click for the menu)", Width = 400, Height = 300 };
             ListBox lstDocuments = new ListBox { Dock = DockStyle.Fill, ContextMenuStrip = oMenu };
             lstDocuments.Items.Add("Right-click here");
