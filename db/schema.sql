@@ -46,6 +46,8 @@ CREATE FUNCTION datepart(text, timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 
 CREATE FUNCTION year(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT date_part('year', $1)::int $$;
 CREATE FUNCTION month(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT date_part('month', $1)::int $$;
 CREATE FUNCTION day(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT date_part('day', $1)::int $$;
+-- 1 where the text is a number (digits, a sign, a decimal point), else 0 (numbering of client comment documents).
+CREATE FUNCTION isnumeric(text) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN $1 ~ '^\s*[-+]?([0-9]+\.?[0-9]*|\.[0-9]+)\s*$' THEN 1 ELSE 0 END $$;
 
 -- Tables, by the part that brought them in -----------------------------------------------------------
 
@@ -523,6 +525,8 @@ CREATE TABLE DP_LEVEL_DOC (GENO_KEY int PRIMARY KEY, WORK_FLOW_TEAM_ID int, IS_M
   AUTO_TSK_LINK int NOT NULL DEFAULT 0, AUTO_TSK_LINK_BASED_ON int, DEF_TSK_GENO int,
   -- Document levels of correspondence (GENO_CORRES 1) or documents (0).
   GENO_CORRES int DEFAULT 0,
+  -- Whether the documents a level's comments add are added released (Add_Associated_Docs).
+  ADD_AS_RELEASED int DEFAULT 0,
   -- What a level distributes by mail (see DISTRIBUTION_OPTION_GENEALOGY), the origin of its documents, the updating of
   -- their file templates.
   SPECTER_DISPOSITION int DEFAULT 0, DISTRIBUTION_OPTION int DEFAULT 0, DOC_ORIGIN_CODE int, CHAR_UPDATION_MODE int);

@@ -201,13 +201,24 @@ namespace FileManager
             }
         }
 
-        /// <summary>Opens the file in the program this machine has for it. Returns 1, or -1 where there is none.</summary>
+        /// <summary>
+        /// Opens the file in the viewer the caller set (IsviewerSet, iUser_Viewer): AutoVue, its server and eDrawings in the AutoVue
+        /// window, Native (or none set) in the program this machine has for it. Returns 1, or -1 where there is none.
+        /// </summary>
         public int View(string sFilePath, ref string rsErr)
         {
             try
             {
                 string sFile = Manager.LocalPath(sFilePath);
                 if (!File.Exists(sFile)) throw new FileNotFoundException("The file " + sFilePath + " does not exist.");
+                ControlSettings.ViewerSettings eViewer = IsviewerSet ? (ControlSettings.ViewerSettings)iUser_Viewer : ControlSettings.ViewerSettings.Native;
+                if (eViewer == ControlSettings.ViewerSettings.AutoVue || eViewer == ControlSettings.ViewerSettings.AutoVueSvr || eViewer == ControlSettings.ViewerSettings.eDrawings)
+                {
+                    AutoVue.frmAutoView oViewer = new AutoVue.frmAutoView(ref oTools) { SourceFile = sFile };
+                    oViewer.ShowDialog();
+                    return 1;
+                }
+                if (eViewer != ControlSettings.ViewerSettings.Native) throw new Exception(WMsg.MsgManager.GetMessage("M_7220"));
                 Process.Start(new ProcessStartInfo(sFile) { UseShellExecute = true });
                 return 1;
             }

@@ -275,13 +275,15 @@ namespace Nucleus_GateWay
             }, ref rsErr);
         }
 
-        /// <summary>Sets the given fields of each row's document (DOC_STATUS, GENO_KEY, DOC_WF_TEAM_ID where given).</summary>
+        /// <summary>Sets the given fields of each row's document (DOC_STATUS, GENO_KEY, DOC_WF_TEAM_ID where given); a document that does not exist fails its row.</summary>
         public ReturnCode_Nucleus UpdateDocument(ref DataSet roInput, ref string rsErr, bool bCheckSecurity)
         {
             DataTable oIn = roInput.Tables["INPUT_MAIN"];
             return EachRow(roInput, oIn, oRow =>
             {
                 int iDocId = oTools.ConvertToInt(oRow["IDOC_ID"]);
+                if (oTools.Query("SELECT IDOC_ID FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId).Rows.Count == 0)
+                    throw new Exception("The document " + iDocId + " does not exist.");
                 foreach (string sColumn in new[] { "DOC_STATUS", "GENO_KEY", "DOC_WF_TEAM_ID" })
                     if (oRow[sColumn] != DBNull.Value)
                         oTools.Execute("UPDATE DOC_INFO SET " + sColumn + " = @p0, LAST_EDITED_BY = @p1, LAST_EDITED_ON = GETDATE() WHERE IDOC_ID = @p2",
@@ -422,7 +424,7 @@ namespace Nucleus_GateWay
         }
 
         /// <summary>
-        /// The document at the given revision: its DOC_INFO fields with its file's name, type and check-out, in roDs
+        /// The document at the given revision: its DOC_INFO fields with its file's name, type and check-out and its project number, in roDs
         /// (one table). A revision kept in DOC_INFO_REV is read from there.
         /// </summary>
         public ReturnCode_Nucleus GetDocumentDetails(int iDocId, int iRevNo, List<DocumentProperties> lProperties, ref DataSet roDs, ref string rsErr)
@@ -447,8 +449,8 @@ namespace Nucleus_GateWay
         private const string DocumentSelect = "SELECT DI.IDOC_ID, DI.INT_REV_NO, DI.VERSION_NO, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.REV_NO_VALUE, DI.REV_NO_INDEX, "
             + "DI.CLIENT_DOC_NO, DI.VENDOR_DOC_NO, DI.SHEET_NO, DI.SHEET_SIZE, DI.NO_OF_SHEETS, DI.DOC_STATUS, DI.GENO_KEY, DI.ORDER_ID, DI.REV_SERIES_ID, "
             + "DI.FILE_ID, DI.FILE_COMPOSITION, DI.CREATED_BY, DI.CREATED_ON, DI.LAST_EDITED_BY, DI.LAST_EDITED_ON, FI.ORIGINAL_F_NAME, FI.FILE_TYPE, "
-            + "FI.DOC_TYPE, FI.COUT_BY, FI.COUT_ON, FI.COUT_PATH, FI.COUT_MCID, FI.COUT_COMMENT, FI.CIN_PATH, FI.CIN_COMMENT "
-            + "FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID";
+            + "FI.DOC_TYPE, FI.COUT_BY, FI.COUT_ON, FI.COUT_PATH, FI.COUT_MCID, FI.COUT_COMMENT, FI.CIN_PATH, FI.CIN_COMMENT, OM.ORDER_NO "
+            + "FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID LEFT JOIN ORDER_MASTER OM ON OM.ORDER_ID = DI.ORDER_ID";
 
         // Associated documents ---------------------------------------------------------------------------------
         /// <summary>

@@ -135,9 +135,9 @@ namespace Shared.Enumerators
 
         public enum FileType
         {
-            Word = 1,
-            Excel = 2,
-            AutoCAD = 3
+            Word = 0,
+            Excel = 1,
+            AutoCAD = 2
         }
 
         public enum Logo

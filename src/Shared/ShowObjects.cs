@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Shared.NucleusEnumerators;
 using Shared.NucleusEnumerators.Document;
@@ -111,9 +112,12 @@ namespace Shared
             ShowScreen("Task Details", "Task " + iTaskId, false);
         }
 
+        /// <summary>The transmittal screen: the project, category and mode it is opened with, and the documents it is handed (each table's rows).</summary>
         public void ShowTransmittalFrmWS(bool bRelease, string sOrderId, string sOrderNo, DataSet oDsDocs, int iTransCategory, string sTransType, string sTransTypeId, ref bool rbRefreshWS, int iMode, Shared.Enumerators.Transmittal.UICalledFrom eCalledFrom)
         {
-            ShowScreen("Transmittal", "Project " + sOrderNo, false);
+            ShowScreen("Transmittal", "Project " + sOrderNo + ", " + (Enumerators.Transmittal.TransmittalCategory)iTransCategory + ", mode " + iMode
+                + string.Concat(oDsDocs.Tables.Cast<DataTable>().SelectMany(t => t.Rows.Cast<DataRow>()).Select(r => Environment.NewLine
+                + (r.Table.Columns.Contains("DOC_NO") ? Convert.ToString(r["DOC_NO"]) : "Document " + r["IDOC_ID"]))), false);
         }
 
         /// <summary>Whether the logged-in user has administrator access.</summary>
@@ -169,16 +173,19 @@ namespace Shared
                 oForm.FormBorderStyle = FormBorderStyle.FixedDialog;
                 oForm.MinimizeBox = oForm.MaximizeBox = false;
                 oForm.ClientSize = new Size(320, 110);
-                oForm.Controls.Add(new Label { Text = sDetails, Location = new Point(12, 15), AutoSize = true });
-                Button oOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(bOkCancel ? 152 : 233, 75) };
+                Label oLabel = new Label { Text = sDetails, Location = new Point(12, 15), AutoSize = true };
+                oForm.Controls.Add(oLabel);
+                Button oOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(bOkCancel ? 152 : 233, 75), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
                 oForm.Controls.Add(oOk);
                 oForm.AcceptButton = oOk;
                 if (bOkCancel)
                 {
-                    Button oCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(233, 75) };
+                    Button oCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(233, 75), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
                     oForm.Controls.Add(oCancel);
                     oForm.CancelButton = oCancel;
                 }
+                // Details of more than a line make the window grow to show them.
+                oForm.ClientSize = new Size(Math.Max(320, oLabel.PreferredWidth + 24), Math.Max(110, oLabel.PreferredHeight + 75));
                 return oForm.ShowDialog();
             }
         }

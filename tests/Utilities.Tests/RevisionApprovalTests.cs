@@ -196,6 +196,20 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void MakingADocumentThatDoesNotExistObsoleteFails()
+        {
+            Nucleus_GateWay.cDocument oGateway = new Nucleus_GateWay.cDocument(ref oTools);
+            DataSet oIn = new DataSet();
+            oGateway.GetSchemaUpdateDocument(ref oIn, ref sErr);
+            oIn.Tables["INPUT_MAIN"].Rows.Add(oIn.Tables["INPUT_MAIN"].NewRow());
+            oIn.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"] = 1;
+            oIn.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"] = int.MaxValue;
+            oIn.Tables["INPUT_MAIN"].Rows[0]["DOC_STATUS"] = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_OBSOLETE;
+            Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Failure, oGateway.UpdateDocument(ref oIn, ref sErr, true));
+            Assert.Equal("The document " + int.MaxValue + " does not exist.", sErr);
+        }
+
+        [Fact]
         public void ARevokedDocumentsHeldWorkflowStepIsTakenOffHoldWithTheRevokeComment()
         {
             int iFileId;

@@ -62,7 +62,9 @@ namespace Utilities.Tests
             DataSet oProps = new DataSet(), oCustom = new DataSet();
             oProps.Tables.Add().Columns.Add("WRENCH_FIELD");
             oCustom.Tables.Add();
-            Assert.Equal(-1, oDocTools.Synchronize_ReadWrite(sFile, ref oProps, ref oCustom, (int)Shared.Enumerators.Document.FileType.Word, ref sErr));
+            // The file type as Synchronize_With_DocumentTemplate hands it: the extension's MAPPING_FILE_EXTENTIONS.FILE_TYPE.
+            int iType = oTools.ConvertToInt(Val("SELECT FILE_TYPE FROM MAPPING_FILE_EXTENTIONS WHERE FILE_EXTETION = '.DOCX'"));
+            Assert.Equal(-1, oDocTools.Synchronize_ReadWrite(sFile, ref oProps, ref oCustom, iType, ref sErr));
             Assert.Equal("Microsoft Word is not installed on this machine.", sErr);
         }
 

@@ -116,17 +116,18 @@ namespace Utilities.Tests
             foreach (int iDoc in new[] { iDoc1, iDoc2, iDoc3 }) oDt.Rows.Add(iDoc, -1);
             oTools.oIShowObj = new ShowObjects(ref oTools);
             bool bRefresh = false;
-            string sDetails = null, sShown = null;
+            string sDetails = null, sShown = null, sShownText = null;
             // Asked whether to go on without the documents that cannot be added, the user says Yes; the transmittal window opens.
             using (new Dialogs<System.Windows.Forms.Form>(f =>
             {
                 if (f is frmMessageDetails) { sDetails = ((frmMessageDetails)f).UIFrom; Dialogs.Click(f, "btnYes"); }
-                else { sShown = f.Text; f.Close(); }
+                else { sShown = f.Text; sShownText = f.Controls.OfType<System.Windows.Forms.Label>().Single().Text; f.Close(); }
             }))
                 new TransmittalTools(ref oTools).AddWSDocsToTransmittal(Shared.Enumerators.Transmittal.TransmittalCategory.TRANSMITTAL_RELEASE, oDocs, ref bRefresh,
                     default(Shared.Enumerators.Transmittal.UICalledFrom));
             Assert.Equal("Transmittal Queue", sDetails);
             Assert.Equal("Transmittal", sShown);
+            Assert.Equal("Project , TRANSMITTAL_RELEASE, mode 3" + Environment.NewLine + "Document " + iDoc1, sShownText);
             Assert.Equal(new[] { iDoc1 }, oDt.Rows.Cast<DataRow>().Select(r => (int)r["IDOC_ID"]).ToArray());
         }
     }

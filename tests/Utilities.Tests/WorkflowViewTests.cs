@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
@@ -95,6 +96,44 @@ namespace Utilities.Tests
                 Ok(oDocTools.ViewMarkups(iDoc, new[] { oTools.ConvertToInt(oMarkup["DOC_ID_ASSO"]) }, ref sErr));
             Assert.Equal("pump.txt", Path.GetFileName(sShown.Replace('\\', '/')));
             Assert.Equal(new[] { "redline.mkp_0" }, saMarkupsShown);
+        }
+
+        [Fact]
+        public void AnAssociatedFileIsShownInTheAutoVueViewerSetForItsType()
+        {
+            int iFile, iAssoFile = -1;
+            int iDoc = NewDocument(Released, out iFile);
+            string sPath = Path.Combine(sDir, "in" + Uid(), "calc.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
+            File.WriteAllText(sPath, "load calc");
+            Ok(oDocTools.Add_File(ref iAssoFile, sPath, ref sErr));
+            int iAsso = oTools.ConvertToInt(Val("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, ASSOCIATION_TYPE, FILE_ID) VALUES (@p0, 6, @p1) RETURNING DOC_ID_ASSO", iDoc, iAssoFile));
+            // Text files are marked up (MarkUpView) in AutoVue.
+            oTools.Execute("DELETE FROM FILE_VIEWER WHERE FILE_TYPE = '.txt'");
+            oTools.Execute("INSERT INTO FILE_VIEWER (FILE_TYPE, VIEW_MODE, VIEWER) VALUES ('.txt', 4, 3)");
+            string sShown = null;
+            using (new Dialogs<AutoVue.frmAutoView>(f => { sShown = f.SourceFile; f.Close(); }))
+                Ok(oDocTools.View_Associated(iAsso, ref sErr));
+            Assert.Equal("calc.txt", Path.GetFileName(sShown.Replace('\\', '/')));
+        }
+
+        [Fact]
+        public void ACustomersCommentFileBecomesACommentDocumentNumberedByTheProjectAndAttached()
+        {
+            int iFile;
+            string sOrderNo = "P18-" + Uid();
+            int iOrder = oTools.ConvertToInt(Val("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", sOrderNo));
+            int iDoc = NewDocument(Released, out iFile, iOrderId: iOrder);
+            string sPath = Path.Combine(sDir, "in" + Uid(), "remarks.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
+            File.WriteAllText(sPath, "client remarks");
+            // Two comments: each is a document of its own, numbered on from the last.
+            Ok(oDocTools.AddCommentsfromCustomerWorkspce(iDoc, "", "DOC", sPath, "Comments", null, ref sErr));
+            Ok(oDocTools.AddCommentsfromCustomerWorkspce(iDoc, "", "DOC", sPath, "Comments", null, ref sErr));
+            DataTable oComments = oTools.Query("SELECT DI.DOC_NO, FI.ORIGINAL_F_NAME FROM DOC_INFO_ASSO DA INNER JOIN DOC_INFO DI ON DI.FILE_ID = DA.FILE_ID "
+                + "INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DA.FILE_ID WHERE DA.LINK_OBJECT_ID = @p0 AND DA.ASSOCIATION_TYPE = 11 ORDER BY DI.IDOC_ID", iDoc);
+            Assert.Equal(new[] { sOrderNo + "/CC/1", sOrderNo + "/CC/2" }, oComments.Rows.Cast<DataRow>().Select(r => r["DOC_NO"].ToString()).ToArray());
+            Assert.Equal("remarks.txt", oComments.Rows[1]["ORIGINAL_F_NAME"]);
         }
 
         [Fact]
