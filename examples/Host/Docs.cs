@@ -71,6 +71,17 @@ namespace Host
             { "Stamp", (t, a) => { var d = new DocumentTools(ref t); string e = ""; DataSet o = null; Run(new FileManager.FileManager(ref t).Copy(int.Parse(a[0]), a[1], ref e, 0), e); Run(d.AffixStamp(int.Parse(a[0]), a[1], ref e), e);
                 Run(d.GetLogDetails(t.ConvertToInt(t.Query("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE FILE_ID = @p0", int.Parse(a[0])).Rows[0][0]), ref o), "");
                 foreach (DataRow r in o.Tables["LOG"].Rows) Console.WriteLine(r["PURPOSE"] + " " + r["LOGIN_NAME"] + " " + r["STATUS"]); } },
+            // issue 18: an associated file shown in the viewer set for its type; a customer's comment file attached to a document (as a comment
+            // document); a file's properties written as a template's mapping does (file type from MAPPING_FILE_EXTENTIONS); documents from the
+            // workspace put into a transmittal of the category given (0 release, 1 final release, 2 add, 3 create).
+            { "ViewAssociated", (t, a) => { string e = ""; Run(new DocumentTools(ref t).View_Associated(int.Parse(a[0]), ref e), e); } },
+            { "ClientComment", (t, a) => { string e = ""; Run(new DocumentTools(ref t).AddCommentsfromCustomerWorkspce(int.Parse(a[0]), a.Length > 2 ? a[2] : "", "DOC", a[1], "Comments", null, ref e), e);
+                foreach (DataRow r in t.Query("SELECT DI.DOC_NO FROM DOC_INFO_ASSO DA INNER JOIN DOC_INFO DI ON DI.FILE_ID = DA.FILE_ID WHERE DA.LINK_OBJECT_ID = @p0 AND DA.ASSOCIATION_TYPE = 11", int.Parse(a[0])).Rows) Console.WriteLine(r[0]); } },
+            { "WriteProperties", (t, a) => { string e = ""; DataSet p = new DataSet(), c = new DataSet(); p.Tables.Add().Columns.Add("WRENCH_FIELD"); c.Tables.Add();
+                Run(new DocumentTools(ref t).Synchronize_ReadWrite(a[0], ref p, ref c, t.ConvertToInt(t.Query("SELECT FILE_TYPE FROM MAPPING_FILE_EXTENTIONS WHERE FILE_EXTETION = @p0", Path.GetExtension(a[0])).Rows[0][0]), ref e), e); } },
+            { "TransmittalWS", (t, a) => { bool b = false; DataSet o = new DataSet(); o.Tables.Add(t.Query("SELECT DI.IDOC_ID, DI.DOC_NO, DI.ORDER_ID, OM.ORDER_NO FROM DOC_INFO DI LEFT JOIN ORDER_MASTER OM ON OM.ORDER_ID = DI.ORDER_ID "
+                + "WHERE DI.IDOC_ID = ANY(@p0) ORDER BY DI.IDOC_ID", a.Skip(1).Select(int.Parse).ToArray()));
+                new TransmittalTools(ref t).AddWSDocsToTransmittal((Enumerators.Transmittal.TransmittalCategory)int.Parse(a[0]), o, ref b, default(Enumerators.Transmittal.UICalledFrom)); } },
             // Documents collected for a final-release transmittal, those not at their final stage left out.
             { "Transmittal", (t, a) => { var d = new TransmittalTools(ref t); string e = ""; bool b = false; DataSet o = null; Run(d.GetDocDetailsForTransmittal(string.Join(",", a), ref o, ref e), e);
                 o.Tables[0].Columns.Add("ERROR"); o.Tables[0].Columns.Add("TASK_ID", typeof(int)); Run(d.RemoveNonFinalStageDocs(ref o, ref b, ref e), e);
