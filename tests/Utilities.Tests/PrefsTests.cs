@@ -670,6 +670,7 @@ namespace Utilities.Tests
         {
             frmHelp oForm = Shown(new frmHelp("Line one.\r\nLine two."));
             Assert.Equal("Line one.\r\nLine two.", Field<TextBox>(oForm, "txtMessage").Text);
+            Assert.NotEqual(Field<TextBox>(oForm, "txtMessage").BackColor.ToArgb(), Field<TextBox>(oForm, "txtMessage").ForeColor.ToArgb());
             Call(oForm, "frmHelp_KeyDown", oForm, new KeyEventArgs(Keys.Escape));
             Assert.True(oForm.IsDisposed);
         }
