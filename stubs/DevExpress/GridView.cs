@@ -1076,6 +1076,25 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
+            if (e.RowIndex >= 0 && e.RowIndex < lstDisplay.Count && e.ColumnIndex >= 0 && dicGroups.ContainsKey(lstDisplay[e.RowIndex]))
+            {
+                // A group row's caption (in its first cell) spans the row: each cell paints its stretch of the text.
+                DataGridView dgv = oGrid.Grid;
+                int iLeft = e.CellBounds.X - dgv.Columns.Cast<DataGridViewColumn>()
+                    .Where(c => c.Visible && c.DisplayIndex < dgv.Columns[e.ColumnIndex].DisplayIndex).Sum(c => c.Width);
+                bool bSelected = (e.State & DataGridViewElementStates.Selected) != 0;
+                e.Paint(e.ClipBounds, DataGridViewPaintParts.Border);
+                using (Brush oBack = new SolidBrush(bSelected ? e.CellStyle.SelectionBackColor : e.CellStyle.BackColor))
+                    e.Graphics.FillRectangle(oBack, e.CellBounds.X, e.CellBounds.Y, e.CellBounds.Width, e.CellBounds.Height - 1);
+                System.Drawing.Drawing2D.GraphicsState oState = e.Graphics.Save();
+                e.Graphics.SetClip(e.CellBounds, System.Drawing.Drawing2D.CombineMode.Intersect);
+                TextRenderer.DrawText(e.Graphics, Convert.ToString(dgv.Rows[e.RowIndex].Cells[0].Value), e.CellStyle.Font,
+                    new Rectangle(iLeft + 2, e.CellBounds.Y, dgv.Width, e.CellBounds.Height), bSelected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor,
+                    TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+                e.Graphics.Restore(oState);
+                e.Handled = true;
+                return;
+            }
             if (e.RowIndex != -1 || e.ColumnIndex < 0 || CustomDrawColumnHeader == null) return;
             ColumnHeaderCustomDrawEventArgs oArgs = new ColumnHeaderCustomDrawEventArgs((GridColumn)oGrid.Grid.Columns[e.ColumnIndex].Tag, e);
             CustomDrawColumnHeader(this, oArgs);

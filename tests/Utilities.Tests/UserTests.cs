@@ -153,6 +153,29 @@ namespace Utilities.Tests
             Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM ORDER_RES_GROUP WHERE ORDER_ID = @p0 AND USER_GROUP_ID = @p1 AND LOGIN_NAME = @p2", iOrder, iGroup, sLogin));
         }
 
+        // F14: a project's group row shows its caption across the row, not cut at the narrow first cell.
+        [Fact]
+        public void ProjectGroupRowShowsItsWholeCaption()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, null, NewGroup(oTools));
+            int iOrder = Convert.ToInt32(Value(oTools, "INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Pump station north') RETURNING ORDER_ID", "P" + Uid()));
+            oTools.Execute("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (@p0, @p1)", iOrder, sLogin);
+            frmAssignProjectRoles oForm = new frmAssignProjectRoles(ref oTools, ref sLogin);
+            string sErr = string.Empty;
+            Assert.Equal(1, oForm.LoadDetails(ref sErr));
+            oForm.Show();
+            DataGridView dgv = Field<Control>(oForm, "grdAssignProjectRoles").Controls.OfType<DataGridView>().Single();
+            System.Drawing.Rectangle oCell = dgv.GetCellDisplayRectangle(1, 0, false);
+            using (System.Drawing.Bitmap oShot = new System.Drawing.Bitmap(dgv.Width, dgv.Height))
+            {
+                dgv.DrawToBitmap(oShot, new System.Drawing.Rectangle(0, 0, dgv.Width, dgv.Height));
+                int iMiddle = oCell.Y + oCell.Height / 2, iBack = oShot.GetPixel(oCell.Right - 3, iMiddle).ToArgb();
+                Assert.Contains(Enumerable.Range(oCell.X + 2, 100), x => oShot.GetPixel(x, iMiddle).ToArgb() != iBack);
+            }
+            oForm.Dispose();
+        }
+
         [Fact]
         public void ProjectRolesOfAUserWithNoProjectSaySo()
         {
