@@ -502,17 +502,11 @@ namespace Utilities
                     // ascending. That row order becomes the new order of the strip.
                     for (i = 0; i < dsMM.Tables[0].Rows.Count; i++)
                     {
-                        //Created a Object to hold the Index of the <View> Object inside of Menu to Retain the Customized Icons from The rest of the Menu
-                        oCapValue = "{&View}";
-
-                        // To avoid a crash when the menu items do not contain the view item
-                        if (Enumerable.Contains(objMenu, oCapValue))
-                        {
-                            // The lookup matches each row's MENU_ITEM_NAME against the captured
-                            // items. It is only refreshed when the array holds the "{&View}"
-                            // value. Otherwise the index from the earlier row is used again.
-                            iMenuItemNo = Enumerable.ToList(objMenu).IndexOf(dsMM.Tables[0].Rows[i]["MENU_ITEM_NAME"].ToString());
-                        }
+                        // The row's captured item: by its name, or by its text without the mnemonic '&' as
+                        // CorrectMenuPosition stores it in MENU_ITEM_NAME.
+                        oCapValue = dsMM.Tables[0].Rows[i]["MENU_ITEM_NAME"].ToString();
+                        iMenuItemNo = Array.FindIndex(objMenu, o => oCapValue.Equals(((ToolStripItem)o).Name)
+                            || oCapValue.Equals(o.ToString().Replace("&", "")));
 
                         if (dsMM.Tables[0].Rows[i]["MENU_CAPTION"].ToString().Contains("Separator"))
                         {

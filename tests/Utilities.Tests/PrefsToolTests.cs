@@ -30,6 +30,25 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void MenuIsReloadedInItsDefaultOrder()
+        {
+            Tools oTools = PrefsTests.Session("reload");
+            int iMenuId = 900000 + new Random().Next(99999);
+            string sForm = "frmReload" + PrefsTests.sRun;
+            oTools.Execute("INSERT INTO MENU_LIST (MENU_ID, OBJECT, PROJECT, FORM_NAME, MENU_NAME) VALUES (@p0, 1, 'Documents', @p1, 'cmnuDocs')", iMenuId, sForm);
+            oTools.Execute("INSERT INTO MENU_DEFAULT_ITEMS (MENU_ID, MENU_ITEM_NAME, MENU_CAPTION, POSITION) VALUES (@p0, 'Delete', 'Delete', 1), (@p0, 'sepEdit', 'Separator', 2), "
+                + "(@p0, 'Open', 'Open', 3), (@p0, 'Edit', 'Edit', 4)", iMenuId);
+            // Items are found by their text without the mnemonic (as CorrectMenuPosition stores them) or by their name.
+            ContextMenuStrip oMenu = new ContextMenuStrip();
+            foreach (string sItem in new[] { "&Open", "Edit", "Delete" }) oMenu.Items.Add(sItem);
+            oMenu.Items.Insert(2, new ToolStripSeparator { Name = "sepEdit" });
+            object[] objMenu = null;
+            string sErr = string.Empty;
+            Assert.Equal(1, new DocumentTools(ref oTools).ReloadMenu(ref objMenu, ref oMenu, sForm, "cmnuDocs", "Documents", 1, "", ref sErr));
+            Assert.Equal("Delete,sepEdit,&Open,Edit", string.Join(",", oMenu.Items.Cast<ToolStripItem>().Select(o => o is ToolStripSeparator ? o.Name : o.Text)));
+        }
+
+        [Fact]
         public void SavedViewTellsItsPreviewPaneAndViewType()
         {
             Tools oTools = PrefsTests.Session("wsview");
