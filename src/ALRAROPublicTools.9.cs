@@ -43,7 +43,7 @@ namespace Utilities
                 {
                     case "LOGIN_NAME":
 
-                        sSQLs[0] = "*, SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME IN ( N'" + oTools.CompileSQL(sSelectedString) + "')";
+                        sSQLs[0] = "*, SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME IN ( N'" + sEscapedString + "')";
                         intRetVal = oTools.GetData(oTools.Native, sSQLs, ref oDscriteria, ref sErr);
                         if (intRetVal == 1 && oDscriteria != null && oDscriteria.Tables.Count > 0 && oDscriteria.Tables[0].Rows.Count > 0)//edit for Null Reference Exception
                         {

@@ -277,5 +277,15 @@ namespace Utilities.Tests
             Assert.Equal(-1, oTool.SmartFRuleBasicValidation(oRules, ref sErr));
             Assert.Equal("M_9559", sErr);
         }
+
+        // A rule's value list (login names) is turned into the users' ids.
+        [Fact]
+        public void LoginNamesOfARuleGiveTheirUserIds()
+        {
+            string sLogin = UserTests.NewUser(oTools), sIds = string.Empty, sErr = string.Empty;
+            Assert.Equal(1, new ALRAROPublicTools(ref oTools).GettingPropertKeyValue("LOGIN_NAME", "ADMIN," + sLogin, ref sIds, ref sErr));
+            Assert.Equal(string.Join(",", oTools.Query("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME IN ('ADMIN', @p0) ORDER BY USER_ID", sLogin).Rows.Cast<DataRow>().Select(r => r[0])),
+                string.Join(",", sIds.Split(',').OrderBy(s => s.PadLeft(10))));
+        }
     }
 }
