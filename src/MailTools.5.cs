@@ -263,7 +263,7 @@ namespace Utilities
                                               "\t\t                                INNER JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK COTCL ON COTCL.CHAR_ID=CCM.CHAR_ID\r\n" +
                                               "\t\t                                WHERE CCM.FIELD_NAME=TMTFD.FIELD_NAME\r\n" +
                                               "\t\t                                AND COTCL.OBJECT_TYPE=" + 0.ToString() + ")l \r\n" +
-                                              "                                    WHERE TRANS_MAIL_TMPL_ID = " + iTemplateID.ToString() + ";");
+                                              "                                    WHERE TMTD.TRANS_MAIL_TMPL_ID = " + iTemplateID.ToString() + ";");
 
 
                 aQuery = new string[1];

@@ -354,6 +354,26 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void CorrespondenceMailIsComposedFromItsTemplate()
+        {
+            int iUid = Uid();
+            int iTemplate = Id("INSERT INTO TRANS_MAIL_TMPL_MSTR (CODE, SUBJECT, HEADER_MESSGE) VALUES (@p0, 'Letter received', 'Received:<<Insert Table>>Regards') RETURNING TRANS_MAIL_TMPL_ID", "C" + iUid);
+            oTools.Execute("WITH F AS (INSERT INTO TRANS_MAIL_TMPL_FIELD_DTLS (FIELD_CAPTION, FIELD_NAME) VALUES ('Document Number', 'DOC_NO') RETURNING FIELD_ID) " +
+                "INSERT INTO TRANS_MAIL_TMPL_DTLS (TRANS_MAIL_TMPL_ID, FIELD_ID, SLNO) SELECT @p0, FIELD_ID, 1 FROM F", iTemplate);
+            DataSet oDocs = new DataSet();
+            DataTable oDt = oDocs.Tables.Add();
+            oDt.Columns.Add("DOC_NO");
+            oDt.Columns.Add("ORIGINAL_F_NAME");
+            oDt.Rows.Add("CR-" + iUid, "letter.pdf");
+            string sMessage = string.Empty, sSubject = string.Empty;
+
+            Assert.Equal(1, new MailTools(ref oTools).GenerateMessageandSubjectforWrenchCorresMail(oDocs, 1, 0, iTemplate, ref sMessage, ref sSubject, ref sErr));
+
+            Assert.Equal("Letter received", sSubject);
+            Assert.Matches("(?s)^Received:.*> Document Number <.*>CR-" + iUid + "<.*Regards$", sMessage);
+        }
+
+        [Fact]
         public void ClientCommentsOnTwoDeliverablesGoOutAsOneBatchMail()
         {
             int iUid = Uid();
