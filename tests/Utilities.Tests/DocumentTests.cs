@@ -174,6 +174,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TheSameReferenceIsRefusedASecondTimeAndThenRemovedOnce()
+        {
+            int iFileId, iRefFileId;
+            int iDocId = NewDocument("assembly", out iFileId), iRefId = NewDocument("bolt standard", out iRefFileId);
+            Ok(oDocTools.Add_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(-1, oDocTools.Add_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_REF_DOC WHERE IDOC_ID = @p0 AND REF_IDOC_ID = @p1", iDocId, iRefId)));
+            Ok(oDocTools.Remove_Referenced(iDocId, iRefId, 0, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_REF_DOC WHERE IDOC_ID = @p0", iDocId)));
+        }
+
+        [Fact]
         public void TwoDocumentsAreCopiedOutInBulk()
         {
             int iFile1, iFile2;

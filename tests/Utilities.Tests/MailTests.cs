@@ -332,7 +332,9 @@ namespace Utilities.Tests
             int iType = Id("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE, TRANS_DESC) VALUES (@p0, 'For approval') RETURNING TRANS_TYPE_ID", "TT" + iUid);
             int iTemplate = Id("INSERT INTO TRANS_MAIL_TMPL_MSTR (CODE, SUBJECT, HEADER_MESSGE) VALUES (@p0, @p1, @p2) RETURNING TRANS_MAIL_TMPL_ID", "T" + iUid,
                 "Transmittal <<Transmittal Number>> issued", "Please find <<Transmittal Number>> of project <<Project ID>>:<<Insert Table>>Regards");
-            foreach (string[] asField in new[] { new[] { "Document Number", "DOC_NO", "1" }, new[] { "Title", "DOC_DESCRIPTION", "2" } })
+            // A document characteristic: a column of CUSTOM_DOC_CHAR_DETAILS, its value read through FIND_TRANS_DOC_CUSTOM.
+            oTools.Execute("ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN AREA_" + iUid + " citext");
+            foreach (string[] asField in new[] { new[] { "Document Number", "DOC_NO", "1" }, new[] { "Title", "DOC_DESCRIPTION", "2" }, new[] { "Area", "AREA_" + iUid, "3" } })
                 oTools.Execute("WITH F AS (INSERT INTO TRANS_MAIL_TMPL_FIELD_DTLS (FIELD_CAPTION, FIELD_NAME) VALUES (@p1, @p2) RETURNING FIELD_ID) " +
                     "INSERT INTO TRANS_MAIL_TMPL_DTLS (TRANS_MAIL_TMPL_ID, FIELD_ID, SLNO) SELECT @p0, FIELD_ID, @p3 FROM F", iTemplate, asField[0], asField[1], int.Parse(asField[2]));
             oTools.Execute("INSERT INTO TYPE_MAIL_TEMP_DTLS (TRANS_TYPE_ID, OPERATION_ID, MAIL_TMPL_ID) VALUES (@p0, 1, @p1)", iType, iTemplate);
@@ -340,6 +342,7 @@ namespace Utilities.Tests
                 "TR-" + iUid, "TT" + iUid, iOrder);
             int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID) VALUES (@p0, 'Valve list', @p1) RETURNING IDOC_ID", "D12-" + iUid, iOrder);
             oTools.Execute("INSERT INTO TRANS_DOC_DET (TRANS_ID, IDOC_ID, INT_REV_NO) VALUES (@p0, @p1, 0)", iTrans, iDoc);
+            oTools.Execute("INSERT INTO CUSTOM_DOC_CHAR_DETAILS (OBJECT_ID, OBJECT_REV_NO, AREA_" + iUid + ") VALUES (@p0, 0, 'North unit')", iDoc);
             DataSet oDocs = new DataSet();
             oDocs.Tables.Add(oTools.Query("SELECT TRANS_ID, DI.IDOC_ID, DI.INT_REV_NO, DI.VERSION_NO, DOC_NO, DOC_DESCRIPTION FROM TRANS_DOC_DET TD " +
                 "INNER JOIN DOC_INFO DI ON DI.IDOC_ID = TD.IDOC_ID WHERE TRANS_ID = @p0", iTrans));
@@ -349,7 +352,7 @@ namespace Utilities.Tests
 
             Assert.Equal("Transmittal TR-" + iUid + " issued", sSubject);
             Assert.StartsWith("Please find TR-" + iUid + " of project P-" + iUid + ":", sMessage);
-            Assert.Matches("> Document Number <.*> Title <.*>D12-" + iUid + "</span></td><td[^>]*><span[^>]*>Valve list<", sMessage);
+            Assert.Matches("> Document Number <.*> Title <.*> Area <.*>D12-" + iUid + "</span></td><td[^>]*><span[^>]*>Valve list</span></td><td[^>]*><span[^>]*>North unit<", sMessage);
             Assert.EndsWith("Regards", sMessage);
         }
 
