@@ -61,6 +61,8 @@ CREATE TABLE SYS_CONFIG (
   PERMENANT_DELETE_DOCUMENT int DEFAULT 0, PDF_SERVER_ID int, SHARED_DRIVE_PATH citext, SHARED_DRIVE_LETTER citext,
   DEFAULT_COMMENT_SHARE_TYPE int DEFAULT 0, GENO_SECURITY int, RECENT_ITEMS int DEFAULT 5, SYSTEM_VAULT_PATH citext,
   AUTHENTICATION_TYPE int DEFAULT 0,
+  -- The calendar of correspondence reply dates where the project has none (DocumentTools.GetCorrespondanceReplyDate).
+  CALENDAR_ID int,
   -- How list values are written (FORMAT_CUST_LOV 0 value, 1 description, 2 value(description), 3 description(value)).
   FORMAT_CUST_LOV int DEFAULT 0,
   -- Numbers shown with comma separators: the system default that a new user takes.
@@ -190,6 +192,8 @@ CREATE TABLE ORDER_TYPE_MSTR (ORDER_TYPE_ID serial PRIMARY KEY, ORDER_TYPE_DESC 
 CREATE TABLE ORDER_MASTER (
   ORDER_ID serial PRIMARY KEY, ORDER_NO citext NOT NULL, ORDER_DESCRIPTION citext, ORDER_SHORT_DESCRIPTION citext,
   ORDER_TYPE_ID int, GENO_KEY int, START_DATE timestamp, END_DATE timestamp, CUSTOMER citext, ORDER_STATUS int NOT NULL DEFAULT 0, PROJECT_MANAGER citext, PM_DESIGNATION citext, AGING_DAYS int, ORDER_VIEW_ALL_RESOURCES int NOT NULL DEFAULT 0, MAN_HOUR_RATE numeric(18,2), DEAD_LINE_ORDER int NOT NULL DEFAULT 0, REOPEN_REMARKS citext, REOPENED_BY citext, REOPENED_ON timestamp,
+  -- A project's calendar and the days a correspondence of high, medium and low priority waits for its reply.
+  CALENDAR_ID int, AGEING_DAYS_HIGH int, AGEING_DAYS_MEDIUM int, AGEING_DAYS_LOW int,
   -- A project's completion (UpdateActualCompletion).
   PERCENTAGE_COMPLETED_ORDER numeric(18,4), REMARKS citext, SRV_ID int, DOC_REV_SERIES_ID int, LAST_EDITED_BY citext,
   LAST_EDITED_ON timestamp, MAIL_ID citext, MAIL_GENO_KEY int, PROJECT_ENQUIRY int, CUSTOMER_NAME citext);
@@ -235,10 +239,11 @@ CREATE TABLE MESSAGE_SETTING (
   TRANS_CHECK_IN_DELETE_FILES int, TRANS_CHECK_IN_OTHER_FILES int, PROMPT_SENT_OBJECT int, ASSIGN_UI_CN int, ASSIGN_UI_CR int,
   ASSIGN_UI_TSK int, ASSIGN_UI_DOC int, ASSIGN_UI_PART int, DOC_GENO_MSG int, TASK_RELATIONSHIP_WARNING int,
   -- The remembered answers to locking and unlocking a plan for editing (EditorLockAlraro through ShowRememberMessage).
-  MSG_ALL_USERS_FILE int, MSG_ALL_USERS_UNLOCK_FILE int,
+  MSG_ALL_USERS_FILE int DEFAULT 2, MSG_ALL_USERS_UNLOCK_FILE int DEFAULT 2,
   -- The remembered answers of the document prompts (1 yes, 0 no, 2 or none ask).
-  MSG_REPAIR_DOC int, MSG_DOCUMENT_SAVE int, MSG_DOCUMENT_REVISE int, MSG_DOCUMENT_DELETE int, MSG_OBJECT_PRINT int,
-  MSG_AUTOVUE_ANNOTATE int, MSG_ERROR_YES_BAR_NO int, MSG_IS_DRL int, MSG_IS_NOT_DRL int);
+  MSG_REPAIR_DOC int DEFAULT 2, MSG_DOCUMENT_SAVE int DEFAULT 2, MSG_DOCUMENT_REVISE int DEFAULT 2, MSG_DOCUMENT_DELETE int DEFAULT 2,
+  MSG_OBJECT_PRINT int DEFAULT 2, MSG_AUTOVUE_ANNOTATE int DEFAULT 2, MSG_ERROR_YES_BAR_NO int DEFAULT 2, MSG_IS_DRL int DEFAULT 2,
+  MSG_IS_NOT_DRL int DEFAULT 2);
 -- System / custom rules a smart folder of a type and subtype can be built on (frmSystemCriteria).
 CREATE TABLE PF_SYSTEM_CRITERIA (
   SYS_CRITERIA_ID int PRIMARY KEY, SYS_CRITERIA_NAME citext NOT NULL, RULE_TYPE int NOT NULL DEFAULT 0, OBJECT_TYPE int NOT NULL, OBJECT_SUB_TYPE int);
@@ -462,7 +467,7 @@ BEGIN
     v_key := CASE upper(r.TNAME) WHEN 'DOC_INFO' THEN 'IDOC_ID' WHEN 'ALRARO_DETAILS' THEN 'TASK_ID' WHEN 'ALRARO_HEADER' THEN 'ALRARO_ID'
       WHEN 'PART_MASTER' THEN 'PART_ID' WHEN 'BOM_HDR' THEN 'BOM_ID' WHEN 'DCR_MST' THEN 'DCR_ID' WHEN 'DCN_MST' THEN 'DCN_ID'
       WHEN 'CR_MST' THEN 'CR_ID' WHEN 'TRANSMITTAL_MST' THEN 'TRANS_ID' WHEN 'DOC_CORRESPONDENCE' THEN 'CORR_ID'
-      WHEN 'WF_RUN_ROUTING_HISTORY' THEN 'ROUTING_ID' ELSE NULL END;
+      WHEN 'WF_RUN_ROUTING_HISTORY' THEN 'ROUTING_ID' WHEN 'SUBMITTAL_DET' THEN 'SUBMITTAL_ID' ELSE NULL END;
     IF v_key IS NULL THEN CONTINUE; END IF;
     EXECUTE format('SELECT (%s)::text FROM %s WHERE %s = $1 LIMIT 1', r.FNAME, r.TNAME, v_key) INTO v_value
       USING CASE WHEN upper(r.TNAME) = 'WF_RUN_ROUTING_HISTORY' THEN p_routing_id ELSE p_object_id END;
@@ -523,6 +528,10 @@ CREATE TABLE DP_LEVEL_DOC (GENO_KEY int PRIMARY KEY, WORK_FLOW_TEAM_ID int, IS_M
   AUTO_TSK_LINK int NOT NULL DEFAULT 0, AUTO_TSK_LINK_BASED_ON int, DEF_TSK_GENO int,
   -- Document levels of correspondence (GENO_CORRES 1) or documents (0).
   GENO_CORRES int DEFAULT 0,
+  -- Common check-out and copy-out folders for the level's documents (DOC_CHECKOUT_PATH_CONFIG, DOC_COPYOUT_PATH_CONFIG),
+  -- the days its correspondence of high, medium and low priority waits for a reply.
+  ENABLE_COMMN_CHKOUT_PATH int DEFAULT 0, ENABLE_COMMN_COPYOUT_PATH int DEFAULT 0, AGEING_DAYS_HIGH int, AGEING_DAYS_MEDIUM int,
+  AGEING_DAYS_LOW int,
   -- What a level distributes by mail (see DISTRIBUTION_OPTION_GENEALOGY), the origin of its documents, the updating of
   -- their file templates.
   SPECTER_DISPOSITION int DEFAULT 0, DISTRIBUTION_OPTION int DEFAULT 0, DOC_ORIGIN_CODE int, CHAR_UPDATION_MODE int);
@@ -1035,7 +1044,9 @@ CREATE TABLE USER_GROUP_ACCESS (GROUP_CODE int NOT NULL, USER_ID int, LOGIN_NAME
 -- One-row counters that Tools.GetNextID moves on.
 CREATE TABLE COUNTERS_MASTER (NEXT_USER_AUTHENTICATION_ID int);
 -- Working calendars (frmCalendarUserList picks one for a user or a group).
-CREATE TABLE CALENDAR_MASTER (CALENDAR_ID serial PRIMARY KEY, CALENDAR_NAME citext NOT NULL);
+CREATE TABLE CALENDAR_MASTER (CALENDAR_ID serial PRIMARY KEY, CALENDAR_NAME citext NOT NULL,
+  -- The working week: its first day (1 Sunday .. 7 Saturday) and working hours a day and a week.
+  WEEK_STARTS_ON int, HOURS_DAY numeric(5,2), HOURS_WEEK numeric(5,2));
 -- Project rights on a genealogy node (OBJECT_TYPE 5: project) for a user and for a group.
 CREATE TABLE SEC_GENEALOGY_USER (GENO_KEY int NOT NULL, OBJECT_TYPE int NOT NULL, LOGIN_NAME citext NOT NULL, CAN_EDIT int DEFAULT 0);
 CREATE TABLE SEC_GENEALOGY_USER_GRP (GENO_KEY int NOT NULL, OBJECT_TYPE int NOT NULL, USER_GROUP_ID int NOT NULL, CAN_EDIT int DEFAULT 0);
@@ -1143,3 +1154,43 @@ CREATE VIEW DOC_CORRESPONDENCE_VIEW AS
   FROM DOC_CORRESPONDENCE DC LEFT JOIN USER_MSTR UT ON UT.LOGIN_NAME = DC.TO_BE_REPLIED_BY LEFT JOIN USER_MSTR UR ON UR.LOGIN_NAME = DC.REPLY_RECEIVED_BY;
 -- The origins a file is shared with (SHARE_TYPE 2: not shared), as DocumentTools.Get_Attachments_Accessible_For_User reads them.
 CREATE TABLE FILE_ORIGIN (FILE_ID int NOT NULL, ORIGIN_ID int NOT NULL, SHARE_TYPE int NOT NULL DEFAULT 0);
+
+-- s17b: what the first commit's SQL names besides (issue 17, second half) ------------------------------------------
+-- Submittals (MailTools.GenerateMessageandSubjectforSubmittalMail): the files of a submittal (FILE_INDEX), each of a
+-- submittal document type; its mail's <<placeholders>> are MAPPING_MASTER's OBJECT_TYPE 39 over SUBMITTAL_DET.
+CREATE TABLE SUBMITTAL_DOC_TYPE (DOC_TYPE_ID int GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY, DOC_TYPE citext NOT NULL);
+CREATE TABLE SUBMITTAL_DET (SUBMITTAL_ID int NOT NULL, SUBMITTAL_FILE_ID int NOT NULL, SUBMITTAL_DOC_TYPE_ID int);
+-- Where PDFs are made (DocumentTools.CheckPDFConversionInstance): an instance (Enumerators.PDFGenerationInstances, or the
+-- callers' own -1 template synchronisation, -4 reports) makes PDFs where CHECK_STATE is 1; none without a row.
+CREATE TABLE PDF_CONVERSION_INSTANCES (INSTANCE_ID int PRIMARY KEY, CHECK_STATE int DEFAULT 0);
+-- A calendar's days off and extra working days (DAY_STATUS 0 off, else working) over its working week.
+CREATE TABLE CALENDAR_DETAILS (CALENDAR_ID int NOT NULL, CALENDAR_DATE timestamp NOT NULL, DAY_STATUS int DEFAULT 0);
+-- Escalation of a correspondence awaiting its reply (MailTools.GetMail_Nucleus CheckEscalationForReplyDate): on the reply
+-- date (SEND_MAIL_ON_REPLY_DATE 1) or DAYS_AFTER_REPLY_DATE days after it, the mail SUBJECT, MESSGE goes to its users.
+CREATE TABLE CORR_NOTIFICATION (CORR_ID int PRIMARY KEY, SEND_MAIL_ON_REPLY_DATE int DEFAULT 0, DAYS_AFTER_REPLY_DATE int,
+  DAYS_BEFORE_REPLY_DATE int, SUBJECT citext, MESSGE citext);
+CREATE TABLE CORR_NOTIFICATION_USERS (CORR_ID int NOT NULL, LOGIN_NAME citext NOT NULL);
+-- What holds a document that is to be deleted (DocumentTools.ShowDocumentDeletionFailureHelp): documents attached to change
+-- requests, documents of projects.
+CREATE TABLE CR_ATTACHMENTS (CR_ID int NOT NULL, IDOC_ID int NOT NULL);
+CREATE TABLE ORDER_DOCUMENTS (ORDER_ID int NOT NULL, IDOC_ID int NOT NULL);
+-- The custom characteristics of each class, with the object types the class is for (ALRAROPublicTools.GetColumnsOfCustumChar).
+CREATE VIEW CUSTOM_CHAR_DETAILS_VIEW AS
+  SELECT L.OBJ_TYPE, CC.CLASS_ID, C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.TABLE_ID FROM CUSTOM_CHAR_MSTR C
+    INNER JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = C.CHAR_ID INNER JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID;
+-- The default workflow team of a document category and type (DocumentTools.Get_DefaultWorkflowTeam).
+CREATE TABLE DOC_CATE_TYPE_MSTR (CATE_CODE citext NOT NULL, DOC_TYPE_CODE citext NOT NULL, WF_TEAM_ID int);
+-- The common check-out and copy-out folders of a document level (DP_LEVEL_DOC.ENABLE_COMMN_*_PATH 1) per project
+-- (PROJECT_ID -2: any project); IS_OVERRIDE_PATH 1 lets the user choose another folder.
+CREATE TABLE DOC_CHECKOUT_PATH_CONFIG (GENO_KEY int NOT NULL, PROJECT_ID int NOT NULL, CHKOUT_PATH citext, IS_OVERRIDE_PATH int DEFAULT 0);
+CREATE TABLE DOC_COPYOUT_PATH_CONFIG (GENO_KEY int NOT NULL, PROJECT_ID int NOT NULL, COPYOUT_PATH citext, IS_OVERRIDE_PATH int DEFAULT 0);
+-- Earlier versions of an association (DOC_INFO_ASSO): its file at each ASSO_VER_NO (DocumentTools.View_Associated).
+CREATE TABLE DOC_INFO_ASSO_VER (DOC_ID_ASSO int NOT NULL, ASSO_VER_NO int NOT NULL, FILE_ID int, LINK_OBJECT_TYPE int DEFAULT 0);
+-- Placeholders by object (frmConfigureMail's list over all objects).
+CREATE TABLE FIELD_MAPPING_DETAILS (OBJECT_NAME citext NOT NULL, FIELD_DESCR citext NOT NULL);
+-- The servers a project's documents are copied to (DocumentTools.RaiseReplicationRequest).
+CREATE TABLE ORDER_REPLICA_SERVER_CONFIG (ORDER_ID int NOT NULL, SERVER_ID int NOT NULL);
+-- The plant an object was made in (OPERATION_TYPE 0: created; DocumentTools.CheckExtendedObjects).
+CREATE TABLE PLANT_OBJECTS (OBJECT_TYPE int NOT NULL, OBJECT_ID int NOT NULL, PLANT_ID int NOT NULL, OPERATION_TYPE int NOT NULL DEFAULT 0);
+-- The stages a workflow run goes on to from a routing step (DocumentTools' template synchronisation reads their users).
+CREATE TABLE TEMP_NEXT_STAGE_IDS (RUN_ID int NOT NULL, ROUTING_ID int NOT NULL, STAGE_ID int NOT NULL);

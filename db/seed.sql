@@ -112,3 +112,7 @@ INSERT INTO CONFIG_WS DEFAULT VALUES;
 -- takes it: 0 Word, 1 Excel, 2 AutoCAD, 3 MicroStation, 4 Solid Edge, 5 SolidWorks, 6 Inventor, 7 Outlook, 8 HTML).
 INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_TYPE, FILE_EXTETION) VALUES (0, '.DOC'), (0, '.DOCX'), (1, '.XLS'), (1, '.XLSX'), (2, '.DWG'),
   (3, '.DGN'), (4, '.PAR'), (4, '.PSM'), (5, '.SLDPRT'), (5, '.SLDASM'), (5, '.SLDDRW'), (6, '.IPT'), (6, '.IAM'), (6, '.IDW'), (7, '.MSG'), (8, '.HTML');
+
+-- s17b: the placeholder of submittal mails (MAIL_MESSAGEINTERPRET, object type 39); the working week of the standard calendar.
+INSERT INTO MAPPING_MASTER (OBJECT_TYPE, TABLE_NAME, FIELD_NAME, FIELD_NAME_DISPLAY) VALUES (39, 'SUBMITTAL_DET', 'SUBMITTAL_ID', 'Submittal ID');
+UPDATE CALENDAR_MASTER SET WEEK_STARTS_ON = 2, HOURS_DAY = 8, HOURS_WEEK = 40 WHERE CALENDAR_ID = 1;

@@ -303,6 +303,21 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ACorrespondenceReplyIsDueAfterItsProjectsWorkingDaysLeavingOutAHoliday()
+        {
+            int iCalendar = Convert.ToInt32(Val("INSERT INTO CALENDAR_MASTER (CALENDAR_NAME, WEEK_STARTS_ON, HOURS_DAY, HOURS_WEEK) VALUES (@p0, 2, 8, 40) " +
+                "RETURNING CALENDAR_ID", "Site " + Uid()));
+            oTools.Execute("INSERT INTO CALENDAR_DETAILS (CALENDAR_ID, CALENDAR_DATE, DAY_STATUS) VALUES (@p0, '2026-01-05', 0)", iCalendar);
+            int iOrder = Convert.ToInt32(Val("INSERT INTO ORDER_MASTER (ORDER_NO, CALENDAR_ID, AGEING_DAYS_HIGH) VALUES (@p0, @p1, 3) RETURNING ORDER_ID",
+                "P21-" + Uid(), iCalendar));
+            string sReplyDate = string.Empty;
+
+            oDocTools.GetCorrespondanceReplyDate(iOrder, 0, "Incoming", 1, "2026-01-02", "", ref sReplyDate);
+
+            Assert.Equal(new DateTime(2026, 1, 8).ToShortDateString(), sReplyDate);
+        }
+
+        [Fact]
         public void TheFactsOfADocumentAreLookedUp()
         {
             int iFileId;

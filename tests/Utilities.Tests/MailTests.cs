@@ -354,6 +354,28 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void SubmittalMailFillsItsPlaceholderAndListsItsFilesWithTheirTypes()
+        {
+            int iUid = Uid();
+            int iType = Id("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE, TRANS_DESC) VALUES (@p0, 'Vendor data') RETURNING TRANS_TYPE_ID", "SU" + iUid);
+            int iTemplate = Id("INSERT INTO TRANS_MAIL_TMPL_MSTR (CODE, SUBJECT, HEADER_MESSGE) VALUES (@p0, 'Submittal <<Submittal ID>> received', " +
+                "'Files:<<Insert Table>>') RETURNING TRANS_MAIL_TMPL_ID", "S" + iUid);
+            foreach (string[] asField in new[] { new[] { "File", "ORIGINAL_F_NAME", "1" }, new[] { "Type", "DOC_TYPE", "2" } })
+                oTools.Execute("WITH F AS (INSERT INTO TRANS_MAIL_TMPL_FIELD_DTLS (FIELD_CAPTION, FIELD_NAME) VALUES (@p1, @p2) RETURNING FIELD_ID) " +
+                    "INSERT INTO TRANS_MAIL_TMPL_DTLS (TRANS_MAIL_TMPL_ID, FIELD_ID, SLNO) SELECT @p0, FIELD_ID, @p3 FROM F", iTemplate, asField[0], asField[1], int.Parse(asField[2]));
+            oTools.Execute("INSERT INTO TYPE_MAIL_TEMP_DTLS (TRANS_TYPE_ID, OPERATION_ID, MAIL_TMPL_ID) VALUES (@p0, 1, @p1)", iType, iTemplate);
+            int iFile = Id("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME) VALUES (@p0) RETURNING FILE_ID", "pump-" + iUid + ".pdf");
+            oTools.Execute("WITH T AS (INSERT INTO SUBMITTAL_DOC_TYPE (DOC_TYPE) VALUES ('Datasheet') RETURNING DOC_TYPE_ID) " +
+                "INSERT INTO SUBMITTAL_DET (SUBMITTAL_ID, SUBMITTAL_FILE_ID, SUBMITTAL_DOC_TYPE_ID) SELECT @p0, @p1, DOC_TYPE_ID FROM T", iUid, iFile);
+            string sMessage = string.Empty, sSubject = string.Empty;
+
+            Assert.Equal(1, new MailTools(ref oTools).GenerateMessageandSubjectforSubmittalMail(1, iUid, "SU" + iUid, ref sMessage, ref sSubject, ref sErr));
+
+            Assert.Equal("Submittal " + iUid + " received", sSubject);
+            Assert.Matches("> File <.*> Type <.*>pump-" + iUid + "\\.pdf</span></td><td[^>]*><span[^>]*>Datasheet<", sMessage);
+        }
+
+        [Fact]
         public void ClientCommentsOnTwoDeliverablesGoOutAsOneBatchMail()
         {
             int iUid = Uid();
@@ -411,6 +433,23 @@ namespace Utilities.Tests
             Assert.Equal(new[] { "4343|1", "4242|0", iDoc + "|1" }, oTools.Query("SELECT A.IDOC_ID || '|' || A.DOC_ASSODOC FROM MAIL_BOX_ATTACHMENTS A INNER JOIN MAIL_BOX M " +
                 "ON M.MAIL_ID = A.MAIL_ID WHERE M.OBJECT_ID = @p0 AND M.OPERATION_ID = @p2 ORDER BY A.IDOC_ID = @p1, 1 DESC", iTrans, iDoc,
                 (int)Shared.Enumerators.Mail.ExternalMailList.xTransmittal).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+        }
+
+        [Fact]
+        public void CorrespondenceAwaitingItsReplyIsEscalatedToItsUsersOnTheReplyDate()
+        {
+            string sUser = NewUser("@example.com");
+            int iDoc = NewDocument("C12-" + Uid(), "ADMIN", "ADMIN");
+            int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE()) " +
+                "RETURNING CORR_ID", iDoc);
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, SEND_MAIL_ON_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 1, 'Reply due', 'The reply is due today.')", iCorr);
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.StartsWith("The reply is due today.", Val("SELECT MB.MESSAGE FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID " +
+                "WHERE R.LOGIN_NAME = @p0 AND MB.SUBJECT = 'Reply due'", sUser).ToString());
         }
 
         [Fact]

@@ -387,6 +387,23 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void APlanIsLockedAfterTheUserRememberedAnotherAnswer()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.LoginName = "PLANNER_" + oPlan.sId;
+            oPlan.oTools.Execute("INSERT INTO MESSAGE_SETTING (LOGIN_NAME, MSG_REPAIR_DOC) VALUES (@p0, 1)", oPlan.oTools.LoginName);
+            bool bEdit = false;
+            string sErr = string.Empty;
+            using (Dialogs<frmMappMessage> oDialogs = new Dialogs<frmMappMessage>(f => Dialogs.Click(f, "btnYes")))
+            {
+                Assert.Equal(1, oPlan.TaskTools().EditorLockAlraro(oPlan.iAlraroId, true, 0, ref bEdit, ref sErr));
+                Assert.Equal(1, oDialogs.Count);
+            }
+            Assert.True(bEdit);
+            Assert.Equal(oPlan.oTools.LoginName, oPlan.Value("SELECT LOCKED_BY FROM ALRARO_HEADER WHERE ALRARO_ID = @p0", oPlan.iAlraroId));
+        }
+
+        [Fact]
         public void AnOriginCodeATaskUsesIsNotDeleted()
         {
             TaskPlan oPlan = new TaskPlan();
