@@ -65,6 +65,7 @@ namespace DBTranslator
             oTokens = SeparateNumbers(oTokens);
             oTokens = RewriteForXmlPath(oTokens);
             oTokens = RewriteNotEmptyText(oTokens);
+            oTokens = RewriteDeclare(oTokens);
             oTokens = SeparateStatements(oTokens);
             oTokens = SeparateDml(oTokens);
             oTokens = RewriteJoinedDml(oTokens);
@@ -161,7 +162,8 @@ namespace DBTranslator
             return true;
         }
 
-        /// <summary>[name] and "NAME" lose their quotes where plain; WITH (NOLOCK) and dbo. and a leading dot go; type names map; INFORMATION_SCHEMA.COLUMNS.</summary>
+        /// <summary>[name] and "NAME" lose their quotes where plain; WITH (NOLOCK) and dbo. and a leading dot go; type names map; INFORMATION_SCHEMA.COLUMNS;
+        /// a text alias after AS is a quoted name.</summary>
         private static List<Token> RewriteNamesAndLiterals(List<Token> oIn)
         {
             List<Token> oOut = new List<Token>();
@@ -181,6 +183,9 @@ namespace DBTranslator
                     continue;
                 }
                 if (t.Is("dbo") && i + 1 < oIn.Count && oIn[i + 1].Is(".")) { i++; continue; }
+                // AS 'Project Number': a column alias written as a text is a quoted name.
+                if (t.Kind == Kind.Text && Prev(oOut, oOut.Count) >= 0 && oOut[Prev(oOut, oOut.Count)].Is("AS"))
+                { oOut.Add(new Token(Kind.QuotedName, "\"" + t.Value.Substring(1, t.Value.Length - 2).Replace("''", "'").Replace("\"", "\"\"") + "\"")); continue; }
                 // ", .T.C" (a name written with an empty first part, which SQL Server reads as "T.C") loses its leading dot.
                 if (t.Is(".") && i + 1 < oIn.Count && oIn[i + 1].Kind == Kind.Word && Prev(oOut, oOut.Count) >= 0 && oOut[Prev(oOut, oOut.Count)].Is(",")) continue;
                 // INFORMATION_SCHEMA.COLUMNS: the view db/schema.sql gives of it as SQL Server names its tables, columns and types.
@@ -940,6 +945,39 @@ namespace DBTranslator
             }
             string sEnd = oPending.Count > 0 ? oPending.Pop() : null;
             if (sEnd != null) oOut.Add(new Token(Kind.Space, " LIMIT " + sEnd));
+            return oOut;
+        }
+
+        /// <summary>
+        /// A batch DECLARE @a type ... SELECT @a = x FROM ... ... SELECT ... @a ... (each variable set by a SELECT of its own, then
+        /// read by the last SELECT) becomes that last SELECT with each variable read as its query: SELECT ... (SELECT x FROM ...) ...
+        /// </summary>
+        private static List<Token> RewriteDeclare(List<Token> l)
+        {
+            int i = Next(l, -1), iDepth = 0;
+            if (i >= l.Count || !l[i].Is("DECLARE")) return l;
+            List<int> oSelects = new List<int>();
+            for (int k = i; k < l.Count; k++)
+            {
+                if (l[k].Is("(")) iDepth++;
+                else if (l[k].Is(")")) iDepth--;
+                else if (iDepth == 0 && l[k].Is("SELECT")) oSelects.Add(k);
+            }
+            Dictionary<string, List<Token>> oVars = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+            for (int n = 0; n < oSelects.Count - 1; n++)
+            {
+                int v = Next(l, oSelects[n]), e = Next(l, v), iEnd = oSelects[n + 1];
+                if (e >= iEnd || !l[v].Value.StartsWith("@") || !l[e].Is("=")) return l;
+                while (l[iEnd - 1].Kind == Kind.Space || l[iEnd - 1].Is(";")) iEnd--;
+                List<Token> oQuery = new List<Token> { new Token(Kind.Symbol, "("), l[oSelects[n]], new Token(Kind.Space, " ") };
+                oQuery.AddRange(l.GetRange(e + 1, iEnd - e - 1));
+                oQuery.Add(new Token(Kind.Symbol, ")"));
+                oVars[l[v].Value] = oQuery;
+            }
+            if (oVars.Count == 0) return l;
+            List<Token> oOut = new List<Token>();
+            for (int k = oSelects[oSelects.Count - 1]; k < l.Count; k++)
+                if (l[k].Kind == Kind.Word && oVars.ContainsKey(l[k].Value)) oOut.AddRange(oVars[l[k].Value]); else oOut.Add(l[k]);
             return oOut;
         }
 

@@ -89,9 +89,9 @@ namespace Shared
 
         /// <summary>
         /// Runs each query ("NAME, SELECT ...": the part before the first comma names the table, "*" gives
-        /// the default name) into one DataTable of roDs (one per result where it has several), in order.
-        /// Returns 1, or -1 with rsErr set. roDs holds this call's tables only (callers reuse one DataSet for
-        /// several calls and read Tables[0] after each).
+        /// the default name, TS_Table and its place in roDs) into one DataTable of roDs (one per result where it has
+        /// several), in order. Returns 1, or -1 with rsErr set. roDs holds this call's tables only (callers reuse one
+        /// DataSet for several calls and read Tables[0] after each).
         /// </summary>
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
@@ -119,7 +119,7 @@ namespace Shared
                     {
                         DataTable oDt = oResults.Tables[0];
                         oResults.Tables.Remove(oDt);
-                        oDt.TableName = i == 0 && sName != "*" ? sName : string.Empty;
+                        oDt.TableName = i == 0 && sName != "*" ? sName : "TS_Table" + roDs.Tables.Count;
                         roDs.Tables.Add(oDt);
                         NormaliseColumns(oDt, sSql);
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Shared;
 using Enumerators = Shared.Enumerators;
@@ -213,6 +214,27 @@ namespace Utilities.Tests
             Assert.Equal(77, oTools.ConvertToInt(Val("SELECT IDOC_ID FROM CR_MST_DEL WHERE CR_ID = @p0", iCrId)));
             oDocTools.RemoveDeleteDetailsforCR(iCrId.ToString(), ref sErr);
             Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM CR_MST_DEL WHERE CR_ID = @p0", iCrId)));
+        }
+
+        [Fact]
+        public void WhatHoldsADocumentIsCountedAndListedWhenItsDeletionFails()
+        {
+            int iDocId = oTools.ConvertToInt(Val("INSERT INTO DOC_INFO (DOC_NO) VALUES (@p0) RETURNING IDOC_ID", "D9-" + Uid()));
+            string sCr = "CR9-" + Uid();
+            int iCrId = oTools.ConvertToInt(Val("INSERT INTO CR_MST (CR_REF_NO) VALUES (@p0) RETURNING CR_ID", sCr));
+            int iOrder = oTools.ConvertToInt(Val("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", "P9-" + Uid()));
+            oTools.Execute("INSERT INTO CR_OBJECTS (CR_ID, OBJECT_ID, OBJECT_TYPE) VALUES (@p0, @p1, 0); INSERT INTO CR_ATTACHMENTS (CR_ID, IDOC_ID) VALUES (@p0, @p1); " +
+                "INSERT INTO ORDER_DOCUMENTS (ORDER_ID, IDOC_ID) VALUES (@p2, @p1)", iCrId, iDocId, iOrder);
+            string sMessage = null;
+            DataSet oDs = null;
+
+            using (new MessageBoxes())
+            using (new Dialogs<frmHelpGridwithExport>(f => { sMessage = Dialogs.Find<Label>(f, "lblMessage").Text; oDs = Field<DataSet>(f, "oDsData"); f.Close(); }))
+                oDocTools.ShowDocumentDeletionFailureHelp(iDocId, 6);
+
+            Assert.Contains("Number of 'PROJECT's' Connected: 1", sMessage);
+            Assert.Contains("Number of 'CR's' Connected: 2", sMessage);
+            Assert.Equal(sCr, Assert.Single(oDs.Tables["CR"].Rows.Cast<DataRow>())[0]);
         }
 
         [Fact]
