@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Shared;
 using Enumerators = Shared.Enumerators;
@@ -228,6 +229,27 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void WhatHoldsADocumentIsCountedAndListedWhenItsDeletionFails()
+        {
+            int iDocId = oTools.ConvertToInt(Val("INSERT INTO DOC_INFO (DOC_NO) VALUES (@p0) RETURNING IDOC_ID", "D9-" + Uid()));
+            string sCr = "CR9-" + Uid();
+            int iCrId = oTools.ConvertToInt(Val("INSERT INTO CR_MST (CR_REF_NO) VALUES (@p0) RETURNING CR_ID", sCr));
+            int iOrder = oTools.ConvertToInt(Val("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", "P9-" + Uid()));
+            oTools.Execute("INSERT INTO CR_OBJECTS (CR_ID, OBJECT_ID, OBJECT_TYPE) VALUES (@p0, @p1, 0); INSERT INTO CR_ATTACHMENTS (CR_ID, IDOC_ID) VALUES (@p0, @p1); " +
+                "INSERT INTO ORDER_DOCUMENTS (ORDER_ID, IDOC_ID) VALUES (@p2, @p1)", iCrId, iDocId, iOrder);
+            string sMessage = null;
+            DataSet oDs = null;
+
+            using (new MessageBoxes())
+            using (new Dialogs<frmHelpGridwithExport>(f => { sMessage = Dialogs.Find<Label>(f, "lblMessage").Text; oDs = Field<DataSet>(f, "oDsData"); f.Close(); }))
+                oDocTools.ShowDocumentDeletionFailureHelp(iDocId, 6);
+
+            Assert.Contains("Number of 'PROJECT's' Connected: 1", sMessage);
+            Assert.Contains("Number of 'CR's' Connected: 2", sMessage);
+            Assert.Equal(sCr, Assert.Single(oDs.Tables["CR"].Rows.Cast<DataRow>())[0]);
+        }
+
+        [Fact]
         public void AWordInAFilesContentFindsItsDocument()
         {
             string sWord = "zephyr" + Uid();
@@ -312,6 +334,21 @@ namespace Utilities.Tests
             Assert.Equal(iStored, oTools.ConvertToInt(oDt.Rows[1]["FILE_ID"]));
             Assert.Equal(-1, oDocTools.Add_Specter(0, 2, iStored, "iso2.pdf", ref sErr));
             Assert.Contains("M_6373", sErr);
+        }
+
+        [Fact]
+        public void ACorrespondenceReplyIsDueAfterItsProjectsWorkingDaysLeavingOutAHoliday()
+        {
+            int iCalendar = Convert.ToInt32(Val("INSERT INTO CALENDAR_MASTER (CALENDAR_NAME, WEEK_STARTS_ON, HOURS_DAY, HOURS_WEEK) VALUES (@p0, 2, 8, 40) " +
+                "RETURNING CALENDAR_ID", "Site " + Uid()));
+            oTools.Execute("INSERT INTO CALENDAR_DETAILS (CALENDAR_ID, CALENDAR_DATE, DAY_STATUS) VALUES (@p0, '2026-01-05', 0)", iCalendar);
+            int iOrder = Convert.ToInt32(Val("INSERT INTO ORDER_MASTER (ORDER_NO, CALENDAR_ID, AGEING_DAYS_HIGH) VALUES (@p0, @p1, 3) RETURNING ORDER_ID",
+                "P21-" + Uid(), iCalendar));
+            string sReplyDate = string.Empty;
+
+            oDocTools.GetCorrespondanceReplyDate(iOrder, 0, "Incoming", 1, "2026-01-02", "", ref sReplyDate);
+
+            Assert.Equal(new DateTime(2026, 1, 8).ToShortDateString(), sReplyDate);
         }
 
         [Fact]
