@@ -110,8 +110,8 @@ namespace Host
         }
 
         /// <summary>
-        /// F46: the mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" ...,
-        /// one mail per subject, without attachments) filed under the task.
+        /// F46: the mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" FILE ...,
+        /// one mail per subject, the files after it its attachments) filed under the task.
         /// </summary>
         private static void AddEmailAttachments(Tools oTools, string[] asArgs)
         {
@@ -119,12 +119,16 @@ namespace Host
             DataTable oDt = oDsMails.Tables.Add("Mails");
             oDt.Columns.Add("MailID", typeof(int));
             oDt.Columns.Add("Subject", typeof(string));
-            for (int i = 1; i < asArgs.Length; i++) oDt.Rows.Add(i - 1, asArgs[i]);
             oDsMails.Tables.Add("Recipients");
             oDt = oDsMails.Tables.Add("Attachments");
             oDt.Columns.Add("ATT_ID", typeof(int));
             oDt.Columns.Add("MailID", typeof(int));
             oDt.Columns.Add("FileName", typeof(string));
+            oDt.Columns.Add("PathName", typeof(string));
+            DataTable oDtMails = oDsMails.Tables[0];
+            for (int i = 1; i < asArgs.Length; i++)
+                if (System.IO.File.Exists(asArgs[i])) oDt.Rows.Add(oDt.Rows.Count, oDtMails.Rows.Count - 1, System.IO.Path.GetFileName(asArgs[i]), System.IO.Path.GetFullPath(asArgs[i]));
+                else oDtMails.Rows.Add(oDtMails.Rows.Count, asArgs[i]);
             int iTaskId = oTools.ConvertToInt(asArgs.Length > 0 ? asArgs[0] : "0");
             oDsTasks.Tables.Add(oTools.Query("SELECT TASK_ID, DOC_NO, SHEET_NO FROM ALRARO_DETAILS WHERE TASK_ID = @p0", iTaskId));
             oDsTasks.Tables[0].TableName = "TASKS";

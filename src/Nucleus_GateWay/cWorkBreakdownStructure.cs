@@ -121,7 +121,9 @@ namespace Nucleus_GateWay
                             default:
                                 throw new Exception("'" + eOperation + "' is not an operation on tasks.");
                         }
-                        LinkRelatedItems(iTaskId, InputSchema.Of(oDs, "INPUT_TASK_RELATED_ITEMS_CREATE", oMain["PROCESS_ID"]));
+                        // One task takes every item (frmAddEmailAttachments numbers a mail's attachments 1..n under it).
+                        LinkRelatedItems(iTaskId, oDtMain.Rows.Count == 1 && oDs.Tables.Contains("INPUT_TASK_RELATED_ITEMS_CREATE")
+                            ? oDs.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Select() : InputSchema.Of(oDs, "INPUT_TASK_RELATED_ITEMS_CREATE", oMain["PROCESS_ID"]));
                     });
                     if (!bDone && sFirstErr == null) sFirstErr = Convert.ToString(oMain["_NUCLEUS_ERROR_MESSAGE_"]);
                 }

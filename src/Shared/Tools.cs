@@ -376,8 +376,9 @@ namespace Shared
             foreach (DataColumn oCol in oDt.Columns)
             {
                 string sSpelt;
+                // Through another name: a rename by case only leaves the table's name lookup (Merge, Contains) under the old name.
                 if (oNames.TryGetValue(oCol.ColumnName, out sSpelt) && sSpelt != oCol.ColumnName)
-                    oCol.ColumnName = sSpelt;
+                { oCol.ColumnName = sSpelt + "\u0001"; oCol.ColumnName = sSpelt; }
                 else if (oCol.ColumnName == "?column?")
                     oCol.ColumnName = "Column" + (oCol.Ordinal + 1);
             }

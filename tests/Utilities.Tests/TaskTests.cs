@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using Shared;
 using Xunit;
@@ -176,6 +177,36 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TwoTickedAttachmentsAreBothLinkedToTheTask()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            Tools oTools = oPlan.oTools;
+            DataSet oDsMails = null, oDsTasks = null, oDsItems = null;
+            MailsOf(oPlan, oPlan.iCalculations, ref oDsMails, ref oDsTasks, ref oDsItems);
+            oDsMails.Tables["Attachments"].Columns.Add("PathName", typeof(string));
+            foreach (string sName in new[] { "loads", "sketch" })
+            {
+                string sFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), sName + oPlan.sId + ".txt");
+                System.IO.File.WriteAllText(sFile, sName);
+                oDsMails.Tables["Attachments"].Rows.Add(oDsMails.Tables["Attachments"].Rows.Count, 1, System.IO.Path.GetFileName(sFile), sFile);
+            }
+            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
+            oForm.ITask_ID = oPlan.iCalculations;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            using (new Dialogs<Form>(f => Dialogs.Click(f, "btnOK")))
+            {
+                oForm.Show();
+                Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
+                Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
+                foreach (DataRow oRow in Field<DataTable>(oForm, "odtAttachments").Rows) oRow["Check"] = 1;
+                Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
+                Assert.Equal("", oBoxes.All);
+            }
+            Assert.Equal(new[] { "loads" + oPlan.sId, "sketch" + oPlan.sId }, oTools.Query("SELECT D.DOC_NO FROM ALRARO_OBJECTS O INNER JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID "
+                + "WHERE O.TASK_ID = @p0 AND O.OBJECT_TYPE = 0 ORDER BY D.DOC_NO", oPlan.iCalculations).Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+        }
+
+        [Fact]
         public void ATaskIsFoundFromItsDocument()
         {
             TaskPlan oPlan = new TaskPlan();
@@ -276,6 +307,42 @@ namespace Utilities.Tests
             foreach (DataRow oDoc in oDtDocs.Rows)
                 Assert.Equal("Layout " + oPlan.Value("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", oDoc["IDOC_ID"]), oPlan.Value("SELECT D.TASK_NAME FROM ALRARO_OBJECTS O "
                     + "INNER JOIN ALRARO_DETAILS D ON D.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.LINK_TYPE = 0 AND O.OBJECT_ID = @p0 AND D.DOC_NO IS NOT NULL", oDoc["IDOC_ID"]));
+        }
+
+        [Fact]
+        public void PropertiesOfOneReferredTaskLeaveTheOtherTasksShown()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDocGeno = oPlan.Int("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "Sheets " + oPlan.sId);
+            oPlan.oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, AUTO_TSK_LINK, AUTO_TSK_LINK_BASED_ON, DEF_TSK_GENO) VALUES (@p0, 1, -1, @p1)", iDocGeno, oPlan.iGenoKey);
+            DataTable oDtDocs = new DataTable();
+            oDtDocs.Columns.Add("IDOC_ID", typeof(int));
+            foreach (string sNo in new[] { "A-" + oPlan.sId, "B-" + oPlan.sId })
+                oDtDocs.Rows.Add(oPlan.Int("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, ORDER_ID, GENO_KEY) VALUES (@p0, @p0, @p1, @p2) RETURNING IDOC_ID", sNo, oPlan.iOrderId, iDocGeno));
+            DataTable oDtShown = null;
+            object oSet = null;
+            using (new Dialogs<frmBulkTasksAdding>(f =>
+            {
+                oDtShown = Field<DataSet>(f, "oDsDetails").Tables[0];
+                Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gvMulTask").SelectRow(0);
+                using (new Dialogs<frmTaskProperties>(p =>
+                {
+                    DataGridView g = Dialogs.Find<DataGridView>(p, "grdTasks");
+                    g.CurrentCell = g.Rows[0].Cells["T_TASK_NAME"];
+                    g.BeginEdit(true);
+                    g.EditingControl.Text = "Sections " + oPlan.sId;
+                    Dialogs.Click(p, "btnOK");
+                }))
+                    oSet = Call(f, "SetTaskProperty");
+                f.Close();
+            }))
+                Assert.Equal(1, oPlan.TaskTools().Refer_Link_Doc(ref oDtDocs));
+            Assert.Equal(1, oSet);
+            Assert.Equal(1, oDtShown.Columns.Cast<DataColumn>().Count(c => c.ColumnName == "T_TASK_NAME"));
+            string[] asNames = oDtShown.Rows.Cast<DataRow>().Select(r => r["T_TASK_NAME"].ToString()).ToArray();
+            Assert.Equal(2, asNames.Length);
+            Assert.Contains("Sections " + oPlan.sId, asNames);
+            Assert.DoesNotContain("", asNames);
         }
 
         [Fact]
