@@ -799,10 +799,11 @@ namespace Utilities
                         fmd.ShowDialog();
                         if (fmd.DialogResult == "OK")
                         {
-                            // Error-free rows are copied into a separate DataSet. The preview
+                            // Error-free rows are copied, in FOLDER_ID order (parents first, as btnImport
+                            // gives the first row the root folder), into a separate DataSet. The preview
                             // therefore holds only what will be imported, and the parent/child
                             // links come from PARENT_FOLDER_ID and FOLDER_ID.
-                            DataRow[] dr = oDataSet.Tables[0].Select("ERROR_MESSAGE is NULL or ERROR_MESSAGE =''");
+                            DataRow[] dr = oDataSet.Tables[0].Select("ERROR_MESSAGE is NULL or ERROR_MESSAGE =''", "FOLDER_ID");
 
                             if (dr != null && dr.Length > 0)
                             {

@@ -169,7 +169,8 @@ namespace Utilities.Tests
             using (var oIn = System.IO.File.OpenRead(sFile)) oBook = new NPOI.XSSF.UserModel.XSSFWorkbook(oIn);
             NPOI.SS.UserModel.ISheet oSheet = oBook.GetSheetAt(0);
             Assert.Equal("Hierarchy,Folder Name", oSheet.GetRow(0).GetCell(0).StringCellValue + "," + oSheet.GetRow(0).GetCell(1).StringCellValue);
-            string[][] aRows = { new[] { "1", "Civil " + sId }, new[] { "1.1", "Drawings " + sId }, new[] { "2", "Mechanical " + sId }, new[] { "3", "" } };
+            // The child's name sorts before its parent's: the rows keep the sheet's order all the same.
+            string[][] aRows = { new[] { "1", "Civil " + sId }, new[] { "1.1", "Architecture " + sId }, new[] { "2", "Mechanical " + sId }, new[] { "3", "" } };
             for (int i = 0; i < aRows.Length; i++)
             {
                 NPOI.SS.UserModel.IRow oRow = oSheet.CreateRow(i + 1);
@@ -195,7 +196,7 @@ namespace Utilities.Tests
             }
             DataTable oDt = oTools.Query("SELECT F.FOLDER_NAME, P.FOLDER_NAME AS PARENT, F.OBJECT_TYPE FROM PERSONAL_FOLDER F LEFT JOIN PERSONAL_FOLDER P ON P.FOLDER_ID = F.PARENT_FOLDER_ID "
                 + "WHERE F.LOGIN_NAME = @p0 ORDER BY F.FOLDER_NAME", oTools.LoginName);
-            Assert.Equal("Civil " + sId + ":/0,Drawings " + sId + ":Civil " + sId + "/0,Mechanical " + sId + ":/0",
+            Assert.Equal("Architecture " + sId + ":Civil " + sId + "/0,Civil " + sId + ":/0,Mechanical " + sId + ":/0",
                 string.Join(",", oDt.Rows.Cast<DataRow>().Select(r => r["FOLDER_NAME"] + ":" + r["PARENT"] + "/" + r["OBJECT_TYPE"])));
         }
 
