@@ -729,8 +729,20 @@ namespace Utilities
                 {
                     CreateBaseTable();
                 }
-                // The typed purpose becomes a new grid row at save time; it is not added while
-                // typing.
+                if (oObjectType != "TSK" && oObjectType != "DOC" && oObjectType != "DCR" && oObjectType != "DCN" && oObjectType != "MYD" && oObjectType != "MOM" && oObjectType != "PRT" && oObjectType != "BOM")
+                {
+                    MessageBox.Show(WMsg.MsgManager.GetMessage("M_2416"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
+                // The folder name must be set, either from an existing rule at load or from the
+                // folder dialog.
+                if (sFolderLocation == string.Empty)
+                {
+                    MessageBox.Show(WMsg.MsgManager.GetMessage("M_2591"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
+                // The typed purpose becomes a new grid row at save time, after the checks (a refused
+                // OK adds none); it is not added while typing.
                 if (txtPurposeContains.Text != string.Empty)
                 {
                     dr = oDsDefaultProperties.Tables[0].NewRow();
@@ -763,18 +775,6 @@ namespace Utilities
                     }
                 }
 
-                if (oObjectType != "TSK" && oObjectType != "DOC" && oObjectType != "DCR" && oObjectType != "DCN" && oObjectType != "MYD" && oObjectType != "MOM" && oObjectType != "PRT" && oObjectType != "BOM")
-                {
-                    MessageBox.Show(WMsg.MsgManager.GetMessage("M_2416"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    return;
-                }
-                // The folder name must be set, either from an existing rule at load or from the
-                // folder dialog.
-                if (sFolderLocation == string.Empty)
-                {
-                    MessageBox.Show(WMsg.MsgManager.GetMessage("M_2591"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    return;
-                }
                 // There is one master row per folder and object type. It is inserted only if
                 // missing. Its RULE_ID is one above the current highest, so with rules 1 to 7
                 // present the new rule gets 8, and an empty table gives 1.

@@ -191,5 +191,26 @@ namespace Utilities.Tests
             Assert.Equal(sUser, oTools.Query("SELECT D.VALUE FROM WS_RULE_MASTER M INNER JOIN WS_RULE_DETAIL D ON D.RULE_ID = M.RULE_ID "
                 + "WHERE M.FOLDER_ID = @p0 AND M.OBJECT_TYPE = 'MYD' AND D.FIELD_NAME = 'LOGIN_NAME'", iFolder).Rows[0][0]);
         }
+
+        [Fact]
+        public void APurposeRefusedForWantOfAFolderIsStoredOnceOnTheNextOK()
+        {
+            string sFolder = "Pumps " + Uid();
+            oTools.Execute("INSERT INTO WS_FOLDER (WS_FOLDER_ID, WS_FOLDER_NAME, WS_PARENT_FOLDER_ID, WS_OBJECT_TYPE, LOGIN_NAME) "
+                + "SELECT MAX(WS_FOLDER_ID) + 1, @p0, 7, 'MYD', @p1 FROM WS_FOLDER", sFolder, oTools.LoginName);
+            frmCreateRule oForm = new frmCreateRule(ref oTools) { ObjectType = "MYD" };
+            using (var oBoxes = new MessageBoxes())
+            {
+                oForm.Show();
+                Dialogs.Find<TextBox>(oForm, "txtPurposeContains").Text = "pump";
+                Dialogs.Click(oForm, "btnOK");
+                using (new Dialogs<frmAddFolder>(f => { Focus(Field<TreeList>(f, "xtlWrenchFolder"), "WS_FOLDER_NAME", sFolder); Dialogs.Click(f, "btnOk"); }))
+                    Dialogs.Click(oForm, "btnSelectfolder");
+                Dialogs.Click(oForm, "btnOK");
+                Assert.Equal(new[] { "M_2591", "M_3182" }, oBoxes.Texts.ToArray());
+            }
+            Assert.Equal(1, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM WS_RULE_MASTER M INNER JOIN WS_RULE_DETAIL D ON D.RULE_ID = M.RULE_ID "
+                + "WHERE M.FOLDER_ID = @p0 AND M.OBJECT_TYPE = 'MYD' AND D.FIELD_NAME = 'PURPOSE'", WsFolder(sFolder)).Rows[0][0]));
+        }
     }
 }
