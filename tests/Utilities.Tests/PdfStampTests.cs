@@ -160,6 +160,20 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ATextStampWritesItsPurposeIntoThePdf()
+        {
+            int iDoc, iSpecterFile;
+            int iSpecter = StampedSpecter(out iDoc, out iSpecterFile);
+            oTools.Execute("UPDATE PDF_SIGNATURE_LOCATION SET TYPE = 1 WHERE SPECTOR_ID = @p0", iSpecter);
+            string sOut = Path.Combine(sDir, "text.pdf");
+            Ok(new FileManager.FileManager(ref oTools).Copy(iSpecterFile, sOut, ref sErr, 0));
+            Ok(oDocTools.AffixStamp(iSpecterFile, sOut, ref sErr));
+            using (PdfSharp.Pdf.PdfDocument oPdf = PdfSharp.Pdf.IO.PdfReader.Open(sOut, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                Assert.Contains("APPROVED", PdfSharp.Pdf.Content.ContentReader.ReadContent(oPdf.Pages[0]).OfType<PdfSharp.Pdf.Content.Objects.COperator>()
+                    .SelectMany(o => o.Operands.OfType<PdfSharp.Pdf.Content.Objects.CString>()).Select(c => c.Value));
+        }
+
+        [Fact]
         public void AStampOfAnEarlierRevisionIsObsoleteAndNoLongerAffixed()
         {
             int iDoc, iSpecterFile;

@@ -123,6 +123,29 @@ namespace Utilities.Tests
                 + "WHERE F.LOGIN_NAME = @p0 AND F.FORM_NAME = @p1 AND MID.MENU_ITEM_NAME = 'Edit'", oTools.LoginName, sForm).Rows[0][0]));
         }
 
+        [Fact]
+        public void AnItemTheAdministratorDeniesInTheFactorySettingsIsDeniedInTheUsersMenus()
+        {
+            Tools oTools = Session("ctxdeny", true);
+            string sForm = "frmDeny" + sRun, sMenu = "cmnuDocs", sProject = "Documents";
+            ContextMenuStrip oMenu = new ContextMenuStrip();
+            oMenu.Items.Add("Open");
+            oMenu.Items.Add("Edit");
+            object[] oItems = oMenu.Items.Cast<object>().ToArray();
+            DefaultMenu(oTools, sForm, sMenu, sProject, 0, "Open", "Edit");
+            int iUsers = DefaultMenu(oTools, sForm, sMenu, sProject, 0, "Open", "Edit");
+            oTools.Execute("UPDATE FORM_MENU_MSTR SET LOGIN_NAME = 'SOMEONE' WHERE MENU_ID = @p0", iUsers);
+            frmConfigureDetails oForm = Shown(new frmConfigureDetails(ref oMenu, ref oItems, ref oTools, ref sProject, ref sMenu, ref sForm, Shared.Enumerators.ConfigureDetail.CONTEXT_MENU));
+            Field<TabControl>(oForm, "tbRightClick").SelectedTab = Field<TabPage>(oForm, "tpFactorySetting");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdDefault"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvDefault"), "MENU_ITEM_NAME", "Edit"), 2);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnSave");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal(1, oTools.ConvertToInt(Value(oTools, "SELECT IS_DENIED FROM MENU_ITEM_DETAILS WHERE MENU_ID = @p0 AND MENU_ITEM_NAME = 'Edit'", iUsers)));
+        }
+
         /// <summary>frmCustomNavBar as frmConfigureOperations opens it: the user's groups of the object type, with IS_NEW.</summary>
         private static frmCustomNavBar NavBarGroups(Tools oTools, DevExpress.XtraNavBar.NavBarControl oNavBar, int iObjectType)
         {
@@ -445,6 +468,22 @@ namespace Utilities.Tests
             }
             Assert.False(oForm.IsDisposed);
             oForm.Dispose();
+        }
+
+        [Fact]
+        public void ClearingTheTaskPlanLayoutDropsTheUsersDefaultView()
+        {
+            Tools oTools = Session("cacheplan");
+            int iView = oTools.ConvertToInt(Value(oTools, "INSERT INTO VIEW_HEADER (VIEW_NAME, MODULE, OBJECT_TYPE, USAGE) VALUES ('Plan', 0, 1, 1) RETURNING VIEW_ID"));
+            oTools.Execute("INSERT INTO VIEW_USER_DEFAULTS (VIEW_ID, LOGIN_NAME) VALUES (@p0, @p1)", iView, oTools.LoginName);
+            frmClearCache oForm = Shown(new frmClearCache(ref oTools));
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdCachedItems"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gridView1"), "CACHE_ITEMS", "Task plan layout"), 0);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnDelete");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal(0, oTools.Query("SELECT 1 FROM VIEW_USER_DEFAULTS WHERE VIEW_ID = @p0", iView).Rows.Count);
         }
 
         [Fact]
