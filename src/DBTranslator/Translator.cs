@@ -162,7 +162,7 @@ namespace DBTranslator
             return true;
         }
 
-        /// <summary>[name] and "NAME" lose their quotes where plain; WITH (NOLOCK) and dbo. and a leading dot go; type names map; INFORMATION_SCHEMA.COLUMNS;
+        /// <summary>[name] and "NAME" lose their quotes where plain; dbo. and a leading dot go; type names map; INFORMATION_SCHEMA.COLUMNS;
         /// a text alias after AS is a quoted name.</summary>
         private static List<Token> RewriteNamesAndLiterals(List<Token> oIn)
         {
@@ -191,17 +191,6 @@ namespace DBTranslator
                 // INFORMATION_SCHEMA.COLUMNS: the view db/schema.sql gives of it as SQL Server names its tables, columns and types.
                 if (t.Is("INFORMATION_SCHEMA") && i + 2 < oIn.Count && oIn[i + 1].Is(".") && oIn[i + 2].Is("COLUMNS"))
                 { oOut.Add(new Token(Kind.Word, "SQLSERVER_COLUMNS")); i += 2; continue; }
-                if (t.Is("WITH") || t.Is("("))
-                {
-                    // WITH (NOLOCK) / (NOLOCK)
-                    int k = t.Is("WITH") ? Next(oIn, i) : i;
-                    if (k < oIn.Count && oIn[k].Is("("))
-                    {
-                        int n = Next(oIn, k);
-                        int close = n < oIn.Count ? Next(oIn, n) : n;
-                        if (n < oIn.Count && oIn[n].Is("NOLOCK") && close < oIn.Count && oIn[close].Is(")")) { i = close; continue; }
-                    }
-                }
                 if (t.Kind == Kind.Word && oTypes.ContainsKey(t.Value) && IsTypeContext(oOut))
                 {
                     // VARCHAR(MAX) -> TEXT
@@ -416,9 +405,7 @@ namespace DBTranslator
             bool bFirst = true;
             foreach (List<Token> oArg in oArgs)
             {
-                // @name = value -> value
-                int e = oArg.FindIndex(t => t.Is("="));
-                string sArg = Join(e > 0 && oArg[Next(oArg, -1)].Value.StartsWith("@") ? oArg.GetRange(e + 1, oArg.Count - e - 1) : oArg);
+                string sArg = Join(oArg);
                 if (sArg.Length == 0) continue;
                 if (!bFirst) oSb.Append(", ");
                 oSb.Append(sArg);
