@@ -324,16 +324,7 @@ namespace Utilities.Tests
             using (new Dialogs<frmBulkTasksAdding>(f =>
             {
                 oDtShown = Field<DataSet>(f, "oDsDetails").Tables[0];
-                Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, "gvMulTask").SelectRow(0);
-                using (new Dialogs<frmTaskProperties>(p =>
-                {
-                    DataGridView g = Dialogs.Find<DataGridView>(p, "grdTasks");
-                    g.CurrentCell = g.Rows[0].Cells["T_TASK_NAME"];
-                    g.BeginEdit(true);
-                    g.EditingControl.Text = "Sections " + oPlan.sId;
-                    Dialogs.Click(p, "btnOK");
-                }))
-                    oSet = Call(f, "SetTaskProperty");
+                oSet = NameFirstTask(f, "Sections " + oPlan.sId);
                 f.Close();
             }))
                 Assert.Equal(1, oPlan.TaskTools().Refer_Link_Doc(ref oDtDocs));
@@ -503,6 +494,21 @@ namespace Utilities.Tests
         }
 
         /// <summary>The proposals a caller hands frmBulkTasksAdding: per document a new task (its id reserved) under the plan.</summary>
+        /// <summary>Task properties of the grid's first row: the name typed in frmTaskProperties, then OK; what SetTaskProperty returns.</summary>
+        private static object NameFirstTask(frmBulkTasksAdding oForm, string sName)
+        {
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask").SelectRow(0);
+            using (new Dialogs<frmTaskProperties>(f =>
+            {
+                DataGridView g = Dialogs.Find<DataGridView>(f, "grdTasks");
+                g.CurrentCell = g.Rows[0].Cells["T_TASK_NAME"];
+                g.BeginEdit(true);
+                g.EditingControl.Text = sName;
+                Dialogs.Click(f, "btnOK");
+            }))
+                return Call(oForm, "SetTaskProperty");
+        }
+
         private static DataSet Proposals(TaskPlan oPlan, params string[] asTaskNames)
         {
             DataTable oDt = new DataTable();
@@ -594,16 +600,7 @@ namespace Utilities.Tests
             Tools oTools = oPlan.oTools;
             frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
             oForm.Show();
-            Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask").SelectRow(0);
-            using (new Dialogs<frmTaskProperties>(f =>
-            {
-                DataGridView g = Dialogs.Find<DataGridView>(f, "grdTasks");
-                g.CurrentCell = g.Rows[0].Cells["T_TASK_NAME"];
-                g.BeginEdit(true);
-                g.EditingControl.Text = "Sections " + oPlan.sId;
-                Dialogs.Click(f, "btnOK");
-            }))
-                Assert.Equal(1, Call(oForm, "SetTaskProperty"));
+            Assert.Equal(1, NameFirstTask(oForm, "Sections " + oPlan.sId));
             Assert.Equal("Sections " + oPlan.sId, oDs.Tables[0].Rows[0]["T_TASK_NAME"]);
             oForm.Dispose();
         }

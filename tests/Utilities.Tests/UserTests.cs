@@ -131,14 +131,9 @@ namespace Utilities.Tests
         public void ProjectRoleIsGivenToTheUser()
         {
             Tools oTools = Admin();
-            int iGroup = NewGroup(oTools);
+            int iGroup = NewGroup(oTools), iOrder;
             string sLogin = NewUser(oTools, null, iGroup);
-            int iOrder = Convert.ToInt32(Value(oTools, "INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Roles') RETURNING ORDER_ID", "P" + Uid()));
-            oTools.Execute("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (@p0, @p1)", iOrder, sLogin);
-            frmAssignProjectRoles oForm = new frmAssignProjectRoles(ref oTools, ref sLogin);
-            string sErr = string.Empty;
-            Assert.Equal(1, oForm.LoadDetails(ref sErr));
-            oForm.Show();
+            frmAssignProjectRoles oForm = ProjectRoles(oTools, sLogin, "Roles", out iOrder);
             DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvClasses");
             int iRow = 0;
             while (Convert.ToInt32(oView.GetRowCellValue(iRow, "ORDER_ID")) != iOrder) iRow++;
@@ -158,13 +153,8 @@ namespace Utilities.Tests
         public void ProjectGroupRowShowsItsWholeCaption()
         {
             Tools oTools = Admin();
-            string sLogin = NewUser(oTools, null, NewGroup(oTools));
-            int iOrder = Convert.ToInt32(Value(oTools, "INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, 'Pump station north') RETURNING ORDER_ID", "P" + Uid()));
-            oTools.Execute("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (@p0, @p1)", iOrder, sLogin);
-            frmAssignProjectRoles oForm = new frmAssignProjectRoles(ref oTools, ref sLogin);
-            string sErr = string.Empty;
-            Assert.Equal(1, oForm.LoadDetails(ref sErr));
-            oForm.Show();
+            int iOrder;
+            frmAssignProjectRoles oForm = ProjectRoles(oTools, NewUser(oTools, null, NewGroup(oTools)), "Pump station north", out iOrder);
             DataGridView dgv = Field<Control>(oForm, "grdAssignProjectRoles").Controls.OfType<DataGridView>().Single();
             System.Drawing.Rectangle oCell = dgv.GetCellDisplayRectangle(1, 0, false);
             using (System.Drawing.Bitmap oShot = new System.Drawing.Bitmap(dgv.Width, dgv.Height))
@@ -174,6 +164,18 @@ namespace Utilities.Tests
                 Assert.Contains(Enumerable.Range(oCell.X + 2, 100), x => oShot.GetPixel(x, iMiddle).ToArgb() != iBack);
             }
             oForm.Dispose();
+        }
+
+        /// <summary>frmAssignProjectRoles shown for a user given a new project (its ORDER_ID out) of the description.</summary>
+        private static frmAssignProjectRoles ProjectRoles(Tools oTools, string sLogin, string sDescription, out int iOrder)
+        {
+            iOrder = Convert.ToInt32(Value(oTools, "INSERT INTO ORDER_MASTER (ORDER_NO, ORDER_DESCRIPTION) VALUES (@p0, @p1) RETURNING ORDER_ID", "P" + Uid(), sDescription));
+            oTools.Execute("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (@p0, @p1)", iOrder, sLogin);
+            frmAssignProjectRoles oForm = new frmAssignProjectRoles(ref oTools, ref sLogin);
+            string sErr = string.Empty;
+            Assert.Equal(1, oForm.LoadDetails(ref sErr));
+            oForm.Show();
+            return oForm;
         }
 
         [Fact]
