@@ -154,21 +154,28 @@ namespace Utilities.Tests
             Assert.True(oForm.IsDisposed || !oForm.Visible);
         }
     
+        /// <summary>frmAddEmailAttachments for the mails, shown for the Calculations task with the mails' attachments listed.</summary>
+        private static frmAddEmailAttachments ShowAttachments(TaskPlan oPlan, DataSet oDsMails, DataSet oDsTasks, DataSet oDsItems)
+        {
+            Tools oTools = oPlan.oTools;
+            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks) { ITask_ID = oPlan.iCalculations };
+            oForm.Show();
+            Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
+            Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
+            return oForm;
+        }
+
         [Fact]
         public void AttachmentsNeedOneTicked()
         {
             TaskPlan oPlan = new TaskPlan();
-            Tools oTools = oPlan.oTools;
             DataSet oDsMails = null, oDsTasks = null, oDsItems = null;
             MailsOf(oPlan, oPlan.iCalculations, ref oDsMails, ref oDsTasks, ref oDsItems);
             oDsMails.Tables["Attachments"].Rows.Add(0, 0, "loads.xlsx");
-            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
-            oForm.ITask_ID = oPlan.iCalculations;
+            frmAddEmailAttachments oForm;
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
-                oForm.Show();
-                Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
-                Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
+                oForm = ShowAttachments(oPlan, oDsMails, oDsTasks, oDsItems);
                 Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
                 Assert.Equal(new[] { "M_2203" }, oBoxes.Texts);
             }
@@ -190,14 +197,10 @@ namespace Utilities.Tests
                 System.IO.File.WriteAllText(sFile, sName);
                 oDsMails.Tables["Attachments"].Rows.Add(oDsMails.Tables["Attachments"].Rows.Count, 1, System.IO.Path.GetFileName(sFile), sFile);
             }
-            frmAddEmailAttachments oForm = new frmAddEmailAttachments(ref oDsMails, ref oTools, ref oDsItems, ref oDsTasks);
-            oForm.ITask_ID = oPlan.iCalculations;
             using (MessageBoxes oBoxes = new MessageBoxes())
             using (new Dialogs<Form>(f => Dialogs.Click(f, "btnOK")))
             {
-                oForm.Show();
-                Field<RadioButton>(oForm, "rbtnAddEmail").Checked = true;
-                Field<RadioButton>(oForm, "rbtnAddEmailAttach").Checked = true;
+                frmAddEmailAttachments oForm = ShowAttachments(oPlan, oDsMails, oDsTasks, oDsItems);
                 foreach (DataRow oRow in Field<DataTable>(oForm, "odtAttachments").Rows) oRow["Check"] = 1;
                 Call(oForm, "btnOK_Click", oForm, EventArgs.Empty);
                 Assert.Equal("", oBoxes.All);
