@@ -1,7 +1,8 @@
 // Stand-in for AppLink.ExcelInterface, the suite's bridge into Microsoft Excel (a host program).
-// The spreadsheet-only jobs (the *SSG members: read a sheet into a DataSet, write a bulk-import template)
-// are done for real on the file with NPOI (.xls and .xlsx/.xlsm); the jobs that need Excel itself
-// (writing document properties into a workbook through Excel) answer as a machine without Excel does.
+// Done for real on the file with NPOI (.xls and .xlsx/.xlsm): GetExcelDataToDataSetSSG (reads the first sheet
+// into a DataSet) and GenerateExcelTemplateforBulkPersonalFoldersSSG (writes a bulk-import template).
+// Answer as a machine without Excel does ("not installed", -1), since reading or writing a workbook's document
+// properties needs Excel itself: Excel_GetValues, Excel_SetValues and Excel_SetValuesSSG. The constructor keeps nothing.
 using System;
 using System.Data;
 using System.IO;
