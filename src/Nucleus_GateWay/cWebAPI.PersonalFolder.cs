@@ -146,6 +146,8 @@ namespace Nucleus_GateWay
         {
             return EachFolder(oRequest.personalfolder, oFolder =>
             {
+                if (oTools.Query("SELECT 1 FROM PERSONAL_FOLDER WHERE FOLDER_ID = @p0", oFolder.personalFolderHeader.FOLDER_ID).Rows.Count == 0)
+                    throw new Exception("The folder " + oFolder.personalFolderHeader.FOLDER_ID + " does not exist.");
                 foreach (PersonalFolderLink oLink in oFolder.personalFolderLink ?? new List<PersonalFolderLink>())
                     oTools.Execute("INSERT INTO PERSONAL_FOLDER_LINKS (FOLDER_ID, OBJECT_ID, LINKED_BY, LINKED_ON) SELECT @p0, @p1, @p2, GETDATE() "
                         + "WHERE NOT EXISTS (SELECT 1 FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0 AND OBJECT_ID = @p1)",

@@ -253,6 +253,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AnObjectIsNotLinkedIntoAFolderThatDoesNotExist()
+        {
+            string sErr = string.Empty;
+            using (var oBoxes = new MessageBoxes())
+            {
+                Assert.Equal(-1, new DocumentTools(ref oTools).Object_Link_Delink_To_SmartFolder(int.MaxValue, oTools.Query("SELECT 1 AS OBJECT_ID"), 4, ref sErr));
+                Assert.Equal("The folder " + int.MaxValue + " does not exist.", oBoxes.All);
+            }
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0", int.MaxValue).Rows[0][0]));
+        }
+
+        [Fact]
         public void ToolMakesFoldersFromRowsAndRefusesARuleWithoutValue()
         {
             string sId = Uid().ToString();
