@@ -46,6 +46,8 @@ namespace Host
             { "DeleteDocument", (t, a) => { string e = ""; DataSet o = new DataSet(); o.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
                 foreach (string s in a) o.Tables[0].Rows.Add(int.Parse(s)); Run(new DocumentTools(ref t).ForceRemove_Documents(o, ref e), e); } },
             { "CopyRecycleBinFile", (t, a) => { string e = "", p = a.Length > 1 ? a[1] : ""; Run(new DocumentTools(ref t).CopyRecycleBinFile(int.Parse(a[0]), ref p, ref e), e); Console.WriteLine(p); } },
+            // What holds a document that cannot be deleted (purpose 6 deletion, 27 connections): counts and lists.
+            { "DeletionHelp", (t, a) => new DocumentTools(ref t).ShowDocumentDeletionFailureHelp(int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 6) },
             // Search the documents' contents for a text.
             { "SearchContent", (t, a) => { string e = ""; DataSet o = new DataSet(); Run(new CContentSearch(ref t).SearchContent(a[0], ref o, ref e), e);
                 if (o.Tables.Contains("RESULT")) foreach (DataRow r in o.Tables["RESULT"].Rows) Console.WriteLine(r["IDOC_ID"] + " " + r["DOC_NO"] + " " + r["TITLE"]); } },

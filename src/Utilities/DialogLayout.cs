@@ -30,6 +30,7 @@ namespace Utilities
                 oLabel.ImageAlign = ContentAlignment.MiddleLeft;
                 oLabel.Padding = new Padding(44, 6, 6, 6);
             }
+            oLabel.Height = Math.Max(48, TextRenderer.MeasureText(oLabel.Text, oLabel.Font, new Size(oForm.ClientSize.Width - oLabel.Padding.Horizontal, 0), TextFormatFlags.WordBreak).Height + oLabel.Padding.Vertical);
             oForm.Controls.Add(oLabel);
             return oLabel;
         }

@@ -44,13 +44,13 @@ namespace Utilities
         }
     }
 
-    /// <summary>A frmHelpGrid with an Export button that saves the rows as CSV.</summary>
-    public class frmHelpGridwithExport : frmHelpGrid
+    /// <summary>A frmHelpDataGrid (every table, one tab each) with an Export button that saves the rows as CSV.</summary>
+    public class frmHelpGridwithExport : frmHelpDataGrid
     {
         public frmHelpGridwithExport(string sMessage, DataSet oDs) : base(sMessage, oDs)
         {
             Button btnExport = DialogLayout.Button("btnExport", "Export");
-            btnExport.Click += (s, e) => DialogLayout.Export(oDsData, this);
+            btnExport.Click += (s, e) => DialogLayout.Export(oDs, this);
             Controls["pnlButtons"].Controls.Add(btnExport);
         }
     }

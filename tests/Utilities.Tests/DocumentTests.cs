@@ -237,16 +237,20 @@ namespace Utilities.Tests
             int iOrder = oTools.ConvertToInt(Val("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", "P9-" + Uid()));
             oTools.Execute("INSERT INTO CR_OBJECTS (CR_ID, OBJECT_ID, OBJECT_TYPE) VALUES (@p0, @p1, 0); INSERT INTO CR_ATTACHMENTS (CR_ID, IDOC_ID) VALUES (@p0, @p1); " +
                 "INSERT INTO ORDER_DOCUMENTS (ORDER_ID, IDOC_ID) VALUES (@p2, @p1)", iCrId, iDocId, iOrder);
-            string sMessage = null;
-            DataSet oDs = null;
+            Label oMessage = null;
+            string[] saPages = null;
+            DataTable oCr = null;
 
             using (new MessageBoxes())
-            using (new Dialogs<frmHelpGridwithExport>(f => { sMessage = Dialogs.Find<Label>(f, "lblMessage").Text; oDs = Field<DataSet>(f, "oDsData"); f.Close(); }))
+            using (new Dialogs<frmHelpGridwithExport>(f => { oMessage = Dialogs.Find<Label>(f, "lblMessage");
+                saPages = Dialogs.Find<TabControl>(f, "tabTables").TabPages.Cast<TabPage>().Select(p => p.Text).ToArray(); oCr = (DataTable)Dialogs.Find<DataGridView>(f, "grd2").DataSource; f.Close(); }))
                 oDocTools.ShowDocumentDeletionFailureHelp(iDocId, 6);
 
-            Assert.Contains("Number of 'PROJECT's' Connected: 1", sMessage);
-            Assert.Contains("Number of 'CR's' Connected: 2", sMessage);
-            Assert.Equal(sCr, Assert.Single(oDs.Tables["CR"].Rows.Cast<DataRow>())[0]);
+            Assert.Contains("Number of 'PROJECT's' Connected: 1", oMessage.Text);
+            Assert.Contains("Number of 'CR's' Connected: 2", oMessage.Text);
+            Assert.True(oMessage.Height >= 8 * oMessage.Font.Height, "all eight message lines shown");
+            Assert.Equal(new[] { "PROJECT", "ALRARO", "CR", "CN", "MOM", "TRANSMITTAL", "LINKED DOCUMENTS" }, saPages);
+            Assert.Equal(sCr, Assert.Single(oCr.Rows.Cast<DataRow>())[0]);
         }
 
         [Fact]
