@@ -164,6 +164,8 @@ namespace Host
                 return 2;
             }
             oOpen(oTools, args.Skip(1).ToArray());
+            // A window the job left open (a viewer shown without waiting) keeps the Host running until it is closed, as the main window would.
+            for (Form f; (f = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.Visible)) != null; ) Application.Run(f);
             return 0;
         }
     }
