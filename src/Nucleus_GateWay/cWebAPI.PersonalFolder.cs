@@ -146,8 +146,7 @@ namespace Nucleus_GateWay
         {
             return EachFolder(oRequest.personalfolder, oFolder =>
             {
-                if (oTools.Query("SELECT 1 FROM PERSONAL_FOLDER WHERE FOLDER_ID = @p0", oFolder.personalFolderHeader.FOLDER_ID).Rows.Count == 0)
-                    throw new Exception("The folder " + oFolder.personalFolderHeader.FOLDER_ID + " does not exist.");
+                ExistingFolder(oFolder.personalFolderHeader.FOLDER_ID);
                 foreach (PersonalFolderLink oLink in oFolder.personalFolderLink ?? new List<PersonalFolderLink>())
                     oTools.Execute("INSERT INTO PERSONAL_FOLDER_LINKS (FOLDER_ID, OBJECT_ID, LINKED_BY, LINKED_ON) SELECT @p0, @p1, @p2, GETDATE() "
                         + "WHERE NOT EXISTS (SELECT 1 FROM PERSONAL_FOLDER_LINKS WHERE FOLDER_ID = @p0 AND OBJECT_ID = @p1)",
@@ -300,6 +299,14 @@ namespace Nucleus_GateWay
             CheckRules((oFolder.personalFolderRules ?? new List<PersonalFolderRule>()).Where(r => r.OPERATION_ID != PF_RULE_DELETE).ToList(), oHead.OBJECT_TYPE);
         }
 
+        /// <summary>The folder's row (its PARENT_FOLDER_ID); a folder that does not exist is refused.</summary>
+        private DataRow ExistingFolder(int iFolderId)
+        {
+            DataTable oDt = oTools.Query("SELECT PARENT_FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = @p0", iFolderId);
+            if (oDt.Rows.Count == 0) throw new Exception("The folder " + iFolderId + " does not exist.");
+            return oDt.Rows[0];
+        }
+
         private void CheckHeader(PersonalFolderHeader oHead, bool bCreate, int? iParent)
         {
             string sName = (oHead.FOLDER_NAME ?? string.Empty).Trim();
@@ -307,9 +314,8 @@ namespace Nucleus_GateWay
             if (sName.Length > 300) throw new Exception("The folder name is longer than 300 characters.");
             if (!bCreate)
             {
-                DataTable oDt = oTools.Query("SELECT PARENT_FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = @p0", oHead.FOLDER_ID);
-                if (oDt.Rows.Count == 0) throw new Exception("The folder " + oHead.FOLDER_ID + " does not exist.");
-                iParent = oDt.Rows[0][0] == DBNull.Value ? (int?)null : oTools.ConvertToInt(oDt.Rows[0][0]);
+                object oParent = ExistingFolder(oHead.FOLDER_ID)["PARENT_FOLDER_ID"];
+                iParent = oParent == DBNull.Value ? (int?)null : oTools.ConvertToInt(oParent);
             }
             if (oTools.Query("SELECT 1 FROM PERSONAL_FOLDER WHERE FOLDER_NAME = @p0 AND COALESCE(PARENT_FOLDER_ID, 0) = @p1 AND LOGIN_NAME = @p2 AND FOLDER_ID <> @p3",
                 sName, iParent ?? 0, oTools.LoginName, bCreate ? 0 : oHead.FOLDER_ID).Rows.Count > 0)
