@@ -108,13 +108,13 @@ namespace Utilities
                                 }
                             }
                         }
-                        else if (oReponse != null && oReponse.ProcessDetails != null && oReponse.ProcessDetails.Count > 0)
+                        else if (dataResponseParentFolderDetails != null && dataResponseParentFolderDetails.ProcessDetails != null && dataResponseParentFolderDetails.ProcessDetails.Count > 0)
                         {
-                            List<ProcessDetail> Errors = oReponse.ProcessDetails.Where(x => x.ProcessStatus != (int)Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS).ToList();
-                            if (oReponse.ProcessDetails[0].ErrorDetails != null && oReponse.ProcessDetails[0].ErrorDetails.Count > 0 && !string.IsNullOrWhiteSpace(oReponse.ProcessDetails[0].ErrorDetails[0].ErrorMsg))
+                            List<ProcessDetail> Errors = dataResponseParentFolderDetails.ProcessDetails.Where(x => x.ProcessStatus != (int)Shared.NucleusEnumerators.ReturnCode_Nucleus.SUCCESS).ToList();
+                            if (dataResponseParentFolderDetails.ProcessDetails[0].ErrorDetails != null && dataResponseParentFolderDetails.ProcessDetails[0].ErrorDetails.Count > 0 && !string.IsNullOrWhiteSpace(dataResponseParentFolderDetails.ProcessDetails[0].ErrorDetails[0].ErrorMsg))
                             {
-                                sGetRuleErr = oReponse.ProcessDetails[0].ErrorDetails[0].ErrorMsg;
-                                throw new Exception(oReponse.ProcessDetails[0].ErrorDetails[0].ErrorMsg);
+                                sGetRuleErr = dataResponseParentFolderDetails.ProcessDetails[0].ErrorDetails[0].ErrorMsg;
+                                throw new Exception(dataResponseParentFolderDetails.ProcessDetails[0].ErrorDetails[0].ErrorMsg);
                             }
                         }
                     }
@@ -327,8 +327,8 @@ namespace Utilities
                     if (iSuccessCount > 0 && bNeedNewlyCreatedFolderId && oReponse != null && oReponse.ObjectInfo != null && oReponse.ObjectInfo[0] != null && oReponse.ObjectInfo[0].ObjectId > 0)
                         iNewlyCreatedFolderId = oReponse.ObjectInfo[0].ObjectId;
 
-                    // When rule warnings and outright failures happen together, no message is
-                    // shown and the return value stays 1.
+                    // When rule warnings and outright failures happen together, the failures are
+                    // shown and PARTIAL_SUCCESS is returned.
                     if (iFailedToAssignRuleCount == 0 && iTotalFail == 0 && iSuccessCount > 0)
                     {
                         MessageBox.Show("Folders successfully created.", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -338,7 +338,7 @@ namespace Utilities
                         MessageBox.Show("Folders successfully created, but failed to assign rules for some folders.", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
 
-                    else if (iFailedToAssignRuleCount == 0 && iTotalFail > 0)
+                    else if (iTotalFail > 0)
                     {
                         // The combined error table is reduced to a folder name and error text
                         // column before it is shown in the grid.
