@@ -648,6 +648,9 @@ namespace Utilities
                     if (r < 0)
                         throw (new Exception(sErr));
 
+                    if (roDsSchdDet != null && roDsSchdDet.Tables.Count > 0 && roDsSchdDet.Tables[0].Rows.Count > 0 && roDsSchdDet.Tables[0].Rows[0]["ALRARO_ID"] != DBNull.Value)
+                        riAlraroId = Convert.ToInt32(roDsSchdDet.Tables[0].Rows[0]["ALRARO_ID"].ToString());
+
                 }
             }
             catch (Exception f)
