@@ -829,7 +829,7 @@ namespace Utilities
                 sreturn[0] = "*,SELECT ALRARO_OBJECTS.OBJECT_ID,ALRARO_OBJECTS.TASK_ID,SYSTEM_ID,TASK_NAME FROM " +
                               "ALRARO_OBJECTS  INNER JOIN (SELECT OBJECT_ID,TASK_ID FROM ALRARO_OBJECTS WHERE ALRARO_OBJECTS.TASK_ID =" + viTaskId.ToString() +
                               " AND  OBJECT_TYPE = " + viOjectType.ToString() + " AND LINK_TYPE =" + viLinkType.ToString() + " ) AS ALRARO_OBJECTS_TMP ON " +
-                              "ALRARO_OBJECTS_TMP.OBJECT_ID =ALRARO_OBJECTS .OBJECT_ID " +
+                              "ALRARO_OBJECTS_TMP.OBJECT_ID =ALRARO_OBJECTS .OBJECT_ID AND ALRARO_OBJECTS.OBJECT_TYPE = " + viOjectType.ToString() + " " +
                               "INNER JOIN ALRARO_DETAILS ON ALRARO_OBJECTS.TASK_ID= ALRARO_DETAILS.TASK_ID " +
                               " WHERE SYSTEM_ID IS NOT NULL AND  ALRARO_OBJECTS.LINK_TYPE =" + viLinkType.ToString() + " "
                               + "AND ALRARO_OBJECTS.TASK_ID <> " + viTaskId.ToString();
