@@ -164,7 +164,7 @@ namespace Utilities
           arrSQL = new string[1];
           // Reads the document's own value for the characteristic as text. OBJECT_TYPE 0 is the
           // document object, as in the link rows written below.
-          arrSQL[0] = "*, SELECT CONVERT(VARCHAR," + QuoteCustomFieldName(oDrDoc["FIELD_NAME"].ToString()) + ") AS CUST_VAL FROM CUSTOM_DOC_CHAR_DETAILS WHERE OBJECT_ID=" + oTools.ConvertToInt(oDrDoc["IDOC_ID"].ToString()).ToString() + " AND OBJECT_TYPE=0";
+          arrSQL[0] = "*, SELECT CONVERT(VARCHAR(MAX)," + QuoteCustomFieldName(oDrDoc["FIELD_NAME"].ToString()) + ") AS CUST_VAL FROM CUSTOM_DOC_CHAR_DETAILS WHERE OBJECT_ID=" + oTools.ConvertToInt(oDrDoc["IDOC_ID"].ToString()).ToString() + " AND OBJECT_TYPE=0";
           iReturnValue = oTools.GetData(oTools.Native, arrSQL, ref dsResult, ref sFromDB);
           // Any failure or message from the query returns -1 rather than 0, which sets it apart
           // from an ordinary rejection.
@@ -266,7 +266,7 @@ namespace Utilities
               "(  SELECT * FROM" +
               "(  SELECT DISTINCT OBJECT_TYPE,OBJECT_ID,OBJECT_REV_NO, CHAR_ID,  " +
 
-              "STUFF((SELECT ','+ CONVERT(VARCHAR,LM.LOV_VALUE) " +
+              "STUFF((SELECT ','+ CONVERT(VARCHAR(MAX),LM.LOV_VALUE) " +
               " FROM CUSTOM_OBJECT_CHAR_LOV_VALUES C2 " +
               "  INNER JOIN CUSTOM_LOV_MSTR LM ON LM.CHAR_ID=C2.CHAR_ID AND " +
               " LM.LOV_ID=C2.LOV_ID " +
@@ -941,7 +941,9 @@ namespace Utilities
             drMain = dsResult.Tables["INPUT_MAIN"].NewRow();
 
             // Each linked task gets its own PROCESS_ID so its main row and link row stay paired.
-            // The schema tables keep rows across iterations.
+            // The schema tables are emptied first, so each call carries only this task's rows.
+            dsResult.Tables["INPUT_MAIN"].Rows.Clear();
+            dsResult.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Clear();
             iProcessCounter++;
 
             drMain["PROCESS_ID"] = iProcessCounter;
