@@ -329,9 +329,10 @@ namespace Utilities
             }
             catch (Exception ex)
             {
-                // Exceptions fill rsErr but fall through to the Success return below. Callers only
-                // see a failure code for the explicit return paths above.
+                // Exceptions fill rsErr and return the failure code, like the explicit return
+                // paths above.
                 rsErr = ex.Message.ToString();
+                return (int)Shared.NucleusEnumerators.ReturnCode.Falied;
             }
             finally
             {
@@ -346,7 +347,7 @@ namespace Utilities
         /// <summary>
         /// Array form of the link method. Every id goes in as its own ATTACH_CORRESPONDENCE row in
         /// a single ManageTask call. An empty array sends only the INPUT_MAIN row. A null array
-        /// throws at Length, and that path still returns Success with rsErr set.
+        /// throws at Length, and that path returns Falied with rsErr set.
         /// </summary>
         public int LinkCorrespondenceToTask(Int32 iTaskID, Int32 [] iCorrespondenceIds, String sGroupCaption, ref String rsErr)
         {
@@ -397,6 +398,7 @@ namespace Utilities
             catch (Exception ex)
             {
                 rsErr = ex.Message.ToString();
+                return (int)Shared.NucleusEnumerators.ReturnCode.Falied;
             }
             finally
             {
@@ -413,8 +415,8 @@ namespace Utilities
 
         /// <summary>
         /// Mirror of the single link method, using the DETACH_CORRESPONDENCE table. The same rules
-        /// apply: if the table is missing, only INPUT_MAIN is sent, and exceptions still return
-        /// Success.
+        /// apply: if the table is missing, only INPUT_MAIN is sent, and exceptions return
+        /// Falied.
         /// </summary>
         public int DeLinkCorrespondenceFromTask(int iTaskID, int iCorrespondenceId, string sGroupCaption, ref string rsErr)
         {
@@ -459,6 +461,7 @@ namespace Utilities
             catch (Exception ex)
             {
                 rsErr = ex.Message.ToString();
+                return (int)Shared.NucleusEnumerators.ReturnCode.Falied;
             }
             finally
             {
