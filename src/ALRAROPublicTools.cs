@@ -422,7 +422,9 @@ namespace Utilities
 
                 // The counter is advanced by the requested count, not by one. Passing 0 leaves the
                 // counter where it is, so the next call hands out the same start value again.
-                sSql[0] = "Update ALRARO_COUNTERS Set NEXT_ALRARO_ID = ISNULL(NEXT_ALRARO_ID,1) + " + iNumberOfIds;
+                // The update applies only while the counter still holds the value read above.
+                sSql[0] = "Update ALRARO_COUNTERS Set NEXT_ALRARO_ID = ISNULL(NEXT_ALRARO_ID,1) + " + iNumberOfIds
+                    + " Where ISNULL(NEXT_ALRARO_ID,1) = " + riNextALRAROObjectId;
                 iRetVal = oTools.ExecuteSQL(oTools.Native, sSql, ref sUpdation, ref rsErr);
                 if (iRetVal != (int)Shared.Tools.ReturnValue.SUCCESS) throw new Exception(rsErr);
 
