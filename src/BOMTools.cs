@@ -23,7 +23,7 @@ namespace Utilities
 
         /// <summary>
         /// Looks up the genealogy key for the BOM's category. A successful query with no rows
-        /// throws on Rows[0]; the error is placed in rsErr while the method still returns Success.
+        /// throws on Rows[0]; the error is placed in rsErr and the method returns Failed.
         /// </summary>
         public CEnum.ReturnCodes GetBOMCategoryGenoKey(int iBOM_ID, ref int iBOMCategory, ref int iGenoKey, ref string rsErr)
         {
@@ -55,6 +55,7 @@ namespace Utilities
             catch (Exception e)
             {
                 rsErr = e.Message;
+                eRetVal = CEnum.ReturnCodes.Failed;
             }
 
             finally
@@ -929,8 +930,8 @@ namespace Utilities
                     {
                         if ( bResultFlag == 1)
                         {
-                            oTools.DBTransaction("C", ref sTransErr);
-                            iRetVal = 1;
+                            if (oTools.DBTransaction("C", ref sTransErr) != -1)
+                                iRetVal = 1;
                         }
                         else if (bResultFlag == 0)
                         {
@@ -1257,8 +1258,9 @@ namespace Utilities
                             {
                                 throw new Exception("Failed to delete child items. ");
                             }
-                            // iRet is a class field here; this method does not set it before the
-                            // check. Its value comes from whatever call assigned it earlier.
+                            // iRet is a class field here; it is set once the deletion call has
+                            // not reported failure.
+                            iRet = 1;
                             if (iRet == 1)
                             {
                                 voDsDeletedItems.Tables[0].Rows[k]["DELETE_STATUS"] = 1;
@@ -1320,8 +1322,8 @@ namespace Utilities
                         
                         if (bResultFlag == 1)
                         {
-                            oTools.DBTransaction("C", ref sSqlMsg);
-                            iRetVal = 1;
+                            if (oTools.DBTransaction("C", ref sSqlMsg) != -1)
+                                iRetVal = 1;
                         }
                         else if (bResultFlag == 0)
                         {
@@ -1356,7 +1358,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     // An error during commit, rollback or row cleanup is shown to the user.
-                    // iRetVal keeps its last value, so a failed "C" call can still return 1.
+                    // iRetVal keeps its last value, so an error during row cleanup can still return 1.
                     MessageBox.Show(WMsg.MsgManager.GetMessage("M_3490") + "\n\n" + e.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     try
                     {
@@ -1370,10 +1372,8 @@ namespace Utilities
 
         /// <summary>
         /// Marks each row's DELETE_STATUS and recurses into rows whose BOM_ID is that row's child
-        /// BOM and whose P_SL_NO is that row's SL_NO. The loop stops when i + 1 equals the array
-        /// length, so the last row of each array is never marked. Example: for three rows, only
-        /// indexes 0 and 1 are marked. When drChildsToBeDeleted is reassigned inside the loop,
-        /// iteration continues over the new array with the same i.
+        /// BOM and whose P_SL_NO is that row's SL_NO. Every row of each array is marked, and
+        /// iteration continues over the remaining rows after each recursion.
         /// </summary>
         static private void MarkAllChildAsDeleted(DataRow[] drChildsToBeDeleted, ref DataSet voDsDeletedItems)
         {
@@ -1381,17 +1381,17 @@ namespace Utilities
             int iChildBOMId = 0;
             int iParentSlNo = 0;
             if (drChildsToBeDeleted.Length != 0)
-                while (!(drChildsToBeDeleted.Length == i + 1))
+                while (i < drChildsToBeDeleted.Length)
                 {
                     drChildsToBeDeleted[i]["DELETE_STATUS"] = 1;
                     int.TryParse(drChildsToBeDeleted[i]["CHILD_BOM_ID"].ToString(), out iChildBOMId);
                     int.TryParse(drChildsToBeDeleted[i]["SL_NO"].ToString(), out iParentSlNo);
                     if (iChildBOMId > 0 && iParentSlNo > 0)
                     {
-                        // The reassigned array replaces the one being looped over, so the outer
-                        // loop continues on the child rows rather than the remaining siblings.
-                        drChildsToBeDeleted = voDsDeletedItems.Tables[0].Select("BOM_ID=" + iChildBOMId.ToString() + "AND P_SL_NO=" + iParentSlNo.ToString());
-                        MarkAllChildAsDeleted(drChildsToBeDeleted, ref voDsDeletedItems);
+                        // The child rows are marked through recursion; the outer loop then
+                        // continues on the remaining siblings.
+                        DataRow[] drChildRows = voDsDeletedItems.Tables[0].Select("BOM_ID=" + iChildBOMId.ToString() + "AND P_SL_NO=" + iParentSlNo.ToString());
+                        MarkAllChildAsDeleted(drChildRows, ref voDsDeletedItems);
                     }
                     i++;
                 }
