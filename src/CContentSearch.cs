@@ -240,7 +240,7 @@ namespace Utilities
                                     // paging has ended.
                                     if (miMoreResultsAvailable == 1)
                                     {
-                                        while (GetNextSetOfResults(ref dsContentResults, ref rsErr) != 0 && mdsFullResults.Tables["RESULT"].Rows.Count < miPageSize)
+                                        while (GetNextSetOfResults(ref dsContentResults, ref rsErr) != 0 && (mdsFullResults.Tables["RESULT"] == null || mdsFullResults.Tables["RESULT"].Rows.Count < miPageSize))
                                         {
                                             if (mdsFullResults.Tables["RESULT"] != null)
                                             {
@@ -316,8 +316,8 @@ namespace Utilities
 
         /// <summary>
         /// Fetches the next page for msContent and appends matching records to mdsFullResults. It
-        /// returns 0 when paging has ended or rows were appended, and -1 on failure or when a page
-        /// adds nothing.
+        /// returns 0 when paging has ended (a failed search ends it) or rows were appended, and -1
+        /// when the database query fails or a page adds nothing.
         /// </summary>
         public int GetNextSetOfResults(ref DataSet rdsResults, ref string rsErr)
         {
@@ -477,6 +477,8 @@ namespace Utilities
                             miMoreResultsAvailable = 0;
                         }
                     }
+                    else
+                        miMoreResultsAvailable = 0;
                 }
                 else
                 {
@@ -487,8 +489,9 @@ namespace Utilities
             }
             catch (Exception e)
             {
-                // An exception leaves the status at -1 unless paging has already ended.
+                // An exception ends paging, so the status becomes 0.
                 rsErr = e.Message;
+                miMoreResultsAvailable = 0;
             }
             // Forces 0 once no pages remain, so the caller's fetch loops stop.
             if (miMoreResultsAvailable == 0)
