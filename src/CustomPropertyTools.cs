@@ -72,10 +72,10 @@ public class CustomPropertyTools
 			iRet = -1;
 			try
 			{
-				// The OR means a row counts as a document type when the code is non-null or
-				// non-empty, so a row whose code is NULL is left out. Unlike the task query, this
+				// The AND means a row counts as a document type only when the code is non-null and
+				// non-empty, so a row whose code is NULL or empty is left out. Unlike the task query, this
 				// overload leaves rsErr untouched on failure.
-				sSQL[0] = "*,SELECT DISTINCT  CHAR_MSTR.CAPTION, CLASS_MSTR.CL_DESCR,  CLASS_MSTR.CL_ID, CHAR_MSTR.CH_ID  FROM OBJ_TYPE_CLASS INNER JOIN CLASS_CHAR_MSTR ON  OBJ_TYPE_CLASS.CL_ID = CLASS_CHAR_MSTR.CL_ID INNER JOIN  CHAR_MSTR ON CLASS_CHAR_MSTR.CH_ID = CHAR_MSTR.CH_ID INNER JOIN  CLASS_MSTR ON CLASS_CHAR_MSTR.CL_ID = CLASS_MSTR.CL_ID  WHERE  (OBJ_TYPE_CLASS.DOCTYP_CODE IS NOT NULL)  OR (OBJ_TYPE_CLASS.DOCTYP_CODE <> N'')";
+				sSQL[0] = "*,SELECT DISTINCT  CHAR_MSTR.CAPTION, CLASS_MSTR.CL_DESCR,  CLASS_MSTR.CL_ID, CHAR_MSTR.CH_ID  FROM OBJ_TYPE_CLASS INNER JOIN CLASS_CHAR_MSTR ON  OBJ_TYPE_CLASS.CL_ID = CLASS_CHAR_MSTR.CL_ID INNER JOIN  CHAR_MSTR ON CLASS_CHAR_MSTR.CH_ID = CHAR_MSTR.CH_ID INNER JOIN  CLASS_MSTR ON CLASS_CHAR_MSTR.CL_ID = CLASS_MSTR.CL_ID  WHERE  (OBJ_TYPE_CLASS.DOCTYP_CODE IS NOT NULL)  AND (OBJ_TYPE_CLASS.DOCTYP_CODE <> N'')";
 				iRet = oTools.GetData(oTools.Native,sSQL,ref  roDs,ref sErr);
 				if(iRet == -1)
 					goto CleanUp;
@@ -308,7 +308,7 @@ public class CustomPropertyTools
                 {
                     // CLASS_MSTR is joined but not selected. It still drops characteristics whose
                     // class has no CLASS_MSTR row.
-                    sSQL[0] = "*,SELECT DISTINCT  CHAR_MSTR.CAPTION,  CHAR_MSTR.CH_ID  FROM OBJ_TYPE_CLASS INNER JOIN  CLASS_CHAR_MSTR ON OBJ_TYPE_CLASS.CL_ID = CLASS_CHAR_MSTR.CL_ID INNER JOIN  CHAR_MSTR ON CLASS_CHAR_MSTR.CH_ID = CHAR_MSTR.CH_ID INNER JOIN  CLASS_MSTR ON CLASS_CHAR_MSTR.CL_ID = CLASS_MSTR.CL_ID  WHERE     (OBJ_TYPE_CLASS.DOCTYP_CODE IS NOT NULL) OR (OBJ_TYPE_CLASS.DOCTYP_CODE <> N'')";
+                    sSQL[0] = "*,SELECT DISTINCT  CHAR_MSTR.CAPTION,  CHAR_MSTR.CH_ID  FROM OBJ_TYPE_CLASS INNER JOIN  CLASS_CHAR_MSTR ON OBJ_TYPE_CLASS.CL_ID = CLASS_CHAR_MSTR.CL_ID INNER JOIN  CHAR_MSTR ON CLASS_CHAR_MSTR.CH_ID = CHAR_MSTR.CH_ID INNER JOIN  CLASS_MSTR ON CLASS_CHAR_MSTR.CL_ID = CLASS_MSTR.CL_ID  WHERE     (OBJ_TYPE_CLASS.DOCTYP_CODE IS NOT NULL) AND (OBJ_TYPE_CLASS.DOCTYP_CODE <> N'')";
                     iRet = oTools.GetData(oTools.Native, sSQL, ref roDs, ref sErr);
                     if (iRet == -1)
                         goto CleanUp;
