@@ -531,8 +531,8 @@ namespace Utilities
 
                 if (oDsGetData != null && oDsGetData.Tables.Count > 0 && oDsGetData.Tables[0].Rows.Count > 0)
                 {
-                    // Only the first row's RUN_ID is parsed, and every queued row reuses it. If
-                    // there are several runs, they all receive the same RUN_ID.
+                    // Only the first row's RUN_ID is parsed here, to decide whether anything is
+                    // queued. Each queued row then takes the RUN_ID of its own run.
                     int.TryParse(oDsGetData.Tables[0].Rows[0]["RUN_ID"].ToString(), out iRunId);
                 }
 
@@ -545,7 +545,7 @@ namespace Utilities
                     {
                         oRow = oDsInput.Tables["INPUT_MAIN"].NewRow();
                         oRow["PROCESS_ID"] = iProcessId;
-                        oRow["RUN_ID"] = iRunId;
+                        oRow["RUN_ID"] = Convert.ToInt32(oDr["RUN_ID"].ToString());
                         oDsInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
                         iProcessId++;
                     }
@@ -630,7 +630,7 @@ namespace Utilities
 
                 if (oDsGetData != null && oDsGetData.Tables.Count > 0 && oDsGetData.Tables[0].Rows.Count > 0)
                 {
-                    // The run id of the first held step is applied to every row that is submitted.
+                    // The run id of the first held step decides whether anything is submitted.
                     int.TryParse(oDsGetData.Tables[0].Rows[0]["RUN_ID"].ToString(), out iRunId);
                 }
 
@@ -682,7 +682,7 @@ namespace Utilities
 
                         oRow = oDSSchema.Tables["INPUT_MAIN"].NewRow();
                         oRow["PROCESS_ID"] = iInputNoOfrows;
-                        oRow["RUN_ID"] = iRunId;
+                        oRow["RUN_ID"] = Convert.ToInt32(oDr["RUN_ID"].ToString());
                         oRow["ROUTING_ID"] = Convert.ToInt32(oDr["ROUTING_ID"].ToString());
                         oRow["ROUTING_SUB_ID"] = Convert.ToInt32(oDr["ROUTING_SUB_ID"].ToString());
                         // sComments is always empty here, and sDocType is set only for "DOC". The
