@@ -380,7 +380,7 @@ namespace Utilities
                                 // This expands macros in the subject and message for this
                                 // document. If it fails, the exception below goes to the catch
                                 // block, so no mail is sent and the error is logged.
-                                if (oUtilities.MailMessageInterpreter(ref sGetValuesFromMacro, 0, iDocId, ref sErrMsg, oTools.ServerID, iRefRotingId, iRefRotingId) == NucleusEnumerators.ReturnCode_Nucleus.Successful)
+                                if (oUtilities.MailMessageInterpreter(ref sGetValuesFromMacro, 0, iDocId, ref sErrMsg, oTools.ServerID, iRefRotingId, iRefRotingSubLevelId) == NucleusEnumerators.ReturnCode_Nucleus.Successful)
                                 {
                                     sTitle = sGetValuesFromMacro[0];
                                     sBody = sGetValuesFromMacro[1];
