@@ -272,7 +272,7 @@ namespace Utilities
                     oSbSQL.Append("'Checked out the parent document ('+DI.DOC_NO +') of " + orgDocNo + "' as ACTION,0 as IS_MANDATORY,UM.USER_NAME,UM.EXT_MAIL_ID ,");
                     oSbSQL.Append(" N'" + oTools.CompileSQL(sSubject) + "' as SUBJECT,");
                     oSbSQL.Append(" N'" + oTools.CompileSQL(sMessage) + "' as MESSAGE");
-                    oSbSQL.Append(" FROM DOC_INFO DI INNER JOIN FILE_INDEX FI  ON FI.FILE_ID = DI.FILE_ID  INNER JOIN USER_MSTR UM ON UM.LOGIN_NAME=DI.CREATED_BY ");
+                    oSbSQL.Append(" FROM DOC_INFO DI INNER JOIN FILE_INDEX FI  ON FI.FILE_ID = DI.FILE_ID  INNER JOIN USER_MSTR UM ON UM.LOGIN_NAME=FI.COUT_BY ");
                     oSbSQL.Append(" WHERE IDOC_ID  in (" + sAssocDocIds + ") AND COUT_BY<> 'NULL' AND COUT_BY<>'' AND COUT_PATH <> 'NULL' AND COUT_PATH <> ''");
                 }
 
