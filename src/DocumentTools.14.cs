@@ -53,9 +53,8 @@ namespace Utilities
                     query.Append(" ELSE IF EXISTS (SELECT 1 FROM ALRARO_OBJECTS WHERE OBJECT_ID =" + iDocId.ToString() + " AND LINK_TYPE=0 AND OBJECT_TYPE=0)");
                     query.Append(" BEGIN");
                     query.Append(" SELECT TOP 1 WFRH.ROUTING_ID,WFRH.ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY WFRH INNER JOIN WF_RUN WR");
-                    // This branch filters WR.OBJECT_TYPE both as 1 and as 'TSK'. Keep that in mind
-                    // before editing the filter, because both conditions apply at once.
-                    query.Append(" ON WR.RUN_ID=WFRH.RUN_ID WHERE  WR.OBJECT_TYPE=1 AND  WR.OBJECT_ID IN");
+                    // This branch filters WR.OBJECT_TYPE only with the 'TSK' check below.
+                    query.Append(" ON WR.RUN_ID=WFRH.RUN_ID WHERE WR.OBJECT_ID IN");
                     query.Append(" (SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_ID =" + iDocId.ToString());
                     query.Append(" AND LINK_TYPE=0 AND OBJECT_TYPE=0)");
                     query.Append(" AND WR.OBJECT_TYPE='TSK' AND WR.GUIDED_UNGUIDED=1 AND WFRH.STATUS=0");
@@ -116,7 +115,7 @@ namespace Utilities
                     query.Append(" ELSE IF EXISTS (SELECT 1 FROM ALRARO_OBJECTS WHERE OBJECT_ID =" + iObjectId.ToString() + " AND LINK_TYPE=0 AND OBJECT_TYPE=0)");
                     query.Append(" BEGIN");
                     query.Append(" SELECT TOP 1 WFRH.ROUTING_ID,WFRH.ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY WFRH INNER JOIN WF_RUN WR");
-                    // Unlike the document overload, this branch has no OBJECT_TYPE=1 filter and
+                    // Like the document overload, this branch has no OBJECT_TYPE=1 filter and
                     // keeps only the 'TSK' check.
                     query.Append(" ON WR.RUN_ID=WFRH.RUN_ID WHERE WR.OBJECT_ID IN");
                     query.Append(" (SELECT TASK_ID FROM ALRARO_OBJECTS WHERE OBJECT_ID =" + iObjectId.ToString());
@@ -437,9 +436,21 @@ namespace Utilities
                                 return iRetVal;
                             }
 
-                            // The return code of this retry is ignored, so sServerURL and
-                            // liActivePublishServers can stay at their empty or -1 values.
-                            GetUserPublishingURL(defaultPubServer, ref sServerURL, ref liActivePublishServers, ref iServerID, ref sErrDescription);
+                            // A retry that fails (-1) ends the call like the first lookup. A
+                            // NOT_FOUND retry still leaves sServerURL and liActivePublishServers at
+                            // their empty or -1 values.
+                            if (GetUserPublishingURL(defaultPubServer, ref sServerURL, ref liActivePublishServers, ref iServerID, ref sErrDescription) == (int)NucleusEnumerators.ReturnCode_Nucleus.FAILURE)
+                            {
+                                rsErr = sErrDescription;
+                                iRetVal = (int)NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
+                                return iRetVal;
+                            }
+                        }
+                        else if (iRetVal != (int)NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
+                        {
+                            rsErr = sErrDescription;
+                            iRetVal = (int)NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
+                            return iRetVal;
                         }
 
                         odsDocmtQueue.Tables[0].AcceptChanges();
