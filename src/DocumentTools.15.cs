@@ -856,6 +856,8 @@ namespace Utilities
                                 {
                                     eSuccess = oNucSecurity.CheckSecurity(iDocID, NucleusEnumerators.Nucleus_Objects.Document,
                                         rtSecurityType, oTools.LoginName, ref eSecurityAccess, ref sErr);
+                                    if (eSuccess != NucleusEnumerators.ReturnCode_Nucleus.Success || eSecurityAccess == NucleusEnumerators.SecurityAccess.NONE)
+                                        break;
                                 }
                             }
                         }
