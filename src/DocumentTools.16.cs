@@ -383,7 +383,7 @@ namespace Utilities
             {
                 aSQL = new string[1];
 
-                aSQL[0] = "*, SELECT AUTO_ATTACH FROM DOC_INFO_ASSO WHERE ISNULL(LINK_OBJECT_TYPE,0) AS LINK_OBJECT_TYPE=0 AND LINK_OBJECT_ID =" + iDocId.ToString() + " AND LINK_OBJECT_INT_REV_NO =" + iCurrentRevNo.ToString() + " AND ASSOCIATION_TYPE=4";
+                aSQL[0] = "*, SELECT AUTO_ATTACH FROM DOC_INFO_ASSO WHERE ISNULL(LINK_OBJECT_TYPE,0)=0 AND LINK_OBJECT_ID =" + iDocId.ToString() + " AND LINK_OBJECT_INT_REV_NO =" + iCurrentRevNo.ToString() + " AND ASSOCIATION_TYPE=4";
 
                 oDS = new DataSet();
                 oTools.GetData(oTools.Native, aSQL, ref oDS, ref sErr);
@@ -439,9 +439,9 @@ namespace Utilities
                                     oSBuilder.Append("CREATED_ON,LAST_EDITED_BY, LAST_EDITED_ON,ASSOC_PURPOSE,FILE_ID,AUTO_ATTACH FROM DOC_INFO_ASSO WHERE ");
                                     oSBuilder.Append("LINK_OBJECT_ID= ");
                                     oSBuilder.Append(iDocId);
-                                    oSBuilder.Append(" AND LINK_OBJECT_TYPE= N'");
-                                    oSBuilder.Append("DOC");
-                                    oSBuilder.Append("' AND LINK_OBJECT_INT_REV_NO=");
+                                    oSBuilder.Append(" AND ISNULL(LINK_OBJECT_TYPE,0)=");
+                                    oSBuilder.Append("0");
+                                    oSBuilder.Append(" AND LINK_OBJECT_INT_REV_NO=");
                                     oSBuilder.Append(iCurrentRevNo);
                                     oSBuilder.Append(" AND AUTO_ATTACH=1 AND ASSOCIATION_TYPE=");
                                     oSBuilder.Append(4);
