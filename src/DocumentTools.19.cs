@@ -230,7 +230,7 @@ namespace Utilities
                             iDtType = -1;
                             sDefVal = "";
 
-                            if (oDsAddDoc.Tables[0].Columns.Contains("DATA_TYPE"))
+                            if (oDsDocDet.Tables[0].Columns.Contains("DATA_TYPE"))
                             {
                                 int.TryParse(oDr1["DATA_TYPE"].ToString(), out iDtType);
                                 if (iDtType == (int)FieldDataType.Date)
@@ -283,7 +283,7 @@ namespace Utilities
                         AppicableForExisting = 1;
                     }
                     if (strChildGenokey.Length > 0) strChildGenokey = strChildGenokey.Substring(1);
-                    sQry.Add(" DELETE FROM OBJECT_GENO_FIELDS WHERE VIEW_ID= " + iViewID + " AND GENO_KEY IN(" + strChildGenokey + ");");
+                    sQry.Add(" DELETE FROM OBJECT_GENO_FIELDS WHERE VIEW_ID= " + iViewID + " AND GENO_KEY IN(" + strChildGenokey + ") AND CUSTOMIZE_OBJECT=" + iCustomize_Object + ";");
                     sQry.Add(" INSERT INTO OBJECT_GENO_FIELDS(GENO_KEY,SL_NO,DISPLAY,GROUP_ID,FIELD_NAME,IS_MANDATORY,DEFAULT_VALUE,IS_CORRESPONDENCE,"
                         + " VIEW_ID,IS_SELECTED_VIEW,IS_MODIFIED,DEFAULT_VALUE_INTERNAL,DEFAULT_VALUE_INTERNAL_ID,IS_CUSTOM,CUSTOMIZE_OBJECT) "
                         + " SELECT  G.GENO_KEY, SL_NO,DISPLAY,GROUP_ID,FIELD_NAME,IS_MANDATORY,DEFAULT_VALUE,IS_CORRESPONDENCE,"
@@ -296,8 +296,11 @@ namespace Utilities
                     drsCommited = oDsPartStr.Tables[0].Select("IS_SELECTED_VIEW= 0");
                     for (int i = 0; i <= drsCommited.Length - 1; i++)
                     {
-                        strChildGenokey = drsCommited[i]["GENO_KEY"] + ",";
+                        strChildGenokey += "," + drsCommited[i]["GENO_KEY"] + "";
                     }
+                    if (strChildGenokey.Length > 0) strChildGenokey = strChildGenokey.Substring(1);
+                    if (strChildGenokey.Length > 0)
+                    {
                     sQry.Add(" DELETE FROM OBJECT_GENO_FIELDS WHERE VIEW_ID= " + iViewID + " AND GENO_KEY IN(" + strChildGenokey + ") AND IS_SELECTED_VIEW= 0 AND CUSTOMIZE_OBJECT=" + iCustomize_Object);
                     sQry.Add(" INSERT INTO OBJECT_GENO_FIELDS(GENO_KEY,SL_NO,DISPLAY,GROUP_ID,FIELD_NAME,IS_MANDATORY,DEFAULT_VALUE,IS_CORRESPONDENCE,"
                     + " VIEW_ID,IS_SELECTED_VIEW,IS_MODIFIED,DEFAULT_VALUE_INTERNAL,DEFAULT_VALUE_INTERNAL_ID,IS_CUSTOM,CUSTOMIZE_OBJECT) " 
@@ -305,14 +308,18 @@ namespace Utilities
                     + "VIEW_ID," + AppicableForExisting + ",1,DEFAULT_VALUE_INTERNAL,DEFAULT_VALUE_INTERNAL_ID ,IS_CUSTOM,CUSTOMIZE_OBJECT "
                     + " FROM OBJECT_GENO_FIELDS O CROSS JOIN GENEALOGY G" 
                     + " WHERE VIEW_ID= " + iViewID + " AND O.GENO_KEY =" + iOriginalGenoKey + " AND G.GENO_KEY IN( " + strChildGenokey + ") AND CUSTOMIZE_OBJECT=" + iCustomize_Object);
+                    }
 
                     strChildGenokey = string.Empty;
                     drsCommited = null;
-                    drsCommited = oDsPartStr.Tables[1].Select("IS_SELECTED_VIEW= 1");
+                    drsCommited = oDsPartStr.Tables[0].Select("IS_SELECTED_VIEW= 1");
                     for (int i = 0; i <= drsCommited.Length - 1; i++)
                     {
-                        strChildGenokey = drsCommited[i]["GENO_KEY"] + ",";
+                        strChildGenokey += "," + drsCommited[i]["GENO_KEY"] + "";
                     }
+                    if (strChildGenokey.Length > 0) strChildGenokey = strChildGenokey.Substring(1);
+                    if (strChildGenokey.Length > 0)
+                    {
                     sQry.Add(" DELETE FROM OBJECT_GENO_FIELDS WHERE VIEW_ID= " + iViewID + " AND GENO_KEY IN(" + strChildGenokey + ") AND IS_SELECTED_VIEW= 1 AND CUSTOMIZE_OBJECT=" + iCustomize_Object);
                     sQry.Add(" INSERT INTO OBJECT_GENO_FIELDS(GENO_KEY,SL_NO,DISPLAY,GROUP_ID,FIELD_NAME,IS_MANDATORY,DEFAULT_VALUE,IS_CORRESPONDENCE,"
                     + " VIEW_ID,IS_SELECTED_VIEW,IS_MODIFIED,DEFAULT_VALUE_INTERNAL,DEFAULT_VALUE_INTERNAL_ID,IS_CUSTOM,CUSTOMIZE_OBJECT) "
@@ -320,6 +327,7 @@ namespace Utilities
                     + " VIEW_ID," + AppicableForExisting + ",1,DEFAULT_VALUE_INTERNAL,DEFAULT_VALUE_INTERNAL_ID ,IS_CUSTOM,CUSTOMIZE_OBJECT" 
                     + " FROM OBJECT_GENO_FIELDS O CROSS JOIN GENEALOGY G"
                     + " WHERE VIEW_ID= " + iViewID + " AND O.GENO_KEY =" + iOriginalGenoKey + " AND G.GENO_KEY IN( " + strChildGenokey + ") AND CUSTOMIZE_OBJECT=" + iCustomize_Object);
+                    }
                 }
                 else
                 {
