@@ -466,11 +466,11 @@ namespace Utilities
                         }
                     }
 
-                    // iResetXrefPath is not cleared between rows. A row with no match keeps the
-                    // value from the previous row, so one reset flag can carry over into the
-                    // following rows.
+                    // iResetXrefPath is cleared for each row, so a row with no match is not reset
+                    // and a reset flag does not carry over into the following rows.
                     if (dsResetXrefPath != null && dsResetXrefPath.Tables.Count > 0 && dsResetXrefPath.Tables[0].Rows.Count > 0)
                     {
+                        iResetXrefPath = 0;
                         rows = dsResetXrefPath.Tables[0].Select("X_IDOC_ID=" + Convert.ToInt32(dr["IDOC_ID"].ToString()) + " AND X_INT_REV_NO= " + Convert.ToInt32(dr["INT_REV_NO"].ToString()));
                         if (rows.Length != 0)
                         {
