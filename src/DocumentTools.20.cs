@@ -124,7 +124,7 @@ namespace Utilities
                     {
                         // Rows for the given project win; if none match, the PROJECT_ID -2 rows
                         // below act as the fallback configuration for every project of this type.
-                        oDataRowCollection = oDs.Tables[1].Select("PROJECT_ID=" + iProjectID + " AND( CHKOUT_PATH IS NOT NULL OR CHKOUT_PATH<>'')");
+                        oDataRowCollection = oDs.Tables[1].Select("PROJECT_ID=" + iProjectID + " AND( CHKOUT_PATH IS NOT NULL AND CHKOUT_PATH<>'')");
                         if (oDataRowCollection.Length > 0)
                         {
                             sPath = oDataRowCollection[0]["CHKOUT_PATH"].ToString();
@@ -230,7 +230,7 @@ namespace Utilities
                 {
                     if (oDs != null && oDs.Tables.Count > 1 && oDs.Tables[1].Rows.Count > 0)
                     {
-                        oDataRowCollection = oDs.Tables[1].Select("PROJECT_ID=" + iProjectID + " AND( COPYOUT_PATH IS NOT NULL OR COPYOUT_PATH<>'')");
+                        oDataRowCollection = oDs.Tables[1].Select("PROJECT_ID=" + iProjectID + " AND( COPYOUT_PATH IS NOT NULL AND COPYOUT_PATH<>'')");
                         if (oDataRowCollection.Length > 0)
                         {
                             sPath = oDataRowCollection[0]["COPYOUT_PATH"].ToString();
