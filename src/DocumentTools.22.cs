@@ -441,8 +441,8 @@ namespace Utilities
                         case (int)Doc_Status.WIP: //WORK IN PROGRESS
 
                             // WIP counts as under revision when the revision table holds a row
-                            // with this id.
-                            if (oDsTemp.Tables[2].Select(" IDOC_ID = " + viDocID.ToString().Trim()).Length > 0)
+                            // for the linked document.
+                            if (oDsTemp.Tables[2].Rows.Count > 0)
                                 sWaterMark = "UNDER REVISION";
                             else
                                 sWaterMark = "DOCUMENT WORK IN PROGRESS";
@@ -467,7 +467,7 @@ namespace Utilities
                     {
                         case (int)Doc_Status.WIP: //WORK IN PROGRESS
 
-                            if (oDsTemp.Tables[2].Select(" IDOC_ID = " + viDocID.ToString().Trim()).Length > 0)
+                            if (oDsTemp.Tables[2].Rows.Count > 0)
                                 sWaterMark = oDsTemp.Tables[1].Rows[0]["WM_UNDER_REVISION"].ToString();
                             else
                                 sWaterMark = oDsTemp.Tables[1].Rows[0]["WM_WIP"].ToString();
