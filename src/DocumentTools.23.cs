@@ -834,9 +834,8 @@ namespace Utilities
                 sIDocIds = string.Format("{0}", sIDocIds);
                 FileManager.FileManager fMgrObj = new FileManager.FileManager(ref oTools);
                 fMgrObj.replaceDriveLetterWithSharedPath(ref sIDocIds, ref sErr);
-                // The IN list here is filled from sVaultPaths, not from sIDocIds, so the ID list
-                // built above is not part of this query text.
-                sqry[0] = string.Format("*,SELECT COUT_BY,IDOC_ID WHERE IDOC_ID IN ({0}) AND COUT_BY IS NULL ", sVaultPaths);
+                // The IN list here is filled from the ID list built above.
+                sqry[0] = string.Format("*,SELECT COUT_BY,IDOC_ID FROM DOC_INFO INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DOC_INFO.FILE_ID WHERE IDOC_ID IN ({0}) AND COUT_BY IS NULL ", sIDocIds);
                 retVal = oTools.GetData(oTools.Native, sqry, ref ds, ref sErr);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
