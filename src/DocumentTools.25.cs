@@ -441,12 +441,14 @@ namespace Utilities
                 if (iRetVal != 1) goto CleanUp;
             }
             catch(Exception ex) {
+                rsErr = ex.Message;
                 try
                 {
                     oTools.ErrorLog(ex.ToString(), ex.Message, "View", "DocumentTools", "Utilities");
                 }
                 catch
                 { }
+                goto CleanUp;
             }
             iFunRetVal = 1;
         CleanUp:
@@ -520,7 +522,22 @@ namespace Utilities
             }
             // Process.Start uses the shell file association, so opening fails if no program
             // handles the extension.
-            System.Diagnostics.Process.Start(sTempFile);
+            try
+            {
+                System.Diagnostics.Process.Start(sTempFile);
+            }
+            catch (Exception Ex)
+            {
+                rsErr = Ex.Message;
+                try
+                {
+                    oTools.ErrorLog(Ex.ToString(), Ex.Message, "", "DocumentTools", "Utilities");
+                }
+                catch
+                {
+                }
+                goto CleanUp;
+            }
             iFunRetVal = 1;
         CleanUp:
             sFileName = null;
@@ -609,6 +626,7 @@ namespace Utilities
                 catch
                 {
                 }
+                goto CleanUp;
             }
             iRetVal = 1;
         CleanUp:
