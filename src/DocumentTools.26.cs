@@ -566,13 +566,13 @@ namespace Utilities
                         }
                         ofrmMappMessage.Dispose();
                     }
-                    // A stored Yes or No still decides bresult, even after a dialog forced by
+                    // A stored Yes or No decides bresult only when no dialog was forced by
                     // bIsChkVisible.
-                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.Yes)
+                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.Yes && !bIsChkVisible)
                     {
                         bresult = true;
                     }
-                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.No)
+                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.No && !bIsChkVisible)
                     {
                         bresult = false;
                     }
@@ -727,13 +727,13 @@ namespace Utilities
                         }
                         ofrmMappMessage.Dispose();
                     }
-                    // A stored Yes or No overrides whatever was chosen in a dialog forced by
+                    // A stored Yes or No decides bresult only when no dialog was forced by
                     // bIsChkVisible.
-                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.Yes)
+                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.Yes && !bIsChkVisible)
                     {
                         bresult = true;
                     }
-                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.No)
+                    if (iVal == (int)Shared.Enumerators.MessagesDialog.DialogResult1.No && !bIsChkVisible)
                     {
                         bresult = false;
                     }
