@@ -232,9 +232,10 @@ namespace Utilities
                     // "sUrl" is passed as a literal string.
                     AutoVue.frmJview frmView = new AutoVue.frmJview("sUrl", ref oTools);
 
-                    // The result of this call is overwritten by SaveMarkup below without being
-                    // checked. strMarkupFilePath is whatever the viewer returned, possibly empty.
+                    // A result below 1 from the viewer is passed straight back without saving.
+                    // strMarkupFilePath is whatever the viewer returned.
                     iRetVal = frmView.CreateMarkup(viDocID, viRevNo, -1, iServerid, oDsFinalFile, ref strMacroResults, ref strMarkupFilePath, ref rsErr);
+                    if (iRetVal < 1) return iRetVal;
 
                     // The main server saves directly. Any other server first needs a reachable
                     // root URL.
