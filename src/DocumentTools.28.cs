@@ -214,6 +214,10 @@ namespace Utilities
                     AutoVue.frmJview oAutoVue   = new AutoVue.frmJview("sUrl", ref oTools);
                     // Create Markup Binary File and Save ...
                     iReturn = oAutoVue.CreateMarkup(viDocID, viRevNo, -1, iViewerServerID, DataSetGetFile, out sUrl, out sFileLocation, out rsErr);
+                    if (iReturn < 1)
+                    {
+                        return iReturn;
+                    }
 
                     // On the main server the markup is saved with Type.Missing in place of a URL.
                     // A satellite save needs that server's URL to pass IsValidURL, or the
@@ -353,9 +357,8 @@ namespace Utilities
                     bSecurity = oCsecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.Nucleus_DOC_INFO, viDocID,
                         oTools.LoginName,
                         WSecurity.CSecurity.SecurityAccess.CreateMarkup, ref rsErr);
-                    // Only a denial that comes with a message stops here. A denial with an empty
-                    // rsErr lets the flow go on.
-                    if (!bSecurity && rsErr != string.Empty)
+                    // Any denial stops here, with or without a message in rsErr.
+                    if (!bSecurity)
                     {
                         rsErr = oTools.GetMessage(rsErr + WMsg.MsgManager.GetMessage("M_5326"), 700110, true);
                         return iReturnValue;
