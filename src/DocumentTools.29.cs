@@ -127,11 +127,12 @@ namespace Utilities
         /// </summary>
         public int Check_RootNode_Dependent(int id, DataSet dsDependent)
         {
+            int iSearchID = id;
             try
             {
                 foreach (DataRow dr in dsDependent.Tables[0].Rows)
                 {
-                    if (Convert.ToInt32(dr["X_IDOC_ID"].ToString()) == id)
+                    if (Convert.ToInt32(dr["X_IDOC_ID"].ToString()) == iSearchID)
                     {
                         // Convert.ToInt32 throws on an empty or null IS_DEPENDENT. The catch logs
                         // the exception and returns whatever id held at that point.
@@ -216,10 +217,11 @@ namespace Utilities
                 //////////////////////  END:checks if APP_STAT_CODE is mandetory in document master data  ///////////
                 if (iNeedToRevise == 1)
                 {
-                    // The result of Revise is checked here, but as noted on Revise, a gateway
-                    // failure can still return 1 with rsErr set.
+                    // As noted on Revise, a gateway failure can still return 1 with rsErr set, so
+                    // rsErr is cleared first and checked along with the result.
+                    rsErr = string.Empty;
                     iRetVal = this.Revise(viDocID, eReviceSource, 1, true, ref rsErr, bNeedUpadtePercentage);
-                    if (iRetVal != 1) goto Function_Return; {
+                    if (iRetVal != 1 || rsErr.Length > 0) goto Function_Return; {
                     }
                 }
                 else
@@ -362,11 +364,15 @@ namespace Utilities
                                 // flag. Only the value 1 triggers a revise.
                                 if (dr["REV_REQ_INTERNAL"].ToString() != string.Empty && Convert.ToInt32(dr["REV_REQ_INTERNAL"].ToString()) == 1)
                                 {
+                                    rsErr = string.Empty;
                                     iReturn = Revise(Convert.ToInt32(dr["IDOC_ID"].ToString()), eReviceSource, 0, true, ref rsErr);
                                     // The first failed revise stops the loop. Documents earlier in
                                     // the loop stay revised and later ones are left untouched.
-                                    if (iReturn != 1)
+                                    if (iReturn != 1 || rsErr.Length > 0)
+                                    {
+                                        iReturn = -1;
                                         goto Function_Return;
+                                    }
                                 }
                             }
                             iReturn = 1;
