@@ -336,6 +336,7 @@ namespace Utilities
                     sSQL[0] = "*,SELECT TD.TRANS_ID,TD.IDOC_ID,TD.INT_REV_NO,TM.RELEASED_ON FROM TRANS_DOC_DET TD INNER JOIN TRANS_QUEUE TQ ON TQ.OBJECT_TYPE = 'DOC' AND TQ.QUEUE_ID = TD.QUEUE_ID AND TQ.STATUS = 2 AND (TQ.QUEUE_TYPE = 1  OR  TQ.QUEUE_TYPE =0) INNER JOIN TRANSMITTAL_MST TM ON TM.TRANS_ID = TD.TRANS_ID WHERE TQ.OBJECT_ID = " + iObjectId.ToString() + " ORDER BY  TD.TRANS_ID DESC,TM.RELEASED_ON DESC";
                 }
                 iRetVal = oTools.GetData(oTools.Native, sSQL, ref oDsTransDoc, ref rsErr);
+                if (iRetVal != 1) return -1;
 
                 // The rows are ordered by TRANS_ID descending, so row 0 carries the latest
                 // transmittal. Filtering on its id drops the documents of older transmittals. No
