@@ -289,6 +289,19 @@ namespace Utilities
                         {
                             iLinkObjectId = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
 
+                            if (bRevise == false && oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                            {
+                                int iAssoType = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["ASSOCIATION_TYPE"].ToString());
+                                if (oNucSecurity == null) oNucSecurity = new CSecurity(ref oTools);
+                                bSecurity = oNucSecurity.SM_CheckSecurity(Nucleus_Objects.Document, iLinkObjectId, oTools.LoginName,
+                                    (iAssoType == 4 || iAssoType == 6 || iAssoType == 1) ? CSecurity.SecurityAccess.SECURITY_ACCESS_COMPLIANCE : CSecurity.SecurityAccess.ACCESS_MARKUP, ref rsErr);
+                                if (!bSecurity)
+                                {
+                                    iRetVal = -1;
+                                    return iRetVal;
+                                }
+                            }
+
                             if (Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["ASSOCIATION_TYPE"].ToString()) == 4)
                             {
                                 // Type 4 copies the file itself here. Unlike the Native branch, it
@@ -982,6 +995,7 @@ namespace Utilities
                 {
                     // Annotation mode is passed as true because association views are markup
                     // views.
+                    Int32.TryParse(oDSAssociated.Tables[0].Rows[0]["FILE_ID"].ToString(), out iFilePathId);
                     bool IsAnnotation = true; // we are viewing in annotation mode, so this field has to be true
                     // A non-1 result with an empty rsErr is treated as success.
                     if (ViewinPDFViewer(iFilePathId, true, IsAnnotation, ref rsErr) != 1)
