@@ -447,6 +447,7 @@ namespace Utilities
 								{
 									// A failure to open is not fatal by itself. The user is asked
 									// whether to continue, and only "No" stops the add.
+									oFileStreams = null;
 									oFileStreams = File.OpenRead(vsAssociatedFilePath);
 								}
 								catch (Exception Exc)
@@ -471,8 +472,8 @@ namespace Utilities
 								goto TheExit;
 							}
 
-							// Zero-length files are refused. oFileStreams is a class field, so it
-							// may still hold a stream from an earlier call when the open above
+							// Zero-length files are refused. oFileStreams is a class field; it is
+							// cleared before the open above, so it is null when that open
 							// failed.
 							if (oFileStreams != null && oFileStreams.Length == 0)
 							{
@@ -486,12 +487,12 @@ namespace Utilities
 
 								//Get host server time
 								iRet = oTools.GetDate(ref sDate, ref rsErr);
-								// A GetDate failure only sets rsErr and does not stop the method.
-								// The conversion that follows then runs on whatever sDate
-								// contains.
+								// A GetDate failure sets rsErr and stops the method before the
+								// conversion that follows.
 								if (!(iRet == 1))
 								{
 									rsErr = WMsg.MsgManager.GetMessage("M_6009");
+									goto TheExit;
 								}
 
 								sDate = Convert.ToDateTime(sDate).ToString("yyyy/MM/dd HH:mm", (IFormatProvider)CultureInfo.CreateSpecificCulture("en-US"));
