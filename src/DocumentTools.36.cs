@@ -199,11 +199,12 @@ namespace Utilities
 
             // Get Server Date
             liRetValue = oTools.GetDate(ref lsCurrentDate, ref rsErr);
-            // A failed date lookup sets rsErr but does not stop the method. The conversion on the
-            // next line then runs on whatever lsCurrentDate holds.
+            // A failed date lookup sets rsErr and ends the method before the conversion on the
+            // next line.
             if (liRetValue != 1)
             {
                 rsErr = WMsg.MsgManager.GetMessage("M_6009");
+                goto EndProc;
             }
             // The en-US format drops the seconds, so CREATED_ON and LAST_EDITED_ON are stored to
             // the minute.
