@@ -160,6 +160,7 @@ namespace Utilities
                     {
                         // The file is opened again here whatever happened in the block above. It
                         // is opened only to read its length, and an empty file is rejected.
+                        if (oFs != null) oFs.Close();
                         oFs = File.OpenRead(sFilePath);
                     }
                     catch (Exception oExc)
@@ -422,7 +423,7 @@ namespace Utilities
                         Nucleus_GateWay.cFileManager oFileManager = new Nucleus_GateWay.cFileManager(ref oTools);
 
                         //Get full path of the uploaded file
-                        iRetVal = oFileManager.UploadFile(sFilePath, ref sFullFilePath, ref iRevId, ref errFromDll, iGenoKey);
+                        iRetVal = oFileManager.UploadFile(sFilePath, ref sFullFilePath, ref iRevId, ref errFromDll, Convert.ToInt32(oDrNewDoc["GENO_KEY"]));
                         if (iRetVal < 1)
                         {
                             rsErr = errFromDll.ToString();
