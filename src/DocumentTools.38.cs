@@ -284,6 +284,8 @@ namespace Utilities
                           " ) A ";
 
                 Function_retvalue = oTools.GetData(oTools.Native, sSql, ref oDsAsso, ref rsErr);
+                if (Function_retvalue != 1)
+                    throw (new Exception(rsErr));
                 
                 if (oDsAsso != null && oDsAsso.Tables.Count > 0 && oDsAsso.Tables[0].Rows.Count > 0)
                 {
@@ -466,10 +468,12 @@ namespace Utilities
                         }
                         else if (iClientcomment == 2)
                         {
+                            if (Function_retvalue != 1)
+                                throw (new Exception(sMessage));
                             // The new number is the prefix plus the count, for example "ORD1/CC/"
                             // plus 8 gives "ORD1/CC/8".
-                            oDsDocInfo.Tables[0].Rows[0]["DOC_ID_ASSO"] = Convert.ToInt32(oDsPrntAso.Tables[0].Rows[0]["DOC_ID_ASSO"].ToString());
-                            oDsDocInfo.Tables[0].Rows[0]["DOC_NO_ASSO"] = sAssoDocNumber + iCount.ToString();
+                            oDr["DOC_ID_ASSO"] = Convert.ToInt32(oDsPrntAso.Tables[0].Rows[0]["DOC_ID_ASSO"].ToString());
+                            oDr["DOC_NO_ASSO"] = sAssoDocNumber + iCount.ToString();
                             // Marks the written values as unchanged in the dataset.
                             oDsDocInfo.AcceptChanges();
                         }
@@ -576,6 +580,7 @@ namespace Utilities
 
                     // This statement is built before SHEET_NO is appended, so rows whose file has
                     // DOC_TYPE 2 never get a sheet number.
+                    if (sSql.Length > 0)
                     sSQLArray[0] = " UPDATE DOC_INFO SET " + sSql.ToString() + " WHERE IDOC_ID IN("+sIdoc_IDList+") AND "+
                         " FILE_ID in(select FILE_ID from FILE_INDEX "+
                         " where  DOC_TYPE = 2)";
