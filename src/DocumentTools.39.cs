@@ -125,6 +125,8 @@ namespace Utilities
 
 						if (oDocProcess.UndoCheckOut(ref oDsDetails, ref sErr) != NucleusEnumerators.ReturnCode_Nucleus.Successful)
 							throw new Exception(sLastFilePath + ";" + sErr);
+
+						throw new Exception(sLastFilePath);
 					}
 				}
 			}
@@ -708,6 +710,7 @@ namespace Utilities
 			if (iRetVal != 1)
 			{
 				rsErr = MsgManager.GetMessage("M_6009");
+				goto L_EndFunct;
 			}
 
 			// The server date is stored as "yyyy/MM/dd HH:mm" in en-US culture, so the text does
