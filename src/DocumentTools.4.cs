@@ -837,6 +837,7 @@ namespace Utilities
                                 return iRetVal;
                             }
                         }
+                        iRetVal = 1;
                         #endregion
                     }
                     else
