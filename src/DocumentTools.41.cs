@@ -360,11 +360,11 @@ namespace Utilities
                             {
                                 iDoc_ID = Convert.ToInt32(drow["IDOC_ID"].ToString());
                             }
-                            // GENO_KEY is always read from the first result row, not from drow.
-                            // Every document of the task is therefore looked up with the first
-                            // document's genealogy.
-                            int.TryParse(repo_objects.Tables[0].Rows[0]["GENO_KEY"].ToString(), out iGeno_Key);
+                            // GENO_KEY is read from drow, so each document of the task is
+                            // looked up with its own genealogy.
+                            int.TryParse(drow["GENO_KEY"].ToString(), out iGeno_Key);
 
+                            iClientCommentGenoKey = -1;
                             GetClientCommentGenealogy(iGeno_Key, ref iClientCommentGenoKey);
 
                             if (iClientCommentGenoKey > 0)
