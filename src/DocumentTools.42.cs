@@ -43,10 +43,10 @@ namespace Utilities
                 // The flag is cleared first so that a throw inside the check cannot leave an
                 // earlier grant in place.
                 bSecurity = false;
-                // Copying needs VIEW access on the referenced document. View_Referenced asks for
-                // VIEWNATIVE instead.
+                // Copying needs VIEWNATIVE access on the referenced document, the same as
+                // View_Referenced.
                 bSecurity = oCsecurity.SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.DOCUMENT, viReferencedDocID,
-                    oTools.LoginName, WSecurity.CSecurity.SecurityAccess.VIEW, ref rsErr);
+                    oTools.LoginName, WSecurity.CSecurity.SecurityAccess.VIEWNATIVE, ref rsErr);
                 if (bSecurity == false)
                 { return iRet_; }
 
