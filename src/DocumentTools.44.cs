@@ -117,6 +117,7 @@ namespace Utilities
                 int iFileId = 0;
                 string sRoutedBy = string.Empty;
                 string sRoutedTo = string.Empty;
+                string sRoutedOnIn = sRoutedOn;
                 int iToStage_Id = 0;
                 int iWF_ID = 0;
                 bool bIsStagesNotCmpleted = true;
@@ -279,6 +280,7 @@ namespace Utilities
                         }
 
                         FileManager.FileManager oFileMgr;
+                        sRoutedOn = sRoutedOnIn;
 
                         // A workflow team takes precedence over WF_ID. With neither, all routing
                         // details are cleared so that nothing from a previous row leaks into this
@@ -326,8 +328,8 @@ namespace Utilities
                             // are blanked. Only routed-by is written to the file.
                             if (bIsStagesNotCmpleted)
                             {
-                                // sRoutedOn is a parameter, so blanking it here also applies to
-                                // every later row.
+                                // sRoutedOn is restored from the caller's value at the start of
+                                // each row.
                                 sRoutedOn = string.Empty;
                                 sRoutedTo = string.Empty;
                             }
