@@ -1004,13 +1004,11 @@ namespace Utilities
                             sMapCol = dr["QUERY_FIELD"].ToString();
 
                             // With more than one linked task, GetValue merges the column across
-                            // rows. If it yields nothing, sDocQuery keeps its value from the
-                            // previous mapping row, because sDocQuery is cleared only once, before
-                            // the loop.
+                            // rows. If it yields nothing, sDocQuery is left empty.
                             if (oDsTaskProperties.Tables[0].Rows.Count > 1)
                             {
                                 GetValue(oDsTaskProperties, sMapCol, ref sbMultiValue);
-                                if (sbMultiValue.Length > 0) sDocQuery = sbMultiValue.ToString();
+                                sDocQuery = sbMultiValue.ToString();
                             }
                             else
                             {
@@ -1093,7 +1091,7 @@ namespace Utilities
                             if (oDs_PartProperties.Tables[0].Rows.Count > 1)
                             {
                                 GetValue(oDs_PartProperties, sMapCol, ref sbMultiValue);
-                                if (sbMultiValue.Length > 0) sDocQuery = sbMultiValue.ToString();
+                                sDocQuery = sbMultiValue.ToString();
                             }
                             else
                             {
@@ -1168,7 +1166,7 @@ namespace Utilities
                             if (oDsBomProperties.Tables[0].Rows.Count > 1)
                             {
                                 GetValue(oDsBomProperties, sMapCol, ref sbMultiValue);
-                                if (sbMultiValue.Length > 0) sDocQuery = sbMultiValue.ToString();
+                                sDocQuery = sbMultiValue.ToString();
                             }
                             else
                             {
@@ -1437,7 +1435,7 @@ namespace Utilities
                                     // name in that group. In that case LOGIN_NAME is not set.
                                     if (dr["GROUP_CODE"] != null && dr["GROUP_CODE"].ToString() != string.Empty && Convert.ToInt32(dr["GROUP_CODE"].ToString()) > 0 && sDocQuery.Length > 0)
                                     {
-                                        sRoutedBy_LoginName = sDocQuery;
+                                        sRoutedBy_LoginName = sRoutedByFiltered;
                                         sRoutedBy_LoginName = sRoutedBy_LoginName.Replace("'", "''").Replace(",", "','");
 
                                         dsGroupUsers = null;
@@ -1483,7 +1481,7 @@ namespace Utilities
                                 {
                                     if (dr["GROUP_CODE"] != null && dr["GROUP_CODE"].ToString() != string.Empty && Convert.ToInt32(dr["GROUP_CODE"].ToString()) > 0 && sDocQuery.Length > 0)
                                     {
-                                        sRoutedTo_LoginName = sDocQuery;
+                                        sRoutedTo_LoginName = sRoutedByFiltered;
                                         sRoutedTo_LoginName = sRoutedTo_LoginName.Replace("'", "''").Replace(",", "','");
 
                                         dsGroupUsers = null;
@@ -1546,6 +1544,8 @@ namespace Utilities
                     }
                 }
                 
+                int iCurrentWF_ID = iWF_ID;
+                int iCurrentStage_ID = iStage_ID;
                 if (sbWFProperties.Length > 0 && iWF_ID > 0)
                 {
                     if (oDsWFProperties != null && oDsWFProperties.Tables.Count > 0 && oDsWFProperties.Tables[0].Rows.Count > 0)
@@ -1561,9 +1561,8 @@ namespace Utilities
                             xSQLWhere2 = "OBJECT_TYPE=" + ((int)ObjectType.WF).ToString() + " ";
                         }                            
                         xSQLWhere2 = xSQLWhere2 + " and WF_ID=" + iWF_ID.ToString();                                                    
-                        // iWF_ID and iStage_ID are overwritten from each mapping row below. After
-                        // this block they hold the last row's values, and those values gate and
-                        // filter the block starting on line 1470.
+                        // iWF_ID and iStage_ID are overwritten from each mapping row below. They
+                        // are restored after this block, before the block that follows.
                         iStage_ID=0;
                         DataRow[] airdr = oDs_BOMProperties.Tables[0].Select(xSQLWhere2);
                         foreach (DataRow dr in airdr)
@@ -1611,8 +1610,10 @@ namespace Utilities
 
                 oDs_BOMProperties.Tables[0].AcceptChanges();
 
-                // Runs only if the block above left iWF_ID positive. If that block did not run,
-                // the original workflow and stage ids still apply.
+                iWF_ID = iCurrentWF_ID;
+                iStage_ID = iCurrentStage_ID;
+
+                // Runs with the original workflow and stage ids.
                 if (sbWFProperties.Length > 0 && iWF_ID > 0)
                 {
                     if (oDsWFProperties != null && oDsWFProperties.Tables.Count > 1 && oDsWFProperties.Tables[1].Rows.Count > 0)
@@ -1740,7 +1741,7 @@ namespace Utilities
                                 {
                                     if (dr["GROUP_CODE"] != null && dr["GROUP_CODE"].ToString() != string.Empty && Convert.ToInt32(dr["GROUP_CODE"].ToString()) > 0 && sDocQuery.Length > 0)
                                     {
-                                        sRoutedBy_LoginName = sDocQuery;
+                                        sRoutedBy_LoginName = sRoutedByFiltered;
                                         sRoutedBy_LoginName = sRoutedBy_LoginName.Replace("'", "''").Replace(",", "','");
 
                                         dsGroupUsers = null;
@@ -1782,7 +1783,7 @@ namespace Utilities
                                 {
                                     if (dr["GROUP_CODE"] != null && dr["GROUP_CODE"].ToString() != string.Empty && Convert.ToInt32(dr["GROUP_CODE"].ToString()) > 0 && sDocQuery.Length > 0)
                                     {
-                                        sRoutedTo_LoginName = sDocQuery;
+                                        sRoutedTo_LoginName = sRoutedByFiltered;
                                         sRoutedTo_LoginName = sRoutedTo_LoginName.Replace("'", "''").Replace(",", "','");
 
                                         dsGroupUsers = null;
@@ -1959,6 +1960,7 @@ namespace Utilities
                 {
                     for (int iCnt = 0; iCnt < oDsPartProperties.Tables[0].Rows.Count; iCnt++)
                     {
+                        bool bDateFormatted = false;
                         try
                         {
                             if (oDsPartProperties.Tables[0].Columns.Contains("DATA_TYPE"))
@@ -1972,6 +1974,7 @@ namespace Utilities
                                     {
                                         if (oDsPartProperties.Tables[0].Rows[iCnt]["VALUE"] != null && oDsPartProperties.Tables[0].Rows[iCnt]["VALUE"].ToString() != "")
                                             oDsPartProperties.Tables[0].Rows[iCnt]["VALUE"] = Convert.ToDateTime(oDsPartProperties.Tables[0].Rows[iCnt]["VALUE"]).ToString(oTools.sLocalDateTimeFormat, CultureInfo.CreateSpecificCulture("en-US"));
+                                        bDateFormatted = true;
                                     }                                    
                                 }
                             }
@@ -1979,9 +1982,10 @@ namespace Utilities
                         catch (Exception )
                         {
                         }                          
-                        // This repeats the conversion outside the try, so an unparsable date value
-                        // throws here and ends in the outer catch.
-                        if (oDsPartProperties.Tables[0].Columns.Contains("DATA_TYPE"))
+                        // This repeats the conversion outside the try when the value was not
+                        // converted there, so an unparsable date value throws here and ends in the
+                        // outer catch.
+                        if (!bDateFormatted && oDsPartProperties.Tables[0].Columns.Contains("DATA_TYPE"))
                         {
                             if (oDsPartProperties.Tables[0].Rows[iCnt]["DATA_TYPE"] != null && oDsPartProperties.Tables[0].Rows[iCnt]["DATA_TYPE"].ToString() == "3")
                             {
@@ -2021,11 +2025,12 @@ namespace Utilities
                         int iUpdationMode = 0;
 
                         sSql[0] = "*,  select char_updation_mode from dp_level_doc where geno_key=" + iGenoKey.ToString();
-                        // This query overwrites rsErr, so the message comparison on line 1863 sees
-                        // this query's error text, not the text from the write.
-                        iRetVal = oTools.GetData(oTools.Native, sSql, ref dsTemplate, ref rsErr);
+                        // This query uses its own result and message, so the message comparison
+                        // below sees the text from the write.
+                        sErrMsg = string.Empty;
+                        int iModeRetVal = oTools.GetData(oTools.Native, sSql, ref dsTemplate, ref sErrMsg);
 
-                        if (iRetVal == 1)
+                        if (iModeRetVal == 1)
                         {
                             if (dsTemplate != null && dsTemplate.Tables.Count > 0 && dsTemplate.Tables[0].Rows.Count > 0)
                             {
