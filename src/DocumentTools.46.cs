@@ -135,7 +135,7 @@ namespace Utilities
 
 
                 // Table 3 is optional. iWFID stays 0 when no workflow run exists, and every
-                // workflow-stage step below then only runs when iWFID > 1.
+                // workflow-stage step below then only runs when iWFID > 0.
                 if (oDs.Tables.Count >= 4)
                 {
                     if (oDs.Tables[3].Rows.Count > 0)
@@ -365,7 +365,7 @@ namespace Utilities
 
                 // Workflow-stage fields are only loaded for the workflow found above, and only
                 // when one exists.
-                if (iWFID > 1)
+                if (iWFID > 0)
                 {
                     sMsg[0] = sMsg[0] + " UNION ";
                     sMsg[0] = sMsg[0] + String.Format(" Select T.TEMPLATE_ID, T.WRENCH_TABLE, T.WRENCH_FIELD, T.CHAR_MODE, T.LOCATION, T.CONTAINER,T.SIGNATURE,T.INITIAL,  \r\n" +
@@ -457,7 +457,7 @@ namespace Utilities
 
                 // Routing columns are only collected when the document is in a workflow, so
                 // sqlRouted stays empty otherwise.
-                if (iWFID > 1)
+                if (iWFID > 0)
                 {
                     if (GetProperties(ref sqlRouted, 5, oDsCustom, ref rsErr) != 1)
                     {
@@ -1019,6 +1019,7 @@ namespace Utilities
                         foreach (DataRow row in oDsMapInfo.Tables[0].Select(sFilter))
                         {
                             sQuery = row["QUERY_FIELD"].ToString();
+                            SPLValue = string.Empty;
 
                             // With several linked rows, GetValue combines the column into
                             // sbCorrOtr. With a single row, the value is read directly.
@@ -1185,7 +1186,7 @@ namespace Utilities
 
                 // Fills the fields of the stage currently waiting for approval (STATUS 0 on an
                 // approval stage) from the approvers who already approved the same routing.
-                if (sqlRouted.Length > 0 && iWFID > 1)
+                if (sqlRouted.Length > 0 && iWFID > 0)
                 {
                     try
                     {
@@ -1222,7 +1223,7 @@ namespace Utilities
                                     // Turns "Ann,Bob" into "Ann',N'Bob", which gives IN
                                     // (N'Ann',N'Bob') once wrapped below. Quotes are doubled first
                                     // so names stay inside the literals.
-                                    string sApproverNames = sApprovers.Replace("'", "''").Replace(",", "',N'");
+                                    string sApproverNames = sLoginValue.Replace("'", "''").Replace(",", "',N'");
                                     DataSet oDsUsers = null;
                                     DataRow[] oRows = null;
                                     string[] sMsgUsers = new string[1];
@@ -1425,12 +1426,12 @@ namespace Utilities
                                     // > 0, only routed users in that group are shown.
                                     if (row["GROUP_CODE"] != null && row["GROUP_CODE"].ToString() != string.Empty && Convert.ToInt32(row["GROUP_CODE"].ToString()) > 0 && sValue.Length > 0)
                                     {
-                                        string sLoginName = sValue;
+                                        string sLoginName = sLoginValue;
 
                                         string sUserName = string.Empty;
                                         string sUserLogin = string.Empty;
 
-                                        sLoginName = sLoginName.Replace("'", "''").Replace(",", "','");
+                                        sLoginName = sLoginName.Replace("'", "''").Replace(",", "',N'");
                                         DataSet oDsUsers = null;
                                         DataRow[] oRows = null;
                                         string[] sMsgUsers = new string[1];
@@ -1481,7 +1482,7 @@ namespace Utilities
                                 {
                                     if (row["GROUP_CODE"] != null && row["GROUP_CODE"].ToString() != string.Empty && Convert.ToInt32(row["GROUP_CODE"].ToString()) > 0 && sValue.Length > 0)
                                     {
-                                        string sLoginName = sValue;
+                                        string sLoginName = sLoginValue;
 
                                         string sUserName = string.Empty;
                                         string sUserLogin = string.Empty;
@@ -1756,8 +1757,10 @@ namespace Utilities
                                 {
                                     if (oDsMapInfoCustom.Tables[0].Rows[cCounter]["DATA_TYPE"].ToString() == "3")
                                     {
+                                        DateTime dtLocalValue;
                                         if (oDsMapInfoCustom.Tables[0].Rows[cCounter]["VALUE"] != null && oDsMapInfoCustom.Tables[0].Rows[cCounter]["VALUE"].ToString() != "")
-                                            oDsMapInfoCustom.Tables[0].Rows[cCounter]["VALUE"] = Convert.ToDateTime(oDsMapInfoCustom.Tables[0].Rows[cCounter]["VALUE"]).ToString(oTools.sLocalDateTimeFormat);
+                                            if (DateTime.TryParseExact(oDsMapInfoCustom.Tables[0].Rows[cCounter]["VALUE"].ToString(), oTools.sLocalDateTimeFormat, null, System.Globalization.DateTimeStyles.None, out dtLocalValue))
+                                                oDsMapInfoCustom.Tables[0].Rows[cCounter]["VALUE"] = dtLocalValue.ToString(oTools.sLocalDateTimeFormat);
                                     }
                                 }
                                 cCounter = cCounter + 1;
