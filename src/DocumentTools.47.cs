@@ -222,9 +222,9 @@ namespace Utilities
                                                 }
                                                 else if (drWrench["DATA_TYPE"].ToString().Trim() == "0" || drWrench["DATA_TYPE"].ToString().Trim() == "2")
                                                 {
-                                                    decimal.TryParse(sCheckListValues.Trim(), out inputLovValue);
-                                                    decimal.TryParse(dr1["DISPLAY_VALUE"].ToString().Trim(), out existingLovValue);
-                                                    if (inputLovValue == existingLovValue)
+                                                    bool bInputParsed = decimal.TryParse(sCheckListValues.Trim(), out inputLovValue);
+                                                    bool bExistingParsed = decimal.TryParse(dr1["DISPLAY_VALUE"].ToString().Trim(), out existingLovValue);
+                                                    if (bInputParsed && bExistingParsed ? inputLovValue == existingLovValue : dr1["DISPLAY_VALUE"].ToString().Trim().Equals(sCheckListValues.Trim()))
                                                         bIsPresent = true;
                                                 }
                                                 else if (dr1["DISPLAY_VALUE"].ToString().Trim().Equals(sCheckListValues.Trim()))
@@ -803,7 +803,10 @@ namespace Utilities
                             iRetValue = AutoCadMapping(viDocID, vsFilePath, ref roDsDocumentProperties, ref roDsCustomDocumentProperties, ref sErr);
 
                             if (sErr != string.Empty)
+                            {
                                 rsErr = MsgManager.GetMessage("M_6030") + sErr;
+                                return -1;
+                            }
 
                             break;
                         case 3:
@@ -818,7 +821,10 @@ namespace Utilities
                             }
                             iRetValue = MicrostationMapping(vsFilePath, ref roDsDocumentProperties, ref roDsCustomDocumentProperties, ref rsErr);
                             if (rsErr != string.Empty)
+                            {
                                 rsErr = MsgManager.GetMessage("M_6030") + rsErr;
+                                return -1;
+                            }
 
                             break;
                         case 4:
@@ -827,7 +833,10 @@ namespace Utilities
                             iRetValue = SolidEdgeMapping(vsFilePath, ref roDsDocumentProperties, ref roDsCustomDocumentProperties, ref sErr);
 
                             if (sErr != string.Empty)
+                            {
                                 rsErr = MsgManager.GetMessage("M_6031") + sErr;
+                                return -1;
+                            }
 
                             break;
                         case 5:
@@ -836,7 +845,10 @@ namespace Utilities
                             iRetValue = SolidWorksMapping(vsFilePath, ref roDsDocumentProperties, ref roDsCustomDocumentProperties, ref sErr);
 
                             if (sErr != string.Empty)
+                            {
                                 rsErr = MsgManager.GetMessage("M_6031") + sErr;
+                                return -1;
+                            }
 
                             break;
                         case 6:
@@ -845,7 +857,10 @@ namespace Utilities
                             iRetValue = UpdateInventorTemplate(vsFilePath, ref roDsDocumentProperties, ref roDsCustomDocumentProperties, ref sErr);
 
                             if (sErr != string.Empty)
+                            {
                                 rsErr = MsgManager.GetMessage("M_6031") + sErr;
+                                return -1;
+                            }
 
                             break;
                         case 7:
@@ -855,7 +870,10 @@ namespace Utilities
                             // Outlook is the only case that checks the return value. The others
                             // check whether the error text is empty.
                             if (iRetValue < 1)
+                            {
                                 rsErr = MsgManager.GetMessage("M_6031") + sErr;
+                                return -1;
+                            }
 
                             break;
                         case 8:
@@ -873,11 +891,12 @@ namespace Utilities
                                 htmlNodecollection[0].Remove();
                                 doc.Save(vsFilePath);
                             }
-                            // Any parse error stops the HTML mapping, yet the method still returns
-                            // 1 with rsErr set.
+                            // Any parse error stops the HTML mapping and the method returns -1
+                            // with rsErr set.
                             if (doc.ParseErrors != null && doc.ParseErrors.Count() > 0)
                             {
                                 rsErr = sfileExtension + " type files are not supported";
+                                return -1;
                             }
                             else
                             {  //doc empty check
