@@ -178,10 +178,10 @@ namespace Utilities
                     oTools.ErrorLog(oAppException.ToString(), oAppException.Message, "", "DocumentTools", "Utilities");
                 }
                 catch { }
+                goto OutFunc;
             }
-            // Reached only when the try block finishes or an exception is caught, so a caught
-            // exception also returns 1. Every early exit jumps past this line to OutFunc and
-            // returns -1 or 0.
+            // Reached only when the try block finishes. A caught exception and every early exit
+            // jump past this line to OutFunc and return -1 or 0.
             iIsAnyTargetExists = 1;
         OutFunc:
             return iIsAnyTargetExists;
