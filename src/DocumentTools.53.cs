@@ -35,9 +35,9 @@ namespace Utilities
                         //Bug#6717
                         if (nbiControl.Groups["nbgViewOptions"] != null)
                         {
-                            foreach (NavBarItem nbiGroupItem in nbiControl.Groups["nbgViewOptions"].ItemLinks)
+                            foreach (NavBarItemLink nbiGroupItem in nbiControl.Groups["nbgViewOptions"].ItemLinks)
                             {
-                                if (nbiGroupItem.Name.Trim().Equals(nbiItem.Name.Trim()))
+                                if (nbiGroupItem.Item.Name.Trim().Equals(nbiItem.Name.Trim()))
                                 {
                                     bDefaultItemFound = true;
                                     break;
@@ -46,9 +46,9 @@ namespace Utilities
                         }
                         if (nbiControl.Groups["nbgCRPropView"] != null)
                         {
-                            foreach (NavBarItem nbiGroupItem in nbiControl.Groups["nbgCRPropView"].ItemLinks)
+                            foreach (NavBarItemLink nbiGroupItem in nbiControl.Groups["nbgCRPropView"].ItemLinks)
                             {
-                                if (nbiGroupItem.Name.Trim().Equals(nbiItem.Name.Trim()))
+                                if (nbiGroupItem.Item.Name.Trim().Equals(nbiItem.Name.Trim()))
                                 {
                                     bDefaultItemFound = true;
                                     break;
@@ -193,9 +193,9 @@ namespace Utilities
                         //Bug#6717
                         if (nbiControl.Groups["nbgViewOptions"] != null)
                         {
-                            foreach (NavBarItem nbiGroupItem in nbiControl.Groups["nbgViewOptions"].ItemLinks)
+                            foreach (NavBarItemLink nbiGroupItem in nbiControl.Groups["nbgViewOptions"].ItemLinks)
                             {
-                                if (nbiGroupItem.Name.Trim().Equals(nbiItem.Name.Trim()))
+                                if (nbiGroupItem.Item.Name.Trim().Equals(nbiItem.Name.Trim()))
                                 {
                                     bDefaultItemFound = true;
                                     break;
@@ -204,9 +204,9 @@ namespace Utilities
                         }
                         if (nbiControl.Groups["nbgCRPropView"] != null)
                         {
-                            foreach (NavBarItem nbiGroupItem in nbiControl.Groups["nbgCRPropView"].ItemLinks)
+                            foreach (NavBarItemLink nbiGroupItem in nbiControl.Groups["nbgCRPropView"].ItemLinks)
                             {
-                                if (nbiGroupItem.Name.Trim().Equals(nbiItem.Name.Trim()))
+                                if (nbiGroupItem.Item.Name.Trim().Equals(nbiItem.Name.Trim()))
                                 {
                                     bDefaultItemFound = true;
                                     break;

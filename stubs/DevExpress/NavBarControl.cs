@@ -91,7 +91,7 @@ namespace DevExpress.XtraNavBar
     public class NavBarItemLink
     {
         public NavBarItemLink(NavBarItem item) { Item = item; }
-        internal NavBarItem Item { get; private set; }
+        public NavBarItem Item { get; private set; }
         public NavBarGroup Group { get; internal set; }
         public string ItemName { get { return Item.Name; } }
         public string Caption { get { return Item.Caption; } }
