@@ -298,7 +298,8 @@ namespace Utilities
                 {
                     // A null input leaves OutValue unchanged. An unparsable input sets it to
                     // DateTime.MinValue, because TryParse resets the out value on failure.
-                    DateTime.TryParse(InValue.ToString(), out OutValue);
+                    if (DateTime.TryParse(InValue.ToString(), out OutValue))
+                    { OutValue = OutValue.Date.AddDays(1).AddSeconds(-1); }
                 }
             }
             catch (Exception e)
@@ -700,13 +701,12 @@ namespace Utilities
                 // read the result.
                 if (iRet != -1)
                 {
-                    // If this login has no MESSAGE_SETTING row, no prompt is shown and 0 is
-                    // returned.
-                    if (oDs != null && oDs.Tables.Count > 0 && oDs.Tables[0].Rows.Count > 0)
+                    // If this login has no MESSAGE_SETTING row, the prompt is shown.
+                    if (oDs != null && oDs.Tables.Count > 0)
                     {
                         // Any non-null stored value is used directly. A value that does not parse
                         // gives 0.
-                        if (oDs.Tables[0].Rows[0]["TRANS_CHECK_IN_OTHER_FILES"] != DBNull.Value)
+                        if (oDs.Tables[0].Rows.Count > 0 && oDs.Tables[0].Rows[0]["TRANS_CHECK_IN_OTHER_FILES"] != DBNull.Value)
                         {
                             int.TryParse(oDs.Tables[0].Rows[0]["TRANS_CHECK_IN_OTHER_FILES"].ToString(), out iRetValCheckIn);
                             return iRetValCheckIn;
@@ -757,7 +757,7 @@ namespace Utilities
                 }
                 catch { }
             }
-            // This is reached on errors, on a missing settings row, and on dialog results outside
+            // This is reached on errors and on dialog results outside
             // 1 to 4. In each case the other files are not checked in.
             return 0;
         }

@@ -36,12 +36,12 @@ namespace Utilities
 
 				if (iRetVal != -1)
 				{
-					// No row, or a failed read, skips the prompt entirely and falls through to 0.
-					if (dsNative != null && dsNative.Tables.Count > 0 && dsNative.Tables[0].Rows.Count > 0)
+					// With no row for this login, the prompt is shown.
+					if (dsNative != null && dsNative.Tables.Count > 0)
 					{
 						// A stored non-null value is returned as it stands. If it is not numeric,
 						// TryParse leaves 0, which means do not delete.
-						if (dsNative.Tables[0].Rows[0]["TRANS_CHECK_IN_DELETE_FILES"] != System.DBNull.Value)
+						if (dsNative.Tables[0].Rows.Count > 0 && dsNative.Tables[0].Rows[0]["TRANS_CHECK_IN_DELETE_FILES"] != System.DBNull.Value)
 						{
 							int.TryParse(dsNative.Tables[0].Rows[0]["TRANS_CHECK_IN_DELETE_FILES"].ToString(), out iDeleteFilesFromLocal);
 							return iDeleteFilesFromLocal;
