@@ -19,8 +19,8 @@ namespace Utilities
     {
         /// <summary>
         /// Copies the given files out for commenting and records the session. Returns 1 only when
-        /// every row copied cleanly; a failed or refused step returns the current iRv, which is -1
-        /// until a later step sets it. Exceptions are shown in a message box and not rethrown.
+        /// every row copied cleanly; a failed or refused step returns -1 or the failing step's code.
+        /// Exceptions are shown in a message box and not rethrown.
         /// </summary>
         public int OpenDocForCommenting(DataTable oDtFileData, int iDocID, ref string sMsg)
         {
@@ -132,7 +132,7 @@ namespace Utilities
 
                     if (oTools.ValidateCopyFileToLocalServer(vfileid) == -1)
                     {
-                        return iRv;
+                        return -1;
                     }
                 }
 
@@ -231,9 +231,9 @@ namespace Utilities
                     else
                     {
                         strError = MsgManager.GetMessage("M_6610");
-                        // Cancelling the folder dialog stops with the initial -1 and nothing is
+                        // Cancelling the folder dialog stops with -1 and nothing is
                         // written to the database.
-                        return iRv;
+                        return -1;
                     }
                 }
 
@@ -268,8 +268,8 @@ namespace Utilities
                         else sFolderPath = sfd.FileName + strFileExt;
                         filename = Path.GetFileName(sFolderPath);
 
-                        desknewFileURL = dsToCopy.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"].ToString();
-                        int.TryParse(dsToCopy.Tables[0].Rows[0]["FILE_ID"].ToString(), out iFileID);
+                        desknewFileURL = dRows[0]["FILE_URL"].ToString();
+                        int.TryParse(dRows[0]["FILE_ID"].ToString(), out iFileID);
                         //Fetch the file from the filter table
                         DataSet dsFilterFiles = new DataSet();
                         // Looks for a comment file this user already attached to the document
@@ -285,7 +285,10 @@ namespace Utilities
                         {
                             iFileID = int.Parse(dsFilterFiles.Tables[0].Rows[0]["FILE_ID"].ToString());
                             FileManager.FileManager oIFileManager = new FileManager.FileManager(ref oTools);
-                            oIFileManager.Copy(iFileID, sFolderPath, ref strError, 0);
+                            if (oIFileManager.Copy(iFileID, sFolderPath, ref strError, 0) < 1)
+                            {
+                                throw new Exception(strError);
+                            }
                         }
                         else
                         {
@@ -334,8 +337,8 @@ namespace Utilities
                         }
                         Nucleus_GateWay.cFileManager oCFilemanager = new cFileManager(ref oTools);
 
-                        desknewFileURL = dsToCopy.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"].ToString();
-                        int.TryParse(dsToCopy.Tables[0].Rows[0]["FILE_ID"].ToString(), out iFileID);
+                        desknewFileURL = dRows[0]["FILE_URL"].ToString();
+                        int.TryParse(dRows[0]["FILE_ID"].ToString(), out iFileID);
                         if (oCFilemanager.DownloadFile(desknewFileURL, sFolderPath, ref strMsg, iFileID) != 1)
                         {
                             throw new Exception(strMsg);

@@ -226,7 +226,8 @@ namespace Utilities
                 {
                     iFileID = int.Parse(dsGetFileId.Tables[0].Rows[0]["FILE_ID"].ToString());
                     FileManager.FileManager fm1 = new FileManager.FileManager(ref oTools);
-                    fm1.Copy(iFileID, sPath, ref sError, 0);
+                    if (fm1.Copy(iFileID, sPath, ref sError, 0) < 1)
+                        throw new Exception(sError);
                 }
                 else
                 {
