@@ -139,6 +139,11 @@ namespace Utilities
                         CSecurity.SecurityAccess.Share, ref sReturnMessage);
 
                 bCanSendToWF = McSecurity.SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.None, ndocID, oTools.LoginName, CSecurity.SecurityAccess.Read, ref sReturnMessage);
+                if (!bCanCheckOut && !bCanSendToWF)
+                {
+                    sMsg = sReturnMessage;
+                    return -1;
+                }
 
 
                 // The Version_Copy schema supplies the INPUT_MAIN table; one row per input file is
@@ -617,11 +622,12 @@ namespace Utilities
                     {
                         if (sMessageDesc.Length > 0)
                         {
-                            // GetFullPath of the still empty sReturnPath throws ArgumentException,
-                            // so this branch leaves through the catch, whose GetFullPath throws
-                            // the same way out of the method, skipping the message box and the
-                            // status and cursor reset.
-                            sReturnPath = Path.GetFullPath(sReturnPath);
+                            // The status message and wait cursor are reset before the message
+                            // is shown, and the path found so far is returned.
+                            if (sReturnPath.Length > 0)
+                                sReturnPath = Path.GetFullPath(sReturnPath);
+                            oTools.Msg();
+                            Cursor.Current = Cursors.Default;
                             MessageBox.Show(sMessageDesc, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                             return sReturnPath;
                         }
