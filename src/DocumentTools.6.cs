@@ -195,8 +195,11 @@ namespace Utilities
                         InputDataSet.Tables["INPUT_MAIN"].Rows.Add(xmlRow);
                         InputDataSet.AcceptChanges();
                     }
-                    catch
+                    catch (Exception exRow)
                     {
+                        DRRow["CAN_CHECKOUT"] = 0;
+                        DRRow["REASON"] = exRow.Message;
+                        oDsFilesCOutdoc.AcceptChanges();
                     }
                     finally { }
                 }
@@ -291,14 +294,15 @@ namespace Utilities
                                     }
                                 }
                             }
-                            // Once any rollback row exists, UndoCheckOut runs on every following
-                            // pass of this loop.
+                            // A file whose download failed is undone on the same pass, and the
+                            // rollback input is then emptied.
                             if (InputDataSet_Roolback.Tables["INPUT_MAIN"].Rows.Count > 0)
                             {
-                                if (oDocument.UndoCheckOut(ref InputDataSet, ref sSQl) != NucleusEnumerators.ReturnCode_Nucleus.FunctionComplete)
+                                if (oDocument.UndoCheckOut(ref InputDataSet_Roolback, ref sSQl) != NucleusEnumerators.ReturnCode_Nucleus.FunctionComplete)
                                 {
                                     throw new Exception(sSQl);
                                 }
+                                InputDataSet_Roolback.Tables["INPUT_MAIN"].Rows.Clear();
                             }
                         }
                     }
@@ -788,9 +792,11 @@ namespace Utilities
                                 }
                             }
                         }
-                        catch
+                        catch (Exception exRow)
                         {
-
+                            DRRow["CAN_CHECKOUT"] = 0;
+                            DRRow["REASON"] = exRow.Message;
+                            oDsFilesCOutdoc.AcceptChanges();
                         }
                         finally { }
                     }
