@@ -130,7 +130,7 @@ namespace Utilities
         public int IsDocumentExists(int viDocID, ref bool rbIsExists, ref string rsErr)
         {
             int iRet = -1;
-            int iReturn = 1;
+            int iReturn = -1;
             string[] sSQLs = new string[1];
             DataSet oDs = null;
 
