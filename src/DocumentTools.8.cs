@@ -378,7 +378,7 @@ namespace Utilities
                 }
                 // Only files of this markup at this association version form table 1. If none
                 // match, the method ends with M_6053.
-                arrSQL[1] = "*, Select FI.FILE_ID,FI.ORIGINAL_F_NAME From DOC_INFO_ASSO INNER JOIN FILE_INDEX FI ON FI.FILE_ID= DOC_INFO_ASSO.FILE_ID Where DOC_ID_ASSO = "+viMarkupID.ToString()+"AND ASSO_VER_NO="+iAssoVerNo.ToString();
+                arrSQL[1] = "*, Select FI.FILE_ID,FI.ORIGINAL_F_NAME From DOC_INFO_ASSO INNER JOIN FILE_INDEX FI ON FI.FILE_ID= DOC_INFO_ASSO.FILE_ID Where DOC_ID_ASSO = "+viMarkupID.ToString()+" AND ASSO_VER_NO="+iAssoVerNo.ToString();
 
                 iStatus = oTools.GetData(oTools.Native, arrSQL, ref odsDocDetails, ref rsErr);
                 if (iStatus != 1)
