@@ -621,9 +621,9 @@ public partial class DocumentTools
                         foDSUnsecureDocs.Tables[0].Columns["DOC_DESCRIPTION"].ColumnName = "Document Description";
                         foDSUnsecureDocs.Tables[0].Columns["GENEALOGY_STRING"].ColumnName = "Document Genealogy";
                         foDSUnsecureDocs.Tables[0].Columns["VERSION_NO"].ColumnName = "Version Number";
-                        // REVISION_NO is renamed without checking that it exists, so the query
+                        // INT_REV_NO is renamed without checking that it exists, so the query
                         // result must contain that column.
-                        foDSUnsecureDocs.Tables[0].Columns["REVISION_NO"].ColumnName = "Internal Revision Number";
+                        foDSUnsecureDocs.Tables[0].Columns["INT_REV_NO"].ColumnName = "Internal Revision Number";
                         if (foDSUnsecureDocs.Tables[0].Columns.Contains("ERROR_DESC"))
                             foDSUnsecureDocs.Tables[0].Columns["ERROR_DESC"].ColumnName = "Error";
                         if (foDSUnsecureDocs.Tables[0].Columns.Contains("SHEET_NO"))
