@@ -458,6 +458,7 @@ namespace Utilities
             }
             catch (Exception ex)
             {
+                iPass = -1;
                 MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 try
                 {
