@@ -574,9 +574,9 @@ namespace Utilities
 
                 rsMailContent = content;
                 // The default subject reads OBJECT_NUMBER from the lookup row. If that row or
-                // table is absent the indexing throws, and the catch returns both strings empty.
+                // table is absent the object id is used instead.
                 rsSubject = subject.Length > 0 ? subject :
-                                   eObjectType.ToString() + " '" + odsResult.Tables[0].Rows[0]["Object_Number"].ToString() + "' is escalated.";
+                                   eObjectType.ToString() + " '" + (odsResult != null && odsResult.Tables.Count > 0 && odsResult.Tables[0].Rows.Count > 0 ? odsResult.Tables[0].Rows[0]["Object_Number"].ToString() : iObjectId.ToString()) + "' is escalated.";
             }
             catch
             {
