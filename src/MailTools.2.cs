@@ -215,6 +215,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     rsErr = e.Message;
+                    iRet = -1;
                     try
                     {
                         oTools.ErrorLog(e.ToString(), e.Message, "", "MailTools", "Utilities");

@@ -586,6 +586,7 @@ namespace Utilities
             catch (Exception e)
             {
                 rsErr = e.Message;
+                iRet = -1;
                 try { oTools.ErrorLog(e.ToString(), e.Message, "", "MailTools", "Utilities"); }
                 catch { }
             }
