@@ -192,7 +192,9 @@ namespace Utilities
                         iDocORFile = 0;
                         int iMainPdfDocID = Convert.ToInt32(odr["IDOC_ID"].ToString());
                         int iMainPdfDocVersionNo = Convert.ToInt32(odr["INT_REV_NO"].ToString());
-                        int iMainPdfDocPdfVersionNo = Convert.ToInt32(odr["VERSION_NO"].ToString());
+                        int iMainPdfDocPdfVersionNo = 0;
+                        if (odsMail.Tables["ATTACHMENTS"].Columns.Contains("VERSION_NO"))
+                            Int32.TryParse(odr["VERSION_NO"].ToString(), out iMainPdfDocPdfVersionNo);
 
                         if (bDocorfileExists)
                         {
@@ -297,9 +299,9 @@ namespace Utilities
                                             {
                                                 case "-1":
                                                     {
-                                                        // Reference documents of every revision of this
-                                                        // IDOC_ID are returned, because the join filters on
-                                                        // the document id only.
+                                                        // Reference documents of this IDOC_ID are returned
+                                                        // for its current revision only: DOC_INFO holds one
+                                                        // row per IDOC_ID and the join matches its INT_REV_NO.
                                                         string[] strQueryI =
                                                     {
                                                     "*,select REF_IDOC_ID,REF_INT_REV_NO,REF_VERSION_NO,ORDER_ID FROM  DOC_REF_DOC INNER JOIN DOC_INFO ON DOC_INFO.IDOC_ID = DOC_REF_DOC.IDOC_ID AND DOC_REF_DOC.DOC_INT_REV_NO = DOC_INFO.INT_REV_NO where DOC_INFO.IDOC_ID = " + Convert.ToInt32(odr["IDOC_ID"].ToString().Trim()).ToString()
