@@ -114,7 +114,7 @@ namespace Utilities
 
                     strQry.Append(" LEFT JOIN DOC_INFO AS DI ON DI.IDOC_ID = WO.OBJECT_ID ");
 
-                    strQry.Append(" INNER JOIN TRANS_DOC_DET ON  DI.IDOC_ID=TRANS_DOC_DET.IDOC_ID ");
+                    strQry.Append(" INNER JOIN TRANS_DOC_DET ON  DI.IDOC_ID=TRANS_DOC_DET.IDOC_ID AND TRANS_DOC_DET.TRANS_ID=" + iTransIds.ToString() + " ");
                     // Previous transmittal numbers come from the current revision (DOC_INFO) and
                     // from older revisions (DOC_INFO_REV). The join on INT_REV_NO picks the
                     // revision actually sent in the transmittal.
@@ -185,7 +185,7 @@ namespace Utilities
                         
                         strQry.Append(" LEFT OUTER JOIN ORDER_SYSTEM OS ON DI.ORDER_ID=OS.ORDER_ID AND DI.SYSTEM_ID=OS.ORD_SYS_ID ");
                         strQry.Append(" LEFT OUTER JOIN PART_GROUP_MSTR PGM ON  OS.SYSTEM_CODE = PGM.GROUP_CODE ");
-                        strQry.Append(" INNER JOIN TRANS_DOC_DET ON  DI.IDOC_ID=TRANS_DOC_DET.IDOC_ID ");
+                        strQry.Append(" INNER JOIN TRANS_DOC_DET ON  DI.IDOC_ID=TRANS_DOC_DET.IDOC_ID AND TRANS_DOC_DET.TRANS_ID=" + iTransIds.ToString() + " ");
                         strQry.Append(" LEFT JOIN (SELECT INT_REV_NO,TM_PRE1.TRANS_REF_NO,IDOC_ID  FROM DOC_INFO DI LEFT JOIN TRANSMITTAL_MST TM_PRE1 ON TM_PRE1.TRANS_ID = DI.PREV_TRANS_ID ");
                         strQry.Append(" UNION ALL SELECT INT_REV_NO,TM_PRE2.TRANS_REF_NO,IDOC_ID   FROM DOC_INFO_REV DIR LEFT JOIN TRANSMITTAL_MST TM_PRE2 ON TM_PRE2.TRANS_ID = DIR.PREV_TRANS_ID)MST ");
                         strQry.Append(" ON TRANS_DOC_DET.IDOC_ID = MST.IDOC_ID AND TRANS_DOC_DET.INT_REV_NO = MST.INT_REV_NO ");
