@@ -188,6 +188,7 @@ namespace Utilities
         {
             get
             {
+                if (oDtAttachTable.DataSet != null) return oDsAttachFormat;
                 DataColumn oCol = new DataColumn();
                 oCol.ColumnName = "IDOC_ID";
                 oCol.DataType = System.Type.GetType("System.Int32");
@@ -225,6 +226,8 @@ namespace Utilities
 
                 foreach (DataRow oDr in oDsAttach.Tables["ATTACHMENTS"].Rows)
                 {
+                    iSpectreHandling = 0;
+                    iSpecterDispositionn = 0;
                     var doctype = new DocumentTools(ref oTools).GetDocumentType(Convert.ToInt32(oDr["IDOC_ID"].ToString().Trim()), Shared.Enumerators.Document.DocumentType.DEFAULT);
                     // Only DEFAULT documents are looked up. Any other type goes out as-is at its
                     // own REVISION_NO (see the else branch below).
@@ -721,7 +724,7 @@ namespace Utilities
                 dr = ds.Tables[0].NewRow();
 
                 dr["LOGIN_NAME"] = To;
-                dr["CC"] = 0;
+                dr["CC"] = CC;
                 dr["EXT_MAIL_ID"] = 0;
                 ds.Tables[0].Rows.Add(dr);
                 ds.AcceptChanges();
