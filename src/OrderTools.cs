@@ -510,7 +510,7 @@ namespace Utilities
                     " FROM  " +
                     "ORDER_AREA " +
                     "INNER JOIN  ORDER_AREA_RESOURCES ON" +
-                    " ORDER_AREA.AREACODE_ID = " +
+                    " ORDER_AREA.ORD_AREA_ID = " +
                     "ORDER_AREA_RESOURCES.ORD_AREA_ID " +
                     "LEFT OUTER JOIN  USER_MSTR ON" +
                     " ORDER_AREA_RESOURCES.LOGIN_NAME = USER_MSTR.LOGIN_NAME " +
