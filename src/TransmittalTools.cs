@@ -547,6 +547,7 @@ namespace Utilities
             DataRow[] drWS = null;
             try
             {
+                blnChange = true;
                 // The security object is created once and kept on the instance for later calls.
                 if (oCsecurity == null)
                     oCsecurity = new WSecurity.CSecurity(ref oTools);
@@ -725,7 +726,7 @@ namespace Utilities
                                         oMsgDetails.ShowDialog();
                                         // Only YES continues. A result other than YES, NO or
                                         // CANCEL also falls through with blnChange unchanged,
-                                        // which is true unless an earlier call set it false.
+                                        // which is true at this point.
                                         if (oMsgDetails.DialogResult.ToUpper() == "YES")
                                         {
                                             blnChange = true;
@@ -980,10 +981,10 @@ namespace Utilities
                                     oDsDocDetails.AcceptChanges();
                                 }
                             }
-                            // This fires only when both groups have at least two rows. One linked
-                            // document mixed with several unlinked ones, or the reverse, is let
-                            // through.
-                            if (oDsDocDetails.Tables[0].Select("HAS_WF=1").Length > 1 && oDsDocDetails.Tables[0].Select("HAS_WF=0").Length > 1)
+                            // This fires when both groups have at least one row. One linked
+                            // document mixed with several unlinked ones, or the reverse, is
+                            // rejected.
+                            if (oDsDocDetails.Tables[0].Select("HAS_WF=1").Length > 0 && oDsDocDetails.Tables[0].Select("HAS_WF=0").Length > 0)
                             {
                                 throw new System.ApplicationException("Documents with Linked Workflow or Linked object & Documents without Linked workflows cannot exist together in a Transmittal. Please select either one of them.");
                             }
