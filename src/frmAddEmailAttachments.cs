@@ -1018,7 +1018,7 @@ namespace Utilities
             }
             catch (Exception exc)
             {
- 
+                MessageBox.Show(exc.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 
