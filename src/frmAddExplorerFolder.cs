@@ -562,13 +562,15 @@ namespace Utilities
                 if (iFolderType != 27)
                 {
                     DevExpress.XtraTreeList.Nodes.TreeListNode oNode;
-                    // A sub type above zero is matched on OBJ_SUB_INDEX alone. Sub index 1 is
-                    // shared by Specter and Task Resources, so those two cannot be told apart
-                    // here. Otherwise the match is on OBJ_INDEX, where several rows share 0 and
-                    // two share 1, so only one row of each group can be reached.
+                    // A sub type above zero is matched on OBJ_INDEX and OBJ_SUB_INDEX together,
+                    // falling back to OBJ_SUB_INDEX alone. Otherwise the match is on OBJ_INDEX,
+                    // where several rows share 0 and two share 1, so only one row of each group
+                    // can be reached.
                     if (iFolderSubType > 0)
                     {
-                        oNode = xtlWrenchFolder.FindNodeByFieldValue("OBJ_SUB_INDEX", iFolderSubType);
+                        oNode = FindNodeByTypes(xtlWrenchFolder.Nodes, iFolderType, iFolderSubType);
+                        if (oNode == null)
+                            oNode = xtlWrenchFolder.FindNodeByFieldValue("OBJ_SUB_INDEX", iFolderSubType);
                     }
                     else
                     {
@@ -588,6 +590,19 @@ namespace Utilities
                 }
             }
             catch { }
+        }
+
+        private DevExpress.XtraTreeList.Nodes.TreeListNode FindNodeByTypes(DevExpress.XtraTreeList.Nodes.TreeListNodes oNodes, int iType, int iSubType)
+        {
+            foreach (DevExpress.XtraTreeList.Nodes.TreeListNode oChild in oNodes)
+            {
+                if (Convert.ToInt32(oChild["OBJ_INDEX"]) == iType && Convert.ToInt32(oChild["OBJ_SUB_INDEX"]) == iSubType)
+                    return oChild;
+                DevExpress.XtraTreeList.Nodes.TreeListNode oFound = FindNodeByTypes(oChild.Nodes, iType, iSubType);
+                if (oFound != null)
+                    return oFound;
+            }
+            return null;
         }
 
         private void xtlWrenchFolder_DoubleClick(object sender, EventArgs e)

@@ -140,7 +140,7 @@ namespace DevExpress.XtraTreeList.Nodes
         /// <summary>The index of the node's record in the data source.</summary>
         public int Id { get; private set; }
 
-        internal TreeListNodes Nodes { get { return oNodes; } }
+        public TreeListNodes Nodes { get { return oNodes; } }
 
         internal int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
 
