@@ -360,6 +360,7 @@ namespace Utilities
                         sFrName = xtlWrenchFolder.Selection[0]["WS_FOLDER_NAME"].ToString();
 					}
 				}
+				DialogResult = DialogResult.OK;
 				Close();
 			}
 			catch(Exception err)
@@ -631,9 +632,10 @@ namespace Utilities
 
         private void frmAddFolder_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing always copies the last focused folder id into SelectedFolderId, whichever
-            // button closed the form. So in SelectFolder mode the caller gets the focused folder,
-            // and Cancel gets -1 because it clears iFolderId first.
+            // Closing copies the last focused folder id into SelectedFolderId. In SelectFolder mode
+            // the caller gets the focused folder only after OK; any other close reports -1.
+            if (Purpose == Tools.FolderPurpose.SelectFolder && DialogResult != DialogResult.OK)
+                iFolderId = -1;
             SelectedFolderId = iFolderId;
             NewFolderId = iNewFolderId;
         }
