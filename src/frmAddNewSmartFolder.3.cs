@@ -187,7 +187,7 @@ namespace Utilities
                             // Every live or soft-deleted row at or after the selected number moves
                             // up by one, freeing iSerialNumber for the new row. Example: rows
                             // 1,2,3 with 2 selected become 1,3,4 and the new row takes 2.
-                            DataRow[] drrows = oDsCriteria.Tables[0].Select("SL_NO >=" + iStartSeq.ToString());
+                            DataRow[] drrows = oDsCriteria.Tables[0].Select("SL_NO >=" + iStartSeq.ToString(), "SL_NO ASC");
                             if (drrows != null && drrows.Length > 0)
                             {
                                 for (int ikr = 0; ikr < drrows.Length; ikr++)
