@@ -441,7 +441,7 @@ namespace Utilities
                             if (oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString().Length > 0)
                             {
                                 sdatetime = string.Empty;
-                                sdatetime = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
+                                sdatetime = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
                                 objPersonalFolderRule.PROPERTY_VALUE = sdatetime;
                             }
                             else objPersonalFolderRule.PROPERTY_VALUE = string.Empty;

@@ -131,7 +131,7 @@ namespace Utilities
                                     // and rewritten with fixed en-US formatting so the server
                                     // receives one layout regardless of the user's regional
                                     // settings.
-                                    sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss",
+                                    sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss",
                                         System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
                                     oPersonalFolderRule.PROPERTY_VALUE = sDate;
                                 }
@@ -326,7 +326,7 @@ namespace Utilities
                                     if (oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString().Length > 0)
                                     {
                                         sDate = string.Empty;
-                                        sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss",
+                                        sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss",
                                             System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
                                         oPersonalFolderRule.PROPERTY_VALUE = sDate;
                                     }
@@ -483,14 +483,14 @@ namespace Utilities
                                         {
 
                                             sDate = string.Empty;
-                                            sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss",
+                                            sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss",
                                                 System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sDate;
                                         }
                                         else if (DateTime.TryParse(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString(), out resultDateTime))
                                         {
                                             sDate = string.Empty;
-                                            sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss",
+                                            sDate = System.Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss",
                                                 System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sDate;
                                         }
@@ -601,8 +601,9 @@ namespace Utilities
                     }
                 }
 
-                // Reaching this point without an exception returns 1.
-                return 1;
+                // Reaching this point without an exception returns 1 when the server check was
+                // skipped, and otherwise the result of the server check.
+                return (iEdit == 0 || iEdit == 1) ? iRetValue : 1;
             }
             catch (Exception ex)
             {
