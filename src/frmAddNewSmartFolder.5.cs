@@ -147,16 +147,16 @@ namespace Utilities
                                         {
                                             sPropValue = string.Empty;
                                             // The fixed en-US culture keeps the text independent
-                                            // of the user's locale. "hh" is the 12-hour clock with
-                                            // no AM/PM marker, so 14:30:00 on 5 March 2024 becomes
-                                            // "2024/03/05 02:30:00".
-                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                                            // of the user's locale. "HH" is the 24-hour clock, so
+                                            // 14:30:00 on 5 March 2024 becomes
+                                            // "2024/03/05 14:30:00".
+                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sPropValue;
                                         }
                                         else if (DateTime.TryParse(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString(), out tmpDateTime) == true)
                                         {
                                             sPropValue = string.Empty;
-                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sPropValue;
                                         }
                                     }
@@ -388,13 +388,13 @@ namespace Utilities
                                         if (DateTime.TryParse(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString(), out tmpDateTime) == true)
                                         {
                                             sPropValue = string.Empty;
-                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sPropValue;
                                         }
                                         else if (DateTime.TryParse(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString(), out tmpDateTime) == true)
                                         {
                                             sPropValue = string.Empty;
-                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sPropValue;
                                         }
                                     }
@@ -525,13 +525,13 @@ namespace Utilities
                                         if (DateTime.TryParse(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString(), out tmpDateTime) == true)
                                         {
                                             sPropValue = string.Empty;
-                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_KEY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sPropValue;
                                         }
                                         else if (DateTime.TryParse(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString(), out tmpDateTime) == true)
                                         {
                                             sPropValue = string.Empty;
-                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd hh:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
+                                            sPropValue = Convert.ToDateTime(oDsCriteria.Tables[0].Rows[i]["PROPERTY_VALUE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.CreateSpecificCulture("en-US"));
                                             oPersonalFolderRule.PROPERTY_VALUE = sPropValue;
                                         }
                                     }
