@@ -66,9 +66,9 @@ namespace Utilities
 					{
 						// The date picker reports "None" when an actual calendar date was chosen.
 						// In that case the grid shows the date in the local format and the key
-						// column keeps the DateTime itself. Any other string is stored as the
-						// display value only, and PROPERTY_KEY_VALUE keeps whatever it held
-						// before.
+						// column keeps the DateTime itself. Any other new string is stored as both
+						// the display value and the key value; the unchanged text a cancelled
+						// picker hands back leaves the key value as it was.
 						if (sSelectedDate == "None")
 						{
 							row["PROPERTY_VALUE"] = oDateTime.ToString(oTools.sLocalDateFormat);
@@ -80,12 +80,12 @@ namespace Utilities
 						}
 						else
 						{
+							if (sSelectedDate != row["PROPERTY_VALUE"].ToString())
+								row["PROPERTY_KEY_VALUE"] = sSelectedDate;
 							row["PROPERTY_VALUE"] = sSelectedDate;
 							if (currentView != null)
 								if (currentView.ActiveEditor != null)
 									currentView.ActiveEditor.Text = sSelectedDate;
-
-							row["PROPERTY_VALUE"] = sSelectedDate;
 						}
 
 					}
