@@ -292,10 +292,16 @@ namespace Utilities
                             sSql = response.ProcessDetails[0].ErrorDetails[0].ErrorMsg;
                             iRet = -1;
                         }
-                        // The grid is reloaded from the database only when the service reported
-                        // success.
+                        // The grid is reloaded from the database in both cases. A reported error
+                        // is shown first.
                         if (sSql.Length == 0)
                         {
+                            showAssignedProject();
+                        }
+                        else
+                        {
+                            MessageBox.Show(sSql, oTools.ApplicationName,
+                                    MessageBoxButtons.OK, MessageBoxIcon.Information);
                             showAssignedProject();
                         }
 
