@@ -524,6 +524,7 @@ namespace Utilities
                         else
                             MessageBox.Show(sValidateDuplicateUser, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
+                    if (iRes != 1) goto Acceptance;
                     SaveUserCustomProperties();//Custom properties of user.
                     oCacheManager = new Shared.CacheManager(ref oTools);
                     iRes = oCacheManager.UpdateCacheVersion("USER_MASTER", ref sErr);
@@ -2075,7 +2076,7 @@ namespace Utilities
                                                 + "   N'" + oTools.CompileSQL(txtlginname.Text.ToString().Trim()) + "' ,OPERATION_ID  ,ISNULL(ENABLE_INT_MAIL,2)  ,ISNULL(ENABLE_EXT_MAIL,2)  ,ISNULL(ENABLE_SMS,2)  FROM MAIL_SETTINGS_SYS ";
                 if (sPwd.Trim().Length > 0)
                 {
-                    sSQL[3] = "IF EXISTS (SELECT IS_STRONG_PWD FROM SYS_CONFIG WHERE IS_STRONG_PWD=1)  INSERT INTO USER_RECENT_PASSWORD(SL_NO,LOGIN_NAME,USER_ID,PASSWORD) VALUES(1,N'" + oTools.CompileSQL(txtlginname.Text.ToString().Trim()) + "' ," + iUserId.ToString() + ",N'" + oTools.CompileSQL(sPwd) + "')";
+                    sSQL[3] = "IF EXISTS (SELECT IS_STRONG_PWD FROM SYS_CONFIG WHERE IS_STRONG_PWD=1)  INSERT INTO USER_RECENT_PASSWORD(SL_NO,LOGIN_NAME,USER_ID,PASSWORD) VALUES(1,N'" + oTools.CompileSQL(txtlginname.Text.ToString().Trim()) + "' ," + iUserId.ToString() + ",N'" + oTools.CompileSQL(bTempPassword ? sPwdEncrypted : sPwd) + "')";
                 }
                 iRetVal = oTools.ExecuteSQL(oTools.Native, sSQL, ref sRetVal, ref sErr);
                 if (iRetVal != 1)
