@@ -77,6 +77,10 @@ namespace Utilities
             }
             catch (Exception ex)
             {
+                IsAdminUser = false;
+                tsbDelete.Enabled = false;
+                tsbEdit.Enabled = false;
+                tsbNew.Enabled = false;
             }
         }
 
