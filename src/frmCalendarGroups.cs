@@ -209,11 +209,14 @@ namespace Utilities
                         }
 
                     }
-                    // All statements go in one call. On failure a message is shown, but task
-                    // re-registration below still runs.
+                    // All statements go in one call. On failure a message is shown and the
+                    // dialog stays open.
                     retVal = oTools.ExecuteSQL(oTools.Native, arrQuery, ref arrOutput, ref errmsg);
                     if (retVal != 1)
+                    {
                         MessageBox.Show(errmsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return;
+                    }
 
                     arrQuery = new string[1];
                     // Only notifications whose login belongs to a group with a calendar are
