@@ -356,7 +356,8 @@ namespace Utilities
                     iRetVal = ConfigGen.ConfigManager.ReadData("AUTHENTICATION", "REMEMBER_ME", ref sRemember_me, System.Windows.Forms.Application.StartupPath + "\\WrenchConfig.xml", ref sError);
                     if (iRetVal == -1)
                     {
-                        goto L0;
+                        sError = "";
+                        goto L1;
                     }
 
                     iRetVal = Shared.Cryptography.Decrypt_String(sRemember_me, ref sRemember_meInFile, ref sError);
@@ -389,6 +390,7 @@ namespace Utilities
                 goto L0;
             }
 
+        L1:
             MessageBox.Show(WMsg.MsgManager.GetMessage("M_2351"),
                 oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             if (iStampPassword == 0)
@@ -549,7 +551,8 @@ namespace Utilities
                             if (sTables != null && sTables.Length != 0)
                             {
                                 MessageBox.Show(sTables[0].ToString(), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                                return -1;
+                                DialogResult = DialogResult.OK;
+                                return 1;
                             }
                         }
 
@@ -610,6 +613,8 @@ namespace Utilities
 
             iValue = 1;
         L0:
+            if (iValue != 1)
+                rsErr = sError;
             return iValue;
         }
 
