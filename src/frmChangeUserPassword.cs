@@ -193,6 +193,13 @@ namespace Utilities
 				{
 					sPwd = sPwdEncrypted;
 				}
+				else
+				{
+					bClick = false;
+					sPwd = string.Empty;
+					MessageBox.Show(oTools.GetMessage(sErr, 1100165, true), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+					return;
+				}
 				this.Close();
 			}
 			catch(Exception err)
