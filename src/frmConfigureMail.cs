@@ -742,9 +742,22 @@ namespace Utilities
 
                     // A row is keyed by source stage, destination stage and LINK_TEXT, so the
                     // texts in cboResponse must match the literals 'OK', 'REJECTED' and 'MORE
-                    // INFO' from the query. Only the first match is updated. With no match nothing
-                    // is stored, yet 1 is still returned.
+                    // INFO' from the query. Only the first match is updated. In start mode a
+                    // missing row is added first; otherwise with no match nothing is stored, yet
+                    // 1 is still returned.
                     oRows = oDsStageDtls.Tables[1].Select("SOURCE_STAGE_ID=" + iSourceStageId.ToString() + " and DESTINATION_STAGE_ID=" + iDestinationStgeId.ToString() + " AND LINK_TEXT='" + sResponse + "'");
+                    if (oRows.Length == 0 && iWFTId == 1)
+                    {
+                        DataRow oNewRow = oDsStageDtls.Tables[1].NewRow();
+                        oNewRow["WFT_ID"] = iWFTId;
+                        oNewRow["SOURCE_STAGE_ID"] = iSourceStageId;
+                        oNewRow["DEST_STAGE_NAME"] = string.Empty;
+                        oNewRow["DESTINATION_STAGE_ID"] = iDestinationStgeId;
+                        oNewRow["LINK_TEXT"] = sResponse;
+                        oNewRow["LINK_TYPE"] = -1;
+                        oDsStageDtls.Tables[1].Rows.Add(oNewRow);
+                        oRows = new DataRow[] { oNewRow };
+                    }
                     if (oRows.Length > 0)
                     {
                         oRows[0]["SUBJECT"] = txtSubject.Text;
@@ -824,6 +837,11 @@ namespace Utilities
                             dRemDate = new DateTime();
                             DateTime.TryParse(oRows[0]["REMINDER_DATE"].ToString().Trim(), out dRemDate);
                             dtpReminderDate.Value = dRemDate;
+                            dtpReminderDate.Checked = true;
+                        }
+                        else
+                        {
+                            dtpReminderDate.Checked = false;
                         }
                     }
 
