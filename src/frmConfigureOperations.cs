@@ -359,7 +359,7 @@ namespace Utilities
                     sControlNameOriginal = oDsCustomDetailsDefault.Tables[0].Rows[i1]["NAVBAR_GROUP_NAME_ORIGINAL"].ToString();
                     sMenuItemName = oDsCustomDetailsDefault.Tables[0].Rows[i1]["MENU_ITEM_NAME"].ToString();
 
-                    if (nbiControl.Groups[sControlName] != null)
+                    if (nbiControl.Groups[sControlName] != null && nbiControl.Items[sMenuItemName] != null)
                     {
                         #region for the operations grid
                         oDsOperationsDefault.Tables[0].Rows.Add(new object[] { sControlName,
@@ -430,8 +430,9 @@ namespace Utilities
                         {
                             oDsOperationsDefault.Tables[0].Rows.Add(new object[] {  nbiControl.Groups[iMenuId].Name,
                                                                 nbiControl.Groups[iMenuId].Caption,
+                                                                nbiControl.Groups[iMenuId].Name,
                                                                 nbiControl.Groups[iMenuId].ItemLinks[i2].ItemName,
-                                                                nbiControl.Groups[iMenuId].ItemLinks[i2].Caption,0,
+                                                                nbiControl.Groups[iMenuId].ItemLinks[i2].Caption,1,
                                                                 iVisible});
                             iVisible++;
                         }
@@ -602,6 +603,19 @@ namespace Utilities
                             if (oDs != null && oDs.Tables.Count > 0 && oDs.Tables[0].Rows.Count > 0)
                             {
                                 Int32.TryParse(oDs.Tables[0].Rows[0]["MENU_ID"].ToString(), out iCustomIdDefault);
+                            }
+                        }
+                        // Still no default master row, so one is created before the item rows
+                        // are written under its MENU_ID.
+                        if (iCustomIdDefault == 0)
+                        {
+                            i = oTools.GetNextID("NEXT_MENU_ID", "SYS_COUNTERS", ref iCustomIdDefault, ref sError);
+                            sSQL[0] = "INSERT INTO FORM_MENU_MSTR (MENU_ID, OBJECT, MENU_NAME, FORM_NAME, PROJECT, LOGIN_NAME,IS_NAVBAR)\r\n                                VALUES (" + iCustomIdDefault.ToString() + "," + iObjectConfigure.ToString() + ",N'" + oTools.CompileSQL(nbiControl.Name) + "',N'" + oTools.CompileSQL(sSelectedForm) + "',N'" + oTools.CompileSQL(sSelectedModule) + "','WRENCH',1)";
+                            string[] sTempSQL = new string[1];
+                            if (oTools.ExecuteSQL(oTools.Native, sSQL, ref sTempSQL, ref sError) <= 0)
+                            {
+                                iCustomIdDefault = 0;
+                                throw new Exception(sError);
                             }
                         }
                     }
@@ -1082,10 +1096,10 @@ namespace Utilities
                     #region for the updation of factory settings
                     grvFactory.PostEditor();
                     
-                    // Deny flags are cleared on every navbar item row before being re-applied from
-                    // the grid. Un-ticking Deny here therefore lifts the deny for all layouts, not
-                    // only the default one.
-                    lst.Add("UPDATE MENU_ITEM_DETAILS SET IS_DENIED=0 WHERE IS_DENIED=1 AND NAVBAR_GROUP_NAME IS NOT NULL");
+                    // Deny flags are cleared on every navbar item row of this form and project
+                    // before being re-applied from the grid. Un-ticking Deny here therefore lifts
+                    // the deny for all layouts of this form, not only the default one.
+                    lst.Add("UPDATE MID SET IS_DENIED=0 FROM  MENU_ITEM_DETAILS MID \r\n                                        INNER JOIN FORM_MENU_MSTR FMM ON FMM.MENU_ID= MID.MENU_ID\r\n                                        WHERE IS_NAVBAR=1 AND FMM.FORM_NAME=N'" + oTools.CompileSQL(sSelectedForm) + "' and PROJECT=N'" + oTools.CompileSQL(sSelectedModule) + "' and MID.IS_DENIED=1 AND MID.NAVBAR_GROUP_NAME IS NOT NULL");
 
                     for (int i1 = 0; i1 < oDsOperationsDefault.Tables[0].Rows.Count; i1++)
                     {
