@@ -292,7 +292,7 @@ namespace Utilities
                     }
                 }
 
-                if (sSQLArray != null && sSQLArray.Length != 0)
+                if (sSQLArray != null && sSQLArray.Length != 0 && sSQLArray[0] != null)
                 {
                     iReturnValue = oTools.ExecuteSQL(oTools.Native, sSQLArray, ref sRetDataArray, ref sMessage);
                 }
