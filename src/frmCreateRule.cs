@@ -445,7 +445,7 @@ namespace Utilities
                         dr = oDsDefaultProperties.Tables[0].NewRow();
                         // Logins with ROW_STATUS A or O make up the text box; only A rows are
                         // added as grid rows below.
-                        if (dataRow["ROW_STATUS"] == "A" || dataRow["ROW_STATUS"] == "O")
+                        if (dataRow["ROW_STATUS"].ToString() == "A" || dataRow["ROW_STATUS"].ToString() == "O")
                         {
                             if (sLoginName == string.Empty)
                                 sLoginName = dataRow["LOGIN_NAME"].ToString();
@@ -464,7 +464,7 @@ namespace Utilities
                     foreach (DataRow dataRow in oDsResults.Tables[0].Rows)
                     {
                         dr = oDsDefaultProperties.Tables[0].NewRow();
-                        if (dataRow["ROW_STATUS"] == "A")
+                        if (dataRow["ROW_STATUS"].ToString() == "A")
                         {
                             if (sLoginName.Trim().Length >= 0)
                             {
@@ -780,6 +780,11 @@ namespace Utilities
                 // present the new rule gets 8, and an empty table gives 1.
                 sql[0] = "IF NOT EXISTS (SELECT RULE_ID FROM WS_RULE_MASTER WHERE FOLDER_ID = " + iTargetFolderId.ToString() + " AND OBJECT_TYPE = N'" + sShortName + "') INSERT INTO WS_RULE_MASTER (RULE_ID, LOGIN_NAME, CREATED_ON, FOLDER_ID, OBJECT_TYPE)  SELECT ISNULL(MAX(RULE_ID),0) + 1, N'" + (oTools.LoginName ?? string.Empty).Replace("'", "''") + "',GETDATE(), " + iTargetFolderId.ToString() + ",N'" + sShortName + "' FROM WS_RULE_MASTER";
                 iReturn = oTools.ExecuteSQL(oTools.Native, sql, ref sa, ref sMessage);
+                if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn)
+                {
+                    MessageBox.Show(sMessage, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
 
                 if (oDsDefaultProperties != null && oDsDefaultProperties.Tables.Count > 0 && oDsDefaultProperties.Tables[0].Rows.Count > 0)
                 {
@@ -799,6 +804,11 @@ namespace Utilities
                     // again.
                     sql[0] = "IF EXISTS (SELECT RULE_ID FROM WS_RULE_DETAIL WHERE RULE_ID = " + iCurrentRuleId.ToString() + ") DELETE FROM WS_RULE_DETAIL WHERE RULE_ID = " + iCurrentRuleId.ToString();
                     iReturn = oTools.ExecuteSQL(oTools.Native, sql, ref sa, ref sMessage);
+                    if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn)
+                    {
+                        MessageBox.Show(sMessage, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                     foreach (DataRow dataRow in oDsDefaultProperties.Tables[0].Rows)
                     {
                         iReturn = -1;
@@ -814,6 +824,11 @@ namespace Utilities
                             // PURPOSE set in this form.
                             sql[0] = " INSERT INTO WS_RULE_DETAIL ( RULE_ID, FIELD_NAME, VALUE, DATE) VALUES  (" + iCurrentRuleId.ToString() + ",N'" + sRuleDetailValue + "',N'" + oTools.CompileSQL(sPriority) + "' ,GETDATE())";
                             iReturn = oTools.ExecuteSQL(oTools.Native, sql, ref sa, ref sMessage);
+                            if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn)
+                            {
+                                MessageBox.Show(sMessage, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return;
+                            }
                         }
                     }
                 }
