@@ -312,6 +312,8 @@ namespace Utilities
                     else
                     {
                         Nucleus_GateWay.cUtilities oNucleus = new Nucleus_GateWay.cUtilities(ref this.oTools);
+                        iRetVal = -1;
+                        sErr = sNucleusErr;
 
                         // This branch needs more than one row in Tables[1]. The partial-failure
                         // branch below needs only one.
@@ -366,6 +368,7 @@ namespace Utilities
                     {
                         if (sErr.Length > 0) MessageBox.Show(sErr, oTools.ApplicationName,
                             MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        return;
                     }
                     MessageBox.Show(WMsg.MsgManager.GetMessage(
                         WMsg.WMessageCodes.M_648.ToString()), oTools.ApplicationName,
