@@ -282,7 +282,7 @@ namespace Utilities
                                 s[i] = "UPDATE MENU_ITEM_DETAILS SET NAVBAR_GROUP_NAME=N'" + oTools.CompileSQL(sNavBarGroupNameOriginal) + "' WHERE MENU_ID=" + iMenuId.ToString() + " AND NAVBAR_GROUP_NAME=N'"+
                                     oTools.CompileSQL(sNavBarGrpName) + "'";
 
-                                iReturn = oTools.ExecuteSQL(oTools.Native, s, ref sMessage, ref sReturn_Message);
+                                iReturn = oTools.ExecuteSQL(oTools.Native, new string[] { s[i] }, ref sMessage, ref sReturn_Message);
 
                                 if (iReturn <= 0)
                                     throw new Exception(sReturn_Message);
@@ -328,7 +328,7 @@ namespace Utilities
                                 s[i] = "UPDATE MENU_ITEM_DETAILS SET NAVBAR_GROUP_NAME=N'" + oTools.CompileSQL(sNavBarGroupNameOriginal) + "' WHERE MENU_ID=" + iMenuId.ToString() + " AND NAVBAR_GROUP_NAME=N'" +
                                     oTools.CompileSQL(sNavBarGrpName) + "'";
 
-                                iReturn = oTools.ExecuteSQL(oTools.Native, s, ref sMessage, ref sReturn_Message);
+                                iReturn = oTools.ExecuteSQL(oTools.Native, new string[] { s[i] }, ref sMessage, ref sReturn_Message);
 
                                 if (iReturn <= 0)
                                     throw new Exception(sReturn_Message);
