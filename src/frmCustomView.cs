@@ -917,6 +917,9 @@ namespace Utilities
                     // A clash returns before the confirmation, so nothing has been stored yet.
                     return;
                 }
+                sLoginName = string.Empty;
+                oTools.GetFieldValue("SELECT TOP 1 LOGIN_NAME FROM CUSTOM_VIEWS WHERE LOGIN_NAME=N'" + oTools.CompileSQL(oTools.LoginName) + "' AND FILE_ID=" + iFileIDSel.ToString(), ref sLoginName, ref sMessage);
+                if (sLoginName.Trim().Length == 0 && tcSearch.SelectedTab == tpPublic && sNodeValue.Length > 0 && sNodeValue != xtlPublic.Selection[0]["VIEW_NAME"].ToString()) throw new Exception("This view was saved under another login and cannot be renamed.");
 
 
 
@@ -1030,13 +1033,6 @@ namespace Utilities
                 }
             catch (Exception errExp)
             {
-                try
-                {
-                    if (iFileIDSel > 0) oForm.Remove_File(iFileIDSel, ref sMessage);
-                 }
-                 catch
-                 {
-                 }
                 MessageBox.Show(oTools.GetMessage(WMsg.MsgManager.GetMessage("M_1517"),2100078,true) + "\n\n" + errExp.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 // Logging sits in its own try, so a logging failure cannot escape the catch after
                 // the message has been shown.
