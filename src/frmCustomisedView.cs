@@ -472,7 +472,7 @@ namespace Utilities
             DataRow dRow = null;
             string sErrMsg = string.Empty;
             int iRet = 0;
-            int iTempViewID = 0;
+            int iTempViewID = iViewID;
             int iGenoKey = 0;
             int iRet1=0;
             try
