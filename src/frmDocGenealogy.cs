@@ -464,6 +464,7 @@ namespace Utilities
                     oDsDocLevels.AcceptChanges();
                     if (sAllJuniors != string.Empty)
                     {
+                        sAllJuniors = sAllJuniors.TrimEnd(',');
                         SelectAllChild(ref sAllJuniors, ref oDsDocLevels, ref bSelect, ref sJuniors);
                     }
                 }
@@ -545,12 +546,12 @@ namespace Utilities
                     iLevel_number = oTools.ConvertToInt(xtlDocGeno.Selection[0]["LEVEL_NUMBER"].ToString());
                     if (iLevel_number == -1)
                     {
-                       System.IO.File.AppendAllText(System.Windows.Forms.Application.StartupPath +"\\\\gencheck.txt", "\r\nFORM NAME : frmALRAROMain \r\nEVENT : frmDocGenealogy \r\nOBJECT NAME : "+ this.Text +"  \r\nStart Time : " + DateTime.Now.ToString() + "\r\n");
+                       try { System.IO.File.AppendAllText(System.Windows.Forms.Application.StartupPath +"\\\\gencheck.txt", "\r\nFORM NAME : frmALRAROMain \r\nEVENT : frmDocGenealogy \r\nOBJECT NAME : "+ this.Text +"  \r\nStart Time : " + DateTime.Now.ToString() + "\r\n"); } catch { }
                         for (int i = 0; i < oDsDocLevels.Tables[0].Rows.Count; i++)
                         {
                             oDsDocLevels.Tables[0].Rows[i]["ICHK"] = 1;
                         }
-                        System.IO.File.AppendAllText(System.Windows.Forms.Application.StartupPath + "\\\\gencheck.txt", "End Time : " + DateTime.Now.ToString() + "\r\n");
+                        try { System.IO.File.AppendAllText(System.Windows.Forms.Application.StartupPath + "\\\\gencheck.txt", "End Time : " + DateTime.Now.ToString() + "\r\n"); } catch { }
                         oDsSelectArea = oDsDocLevels.Copy();
                     }
                     else
