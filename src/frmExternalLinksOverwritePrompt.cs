@@ -71,6 +71,10 @@ namespace Utilities
                             oDataRow["OVER_WRITE_REASON"] += " This file exists and checked out, so please be careful to take a decision on overwrite";
                         }
                     }
+
+                    // Copies the unticked flags back into oDtLinkDetails, matched by IDOC_ID.
+                    oDtLinkDetails.Merge(oDtCanCopy);
+                    oDtLinkDetails.AcceptChanges();
                 }
 
                 xtlOverwrite.DataSource = oDtCanCopy.DefaultView;
