@@ -57,7 +57,7 @@ namespace Utilities
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(ex.Message, oTools != null ? oTools.ApplicationName : this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
 
