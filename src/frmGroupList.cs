@@ -734,6 +734,8 @@ namespace Utilities
                 // In SelectionAndUpdation mode at least one group must be ticked.
                 if (oRow != null && oRow.Length == 0 && eCalledFor == eCalledForOperation.SelectionAndUpdation)
                 {
+                    bClickOk = false;
+                    bOkclick = false;
                     MessageBox.Show(oTools.GetMessage(WMsg.MsgManager.GetMessage("M_2711"), 1100380, true), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
@@ -922,7 +924,7 @@ namespace Utilities
                                " IS_VCA, IS_SEC, IS_VEND, IS_CUST, IS_CONS, IS_OU, LAST_EDITED_BY," +
                                " LAST_EDITED_ON, SRV_ID  ,UG.IS_PRIMARY  " +
                                " FROM USER_GROUP_MSTR UGM" +
-                               " LEFT join USERS_IN_GROUP UG ON UG.GROUP_CODE=UGM.GROUP_CODE AND UG.LOGIN_NAME='N'" +
+                               " LEFT join USERS_IN_GROUP UG ON UG.GROUP_CODE=UGM.GROUP_CODE AND UG.LOGIN_NAME=N'" + oTools.CompileSQL(sNwUser) + "'" +
                                " WHERE NOT EXISTS (SELECT 1 FROM USER_GROUP_ACCESS UGA WHERE UGA.GROUP_CODE=UGM.GROUP_CODE)" +
                                " ORDER BY CHK DESC,GROUP_DESC ASC";
                 }
