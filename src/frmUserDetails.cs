@@ -344,9 +344,9 @@ namespace Utilities
       try
       {
         if (bEmailMandatory)
-          txtEmailId.Text = "Email Id:*";
+          lblEmail.Text = "Email Id:*";
         else
-          txtEmailId.Text = "Email Id:";
+          lblEmail.Text = "Email Id:";
 
         chkDisableUser.CheckStateChanged -= new EventHandler(this.chkDisableUser_CheckStateChanged);
 
@@ -820,6 +820,13 @@ namespace Utilities
           if (oTools.CompileSQL(txtSP.Text.ToString().Trim()) != "" && !txtSP.Text.ToString().Equals("<Signature file attached>"))
           {
             DocumentTools DT = new DocumentTools(ref oTools);
+            string ssourceFilename = txtSP.Text.ToString().Trim();
+            iRetValue = DT.Add_File(ref iNewSignatureFileID, ssourceFilename, ref sErr, NucleusEnumerators.Document.DocumentType.DOCUMENT_TYPE_USER_SIGN);
+            if (iRetValue == -1)
+            {
+              MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+              return;
+            }
             if (txtSP.Tag.ToString() != "" && Convert.ToInt32(txtSP.Tag.ToString()) != 0)
             {
               iSignatureFileID = Convert.ToInt32(txtSP.Tag.ToString());
@@ -830,14 +837,7 @@ namespace Utilities
                 return;
               }
             }
-            string ssourceFilename = txtSP.Text.ToString().Trim();
-            iRetValue = DT.Add_File(ref iNewSignatureFileID, ssourceFilename, ref sErr, NucleusEnumerators.Document.DocumentType.DOCUMENT_TYPE_USER_SIGN);
             txtSP.Tag = iNewSignatureFileID;
-            if (iRetValue == -1)
-            {
-              MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
-              return;
-            }
           }
         }
         if (fUserUpdation() == 1)
@@ -1008,9 +1008,12 @@ namespace Utilities
           }
           //User disabled Already no need to disable again
           if (Convert.ToInt32(ods1.Tables[0].Rows[0]["USERDISABLED"]) == 1)
-            goto Exit;
+            goto SkipDisable;
           else if (MessageBox.Show("Do you want to disable the selected user ? ", oTools.ApplicationName, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+          {
+            iRetValue = -1;
             goto Exit;
+          }
 
           Nucleus_GateWay.cWorkFlow oGetUserWiseStageInfo = new Nucleus_GateWay.cWorkFlow(ref oTools);
           Nucleus_GateWay.cSearch cSearch = new Nucleus_GateWay.cSearch(ref oTools); //Task921
@@ -1229,6 +1232,7 @@ namespace Utilities
         #endregion
 
         #region Validity dates
+      SkipDisable:
         if (dtpValidFrom.Checked && dtpvalidTo.Checked)
         {
           if (dtpvalidTo.Value >= dtpValidFrom.Value)
