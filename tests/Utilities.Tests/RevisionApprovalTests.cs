@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Shared;
 using Enumerators = Shared.Enumerators;
 using Xunit;
@@ -207,6 +208,20 @@ namespace Utilities.Tests
             oIn.Tables["INPUT_MAIN"].Rows[0]["DOC_STATUS"] = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_OBSOLETE;
             Assert.Equal(Shared.NucleusEnumerators.ReturnCode_Nucleus.Failure, oGateway.UpdateDocument(ref oIn, ref sErr, true));
             Assert.Equal("The document " + int.MaxValue + " does not exist.", sErr);
+        }
+
+        [Fact]
+        public void EachRunningWorkflowOfADocumentIsQueuedToFlushWithItsOwnRunId()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            int iRun1 = NewRun(iDoc, 0, 0), iRun2 = NewRun(iDoc, 0, 0);
+            DataSet oFlush = null;
+            string[] saMessages = null;
+            new Nucleus_GateWay.cWorkFlow(ref oTools).GetSchema(Shared.NucleusEnumerators.WorkFlow.Operations.Undo, ref oFlush, ref saMessages);
+            Ok(oDocTools.IsWorkFlowNeedToFlush(iDoc, "DOC", "", ref oFlush, ref sErr));
+            int[] aRuns = oFlush.Tables["INPUT_MAIN"].Rows.Cast<DataRow>().Select(r => oTools.ConvertToInt(r["RUN_ID"])).OrderBy(i => i).ToArray();
+            Assert.Equal(new[] { iRun1, iRun2 }, aRuns);
         }
 
         [Fact]
