@@ -97,6 +97,22 @@ namespace Utilities.Tests
             Assert.Equal(oOther.LoginName, Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
         }
 
+        [Fact]
+        public void AFileThatFailsToDownloadIsUndoneAloneAndTheOtherFileOfTheBatchStaysCheckedOut()
+        {
+            int iFile1, iFile2;
+            int iDoc1 = NewDocument("pump curve data", out iFile1), iDoc2 = NewDocument("valve list", out iFile2);
+            File.Delete(Shared.Manager.LocalPath(Convert.ToString(Val("SELECT VAULT_PATH FROM FILE_INDEX WHERE FILE_ID = @p0", iFile2))));
+            Directory.CreateDirectory(Path.Combine(sDir, "batch"));
+            DataSet oDs = CheckOutRequest(iDoc1, Path.Combine(sDir, "batch", "pump.txt"));
+            oDs.Tables[0].Rows.Add(iDoc2, 1, Path.Combine(sDir, "batch", "valves.txt"), 1);
+
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            Assert.Equal("ADMIN", Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFile1)));
+            Assert.Equal(DBNull.Value, Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFile2));
+            Assert.NotEqual("", Convert.ToString(oDs.Tables[0].Rows[1]["REASON"]));
+        }
+
         private DataSet AssociationRequest(int iDocId, int iType, string sDescription)
         {
             DataTable oDt = new DataTable();
