@@ -113,6 +113,26 @@ namespace Utilities.Tests
             Assert.NotEqual("", Convert.ToString(oDs.Tables[0].Rows[1]["REASON"]));
         }
 
+        [Fact]
+        public void ApplyingAViewToAllGenealogiesThatShareItBuildsItsStatements()
+        {
+            int iView = Uid();
+            int[] aGeno = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                aGeno[i] = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "V9-" + Uid()));
+                oTools.Execute("INSERT INTO OBJECT_GENO_FIELDS (GENO_KEY, FIELD_NAME, VIEW_ID, IS_SELECTED_VIEW, CUSTOMIZE_OBJECT) VALUES (@p0, 'DOC_NO', @p1, @p2, 1)",
+                    aGeno[i], iView, i == 2 ? 1 : 0);
+            }
+            ArrayList aQueries = new ArrayList();
+            DataSet oHelp = null;
+            Ok(oDocTools.Validate_ReplaceView_3(aGeno[0], iView, null, null, 1, 0, (int)CustomizeObject.Genealogy, ref aQueries, ref oHelp,
+                DocumentTools.Operation.ApplySettingsAll, ref sErr));
+            Assert.Equal(4, aQueries.Count);
+            Assert.Contains("GENO_KEY IN(" + aGeno[1] + ")", (string)aQueries[0]);
+            Assert.Contains("GENO_KEY IN(" + aGeno[2] + ")", (string)aQueries[2]);
+        }
+
         private DataSet AssociationRequest(int iDocId, int iType, string sDescription)
         {
             DataTable oDt = new DataTable();
