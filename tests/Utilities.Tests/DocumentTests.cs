@@ -452,6 +452,21 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ACheckInAlsoDropsTheSharedCheckOutEntryOfADocumentNoLongerCheckedOut()
+        {
+            int iFileId;
+            int iStale = NewDocument("stale", out iFileId), iDocId = NewDocument("mine", out iFileId);
+            string sXml = Path.Combine(oTools.GetSharedDrivePath(), "TEMP", "Checkout.xml");
+            if (File.Exists(sXml)) File.Delete(sXml);
+            oDocTools.saveCheckOutDetToSharedXML(iStale, Path.Combine(sDir, "stale.txt"), "ADMIN");
+            oDocTools.saveCheckOutDetToSharedXML(iDocId, Path.Combine(sDir, "mine.txt"), "ADMIN");
+            oDocTools.saveCheckInDetToSharedXML(iDocId, Path.Combine(sDir, "mine.txt"), "ADMIN");
+            DataSet oDs = new DataSet();
+            oDs.ReadXml(sXml);
+            Assert.True(oDs.Tables.Count == 0 || oDs.Tables[0].Rows.Count == 0);
+        }
+
+        [Fact]
         public void AnEditedCheckedOutFileIsCheckedInThroughTheGatewayThenTheDocumentDetailsAreUpdated()
         {
             int iFileId;
