@@ -118,6 +118,16 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AReleaseToTheCustomerWorkspaceWhoseReviseFailsIsNotReportedAsDone()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_UNDER_WORK_IN_PROGRESS, out iFileId);
+            oTools.Execute("UPDATE DOC_INFO SET REV_REQ = 1 WHERE IDOC_ID = @p0", iDoc);
+            Assert.Equal(-1, oDocTools.ReviceForCustomerWorkspace(iDoc, Enumerators.Document.ReviseSource.InternalWorkspace, ref sErr));
+            Assert.Contains("not released", sErr);
+        }
+
+        [Fact]
         public void ACheckedOutDocumentOrOneWithoutItsMandatoryApprovalCodeCannotBeApproved()
         {
             int iFileId;
