@@ -467,6 +467,15 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TheSheetNumberAloneOfADocumentIsUpdated()
+        {
+            int iFileId;
+            int iDocId = NewDocument("sheet", out iFileId);
+            Ok(oDocTools.UpdateDocumentDetails(iDocId.ToString(), 0, "", "", "", "S7", "", ref sErr));
+            Assert.Equal("S7", Convert.ToString(Val("SELECT SHEET_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+        }
+
+        [Fact]
         public void AnEditedCheckedOutFileIsCheckedInThroughTheGatewayThenTheDocumentDetailsAreUpdated()
         {
             int iFileId;
