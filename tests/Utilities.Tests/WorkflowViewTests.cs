@@ -176,5 +176,25 @@ namespace Utilities.Tests
             Assert.Equal("pump curve data", File.ReadAllText(sCopy));
             Assert.Equal("ADMIN", oRow["LOGIN_NAME"]);
         }
+
+        [Fact]
+        public void AFileNotYetUploadedIsNotOpenedForCommenting()
+        {
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "valve.txt");
+            oTools.Execute("UPDATE FILE_INDEX SET UPLOAD_STATUS = 0 WHERE FILE_ID = @p0", iFile);
+            DataTable oFiles = new DataTable();
+            oFiles.Columns.Add("FILE_ID", typeof(int));
+            oFiles.Columns.Add("VERSION_NO", typeof(int));
+            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
+            oFiles.Rows.Add(iFile, 0, "A");
+            string sMsg = string.Empty;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Assert.Equal(-1, oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg));
+                Assert.Equal(new[] { "The file is not yet uploaded." }, oBoxes.Texts.ToArray());
+            }
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc)));
+        }
     }
 }
