@@ -625,6 +625,21 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ANavBarWithAViewOptionsGroupTakesItsDefaultLayout()
+        {
+            Tools oTools = Session("navview");
+            string sForm = "frmNavView" + sRun, sErr = string.Empty;
+            DevExpress.XtraNavBar.NavBarControl oNavBar = NavBar();
+            DevExpress.XtraNavBar.NavBarItem oList = new DevExpress.XtraNavBar.NavBarItem { Name = "nbiList", Caption = "List" };
+            oNavBar.Items.AddRange(new[] { oList });
+            oNavBar.Groups.Add(new DevExpress.XtraNavBar.NavBarGroup { Name = "nbgViewOptions", Caption = "View" }).ItemLinks.Add(oList);
+            DefaultNavBar(oTools, sForm, oNavBar);
+            oNavBar.Items["nbiPrint"].Visible = false;
+            Assert.Equal(1, new DocumentTools(ref oTools).LoadCustomisedNavBar(ref oNavBar, sForm, "Documents", 0, ref sErr));
+            Assert.True(oNavBar.Items["nbiPrint"].Visible);
+        }
+
+        [Fact]
         public void ViewIsAppliedToTheSelectedGenealogy()
         {
             Tools oTools = Session("genoview");
