@@ -69,6 +69,19 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AnHtmlTemplateThatDoesNotParseIsNotReportedAsWritten()
+        {
+            string sFile = Path.Combine(sDir, "broken.html");
+            File.WriteAllText(sFile, "<html><body><a name=\"docno\"></a></b></body></html>");
+            DataSet oProps = new DataSet(), oCustom = new DataSet();
+            oProps.Tables.Add().Columns.Add("BOOKMARK_MSG");
+            oCustom.Tables.Add();
+            int iType = oTools.ConvertToInt(Val("SELECT FILE_TYPE FROM MAPPING_FILE_EXTENTIONS WHERE FILE_EXTETION = '.HTML'"));
+            Assert.Equal(-1, oDocTools.Synchronize_WriteAll(1, sFile, ref oProps, ref oCustom, iType, 1, ref sErr));
+            Assert.Equal(".html type files are not supported", sErr);
+        }
+
+        [Fact]
         public void AFileThatIsNotThereIsNotSynchronised()
         {
             bool bMapping = false;
