@@ -130,5 +130,18 @@ namespace Utilities.Tests
             Assert.Equal("Project , TRANSMITTAL_RELEASE, mode 3" + Environment.NewLine + "Document " + iDoc1, sShownText);
             Assert.Equal(new[] { iDoc1 }, oDt.Rows.Cast<DataRow>().Select(r => (int)r["IDOC_ID"]).ToArray());
         }
+
+        [Fact]
+        public void AUserWithoutSettingsIsAskedWhetherToCheckInTheOtherFilesAndTheAnswerIsKept()
+        {
+            Tools oUser = PrefsTests.Session("transchk");
+            DocumentTools oUserDocs = new DocumentTools(ref oUser);
+            using (Dialogs<frmMappMessage> oAsked = new Dialogs<frmMappMessage>(f => { Dialogs.Find<System.Windows.Forms.CheckBox>(f, "chkRemember").Checked = true; Dialogs.Click(f, "btnYes"); }))
+            {
+                Assert.Equal(1, oUserDocs.CheckInDifferentTransmittalReport("Check in the other files?"));
+                Assert.Equal(1, oUserDocs.CheckInDifferentTransmittalReport("Check in the other files?"));
+                Assert.Equal(1, oAsked.Count);
+            }
+        }
     }
 }
