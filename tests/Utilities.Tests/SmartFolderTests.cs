@@ -105,6 +105,27 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void DatePickedForARuleIsSavedAtMidnightNotNoon()
+        {
+            string sName = "Created since " + Uid();
+            frmAddNewSmartFolder oForm = new frmAddNewSmartFolder(0, 0, 0, 0, 0, 0, ref oTools, -1);
+            using (var oBoxes = new MessageBoxes())
+            {
+                oForm.Show();
+                Dialogs.Find<TextBox>(oForm, "txtFolderName").Text = sName;
+                Dialogs.Click(oForm, "btnAddCriteria");
+                Rule(oForm, 0, "", "", 6, (int)eOperator.Greater_Than, "", "");
+                using (new Dialogs<frmSelectDate>(f => { Dialogs.Find<MonthCalendar>(f, "calDate").SetDate(new DateTime(2024, 3, 5)); Dialogs.Click(f, "btnOK"); }))
+                    Call(Field<DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit>(oForm, "rpiSelectDate"), "RaiseButtonClick", null,
+                        new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo));
+                Dialogs.Click(oForm, "btnOK");
+                Assert.Equal("M_9565", oBoxes.All);
+            }
+            int iFolder = oTools.ConvertToInt(oTools.Query("SELECT FOLDER_ID FROM PERSONAL_FOLDER WHERE FOLDER_NAME = @p0 AND LOGIN_NAME = @p1", sName, oTools.LoginName).Rows[0][0]);
+            Assert.Equal("2024/03/05 00:00:00", Rules(iFolder).Rows[0]["PROPERTY_VALUE"]);
+        }
+
+        [Fact]
         public void RuleWithAnUnclosedBracketAndFolderWithoutNameAreRefused()
         {
             frmAddNewSmartFolder oForm = new frmAddNewSmartFolder(0, 0, 0, 0, 0, 0, ref oTools, -1);
