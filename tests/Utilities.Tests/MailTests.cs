@@ -202,6 +202,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void DocumentMailToACcUserIsQueuedAsACopy()
+        {
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION) VALUES (@p0, 'Pump list') RETURNING IDOC_ID", "D12C-" + Uid());
+            string sTo = NewUser("@example.com"), sCc = NewUser("@example.org");
+            DataSet oDs = MailInfo(new[] { sTo });
+            oDs.Tables["CC"].Rows.Add(sCc);
+            Assert.Equal(1, new MailTools(ref oTools).SendMail("ADMIN", oDs, "", "", 0, "DOC", iDoc, Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, ref sErr));
+            Assert.Equal("0,1", string.Join(",", oTools.Query("SELECT MAIL_MODE FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME IN (@p0, @p1) ORDER BY LOGIN_NAME = @p1",
+                sTo, sCc).Rows.Cast<DataRow>().Select(r => r[0])));
+        }
+
+        [Fact]
         public void DocumentMailIsQueuedWithTheDocumentAttachedAndSentToEachUser()
         {
             int iUid = Uid();
