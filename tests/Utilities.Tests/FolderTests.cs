@@ -55,6 +55,19 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void PickingAFolderClosedWithoutOkReportsNone()
+        {
+            string sName = "Drafts " + Uid();
+            oTools.Execute("INSERT INTO WS_FOLDER (WS_FOLDER_ID, WS_FOLDER_NAME, WS_PARENT_FOLDER_ID, WS_OBJECT_TYPE, LOGIN_NAME) "
+                + "SELECT MAX(WS_FOLDER_ID) + 1, @p0, 3, 'DOC', @p1 FROM WS_FOLDER", sName, oTools.LoginName);
+            frmAddFolder oPick = new frmAddFolder(ref oTools) { Purpose = Tools.FolderPurpose.SelectFolder, ObjectType = "DOC" };
+            oPick.Show();
+            Focus(Field<TreeList>(oPick, "xtlWrenchFolder"), "WS_FOLDER_ID", WsFolder(sName));
+            oPick.Close();
+            Assert.Equal(-1, oPick.SelectedFolderId);
+        }
+
+        [Fact]
         public void WorkspaceFolderWithoutNameOrTakenNameOrInTheRootIsRefused()
         {
             string sName = "Taken " + Uid();
