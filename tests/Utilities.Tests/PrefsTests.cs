@@ -640,6 +640,24 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void DefaultNavBarIsStoredFromTheLiveOneWhenNoneIsStored()
+        {
+            Tools oTools = Session("navdef", true);
+            string sForm = "frmNavDef" + sRun;
+            DevExpress.XtraNavBar.NavBarControl oNavBar = NavBar();
+            frmConfigureOperations oForm = Shown(new frmConfigureOperations(ref oTools, ref oNavBar, sForm, "Documents", 0));
+            Field<TabControl>(oForm, "tbNavbar").SelectedTab = Field<TabPage>(oForm, "tpFactorySetting");
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOk");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal("nbiNew:1,nbiOpen:1,nbiPrint:1", string.Join(",", oTools.Query("SELECT MID.MENU_ITEM_NAME, MID.VISIBLE FROM MENU_ITEM_DETAILS MID JOIN FORM_MENU_MSTR FMM ON FMM.MENU_ID = MID.MENU_ID "
+                + "WHERE FMM.LOGIN_NAME = 'WRENCH' AND FMM.FORM_NAME = @p0 ORDER BY MID.MENU_ORDER", sForm).Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1])));
+            Assert.True(oNavBar.Items["nbiOpen"].Visible);
+        }
+
+        [Fact]
         public void ViewIsAppliedToTheSelectedGenealogy()
         {
             Tools oTools = Session("genoview");
