@@ -738,6 +738,21 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void StartMailWithoutAMappingIsKeptForTheCaller()
+        {
+            Tools oTools = Session("startmail");
+            frmConfigureMail oForm = Shown(new frmConfigureMail(1, ref oTools, 0, 0, 1, 2));
+            Field<TextBox>(oForm, "txtSubject").Text = "Started " + sRun;
+            Field<WrenchEditorControl.LAMBEditor>(oForm, "lambEditor").DocumentText = "Please start.";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal("Started " + sRun, oForm.oDsMail.Tables[0].Rows.Cast<DataRow>().Single()["SUBJECT"]);
+        }
+
+        [Fact]
         public void HelpTextIsShownAndEscapeClosesIt()
         {
             frmHelp oForm = Shown(new frmHelp("Line one.\r\nLine two."));
