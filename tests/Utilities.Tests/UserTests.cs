@@ -697,6 +697,20 @@ namespace Utilities.Tests
         }
     
         [Fact]
+        public void NewUsersTemporaryPasswordIsKeptEncryptedAmongTheRecentOnes()
+        {
+            Tools oTools = Admin();
+            string sLogin = "U7_" + Uid();
+            frmBasicDetails oForm = new frmBasicDetails(ref oTools);
+            oForm.Show();
+            FillNewUser(oForm, sLogin, "Jane Roe", "jroe@example.com", NewGroup(oTools), "Main Plant");
+            using (new Smtp(oTools))
+            using (new MessageBoxes())
+                Dialogs.Click(oForm, "btnOk");
+            Assert.Equal(Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin), Value(oTools, "SELECT PASSWORD FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
+        [Fact]
         public void EmptyUserNameAndTakenLoginNameAreRefused()
         {
             Tools oTools = Admin();
