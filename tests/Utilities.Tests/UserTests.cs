@@ -281,6 +281,23 @@ namespace Utilities.Tests
             Assert.False(oForm.bOkclick);
         }
     
+        [Fact]
+        public void OkWithNoGroupTickedThenClosedIsNoOk()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            frmGroupList oForm = GroupsOfUser(oTools, "U6_NEW" + Uid());
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups");
+            oView.FocusedRowHandle = RowOf(oView, "GROUP_CODE", iGroup);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnok");
+                Assert.Equal(new[] { "M_2711" }, oBoxes.Texts);
+            }
+            oForm.Close();
+            Assert.False(oForm.bOkclick);
+        }
+
         /// <summary>Ticks the user in the user picker (PickList) that a job opens, and confirms.</summary>
         internal static Dialogs<Form> PickUser(string sLogin, int iTick = 1)
         {
