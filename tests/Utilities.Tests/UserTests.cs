@@ -586,6 +586,18 @@ namespace Utilities.Tests
             Assert.Equal(new object[] { sInitial, "Pune", 1, 1, "advanced@example.com" }, new[] { oRow[0], oRow[1], oRow[2], oRow[3], oRow[4] });
         }
 
+        [Fact]
+        public void AdvancedPropertiesOfADisabledUserAreSaved()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "off@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I', USERDISABLED = 1 WHERE LOGIN_NAME = @p0", sLogin);
+            frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+            Field<TextBox>(oForm, "txtcity").Text = "Pune";
+            using (new MessageBoxes()) Dialogs.Click(oForm, "button5");
+            Assert.Equal("Pune", Value(oTools, "SELECT CITY FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         // A user made by frmBasicDetails has WITH_VALID_FROM: it opens with no message and is kept on OK.
         [Fact]
         public void AdvancedPropertiesOpenAndKeepAnEffectiveDate()
