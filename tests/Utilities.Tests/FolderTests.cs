@@ -128,6 +128,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void GenealogyTypePlaceholderIsRefusedWithoutTools()
+        {
+            frmGenealogyFolderType oForm = new frmGenealogyFolderType();
+            oForm.Show();
+            using (var oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnOK");
+                Assert.Equal("Please select a genealogy type.", oBoxes.All);
+            }
+        }
+
+        [Fact]
         public void GenealogyTypePickedIsHandedBackAndThePlaceholderRefused()
         {
             frmGenealogyFolderType oForm = new frmGenealogyFolderType(ref oTools);
