@@ -326,6 +326,22 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ACheckedOutReferenceFileIsNotOverwrittenOnAPlainOk()
+        {
+            DataTable oLinks = new DataTable();
+            foreach (string sCol in new[] { "IDOC_ID", "REVISION_NO", "CAN_OVER_WRITE", "NEEDS_OVER_WRITE" }) oLinks.Columns.Add(sCol, typeof(int));
+            foreach (string sCol in new[] { "DOC_NO", "USER_REV_NO", "SHEET_NO", "OVER_WRITE_REASON", "TARGET_LOCATION", "SELECTED_LOCATION", "COUT_BY" })
+                oLinks.Columns.Add(sCol, typeof(string));
+            oLinks.Rows.Add(1, 0, 1, 1, "XREF-A", "A", "1", "Overwrite local file with latest version.", "/x/a.dwg", "", "");
+            oLinks.Rows.Add(2, 0, 1, 1, "XREF-B", "A", "1", "Overwrite local file with latest version.", "/x/b.dwg", "", "ADMIN");
+            frmExternalLinksOverwritePrompt oForm = new frmExternalLinksOverwritePrompt(ref oTools, DocumentTools.CopyPurpose.Copy)
+                { oDtLinkDetails = oLinks, SpecialCopyPurpose = DocumentTools.CopyPurpose.Checkout, ExternalLinkCommonLocationExists = true };
+            using (new Dialogs<frmExternalLinksOverwritePrompt>(f => Dialogs.Click(f, "btnOk")))
+                Assert.Equal(DialogResult.OK, oForm.ShowDialog());
+            Assert.Equal(new[] { 1 }, oLinks.Select("CAN_OVER_WRITE = 1").Select(r => (int)r["IDOC_ID"]));
+        }
+
+        [Fact]
         public void TheFilesADocumentReferencesAreCopiedOutWithIt()
         {
             int iFile, iRefFile;
