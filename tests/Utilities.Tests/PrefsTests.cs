@@ -438,6 +438,27 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void CustomisedViewRenamedAfterAnEmptyNameIsUpdatedNotAdded()
+        {
+            Tools oTools = Session("genoren", true);
+            oTools.Execute("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0)", "REN-" + sRun);
+            string sView = "Before " + sRun, sRenamed = "After " + sRun;
+            frmCustomisedView oForm = Shown(new frmCustomisedView(ref oTools, 0, (int)Shared.NucleusEnumerators.ViewTypes.Normal, 50));
+            Field<TextBox>(oForm, "txtViewName").Text = sView;
+            using (new MessageBoxes()) Press(oForm, "btnOK");
+            int iViewId = oTools.ConvertToInt(oTools.Query("SELECT VIEW_ID FROM OBJECT_GENO_VIEWS WHERE VIEW_NAME = @p0", sView).Rows[0][0]);
+            oForm = Shown(new frmCustomisedView(ref oTools, iViewId, (int)Shared.NucleusEnumerators.ViewTypes.Normal, 50));
+            using (new MessageBoxes())
+            {
+                Field<TextBox>(oForm, "txtViewName").Text = "";
+                Press(oForm, "btnOK");
+                Field<TextBox>(oForm, "txtViewName").Text = sRenamed;
+                Press(oForm, "btnOK");
+            }
+            Assert.Equal(new[] { iViewId }, oTools.Query("SELECT VIEW_ID FROM OBJECT_GENO_VIEWS WHERE VIEW_NAME IN (@p0, @p1)", sView, sRenamed).Rows.Cast<DataRow>().Select(r => oTools.ConvertToInt(r[0])));
+        }
+
+        [Fact]
         public void TwoClearedCacheItemsLoseTheirRows()
         {
             Tools oTools = Session("cache");
