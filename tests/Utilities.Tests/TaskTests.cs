@@ -399,6 +399,22 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AnotherTaskLinkingAnObjectOfOtherTypeWithTheSameIdDoesNotHoldTheDocument()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            int iDoc = oPlan.Document("LD" + oPlan.sId);
+            oPlan.Link(oPlan.iDrawings, iDoc);
+            oPlan.Link(oPlan.iParent, iDoc);
+            // A task (object type 1) whose id happens to equal the document's.
+            oPlan.oTools.Execute("INSERT INTO ALRARO_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE, LINK_TYPE) VALUES (@p0, @p1, 1, 0)", oPlan.iCalculations, iDoc);
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET SYSTEM_ID = 1 WHERE ALRARO_ID = @p0", oPlan.iAlraroId);
+            DataSet oDs = new DataSet();
+            string sErr = string.Empty;
+            Assert.Equal(1, oPlan.TaskTools().Get_LinkedDoc(oPlan.iDrawings, 0, 0, ref oDs, ref sErr));
+            Assert.Equal(oPlan.iParent, oPlan.oTools.ConvertToInt(Assert.Single(oDs.Tables[0].Rows.Cast<DataRow>())["TASK_ID"]));
+        }
+
+        [Fact]
         public void AnOpenPredecessorIsShownAndTheAnswerRemembered()
         {
             TaskPlan oPlan = new TaskPlan();
