@@ -314,6 +314,14 @@ namespace Utilities.Tests
             Assert.StartsWith("G13-", sGeno);
         }
 
+        [Fact]
+        public void BomWithoutACategoryGenealogyGivesFailed()
+        {
+            // No genealogy is made for the customer (CONFIG) BOM category.
+            int iBom = NewBom(NewPart(), CEnum.BOMCategory.CONFIG), iCategory = 0, iKey = 0;
+            Assert.Equal(CEnum.ReturnCodes.Failed, new BOMTools(ref oTools).GetBOMCategoryGenoKey(iBom, ref iCategory, ref iKey, ref sErr));
+        }
+
         private DataSet SelectStandardItems(BOMTools oBom, int iStdBom, int iHowMany, out DataSet oDsAdded)
         {
             DataSet oDsStd = new DataSet(), oDsDeleted = null;
