@@ -383,6 +383,22 @@ namespace Utilities.Tests
             Assert.Equal(1, oCustom.GetDocumentCharecterList(sDocType, ref oDsDoc, ref sErr));
             Assert.Equal(new[] { "Colour", "Weight" }, new[] { oDsDoc.Tables[0].Rows[0]["CAPTION"].ToString(), oDsDoc.Tables[0].Rows[1]["CAPTION"].ToString() }.OrderBy());
         }
+
+        [Fact]
+        public void ClassesWithAnEmptyDocumentTypeCodeAreNotDocumentCharacteristics()
+        {
+            int iClass = Uid(), iChar = Uid();
+            oTools.Execute("INSERT INTO CLASS_MSTR (CL_ID, CL_DESCR) VALUES (@p0, 'Task class 13')", iClass);
+            oTools.Execute("INSERT INTO CHAR_MSTR (CH_ID, CAPTION) VALUES (@p0, 'Duration')", iChar);
+            oTools.Execute("INSERT INTO CLASS_CHAR_MSTR (CL_ID, CH_ID) VALUES (@p0, @p1)", iClass, iChar);
+            oTools.Execute("INSERT INTO OBJ_TYPE_CLASS (CL_ID, TSKTYP_ID, DOCTYP_CODE) VALUES (@p0, 1, '')", iClass);
+            CustomPropertyTools oCustom = new CustomPropertyTools(ref oTools);
+            DataSet oDs = new DataSet(), oDsImport = new DataSet();
+            Assert.Equal(1, oCustom.GetDocumentCharecterList(ref oDs, ref sErr));
+            Assert.Empty(oDs.Tables[0].Select("CH_ID = " + iChar));
+            Assert.Equal(1, oCustom.GetDocumentCharecterList(ref oDsImport, 1, ref sErr));
+            Assert.Empty(oDsImport.Tables[0].Select("CH_ID = " + iChar));
+        }
     }
 
     internal static class ArrayOrder
