@@ -98,6 +98,22 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TeamMembersInTheProjectAreasPoolAreListed()
+        {
+            int iOrder = NewOrder(), iGroup = Uid(), iTeam = Uid(), iAreaCode = Uid();
+            string sUser = NewUser();
+            oTools.Execute("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (@p0, 'Piping')", iGroup);
+            oTools.Execute("INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES (@p0, @p1)", iGroup, sUser);
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME) VALUES (@p0, 1, 'Check')", iTeam);
+            oTools.Execute("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, GROUP_CODE) VALUES (@p0, 1, @p1, @p2)", iTeam, sUser, iGroup);
+            int iArea = Int("INSERT INTO ORDER_AREA (ORDER_ID, AREACODE_ID, AREA_CODE) VALUES (@p0, @p1, 'A1') RETURNING ORD_AREA_ID", iOrder, iAreaCode);
+            oTools.Execute("INSERT INTO ORDER_AREA_RESOURCES (ORD_AREA_ID, LOGIN_NAME, USER_GROUP_ID) VALUES (@p0, @p1, @p2)", iArea, sUser, iGroup);
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, new OrderTools(ref oTools).Get_ResoucePool(iTeam, iOrder, 0, iAreaCode, ref oDs, ref sErr));
+            Assert.Equal(sUser, Assert.Single(oDs.Tables[0].Select())["LOGIN_NAME"].ToString());
+        }
+
+        [Fact]
         public void ApprovalCodesOfProjectAndGenealogy()
         {
             int iOrder = NewOrder(), iGeno = NewGeno((int)Enumerators.Objects.Document);
