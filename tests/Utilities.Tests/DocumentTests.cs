@@ -97,6 +97,42 @@ namespace Utilities.Tests
             Assert.Equal(oOther.LoginName, Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
         }
 
+        [Fact]
+        public void AFileThatFailsToDownloadIsUndoneAloneAndTheOtherFileOfTheBatchStaysCheckedOut()
+        {
+            int iFile1, iFile2;
+            int iDoc1 = NewDocument("pump curve data", out iFile1), iDoc2 = NewDocument("valve list", out iFile2);
+            File.Delete(Shared.Manager.LocalPath(Convert.ToString(Val("SELECT VAULT_PATH FROM FILE_INDEX WHERE FILE_ID = @p0", iFile2))));
+            Directory.CreateDirectory(Path.Combine(sDir, "batch"));
+            DataSet oDs = CheckOutRequest(iDoc1, Path.Combine(sDir, "batch", "pump.txt"));
+            oDs.Tables[0].Rows.Add(iDoc2, 1, Path.Combine(sDir, "batch", "valves.txt"), 1);
+
+            Ok(oDocTools.CheckOut(ref oDs, ref sErr));
+            Assert.Equal("ADMIN", Convert.ToString(Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFile1)));
+            Assert.Equal(DBNull.Value, Val("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = @p0", iFile2));
+            Assert.NotEqual("", Convert.ToString(oDs.Tables[0].Rows[1]["REASON"]));
+        }
+
+        [Fact]
+        public void ApplyingAViewToAllGenealogiesThatShareItBuildsItsStatements()
+        {
+            int iView = Uid();
+            int[] aGeno = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                aGeno[i] = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "V9-" + Uid()));
+                oTools.Execute("INSERT INTO OBJECT_GENO_FIELDS (GENO_KEY, FIELD_NAME, VIEW_ID, IS_SELECTED_VIEW, CUSTOMIZE_OBJECT) VALUES (@p0, 'DOC_NO', @p1, @p2, 1)",
+                    aGeno[i], iView, i == 2 ? 1 : 0);
+            }
+            ArrayList aQueries = new ArrayList();
+            DataSet oHelp = null;
+            Ok(oDocTools.Validate_ReplaceView_3(aGeno[0], iView, null, null, 1, 0, (int)CustomizeObject.Genealogy, ref aQueries, ref oHelp,
+                DocumentTools.Operation.ApplySettingsAll, ref sErr));
+            Assert.Equal(4, aQueries.Count);
+            Assert.Contains("GENO_KEY IN(" + aGeno[1] + ")", (string)aQueries[0]);
+            Assert.Contains("GENO_KEY IN(" + aGeno[2] + ")", (string)aQueries[2]);
+        }
+
         private DataSet AssociationRequest(int iDocId, int iType, string sDescription)
         {
             DataTable oDt = new DataTable();
@@ -290,6 +326,22 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ACheckedOutReferenceFileIsNotOverwrittenOnAPlainOk()
+        {
+            DataTable oLinks = new DataTable();
+            foreach (string sCol in new[] { "IDOC_ID", "REVISION_NO", "CAN_OVER_WRITE", "NEEDS_OVER_WRITE" }) oLinks.Columns.Add(sCol, typeof(int));
+            foreach (string sCol in new[] { "DOC_NO", "USER_REV_NO", "SHEET_NO", "OVER_WRITE_REASON", "TARGET_LOCATION", "SELECTED_LOCATION", "COUT_BY" })
+                oLinks.Columns.Add(sCol, typeof(string));
+            oLinks.Rows.Add(1, 0, 1, 1, "XREF-A", "A", "1", "Overwrite local file with latest version.", "/x/a.dwg", "", "");
+            oLinks.Rows.Add(2, 0, 1, 1, "XREF-B", "A", "1", "Overwrite local file with latest version.", "/x/b.dwg", "", "ADMIN");
+            frmExternalLinksOverwritePrompt oForm = new frmExternalLinksOverwritePrompt(ref oTools, DocumentTools.CopyPurpose.Copy)
+                { oDtLinkDetails = oLinks, SpecialCopyPurpose = DocumentTools.CopyPurpose.Checkout, ExternalLinkCommonLocationExists = true };
+            using (new Dialogs<frmExternalLinksOverwritePrompt>(f => Dialogs.Click(f, "btnOk")))
+                Assert.Equal(DialogResult.OK, oForm.ShowDialog());
+            Assert.Equal(new[] { 1 }, oLinks.Select("CAN_OVER_WRITE = 1").Select(r => (int)r["IDOC_ID"]));
+        }
+
+        [Fact]
         public void TheFilesADocumentReferencesAreCopiedOutWithIt()
         {
             int iFile, iRefFile;
@@ -413,6 +465,30 @@ namespace Utilities.Tests
 
             Ok(oDocTools.Remove_File(iFileId, ref sErr));
             Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM FILE_INDEX WHERE FILE_ID = @p0", iFileId)));
+        }
+
+        [Fact]
+        public void ACheckInAlsoDropsTheSharedCheckOutEntryOfADocumentNoLongerCheckedOut()
+        {
+            int iFileId;
+            int iStale = NewDocument("stale", out iFileId), iDocId = NewDocument("mine", out iFileId);
+            string sXml = Path.Combine(oTools.GetSharedDrivePath(), "TEMP", "Checkout.xml");
+            if (File.Exists(sXml)) File.Delete(sXml);
+            oDocTools.saveCheckOutDetToSharedXML(iStale, Path.Combine(sDir, "stale.txt"), "ADMIN");
+            oDocTools.saveCheckOutDetToSharedXML(iDocId, Path.Combine(sDir, "mine.txt"), "ADMIN");
+            oDocTools.saveCheckInDetToSharedXML(iDocId, Path.Combine(sDir, "mine.txt"), "ADMIN");
+            DataSet oDs = new DataSet();
+            oDs.ReadXml(sXml);
+            Assert.True(oDs.Tables.Count == 0 || oDs.Tables[0].Rows.Count == 0);
+        }
+
+        [Fact]
+        public void TheSheetNumberAloneOfADocumentIsUpdated()
+        {
+            int iFileId;
+            int iDocId = NewDocument("sheet", out iFileId);
+            Ok(oDocTools.UpdateDocumentDetails(iDocId.ToString(), 0, "", "", "", "S7", "", ref sErr));
+            Assert.Equal("S7", Convert.ToString(Val("SELECT SHEET_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
         }
 
         [Fact]

@@ -55,6 +55,19 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void PickingAFolderClosedWithoutOkReportsNone()
+        {
+            string sName = "Drafts " + Uid();
+            oTools.Execute("INSERT INTO WS_FOLDER (WS_FOLDER_ID, WS_FOLDER_NAME, WS_PARENT_FOLDER_ID, WS_OBJECT_TYPE, LOGIN_NAME) "
+                + "SELECT MAX(WS_FOLDER_ID) + 1, @p0, 3, 'DOC', @p1 FROM WS_FOLDER", sName, oTools.LoginName);
+            frmAddFolder oPick = new frmAddFolder(ref oTools) { Purpose = Tools.FolderPurpose.SelectFolder, ObjectType = "DOC" };
+            oPick.Show();
+            Focus(Field<TreeList>(oPick, "xtlWrenchFolder"), "WS_FOLDER_ID", WsFolder(sName));
+            oPick.Close();
+            Assert.Equal(-1, oPick.SelectedFolderId);
+        }
+
+        [Fact]
         public void WorkspaceFolderWithoutNameOrTakenNameOrInTheRootIsRefused()
         {
             string sName = "Taken " + Uid();
@@ -112,6 +125,18 @@ namespace Utilities.Tests
             Assert.True(oForm.GetFormResult);
             Assert.Equal(new[] { iA, iB }.Select(k => "'" + k + "'").OrderBy(s => s), oForm.sGeno.Split(',').OrderBy(s => s));
             Assert.Equal("CIV,MEC", string.Join(",", oForm.sDocLevels.Split(',').OrderBy(s => s)));
+        }
+
+        [Fact]
+        public void GenealogyTypePlaceholderIsRefusedWithoutTools()
+        {
+            frmGenealogyFolderType oForm = new frmGenealogyFolderType();
+            oForm.Show();
+            using (var oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnOK");
+                Assert.Equal("Please select a genealogy type.", oBoxes.All);
+            }
         }
 
         [Fact]

@@ -438,6 +438,27 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void CustomisedViewRenamedAfterAnEmptyNameIsUpdatedNotAdded()
+        {
+            Tools oTools = Session("genoren", true);
+            oTools.Execute("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0)", "REN-" + sRun);
+            string sView = "Before " + sRun, sRenamed = "After " + sRun;
+            frmCustomisedView oForm = Shown(new frmCustomisedView(ref oTools, 0, (int)Shared.NucleusEnumerators.ViewTypes.Normal, 50));
+            Field<TextBox>(oForm, "txtViewName").Text = sView;
+            using (new MessageBoxes()) Press(oForm, "btnOK");
+            int iViewId = oTools.ConvertToInt(oTools.Query("SELECT VIEW_ID FROM OBJECT_GENO_VIEWS WHERE VIEW_NAME = @p0", sView).Rows[0][0]);
+            oForm = Shown(new frmCustomisedView(ref oTools, iViewId, (int)Shared.NucleusEnumerators.ViewTypes.Normal, 50));
+            using (new MessageBoxes())
+            {
+                Field<TextBox>(oForm, "txtViewName").Text = "";
+                Press(oForm, "btnOK");
+                Field<TextBox>(oForm, "txtViewName").Text = sRenamed;
+                Press(oForm, "btnOK");
+            }
+            Assert.Equal(new[] { iViewId }, oTools.Query("SELECT VIEW_ID FROM OBJECT_GENO_VIEWS WHERE VIEW_NAME IN (@p0, @p1)", sView, sRenamed).Rows.Cast<DataRow>().Select(r => oTools.ConvertToInt(r[0])));
+        }
+
+        [Fact]
         public void TwoClearedCacheItemsLoseTheirRows()
         {
             Tools oTools = Session("cache");
@@ -625,6 +646,39 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ANavBarWithAViewOptionsGroupTakesItsDefaultLayout()
+        {
+            Tools oTools = Session("navview");
+            string sForm = "frmNavView" + sRun, sErr = string.Empty;
+            DevExpress.XtraNavBar.NavBarControl oNavBar = NavBar();
+            DevExpress.XtraNavBar.NavBarItem oList = new DevExpress.XtraNavBar.NavBarItem { Name = "nbiList", Caption = "List" };
+            oNavBar.Items.AddRange(new[] { oList });
+            oNavBar.Groups.Add(new DevExpress.XtraNavBar.NavBarGroup { Name = "nbgViewOptions", Caption = "View" }).ItemLinks.Add(oList);
+            DefaultNavBar(oTools, sForm, oNavBar);
+            oNavBar.Items["nbiPrint"].Visible = false;
+            Assert.Equal(1, new DocumentTools(ref oTools).LoadCustomisedNavBar(ref oNavBar, sForm, "Documents", 0, ref sErr));
+            Assert.True(oNavBar.Items["nbiPrint"].Visible);
+        }
+
+        [Fact]
+        public void DefaultNavBarIsStoredFromTheLiveOneWhenNoneIsStored()
+        {
+            Tools oTools = Session("navdef", true);
+            string sForm = "frmNavDef" + sRun;
+            DevExpress.XtraNavBar.NavBarControl oNavBar = NavBar();
+            frmConfigureOperations oForm = Shown(new frmConfigureOperations(ref oTools, ref oNavBar, sForm, "Documents", 0));
+            Field<TabControl>(oForm, "tbNavbar").SelectedTab = Field<TabPage>(oForm, "tpFactorySetting");
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOk");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal("nbiNew:1,nbiOpen:1,nbiPrint:1", string.Join(",", oTools.Query("SELECT MID.MENU_ITEM_NAME, MID.VISIBLE FROM MENU_ITEM_DETAILS MID JOIN FORM_MENU_MSTR FMM ON FMM.MENU_ID = MID.MENU_ID "
+                + "WHERE FMM.LOGIN_NAME = 'WRENCH' AND FMM.FORM_NAME = @p0 ORDER BY MID.MENU_ORDER", sForm).Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1])));
+            Assert.True(oNavBar.Items["nbiOpen"].Visible);
+        }
+
+        [Fact]
         public void ViewIsAppliedToTheSelectedGenealogy()
         {
             Tools oTools = Session("genoview");
@@ -702,6 +756,21 @@ namespace Utilities.Tests
                 Assert.Equal(new[] { "M_2453" }, oBoxes.Texts);
             }
             oAgain.Dispose();
+        }
+
+        [Fact]
+        public void StartMailWithoutAMappingIsKeptForTheCaller()
+        {
+            Tools oTools = Session("startmail");
+            frmConfigureMail oForm = Shown(new frmConfigureMail(1, ref oTools, 0, 0, 1, 2));
+            Field<TextBox>(oForm, "txtSubject").Text = "Started " + sRun;
+            Field<WrenchEditorControl.LAMBEditor>(oForm, "lambEditor").DocumentText = "Please start.";
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnOK");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal("Started " + sRun, oForm.oDsMail.Tables[0].Rows.Cast<DataRow>().Single()["SUBJECT"]);
         }
 
         [Fact]

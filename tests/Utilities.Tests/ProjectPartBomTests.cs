@@ -98,6 +98,22 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TeamMembersInTheProjectAreasPoolAreListed()
+        {
+            int iOrder = NewOrder(), iGroup = Uid(), iTeam = Uid(), iAreaCode = Uid();
+            string sUser = NewUser();
+            oTools.Execute("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (@p0, 'Piping')", iGroup);
+            oTools.Execute("INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES (@p0, @p1)", iGroup, sUser);
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME) VALUES (@p0, 1, 'Check')", iTeam);
+            oTools.Execute("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, LOGIN_NAME, GROUP_CODE) VALUES (@p0, 1, @p1, @p2)", iTeam, sUser, iGroup);
+            int iArea = Int("INSERT INTO ORDER_AREA (ORDER_ID, AREACODE_ID, AREA_CODE) VALUES (@p0, @p1, 'A1') RETURNING ORD_AREA_ID", iOrder, iAreaCode);
+            oTools.Execute("INSERT INTO ORDER_AREA_RESOURCES (ORD_AREA_ID, LOGIN_NAME, USER_GROUP_ID) VALUES (@p0, @p1, @p2)", iArea, sUser, iGroup);
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, new OrderTools(ref oTools).Get_ResoucePool(iTeam, iOrder, 0, iAreaCode, ref oDs, ref sErr));
+            Assert.Equal(sUser, Assert.Single(oDs.Tables[0].Select())["LOGIN_NAME"].ToString());
+        }
+
+        [Fact]
         public void ApprovalCodesOfProjectAndGenealogy()
         {
             int iOrder = NewOrder(), iGeno = NewGeno((int)Enumerators.Objects.Document);
@@ -314,6 +330,14 @@ namespace Utilities.Tests
             Assert.StartsWith("G13-", sGeno);
         }
 
+        [Fact]
+        public void BomWithoutACategoryGenealogyGivesFailed()
+        {
+            // No genealogy is made for the customer (CONFIG) BOM category.
+            int iBom = NewBom(NewPart(), CEnum.BOMCategory.CONFIG), iCategory = 0, iKey = 0;
+            Assert.Equal(CEnum.ReturnCodes.Failed, new BOMTools(ref oTools).GetBOMCategoryGenoKey(iBom, ref iCategory, ref iKey, ref sErr));
+        }
+
         private DataSet SelectStandardItems(BOMTools oBom, int iStdBom, int iHowMany, out DataSet oDsAdded)
         {
             DataSet oDsStd = new DataSet(), oDsDeleted = null;
@@ -374,6 +398,22 @@ namespace Utilities.Tests
             Assert.Equal(2, oDsPart.Tables[0].Select("CL_ID = " + iClass).Length);
             Assert.Equal(1, oCustom.GetDocumentCharecterList(sDocType, ref oDsDoc, ref sErr));
             Assert.Equal(new[] { "Colour", "Weight" }, new[] { oDsDoc.Tables[0].Rows[0]["CAPTION"].ToString(), oDsDoc.Tables[0].Rows[1]["CAPTION"].ToString() }.OrderBy());
+        }
+
+        [Fact]
+        public void ClassesWithAnEmptyDocumentTypeCodeAreNotDocumentCharacteristics()
+        {
+            int iClass = Uid(), iChar = Uid();
+            oTools.Execute("INSERT INTO CLASS_MSTR (CL_ID, CL_DESCR) VALUES (@p0, 'Task class 13')", iClass);
+            oTools.Execute("INSERT INTO CHAR_MSTR (CH_ID, CAPTION) VALUES (@p0, 'Duration')", iChar);
+            oTools.Execute("INSERT INTO CLASS_CHAR_MSTR (CL_ID, CH_ID) VALUES (@p0, @p1)", iClass, iChar);
+            oTools.Execute("INSERT INTO OBJ_TYPE_CLASS (CL_ID, TSKTYP_ID, DOCTYP_CODE) VALUES (@p0, 1, '')", iClass);
+            CustomPropertyTools oCustom = new CustomPropertyTools(ref oTools);
+            DataSet oDs = new DataSet(), oDsImport = new DataSet();
+            Assert.Equal(1, oCustom.GetDocumentCharecterList(ref oDs, ref sErr));
+            Assert.Empty(oDs.Tables[0].Select("CH_ID = " + iChar));
+            Assert.Equal(1, oCustom.GetDocumentCharecterList(ref oDsImport, 1, ref sErr));
+            Assert.Empty(oDsImport.Tables[0].Select("CH_ID = " + iChar));
         }
     }
 

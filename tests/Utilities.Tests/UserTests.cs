@@ -281,6 +281,23 @@ namespace Utilities.Tests
             Assert.False(oForm.bOkclick);
         }
     
+        [Fact]
+        public void OkWithNoGroupTickedThenClosedIsNoOk()
+        {
+            Tools oTools = Admin();
+            int iGroup = NewGroup(oTools);
+            frmGroupList oForm = GroupsOfUser(oTools, "U6_NEW" + Uid());
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups");
+            oView.FocusedRowHandle = RowOf(oView, "GROUP_CODE", iGroup);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Dialogs.Click(oForm, "btnok");
+                Assert.Equal(new[] { "M_2711" }, oBoxes.Texts);
+            }
+            oForm.Close();
+            Assert.False(oForm.bOkclick);
+        }
+
         /// <summary>Ticks the user in the user picker (PickList) that a job opens, and confirms.</summary>
         internal static Dialogs<Form> PickUser(string sLogin, int iTick = 1)
         {
@@ -569,6 +586,18 @@ namespace Utilities.Tests
             Assert.Equal(new object[] { sInitial, "Pune", 1, 1, "advanced@example.com" }, new[] { oRow[0], oRow[1], oRow[2], oRow[3], oRow[4] });
         }
 
+        [Fact]
+        public void AdvancedPropertiesOfADisabledUserAreSaved()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "off@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I', USERDISABLED = 1 WHERE LOGIN_NAME = @p0", sLogin);
+            frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+            Field<TextBox>(oForm, "txtcity").Text = "Pune";
+            using (new MessageBoxes()) Dialogs.Click(oForm, "button5");
+            Assert.Equal("Pune", Value(oTools, "SELECT CITY FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         // A user made by frmBasicDetails has WITH_VALID_FROM: it opens with no message and is kept on OK.
         [Fact]
         public void AdvancedPropertiesOpenAndKeepAnEffectiveDate()
@@ -696,6 +725,20 @@ namespace Utilities.Tests
                 new[] { "txtlginname", "txtusername", "txtDesg", "txtEmailId", "cboorigin", "txtdiscipline" }.Select(n => oAgain.Controls.Find(n, true)[0].Text));
         }
     
+        [Fact]
+        public void NewUsersTemporaryPasswordIsKeptEncryptedAmongTheRecentOnes()
+        {
+            Tools oTools = Admin();
+            string sLogin = "U7_" + Uid();
+            frmBasicDetails oForm = new frmBasicDetails(ref oTools);
+            oForm.Show();
+            FillNewUser(oForm, sLogin, "Jane Roe", "jroe@example.com", NewGroup(oTools), "Main Plant");
+            using (new Smtp(oTools))
+            using (new MessageBoxes())
+                Dialogs.Click(oForm, "btnOk");
+            Assert.Equal(Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin), Value(oTools, "SELECT PASSWORD FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         [Fact]
         public void EmptyUserNameAndTakenLoginNameAreRefused()
         {
