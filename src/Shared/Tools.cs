@@ -96,7 +96,7 @@ namespace Shared
         public int GetData(string sNative, string[] saQueries, ref DataSet roDs, ref string rsErr)
         {
             // Each call hands back the results of its own queries only: callers read again into the same DataSet and take
-            // Tables[0] as the new result (frmConfigureDetails, frmConfigureOperations, frmLogin, DocumentTools.48).
+            // Tables[0] as the new result (frmConfigureDetails, frmConfigureOperations, frmLogin, DocumentTools.AutoCad).
             roDs = new DataSet();
             NpgsqlConnection oCon = null;
             try

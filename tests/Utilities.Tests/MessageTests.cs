@@ -9,7 +9,7 @@ namespace Utilities.Tests
     public class MessageTests
     {
         /// <summary>
-        /// The overwrite prompt of DocumentTools.54: "Remember my answer" ticked with Yes is stored by the caller's
+        /// The overwrite prompt of DocumentTools.PromptOnOverWrite: "Remember my answer" ticked with Yes is stored by the caller's
         /// statement (as written there) in MESSAGE_SETTING, where the caller's query reads it the next time.
         /// </summary>
         [Fact]
