@@ -11,7 +11,7 @@ using Utilities;
 namespace Host
 {
     /// <summary>
-    /// The documents part ("docs9"): the jobs of DocumentTools that the suite's main window starts (after login, with the
+    /// The jobs of DocumentTools that the suite's main window starts (after login, with the
     /// tool object) and the document dialogs, each printing what it wrote. Host.exe AddDocument C:\a.txt, CheckOut 12
     /// C:\out\a.txt, ...
     /// </summary>
@@ -51,12 +51,12 @@ namespace Host
             // Search the documents' contents for a text.
             { "SearchContent", (t, a) => { string e = ""; DataSet o = new DataSet(); Run(new CContentSearch(ref t).SearchContent(a[0], ref o, ref e), e);
                 if (o.Tables.Contains("RESULT")) foreach (DataRow r in o.Tables["RESULT"].Rows) Console.WriteLine(r["IDOC_ID"] + " " + r["DOC_NO"] + " " + r["TITLE"]); } },
-            // F44: the copy-complete dialog for a copied file; F45: which of a document's references (copied to a folder) to overwrite.
+            // The copy-complete dialog for a copied file; which of a document's references (copied to a folder) to overwrite.
             { "frmCopyComplete", (t, a) => new frmCopyComplete(ref t, 0, a[0]).ShowDialog() },
             { "frmExternalLinksOverwritePrompt", (t, a) => { DataTable l = References(t, int.Parse(a[0]), a[1]);
                 var f = new frmExternalLinksOverwritePrompt(ref t, DocumentTools.CopyPurpose.Copy) { oDtLinkDetails = l };
                 if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK) foreach (DataRow r in l.Rows) Console.WriteLine(r["DOC_NO"] + " overwrite " + r["CAN_OVER_WRITE"]); } },
-            // docs10: revise a released document; approve it with an approval status code (and requirement code); make it obsolete.
+            // Revise a released document; approve it with an approval status code (and requirement code); make it obsolete.
             { "Revise", (t, a) => { string e = ""; Run(new DocumentTools(ref t).Revise(int.Parse(a[0]), Enumerators.Document.ReviseSource.InternalWorkspace, 0, true, ref e), e);
                 Run(e.Length == 0 ? 1 : -1, e); Console.WriteLine("Revision " + t.Query("SELECT REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = @p0", int.Parse(a[0])).Rows[0][0]); } },
             { "Approve", (t, a) => { var d = new DocumentTools(ref t); string e = ""; int i = int.Parse(a[0]); DataSet o = new DataSet(); DataTable l = o.Tables.Add();
@@ -73,7 +73,7 @@ namespace Host
             { "Stamp", (t, a) => { var d = new DocumentTools(ref t); string e = ""; DataSet o = null; Run(new FileManager.FileManager(ref t).Copy(int.Parse(a[0]), a[1], ref e, 0), e); Run(d.AffixStamp(int.Parse(a[0]), a[1], ref e), e);
                 Run(d.GetLogDetails(t.ConvertToInt(t.Query("SELECT DOC_ID_ASSO FROM DOC_INFO_ASSO WHERE FILE_ID = @p0", int.Parse(a[0])).Rows[0][0]), ref o), "");
                 foreach (DataRow r in o.Tables["LOG"].Rows) Console.WriteLine(r["PURPOSE"] + " " + r["LOGIN_NAME"] + " " + r["STATUS"]); } },
-            // issue 18: an associated file shown in the viewer set for its type; a customer's comment file attached to a document (as a comment
+            // An associated file shown in the viewer set for its type; a customer's comment file attached to a document (as a comment
             // document); a file's properties written as a template's mapping does (file type from MAPPING_FILE_EXTENTIONS); documents from the
             // workspace put into a transmittal of the category given (0 release, 1 final release, 2 add, 3 create).
             { "ViewAssociated", (t, a) => { string e = ""; Run(new DocumentTools(ref t).View_Associated(int.Parse(a[0]), ref e), e); } },

@@ -9,7 +9,7 @@ using Utilities;
 
 namespace Host
 {
-    /// <summary>What the suite's main window does around the preferences and settings dialogs (part "prefs7").</summary>
+    /// <summary>What the suite's main window does around the preferences and settings dialogs.</summary>
     internal static class PrefsHost
     {
         internal delegate int GetQuery(ref ArrayList roSql, ref string rsErr);

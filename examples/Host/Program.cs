@@ -32,7 +32,7 @@ namespace Host
             { "frmConfigureMail", (t, a) => PrefsHost.StageMails(t, a) },
             { "frmCRSettings", (t, a) => { frmCRSettings f = new frmCRSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
             { "frmBOMSettings", (t, a) => { frmBOMSettings f = new frmBOMSettings(ref t); PrefsHost.Settings(t, f, f.GetQueryForExecution); } },
-            // folders8: the explorer's "new item" kind, workspace folders, genealogy and list-of-values pickers.
+            // The explorer's "new item" kind, workspace folders, genealogy and list-of-values pickers.
             { "frmAddExplorerFolder", (t, a) => { var f = new frmAddExplorerFolder(ref t, 0, -1, 0); f.ShowDialog(); Console.WriteLine(f.NewObjectType + " " + f.NewObjectSubType + " " + f.NewObjectString); } },
             { "frmAddFolder", (t, a) => { var f = new frmAddFolder(ref t) { Purpose = a.Length > 0 ? Tools.FolderPurpose.SelectFolder : Tools.FolderPurpose.CreateNewFolder, ObjectType = a.Length > 0 ? a[0] : "" };
                 f.ShowDialog(); Console.WriteLine(f.SelectedFolderId + " " + f.NewFolderId + " " + f.FolderName); } },
@@ -48,10 +48,10 @@ namespace Host
             { "frmCreateRule", (t, a) => { var f = new frmCreateRule(ref t) { ObjectType = a.Length > 0 ? a[0] : "MYD" }; f.ShowDialog(); Console.WriteLine(f.SelectedFolderId); } },
             { "frmAttributeSearchLOV", (t, a) => { var f = new frmAttributeSearchLOV(ref t, int.Parse(a[0]), a.Length > 1 ? int.Parse(a[1]) : 1); f.ShowDialog(); Console.WriteLine(f.iLOVID + " " + f.sLOVvalues); } },
             { "frmAddEmailAttachments", (t, a) => AddEmailAttachments(t, a) },
-            // F47 (job 5 of ALRAROPublicTools): the documents IDOC_ID ... referred to tasks, the tasks shown in frmBulkTasksAdding.
+            // ALRAROPublicTools.Refer_Link_Doc: the documents IDOC_ID ... referred to tasks, the tasks shown in frmBulkTasksAdding.
             { "frmBulkTasksAdding", (t, a) => { DataTable oDt = new DataTable(); oDt.Columns.Add("IDOC_ID", typeof(int));
                 foreach (string s in a) oDt.Rows.Add(int.Parse(s)); Console.WriteLine(new ALRAROPublicTools(ref t).Refer_Link_Doc(ref oDt)); } },
-            // users6: users and groups (issue 6). A login name argument names the user a dialog works on.
+            // Users and groups. A login name argument names the user a dialog works on.
             { "frmChangePassword", (t, a) => new frmChangePassword(ref t, t.LoginName, t.UserName, a.Length > 0 && a[0] == "stamp" ? 1 : 0).ShowDialog() },
             { "frmAddNewGroup", (t, a) => { var f = new frmAddNewGroup(ref t); f.ShowDialog(); if (f.bclickOk) Console.WriteLine("Group " + f.sGrpdesc + " PM " + f.iChecked + " customer " + f.iCustomer + " vendor " + f.iVendor + " other unit " + f.iOthertunit); } },
             { "frmChangeUserPassword", (t, a) => ResetPassword(t, a.Length > 0 ? a[0] : t.LoginName) },
@@ -110,7 +110,7 @@ namespace Host
         }
 
         /// <summary>
-        /// F46: the mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" FILE ...,
+        /// The mails the main window's mail view hands over (Host.exe frmAddEmailAttachments TASK_ID "subject" FILE ...,
         /// one mail per subject, the files after it its attachments) filed under the task.
         /// </summary>
         private static void AddEmailAttachments(Tools oTools, string[] asArgs)

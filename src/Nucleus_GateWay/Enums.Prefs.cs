@@ -2,7 +2,7 @@ namespace Nucleus_GateWay
 {
     /// <summary>
     /// The gateway's kinds of a user's remembered settings (USER_CACHE_DETAILS.CACHE_TYPE, written through
-    /// cUtilities.CreateCache) and the items they are kept for, as the clear-cache dialog resets them (part "prefs7").
+    /// cUtilities.CreateCache) and the items they are kept for, as the clear-cache dialog resets them.
     /// </summary>
     public enum CacheType
     {

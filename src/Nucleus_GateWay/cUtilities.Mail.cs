@@ -9,7 +9,7 @@ namespace Nucleus_GateWay
     /// <summary>cUtilities: the mail part (placeholders of mail texts).</summary>
     public partial class cUtilities
     {
-        /// <summary>Object type: the query of its master row, whose fields fill the placeholders [FIELD] (tools13).</summary>
+        /// <summary>Object type: the query of its master row, whose fields fill the placeholders [FIELD].</summary>
         private static readonly Dictionary<int, string> oMailObjects = new Dictionary<int, string>
         {
             { (int)Shared.NucleusEnumerators.Nucleus_Objects.PartMaster, "SELECT * FROM PART_MASTER WHERE PART_ID = @p0" }

@@ -4,7 +4,7 @@ using Shared.NucleusEnumerators;
 
 namespace Nucleus_GateWay
 {
-    /// <summary>cUtilities: the workflow-stage mails of the mail configuration dialog (part "prefs7").</summary>
+    /// <summary>cUtilities: the workflow-stage mails of the mail configuration dialog.</summary>
     public partial class cUtilities
     {
         /// <summary>

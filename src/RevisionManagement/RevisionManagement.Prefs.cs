@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace RevisionManagement
 {
-    /// <summary>Revision series of the BOM settings (part "prefs7").</summary>
+    /// <summary>Revision series of the BOM settings.</summary>
     public partial class RevisionManagement
     {
         /// <summary>

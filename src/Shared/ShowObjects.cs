@@ -39,7 +39,7 @@ namespace Shared
         {
         }
 
-        // CustomizeGenoGroups: ShowObjects.Prefs.cs (prefs7).
+        // CustomizeGenoGroups: ShowObjects.Prefs.cs.
 
         /// <summary>The document's DOC_STATUS, or -1 with rsErr set.</summary>
         public int GetDocStatus(int iDocId, ref string rsErr)

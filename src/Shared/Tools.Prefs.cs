@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace Shared
 {
-    /// <summary>Members of Tools that the preferences, views and settings dialogs read (part "prefs7").</summary>
+    /// <summary>Members of Tools that the preferences, views and settings dialogs read.</summary>
     public partial class Tools
     {
         /// <summary>The SERVER_ID of the server whose URL the user logged in through; set by GetLoginServerIDUsingURL.</summary>

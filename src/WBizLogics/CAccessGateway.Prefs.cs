@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace WBizLogics
 {
-    /// <summary>Counts of the business-logic layer (part "prefs7": the settings dialogs ask how many setting rows exist).</summary>
+    /// <summary>Counts of the business-logic layer (the settings dialogs ask how many setting rows exist).</summary>
     public static partial class CAccessGateway
     {
         /// <summary>The number of rows of sTable (matching sWhere where given) in riCount. Returns OK, or Failed with rsErr set.</summary>

@@ -11,10 +11,10 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 9: documents and their files through DocumentTools, called after login with ref Tools.</summary>
+    /// <summary>Documents and their files through DocumentTools, called after login with ref Tools.</summary>
     public class DocumentTests : DocumentToolsTest
     {
-        public DocumentTests() : base(new Tools { LoginName = "ADMIN", UserName = "Administrator" }, "docs9-") { }
+        public DocumentTests() : base(new Tools { LoginName = "ADMIN", UserName = "Administrator" }, "documents-") { }
 
         private string NewFile(string sName, string sText)
         {

@@ -10,7 +10,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 8: workspace folders, folder kinds, genealogy and list-of-values pickers (F24, F27, F29-F31).</summary>
+    /// <summary>Workspace folders, folder kinds, genealogy and list-of-values pickers.</summary>
     public class FolderTests
     {
         private Tools oTools = new Tools { LoginName = "f8_" + Uid(), UserName = "Folders" };

@@ -8,7 +8,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Logging in (job F1) through frmLogin as the Host joins it: the form shown, name and password typed, Login clicked.</summary>
+    /// <summary>Logging in through frmLogin as the Host joins it: the form shown, name and password typed, Login clicked.</summary>
     public class LoginTests
     {
         [Fact]

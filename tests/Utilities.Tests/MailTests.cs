@@ -10,7 +10,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 12: MailTools jobs 1-5 and DocumentTools job 16, after login with ref Tools; mail goes to the SMTP receiver.</summary>
+    /// <summary>MailTools and the document notification mails of DocumentTools, after login with ref Tools; mail goes to the SMTP receiver.</summary>
     public class MailTests : IDisposable
     {
         private Tools oTools;

@@ -10,8 +10,8 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 10: PDF conversion requests, stamps on PDFs and their logs, through DocumentTools.</summary>
-    public class PdfStampTests : Docs10Base
+    /// <summary>PDF conversion requests, stamps on PDFs and their logs, through DocumentTools.</summary>
+    public class PdfStampTests : LoggedInDocumentToolsTest
     {
         private const int Released = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED;
 

@@ -9,7 +9,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Preferences, views, menus and module settings (issue 7) through their dialogs as the Host joins them.</summary>
+    /// <summary>Preferences, views, menus and module settings through their dialogs as the Host joins them.</summary>
     public class PrefsTests
     {
         internal static readonly string sRun = DateTime.Now.Ticks.ToString().Substring(9);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Utilities.Tests
 {
-    /// <summary>DocumentTools jobs 23 (menus, nav bars, view layouts) and 24 (remembered prompts), called after login.</summary>
+    /// <summary>DocumentTools' menus, nav bars, view layouts and remembered prompts, called after login.</summary>
     public class PrefsToolTests
     {
         [Fact]

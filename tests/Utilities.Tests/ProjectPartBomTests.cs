@@ -9,7 +9,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 13: OrderTools, PartTools, BOMTools, CustomPropertyTools, called after login with ref Tools.</summary>
+    /// <summary>OrderTools, PartTools, BOMTools, CustomPropertyTools, called after login with ref Tools.</summary>
     public class ProjectPartBomTests
     {
         private Tools oTools;

@@ -10,12 +10,12 @@ using static Utilities.Tests.Kit;
 namespace Utilities.Tests
 {
     /// <summary>
-    /// Issue 10: revision, approval, obsolete, PDF requests, stamps, transmittals... through DocumentTools and
+    /// Revision, approval, obsolete, PDF requests, stamps, transmittals... through DocumentTools and
     /// TransmittalTools, called after login as ADMIN with ref Tools.
     /// </summary>
-    public class Docs10Base : DocumentToolsTest
+    public class LoggedInDocumentToolsTest : DocumentToolsTest
     {
-        public Docs10Base() : base(LoggedIn(), "docs10-") { }
+        public LoggedInDocumentToolsTest() : base(LoggedIn(), "documents-admin-") { }
 
         /// <summary>As frmLogin does: the encrypted password to the server, then the session's user.</summary>
         private static Tools LoggedIn()
@@ -41,7 +41,7 @@ namespace Utilities.Tests
         /// <summary>A document level of the genealogy (no viewable files made on its own).</summary>
         protected int NewDocumentLevel(int iMandatoryApprovalCode = 0)
         {
-            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS10-" + Uid()));
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS-" + Uid()));
             oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, IS_MANDATORY_APP_S_CODE, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, @p1, 0, 0)", iGeno, iMandatoryApprovalCode);
             return iGeno;
         }
@@ -61,7 +61,7 @@ namespace Utilities.Tests
         }
     }
 
-    public class RevisionApprovalTests : Docs10Base
+    public class RevisionApprovalTests : LoggedInDocumentToolsTest
     {
         /// <summary>The documents an approval code is given to, as the caller hands them: IDOC_ID, LINK_TYPE (0).</summary>
         private static DataSet ApprovalInput(int iDoc)

@@ -14,7 +14,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 8: smart (personal) folders and their rules (F22, F23, F25, F26), DocumentTools job 21, ALRAROPublicTools job 10.</summary>
+    /// <summary>Smart (personal) folders and their rules (made by hand, from a genealogy, imported in bulk), objects put into them (DocumentTools), made in bulk and rules checked (ALRAROPublicTools).</summary>
     public class SmartFolderTests
     {
         private Tools oTools = new Tools { LoginName = "sf_" + Uid(), UserName = "Smart" };

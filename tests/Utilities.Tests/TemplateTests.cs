@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 10: document properties into file templates (the mapping from the tables; Word is a stand-in).</summary>
-    public class TemplateTests : Docs10Base
+    /// <summary>Document properties into file templates (the mapping from the tables; Word is a stand-in).</summary>
+    public class TemplateTests : LoggedInDocumentToolsTest
     {
         [Fact]
         public void ATemplatesPropertyMappingIsShownAsReadFromItsTables()

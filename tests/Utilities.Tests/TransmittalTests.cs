@@ -7,8 +7,8 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 10: collecting documents for a transmittal (TransmittalTools) and DocumentTools' transmittal support.</summary>
-    public class TransmittalTests : Docs10Base
+    /// <summary>Collecting documents for a transmittal (TransmittalTools) and DocumentTools' transmittal support.</summary>
+    public class TransmittalTests : LoggedInDocumentToolsTest
     {
         private const int Released = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED;
 

@@ -9,7 +9,7 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Users and groups administration (issue 6): the dialogs as the Host opens them, logged in as ADMIN.</summary>
+    /// <summary>Users and groups administration: the dialogs as the Host opens them, logged in as ADMIN.</summary>
     public class UserTests
     {
         internal static string Uid() { return Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper(); }
@@ -37,7 +37,7 @@ namespace Utilities.Tests
             return iCode;
         }
 
-        // F16: a group's name and type flags, handed back to the caller.
+        // A group's name and type flags, handed back to the caller.
         [Fact]
         public void NewGroupDialogHandsBackNameAndFlags()
         {
@@ -68,7 +68,7 @@ namespace Utilities.Tests
             Assert.False(oForm.bclickOk);
         }
 
-        // F10: another user's password, made up (the user has a mail address) and handed back encrypted.
+        // Another user's password, made up (the user has a mail address) and handed back encrypted.
         [Fact]
         public void ResetPasswordIsMadeUpAndHandedBackEncrypted()
         {
@@ -110,7 +110,7 @@ namespace Utilities.Tests
             Assert.Equal("Secret@123", sPlain);
         }
 
-        // F21: a calendar searched by the start of its name and picked.
+        // A calendar searched by the start of its name and picked.
         [Fact]
         public void CalendarIsSearchedAndPicked()
         {
@@ -126,7 +126,7 @@ namespace Utilities.Tests
             Assert.Equal(sName, oForm.Calendername);
         }
 
-        // F14: a project role (a group of the user on a project it is a resource of) ticked and saved.
+        // A project role (a group of the user on a project it is a resource of) ticked and saved.
         [Fact]
         public void ProjectRoleIsGivenToTheUser()
         {
@@ -148,7 +148,7 @@ namespace Utilities.Tests
             Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM ORDER_RES_GROUP WHERE ORDER_ID = @p0 AND USER_GROUP_ID = @p1 AND LOGIN_NAME = @p2", iOrder, iGroup, sLogin));
         }
 
-        // F14: a project's group row shows its caption across the row, not cut at the narrow first cell.
+        // A project's group row shows its caption across the row, not cut at the narrow first cell.
         [Fact]
         public void ProjectGroupRowShowsItsWholeCaption()
         {
@@ -189,7 +189,7 @@ namespace Utilities.Tests
             Assert.StartsWith("You do not have edit Project right", sErr);
         }
     
-        // F11: a Windows login mapped to the user from its authentication settings.
+        // A Windows login mapped to the user from its authentication settings.
         [Fact]
         public void WindowsLoginIsMappedToTheUser()
         {
@@ -245,7 +245,7 @@ namespace Utilities.Tests
             return oForm;
         }
 
-        // F15: a user's groups ticked in the list; the first one ticked is the primary group.
+        // A user's groups ticked in the list; the first one ticked is the primary group.
         [Fact]
         public void GroupsAreTickedAndTheFirstIsPrimary()
         {
@@ -328,7 +328,7 @@ namespace Utilities.Tests
             return Field<ToolStrip>(oForm, "TSUsers").Items[sName];
         }
 
-        // F17: a group made with its flags and given the system's default smart folders.
+        // A group made with its flags and given the system's default smart folders.
         [Fact]
         public void GroupIsCreatedAndGetsTheDefaultSmartFolders()
         {
@@ -351,7 +351,7 @@ namespace Utilities.Tests
             Assert.NotEqual(-1, RowOf(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvGroups"), "GROUP_DESC", sDesc));
         }
 
-        // F17: a group renamed.
+        // A group renamed.
         [Fact]
         public void GroupIsRenamed()
         {
@@ -364,7 +364,7 @@ namespace Utilities.Tests
             Assert.Equal(sNew, Value(oTools, "SELECT GROUP_DESC FROM USER_GROUP_MSTR WHERE GROUP_CODE = @p0", iGroup));
         }
 
-        // F17: a group with members is kept; an empty one goes, with its administrators.
+        // A group with members is kept; an empty one goes, with its administrators.
         [Fact]
         public void GroupWithMembersIsKeptAndAnEmptyOneDeleted()
         {
@@ -387,7 +387,7 @@ namespace Utilities.Tests
             Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM USER_GROUP_ACCESS WHERE GROUP_CODE = @p0", iGroup));
         }
 
-        // F18: a user put into a group; taking a user out of its only group is refused.
+        // A user put into a group; taking a user out of its only group is refused.
         [Fact]
         public void UserIsPutIntoTheGroupButNotTakenOutOfItsOnlyGroup()
         {
@@ -411,7 +411,7 @@ namespace Utilities.Tests
             Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USERS_IN_GROUP WHERE GROUP_CODE = @p0 AND LOGIN_NAME = @p1", iGroup, sAlone));
         }
 
-        // F19: a user made administrator of the group.
+        // A user made administrator of the group.
         [Fact]
         public void UserIsMadeGroupAdministrator()
         {
@@ -425,7 +425,7 @@ namespace Utilities.Tests
             Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_GROUP_ACCESS A JOIN USER_MSTR U ON U.USER_ID = A.USER_ID WHERE A.GROUP_CODE = @p0 AND A.LOGIN_NAME = @p1", iGroup, sLogin));
         }
 
-        // F20: a notification calendar given to a group, and passed on to its escalation settings.
+        // A notification calendar given to a group, and passed on to its escalation settings.
         [Fact]
         public void GroupGetsANotificationCalendar()
         {
@@ -450,7 +450,7 @@ namespace Utilities.Tests
             Assert.Equal(iCalendar, Convert.ToInt32(Value(oTools, "SELECT CALENDAR_ID FROM WF_TEAM_ESCAL_GROUP WHERE GROUP_CODE = @p0", iGroup)));
         }
     
-        // F13: a project picked for the user makes it the project's resource; taking it off again.
+        // A project picked for the user makes it the project's resource; taking it off again.
         [Fact]
         public void ProjectIsAssignedToTheUserAndTakenOff()
         {
@@ -519,7 +519,7 @@ namespace Utilities.Tests
             return sEncrypted;
         }
 
-        // F3: the own password changed; it is kept among the recent ones, mailed about, and the next login takes it.
+        // The own password changed; it is kept among the recent ones, mailed about, and the next login takes it.
         [Fact]
         public void OwnPasswordIsChangedAndTheNextLoginTakesIt()
         {
@@ -564,7 +564,7 @@ namespace Utilities.Tests
             return oForm;
         }
 
-        // F9: a user's advanced properties: initials, city, a VIP user, a notify calendar.
+        // A user's advanced properties: initials, city, a VIP user, a notify calendar.
         [Fact]
         public void AdvancedPropertiesAreSaved()
         {
@@ -694,7 +694,7 @@ namespace Utilities.Tests
                 Dialogs.Click(oForm, "btnAssignPlant");
         }
 
-        // F8: a user made with name, designation, mail, origin, discipline, a group and a plant; opened again it shows them.
+        // A user made with name, designation, mail, origin, discipline, a group and a plant; opened again it shows them.
         [Fact]
         public void UserIsCreatedAndShowsItsDetailsAgain()
         {
@@ -859,7 +859,7 @@ namespace Utilities.Tests
             return oDs;
         }
 
-        // Job 22: users imported from a table (group, default plant, sign-on, mailed password), then listed as active.
+        // Users imported from a table (group, default plant, sign-on, mailed password), then listed as active.
         [Fact]
         public void ImportedUsersGetGroupPlantSignOnAndMail()
         {
@@ -886,7 +886,7 @@ namespace Utilities.Tests
             Assert.Contains(oActive.Tables[0].Rows.Cast<DataRow>(), r => r["DISPLAY_NAME"].ToString() == sLogin + "(Imported User)");
         }
 
-        // Job 22: an imported row with its LOGIN_ID updates that user.
+        // An imported row with its LOGIN_ID updates that user.
         [Fact]
         public void ImportedRowWithLoginIdUpdatesTheUser()
         {
@@ -905,7 +905,7 @@ namespace Utilities.Tests
                 oTools.Query("SELECT USER_NAME, DESIGNATION, EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
         }
 
-        // Job 22: a login name already taken is not imported again; a row with neither mail nor password gets no password.
+        // A login name already taken is not imported again; a row with neither mail nor password gets no password.
         [Fact]
         public void ImportRefusesATakenLoginAndGivesNoPasswordUnasked()
         {

@@ -8,8 +8,8 @@ using static Utilities.Tests.Kit;
 
 namespace Utilities.Tests
 {
-    /// <summary>Issue 10: workflow and task security of the current user, viewing, markups and commenting, through DocumentTools.</summary>
-    public class WorkflowViewTests : Docs10Base
+    /// <summary>Workflow and task security of the current user, viewing, markups and commenting, through DocumentTools.</summary>
+    public class WorkflowViewTests : LoggedInDocumentToolsTest
     {
         private const int Released = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED;
 

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace Shared
 {
-    /// <summary>Members of Tools for the revision, PDF and stamping jobs of the documents (docs10).</summary>
+    /// <summary>Members of Tools for the revision, PDF and stamping jobs of the documents.</summary>
     public partial class Tools
     {
         /// <summary>
