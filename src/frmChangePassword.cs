@@ -562,7 +562,7 @@ namespace Utilities
                             // Validate if the external mail is to be sent or not
                             Utilities.DocumentTools odocs = new Utilities.DocumentTools(ref oTools);
 
-                            if (odocs.ValidateSendingExternalMail(oTools.LoginName, sLoginName.ToString().ToString(), (int)OperationCodes.OperationCode.Security_User, true, ref sError) == 1)
+                            if (odocs.ValidateSendingExternalMail(oTools.LoginName, sLoginName.ToString(), (int)OperationCodes.OperationCode.Security_User, true, ref sError) == 1)
                             {
                                 DataSet oDsInet = new DataSet();
                                 int iMailId = 0;
