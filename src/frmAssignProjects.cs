@@ -294,16 +294,10 @@ namespace Utilities
                         }
                         // The grid is reloaded from the database in both cases. A reported error
                         // is shown first.
-                        if (sSql.Length == 0)
-                        {
-                            showAssignedProject();
-                        }
-                        else
-                        {
+                        if (sSql.Length > 0)
                             MessageBox.Show(sSql, oTools.ApplicationName,
                                     MessageBoxButtons.OK, MessageBoxIcon.Information);
-                            showAssignedProject();
-                        }
+                        showAssignedProject();
 
                     }
                     else
