@@ -614,13 +614,6 @@ namespace Utilities
 		{
 			try
 			{
-                if (Purpose == Tools.FolderPurpose.SelectFolder)
-                {
-                    // Clearing iFolderId here is what makes the closing handler report no
-                    // selection.
-                    SelectedFolderId = -1;
-                    iFolderId = -1;
-                }
                 Close();
             }
             catch
