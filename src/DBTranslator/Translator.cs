@@ -884,9 +884,18 @@ namespace DBTranslator
             // Per open level: the LIMIT waiting for its level to close.
             Stack<string> oPending = new Stack<string>();
             oPending.Push(null);
+            int iCase = 0;
             for (int i = 0; i < l.Count; i++)
             {
                 Token t = l[i];
+                if (t.Is("CASE")) iCase++;
+                else if (t.Is("END") && iCase > 0) iCase--;
+                // A top-level ELSE or END (CASE ... END aside) closes the statement of an IF branch.
+                else if (iCase == 0 && oPending.Count == 1 && (t.Is("ELSE") || t.Is("END")) && oPending.Peek() != null)
+                {
+                    oOut.Add(new Token(Kind.Space, " LIMIT " + oPending.Pop() + " "));
+                    oPending.Push(null);
+                }
                 if (t.Is("("))
                 {
                     oPending.Push(null);
@@ -984,13 +993,23 @@ namespace DBTranslator
         }
 
         /// <summary>
-        /// A batch IF cond SELECT ... [ELSE SELECT ...] whose branches are one SELECT each (BEGIN ... END allowed) gives rows:
-        /// it becomes SELECT * FROM (a) dms_if WHERE cond UNION ALL SELECT * FROM (b) dms_else WHERE NOT (cond).
+        /// A batch IF cond SELECT ... [ELSE SELECT ...] whose branches are one SELECT each (BEGIN ... END allowed, ELSE IF ...
+        /// the same way) gives rows: it becomes SELECT * FROM (a) dms_if WHERE cond UNION ALL SELECT * FROM (b) dms_else WHERE NOT (cond).
         /// </summary>
         private static List<Token> RewriteSelectIf(List<Token> l)
         {
-            int i = Next(l, -1);
-            if (i >= l.Count || !l[i].Is("IF")) return l;
+            string sNew;
+            int iNext = SelectIf(l, Next(l, -1), out sNew);
+            if (sNew == null) return l;
+            for (int k = iNext; k < l.Count; k++) if (l[k].Kind != Kind.Space && !l[k].Is(";")) return l;
+            return new List<Token> { new Token(Kind.Space, sNew) };
+        }
+
+        /// <summary>The IF at i whose branches are one SELECT each (as SelectBranch reads them) as one SELECT in rsSelect, null where it is not.</summary>
+        private static int SelectIf(List<Token> l, int i, out string rsSelect)
+        {
+            rsSelect = null;
+            if (i >= l.Count || !l[i].Is("IF")) return l.Count;
             int iThen = i + 1, iDepth = 0;
             for (; iThen < l.Count; iThen++)
             {
@@ -998,27 +1017,27 @@ namespace DBTranslator
                 else if (l[iThen].Is(")")) iDepth--;
                 else if (iDepth == 0 && l[iThen].Kind == Kind.Word && (oStatementWords.Contains(l[iThen].Value) || l[iThen].Is("ELSE"))) break;
             }
-            if (iThen >= l.Count || !(l[iThen].Is("SELECT") || l[iThen].Is("BEGIN"))) return l;
+            if (iThen >= l.Count || !(l[iThen].Is("SELECT") || l[iThen].Is("BEGIN"))) return l.Count;
             string sCond = Join(l.GetRange(i + 1, iThen - i - 1)), sThen, sElse = null;
             int iNext = SelectBranch(l, iThen, out sThen);
-            if (sThen == null) return l;
+            if (sThen == null) return iNext;
             int e = Next(l, iNext - 1);
             if (e < l.Count && l[e].Is("ELSE"))
             {
                 iNext = SelectBranch(l, e + 1, out sElse);
-                if (sElse == null) return l;
+                if (sElse == null) return iNext;
             }
-            for (int k = iNext; k < l.Count; k++) if (l[k].Kind != Kind.Space && !l[k].Is(";")) return l;
-            string sNew = "SELECT * FROM (" + sThen + ") dms_if WHERE " + sCond;
-            if (sElse != null) sNew += " UNION ALL SELECT * FROM (" + sElse + ") dms_else WHERE NOT (" + sCond + ")";
-            return new List<Token> { new Token(Kind.Space, sNew) };
+            rsSelect = "SELECT * FROM (" + sThen + ") dms_if WHERE " + sCond;
+            if (sElse != null) rsSelect += " UNION ALL SELECT * FROM (" + sElse + ") dms_else WHERE NOT (" + sCond + ")";
+            return iNext;
         }
 
-        /// <summary>The one SELECT of an IF branch at i (plain or in BEGIN ... END) in rsSelect, null where the branch is anything else.</summary>
+        /// <summary>The one SELECT of an IF branch at i (plain, in BEGIN ... END or an IF of such) in rsSelect, null where the branch is anything else.</summary>
         private static int SelectBranch(List<Token> l, int i, out string rsSelect)
         {
             rsSelect = null;
             i = Next(l, i - 1);
+            if (i < l.Count && l[i].Is("IF")) return SelectIf(l, i, out rsSelect);
             int iEnd = l.Count, iAfter = -1;
             if (i < l.Count && l[i].Is("BEGIN"))
             {

@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using Shared;
 using Xunit;
 using static Utilities.Tests.Kit;
@@ -245,6 +246,24 @@ namespace Utilities.Tests
                 MailInfo(new[] { sUser1 }), "ADMIN", "", "", null, 0, ref lsErrors, ref oBatch, 0), string.Join(";", lsErrors));
             Assert.Contains("DOCUMENT DESCRIPTION  : Valve list", oBatch.Tables["INPUT_MAIN"].Rows[0]["MESSAGE"].ToString());
             Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
+        }
+
+        [Fact]
+        public void RevisionMailFillsTheRoutingPlaceholderFromTheWorkflowOfTheDocumentsTask()
+        {
+            int iUid = Uid();
+            int iDoc = NewDocument("D12-" + iUid, NewUser("@example.com"), "ADMIN");
+            int iTask = Id("INSERT INTO ALRARO_DETAILS (TASK_NAME) VALUES (@p0) RETURNING TASK_ID", "Layout " + iUid);
+            oTools.Execute("INSERT INTO ALRARO_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE, LINK_TYPE) VALUES (@p0, @p1, 0, 0)", iTask, iDoc);
+            int iRun = Id("INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, GUIDED_UNGUIDED) VALUES (@p0, 'TSK', 1) RETURNING RUN_ID", iTask);
+            oTools.Execute("INSERT INTO WF_RUN_ROUTING_HISTORY (RUN_ID, ROUTING_ID, ROUTING_COMMENTS) VALUES (@p0, @p1, 'check the nozzles')", iRun, iUid);
+            oTools.Execute("INSERT INTO MAPPING_MASTER (OBJECT_TYPE, TABLE_NAME, FIELD_NAME, FIELD_NAME_DISPLAY) VALUES (0, 'WF_RUN_ROUTING_HISTORY', 'ROUTING_COMMENTS', @p0)", "Step" + iUid);
+            oTools.LoginName = NewUser("@example.net");
+
+            using (new Dialogs<frmSelectUsersAdvanced>(f => { Dialogs.Find<TextBox>(f, "txtSubject").Text = "Revised: <<Step" + iUid + ">>"; Dialogs.Click(f, "btnOK"); }))
+                Assert.Equal(1, new DocumentTools(ref oTools).SendMailForDocumentModification(iDoc, DocumentTools.DocumentModificationType.RevisionChange, true, ref sErr));
+
+            Assert.Contains("Subject: Revised: check the nozzles", Assert.Single(oSmtp.Received(1)));
         }
 
         /// <summary>A workflow run of the object at one open stage of a new team, routed to it hours ago; gives the routing id.</summary>
