@@ -685,7 +685,10 @@ CREATE TABLE DOC_INFO_ASSO (DOC_ID_ASSO int PRIMARY KEY DEFAULT next_doc_id(), A
   SHARE_TYPE int DEFAULT 0, FILE_ID int, DESCRIPTION citext, ASSOC_PURPOSE citext, RUN_ID int, ROUTING_ID int, ROUTING_SUB_ID int,
   AUTO_ATTACH int DEFAULT 0, CREATED_BY citext, CREATED_ON timestamp, LAST_EDITED_BY citext, LAST_EDITED_ON timestamp,
   -- A markup is an association of its own version number (DocumentTools.CreateMarkup).
-  ASSO_VER_NO int);
+  ASSO_VER_NO int,
+  -- The association's own revision beside ASSO_VER_NO, copied as it is with an auto-attached spec to a document's new
+  -- revision (DocumentTools.LinkAutoAttachSpecter); nothing reads it further.
+  ASSO_INT_REV_NO int);
 CREATE TABLE DOC_ASSO_COMMENTS (DOC_ID_ASSO int NOT NULL, TITLE citext, COMMENT_TEXT citext, CREATED_BY citext, CREATED_ON timestamp);
 -- Documents a document refers to, at a revision (DocumentTools.Add_Referenced / Remove_Referenced).
 CREATE TABLE DOC_REF_DOC (IDOC_ID int NOT NULL, REF_IDOC_ID int NOT NULL, REF_INT_REV_NO int NOT NULL DEFAULT 0, LAST_EDITED_BY citext,
@@ -723,7 +726,9 @@ CREATE TABLE RESTRICTED_FILE_TYPES (FILE_TYPE citext PRIMARY KEY);
 CREATE TABLE DOC_INFO_LINKS (IDOC_ID int NOT NULL, INT_REV_NO int DEFAULT 0, X_IDOC_ID int, X_INT_REV_NO int, LINK_TYPE int DEFAULT 0,
   LINK_FILE_LOCATION citext, RESET_XREF_PATH int DEFAULT 0,
   -- A dependent reference (IS_DEPENDENT 1) is approved with the document that uses it.
-  IS_DEPENDENT int DEFAULT 0);
+  IS_DEPENDENT int DEFAULT 0,
+  -- Copied as it is to a document's new revision (DocumentTools.ReviseDependentFiles).
+  QUANTITY int);
 CREATE TABLE DOC_INFO_LINKS_LOCATIONS (IDOC_ID int NOT NULL, INT_REV_NO int DEFAULT 0, LINK_FILE_NAME citext, LINK_FILE_LOCATION citext);
 -- A document's custom characteristic values per revision (OBJECT_TYPE 0), one column per characteristic.
 CREATE TABLE CUSTOM_DOC_CHAR_DETAILS (OBJECT_ID int NOT NULL, OBJECT_REV_NO int NOT NULL, OBJECT_TYPE int NOT NULL DEFAULT 0,

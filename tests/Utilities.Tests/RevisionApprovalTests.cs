@@ -128,6 +128,16 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void RevisingADependentFileCarriesItsAutoAttachedSpecToTheNewRevision()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            oTools.Execute("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, ASSOCIATION_TYPE, FILE_ID, AUTO_ATTACH) VALUES (@p0, 0, 4, @p1, 1)", iDoc, iFileId);
+            Ok(oDocTools.ReviseDependentFiles(iDoc, Enumerators.Document.ReviseSource.InternalWorkspace, 0, false, ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = @p0 AND LINK_OBJECT_INT_REV_NO = 1 AND AUTO_ATTACH = 1", iDoc)));
+        }
+
+        [Fact]
         public void ACheckedOutDocumentOrOneWithoutItsMandatoryApprovalCodeCannotBeApproved()
         {
             int iFileId;
