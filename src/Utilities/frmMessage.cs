@@ -55,8 +55,7 @@ namespace Utilities
     {
         public static FlowLayoutPanel Build(Form oForm, CheckBox chkRemember)
         {
-            FormBorderStyle eBorder = FormBorderStyle.FixedDialog;
-            oForm.FormBorderStyle = eBorder;
+            oForm.FormBorderStyle = FormBorderStyle.FixedDialog;
             oForm.MaximizeBox = false;
             FlowLayoutPanel pnlChoices = new FlowLayoutPanel { Name = "pnlChoices", Dock = DockStyle.Fill, Padding = new Padding(8) };
             oForm.Controls.Add(pnlChoices);
