@@ -838,8 +838,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     foreach (GridColumn oKey in lstKeys)
                     {
                         string sField = oKey.FieldName;
-                        Comparison<object> fCompare = RepositoryItem.CompareValues;
-                        IComparer<object> oComparer = Comparer<object>.Create(fCompare);
+                        IComparer<object> oComparer = Comparer<object>.Create(RepositoryItem.CompareValues);
                         oOrdered = oOrdered == null ? lstOrder.OrderBy(i => dvSource[i].Row[sField], oComparer)
                             : oOrdered.ThenBy(i => dvSource[i].Row[sField], oComparer);
                     }
