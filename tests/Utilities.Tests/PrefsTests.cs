@@ -356,7 +356,7 @@ namespace Utilities.Tests
         /// <summary>Picks the item of the cell's open combo editor (as the user's choice in its list).</summary>
         private static void PickInCell(DevExpress.XtraGrid.Views.Grid.GridView oView, string sItem)
         {
-            ComboBox cbo = ((Control)oView.ActiveEditor).Controls.OfType<ComboBox>().Single();
+            ComboBox cbo = oView.ActiveEditor.Controls.OfType<ComboBox>().Single();
             cbo.SelectedIndex = cbo.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(sItem);
         }
 
