@@ -42,7 +42,6 @@ namespace Shared
         public Tools(string sSettingsFile)
         {
             SettingsFile = sSettingsFile;
-            string sErr = string.Empty;
             ApplicationName = Setting("GENERAL", "APPLICATION_NAME", ApplicationName);
             NpgsqlConnectionStringBuilder oCsb = new NpgsqlConnectionStringBuilder
             {
