@@ -780,11 +780,7 @@ namespace Utilities
                 // present the new rule gets 8, and an empty table gives 1.
                 sql[0] = "IF NOT EXISTS (SELECT RULE_ID FROM WS_RULE_MASTER WHERE FOLDER_ID = " + iTargetFolderId.ToString() + " AND OBJECT_TYPE = N'" + sShortName + "') INSERT INTO WS_RULE_MASTER (RULE_ID, LOGIN_NAME, CREATED_ON, FOLDER_ID, OBJECT_TYPE)  SELECT ISNULL(MAX(RULE_ID),0) + 1, N'" + (oTools.LoginName ?? string.Empty).Replace("'", "''") + "',GETDATE(), " + iTargetFolderId.ToString() + ",N'" + sShortName + "' FROM WS_RULE_MASTER";
                 iReturn = oTools.ExecuteSQL(oTools.Native, sql, ref sa, ref sMessage);
-                if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn)
-                {
-                    MessageBox.Show(sMessage, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
-                }
+                if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn) throw new Exception(sMessage);
 
                 if (oDsDefaultProperties != null && oDsDefaultProperties.Tables.Count > 0 && oDsDefaultProperties.Tables[0].Rows.Count > 0)
                 {
@@ -804,11 +800,7 @@ namespace Utilities
                     // again.
                     sql[0] = "IF EXISTS (SELECT RULE_ID FROM WS_RULE_DETAIL WHERE RULE_ID = " + iCurrentRuleId.ToString() + ") DELETE FROM WS_RULE_DETAIL WHERE RULE_ID = " + iCurrentRuleId.ToString();
                     iReturn = oTools.ExecuteSQL(oTools.Native, sql, ref sa, ref sMessage);
-                    if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn)
-                    {
-                        MessageBox.Show(sMessage, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        return;
-                    }
+                    if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn) throw new Exception(sMessage);
                     foreach (DataRow dataRow in oDsDefaultProperties.Tables[0].Rows)
                     {
                         iReturn = -1;
@@ -824,11 +816,7 @@ namespace Utilities
                             // PURPOSE set in this form.
                             sql[0] = " INSERT INTO WS_RULE_DETAIL ( RULE_ID, FIELD_NAME, VALUE, DATE) VALUES  (" + iCurrentRuleId.ToString() + ",N'" + sRuleDetailValue + "',N'" + oTools.CompileSQL(sPriority) + "' ,GETDATE())";
                             iReturn = oTools.ExecuteSQL(oTools.Native, sql, ref sa, ref sMessage);
-                            if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn)
-                            {
-                                MessageBox.Show(sMessage, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                return;
-                            }
+                            if (iReturn != (int)Enumerators.ReturnValues.SuccessReturn) throw new Exception(sMessage);
                         }
                     }
                 }
