@@ -44,7 +44,8 @@ namespace SmtpSink
                 TcpClient oClient;
                 try { oClient = oListener.AcceptTcpClient(); }
                 catch { return; }
-                new Thread(() => Serve(oClient)) { IsBackground = true }.Start();
+                // A session that fails (its client gone, the folder removed once the receiver is disposed) ends alone.
+                new Thread(() => { try { Serve(oClient); } catch { } }) { IsBackground = true }.Start();
             }
         }
 
