@@ -512,10 +512,10 @@ namespace Utilities
             // statement simply matches nothing.
             sSQL[0] += " WHERE (IDOC_ID = -999 ";
 
-            // The full update covers only LINK_TYPE 0 rows, and Select needs a LINK_TYPE column to
-            // exist. For the internal stage, rows without rights or with a blank APP_STAT_CODE are
-            // left out.
-            foreach (DataRow dr in voDsDocumentList.Tables[0].Select("LINK_TYPE=0"))
+            // The full update covers only LINK_TYPE 0 rows, or every row when the table has no
+            // LINK_TYPE column. For the internal stage, rows without rights or with a blank
+            // APP_STAT_CODE are left out.
+            foreach (DataRow dr in voDsDocumentList.Tables[0].Select(voDsDocumentList.Tables[0].Columns.Contains("LINK_TYPE") ? "LINK_TYPE=0" : ""))
             {
                 if (iExternalStage == 0 && (dr["RIGHT_ERROR"].ToString() == "0" ||
                     (voDsDocumentList.Tables[0].Columns.Contains("APP_STAT_CODE") && dr["APP_STAT_CODE"].ToString().Equals(string.Empty))))

@@ -170,6 +170,17 @@ namespace Utilities.Tests
             Assert.Equal(DBNull.Value, Val("SELECT APP_STAT_CODE FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
         }
 
+        [Fact]
+        public void ApprovalCodesAreGivenToAListWithoutALinkTypeColumn()
+        {
+            int iFileId;
+            int iDoc = NewDocument((int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED, out iFileId);
+            DataSet oDs = ApprovalInput(iDoc);
+            oDs.Tables[0].Columns.Remove("LINK_TYPE");
+            Ok(oDocTools.Update_ApprovalCodes(oDs, "FA", "A1", DBNull.Value, DBNull.Value, 0, ref sErr));
+            Assert.Equal("A1", Val("SELECT APP_STAT_CODE FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc));
+        }
+
         /// <summary>A workflow run of the document (STATUS 0 running, 1 ...) with one routing step, on hold or not.</summary>
         private int NewRun(int iDoc, int iRunStatus, int iOnHold)
         {
