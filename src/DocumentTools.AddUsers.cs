@@ -627,23 +627,22 @@ namespace Utilities
                         if (!sAdd4.Equals(string.Empty)) sQuery = sQuery + " ADD4  =  N'" + oTools.CompileSQL(sAdd4) + "',";
                         if (!sStaffCode.Equals(string.Empty)) sQuery = sQuery + " STAFF_CODE  =  N'" + oTools.CompileSQL(sStaffCode) + "',";
                         if (!sCity.Equals(string.Empty)) sQuery = sQuery + " CITY  =  N'" + oTools.CompileSQL(sCity) + "',";
-                        // This test compares against the "NULL" marker, not against empty, so a
-                        // blank cell still writes an empty string and clears the stored value.
-                        if (!sPersonalChkOutPath.Equals("NULL")) sQuery = sQuery + " DEFAULT_CHECK_OUT_PATH  =  N'" + oTools.CompileSQL(sPersonalChkOutPath) + "',";
+                        // A blank or missing cell leaves its column as stored.
+                        if (!sPersonalChkOutPath.Equals(string.Empty)) sQuery = sQuery + " DEFAULT_CHECK_OUT_PATH  =  N'" + oTools.CompileSQL(sPersonalChkOutPath) + "',";
                         if (!sDesg.Equals(string.Empty)) sQuery = sQuery + " DESIGNATION  =  N'" + oTools.CompileSQL(sDesg) + "',";
                         if (!sNationality.Equals(string.Empty)) sQuery = sQuery + " NATIONALITY  =  N'" + oTools.CompileSQL(sNationality) + "',";
                         if (!sOriginName.Equals(string.Empty)) sQuery = sQuery + " DISPLN_CODE  =  N'" + oTools.CompileSQL(sOriginName) + "',";
                         if (nOriginId > 0) sQuery = sQuery + " ORIGIN_ID  = " + nOriginId.ToString() + ",";
                         if (!sOriginType.Equals(string.Empty)) sQuery = sQuery + " ORIGIN_CODE  =  N'" + oTools.CompileSQL(sOriginType) + "',";
                         if (!sExMailId.Equals(string.Empty)) sQuery = sQuery + " EXT_MAIL_ID  =  N'" + oTools.CompileSQL(sExMailId) + "',";
-                        if (!sMobile.Equals("NULL")) sQuery = sQuery + " MOBILE_NO  =  N'" + oTools.CompileSQL(sMobile) + "',";
-                        if (!sCountryCd.Equals("NULL")) sQuery = sQuery + " COUNTRY_CODE  =  N'" + oTools.CompileSQL(sCountryCd) + "',";
+                        if (!sMobile.Equals(string.Empty)) sQuery = sQuery + " MOBILE_NO  =  N'" + oTools.CompileSQL(sMobile) + "',";
+                        if (!sCountryCd.Equals(string.Empty)) sQuery = sQuery + " COUNTRY_CODE  =  N'" + oTools.CompileSQL(sCountryCd) + "',";
                         // MOBILE is the country code joined directly to the number. For example,
                         // 44 and 7700900 give 447700900.
-                        if (!sMobile.Equals("NULL") || !sCountryCd.Equals("NULL")) sQuery = sQuery + " MOBILE  =  N'" + oTools.CompileSQL(sCountryCd) + oTools.CompileSQL(sMobile) + "',";
-                        if (!sPhone.Equals("NULL")) sQuery = sQuery + " PHONE  =  N'" + oTools.CompileSQL(sPhone) + "',";
-                        if (!sPin.Equals("NULL")) sQuery = sQuery + " PIN  =  N'" + oTools.CompileSQL(sPin) + "',";
-                        if (!sFax.Equals("NULL")) sQuery = sQuery + " FAX  =  N'" + oTools.CompileSQL(sFax) + "',";
+                        if (!sMobile.Equals(string.Empty) || !sCountryCd.Equals(string.Empty)) sQuery = sQuery + " MOBILE  =  N'" + oTools.CompileSQL(sCountryCd) + oTools.CompileSQL(sMobile) + "',";
+                        if (!sPhone.Equals(string.Empty)) sQuery = sQuery + " PHONE  =  N'" + oTools.CompileSQL(sPhone) + "',";
+                        if (!sPin.Equals(string.Empty)) sQuery = sQuery + " PIN  =  N'" + oTools.CompileSQL(sPin) + "',";
+                        if (!sFax.Equals(string.Empty)) sQuery = sQuery + " FAX  =  N'" + oTools.CompileSQL(sFax) + "',";
                         // On update the dates keep only the day part, in the form dd/MMM/yyyy (for
                         // example 25/Dec/2024), and the time is dropped.
                         if (!sValidFrom.Equals("NULL")) sQuery = sQuery + " VALID_FROM  =  N'" + Convert.ToDateTime(sValidFrom).ToString("dd/MMM/yyyy", CultureInfo.CreateSpecificCulture("en-US")) + "',";

@@ -357,23 +357,22 @@ namespace Utilities
                         if (!sAdd4.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " ADD4  =  N'" + oTools.CompileSQL(sAdd4) + "',";
                         if (!sStaffcode.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " STAFF_CODE  =  N'" + oTools.CompileSQL(sStaffcode) + "',";
                         if (!sCity.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " CITY  =  N'" + oTools.CompileSQL(sCity) + "',";
-                        // These fields are tested against "NULL", not against empty. A blank cell
-                        // stays an empty string and so still overwrites the column with ''.
-                        if (!sDefaultCheckOutPath.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " DEFAULT_CHECK_OUT_PATH  =  N'" + oTools.CompileSQL(sDefaultCheckOutPath) + "',";
+                        // A blank or missing cell leaves its column as stored.
+                        if (!sDefaultCheckOutPath.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " DEFAULT_CHECK_OUT_PATH  =  N'" + oTools.CompileSQL(sDefaultCheckOutPath) + "',";
                         if (!sDesignation.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " DESIGNATION  =  N'" + oTools.CompileSQL(sDesignation) + "',";
                         if (!sNationality.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " NATIONALITY  =  N'" + oTools.CompileSQL(sNationality) + "',";
                         if (!sDiscipline.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " DISPLN_CODE  =  N'" + oTools.CompileSQL(sDiscipline) + "',";
                         if (!sOriginID.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " ORIGIN_CODE  = '" + oTools.CompileSQL(sOriginID) + "',";
                         if (iOriginID > 0) sSQLUpd[0] = sSQLUpd[0] + " ORIGIN_ID  = " + iOriginID.ToString() + ",";
-                        if (!sEmailID.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " EXT_MAIL_ID  =  N'" + oTools.CompileSQL(sEmailID) + "',";
-                        if (!sMobile.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " MOBILE_NO  =  N'" + oTools.CompileSQL(sMobile) + "',";
-                        if (!sCountryCode.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " COUNTRY_CODE  =  N'" + oTools.CompileSQL(sCountryCode) + "',";
+                        if (!sEmailID.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " EXT_MAIL_ID  =  N'" + oTools.CompileSQL(sEmailID) + "',";
+                        if (!sMobile.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " MOBILE_NO  =  N'" + oTools.CompileSQL(sMobile) + "',";
+                        if (!sCountryCode.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " COUNTRY_CODE  =  N'" + oTools.CompileSQL(sCountryCode) + "',";
                         // MOBILE is the country code and mobile number joined with no separator.
                         // For example, "91" and "9800000000" give "919800000000".
-                        if (!sCountryCode.Equals("NULL") || !sMobile.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " MOBILE  =  N'" + oTools.CompileSQL(sCountryCode) + oTools.CompileSQL(sMobile) + "',";
-                        if (!sPhone.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " PHONE  =  N'" + oTools.CompileSQL(sPhone) + "',";
-                        if (!sPin.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " PIN  =  N'" + oTools.CompileSQL(sPin) + "',";
-                        if (!sFax.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " FAX  =  N'" + oTools.CompileSQL(sFax) + "',";
+                        if (!sCountryCode.Equals(string.Empty) || !sMobile.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " MOBILE  =  N'" + oTools.CompileSQL(sCountryCode) + oTools.CompileSQL(sMobile) + "',";
+                        if (!sPhone.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " PHONE  =  N'" + oTools.CompileSQL(sPhone) + "',";
+                        if (!sPin.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " PIN  =  N'" + oTools.CompileSQL(sPin) + "',";
+                        if (!sFax.Equals(string.Empty)) sSQLUpd[0] = sSQLUpd[0] + " FAX  =  N'" + oTools.CompileSQL(sFax) + "',";
                         // These dates go in as "dd/MMM/yyyy" with en-US month names. For example,
                         // 2024/03/05 becomes "05/Mar/2024".
                         if (!sUserValidFrom.Equals("NULL")) sSQLUpd[0] = sSQLUpd[0] + " VALID_FROM  =  N'" + Convert.ToDateTime(sUserValidFrom).ToString("dd/MMM/yyyy", CultureInfo.CreateSpecificCulture("en-US")) + "',";

@@ -905,6 +905,26 @@ namespace Utilities.Tests
                 oTools.Query("SELECT USER_NAME, DESIGNATION, EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
         }
 
+        // Contact details an imported row leaves out or blank keep their stored values, when updated or imported again.
+        [Fact]
+        public void ImportedRowKeepsTheContactDetailsItLeavesOut()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools), sErr = string.Empty;
+            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = 4712, PHONE = '555-0100', EXT_MAIL_ID = 'kept@example.com' WHERE LOGIN_NAME = @p0", sLogin);
+            DataSet oDs = Import(new object[] { sLogin, "Renamed User", "", "", "", "", "", "", "" });
+            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            oDs.Tables[0].Columns.Add("Phone");
+            oDs.Tables[0].Rows[0]["LOGIN_ID"] = 4712;
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).UpdateUsers(oDs, "", ref sErr);
+            Assert.Equal(new object[] { "Renamed User", "555-0100", "kept@example.com" },
+                oTools.Query("SELECT USER_NAME, PHONE, EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
+            Assert.Equal("555-0100", Value(oTools, "SELECT PHONE FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         // A login name already taken is not imported again; a row with neither mail nor password gets no password.
         [Fact]
         public void ImportRefusesATakenLoginAndGivesNoPasswordUnasked()
