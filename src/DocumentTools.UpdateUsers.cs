@@ -599,8 +599,7 @@ namespace Utilities
 
                                                                 }
                                                             }
-                                                            if( sLovValueDisplay != string.Empty ) sValue = sLovValueDisplay;
-                                                            drPropRow["CHAR_VALUE"] = sValue;
+                                                            drPropRow["CHAR_VALUE"] = sLovValueDisplay != string.Empty ? sLovValueDisplay : sValue;
                                                             if (sLovId != string.Empty) drPropRow["LOV_ID"] = sLovId;
                                                             dsProperty.Tables["INPUT_PROPERTIES"].Rows.Add(drPropRow);
                                                         }
