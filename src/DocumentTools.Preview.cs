@@ -322,6 +322,14 @@ namespace Utilities
                         oDsTaskDetails.Merge(Documents);
                         oDsTaskDetails.AcceptChanges();
 
+                        if (oSecurity == null)
+                            oSecurity = new WSecurity.CSecurity(ref this.oTools);
+                        bPermission = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oDsTaskDetails, oTools.LoginName, WSecurity.CSecurity.SecurityAccess.ViewDocObject);
+                        if (!bPermission)
+                        {
+                            throw new Exception(MsgManager.GetMessage("M_17291") + Documents[0]["DOC_GENEALOGY_STRING"].ToString());
+                        }
+
                         // For example, documents 12 and 15 give "12,15".
                         for (int i = 0; i < oDsTaskDetails.Tables[0].Rows.Count; i++)
                         {

@@ -523,5 +523,27 @@ namespace Utilities.Tests
             Assert.Equal("C-77", Convert.ToString(Val("SELECT CLIENT_DOC_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
             Assert.Equal("S2", Convert.ToString(Val("SELECT SHEET_NO FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
         }
+
+        // The comment files of a task's documents are shown to a user who may view the documents, and to no other.
+        [Fact]
+        public void ATasksCommentFilesAreNotShownToAUserWhoMayNotViewItsDocument()
+        {
+            int iFileId, iTask = Uid();
+            int iDocId = NewDocument("pump curve data", out iFileId);
+            string sLogin = "u28_" + Uid();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, @p0)", sLogin);
+            oTools.Execute("INSERT INTO OBJECT_SECURITY (OBJECT_TYPE, OBJECT_ID, GROUP_CODE, ACCESS_RIGHT) VALUES (0, @p0, -1, 'ViewDocObject')", iDocId);
+            oTools.Execute("INSERT INTO ALRARO_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE) VALUES (@p0, @p1, 0)", iTask, iDocId);
+            oTools.Execute("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, ASSOCIATION_TYPE, FILE_ID, AUTO_ATTACH) "
+                + "SELECT IDOC_ID, INT_REV_NO, 1, FILE_ID, 0 FROM DOC_INFO, generate_series(1, 2) WHERE IDOC_ID = @p0", iDocId);
+            using (Dialogs<frmViewSpectre> oShown = new Dialogs<frmViewSpectre>(f => f.Close()))
+            {
+                Ok(oDocTools.ViewComment(iTask, ref sErr));
+                oTools.LoginName = sLogin;
+                Assert.Equal(-1, oDocTools.ViewComment(iTask, ref sErr));
+                Assert.Equal(1, oShown.Count);
+            }
+            Assert.StartsWith("M_17291", sErr);
+        }
     }
 }
