@@ -133,7 +133,7 @@ namespace Utilities
                                 sSelect1 += oDscriteria.Tables[0].Rows[z]["INTR_STAT_CODE"].ToString().Trim();
 
                             }
-
+                            sSelectedInternalValue = sSelect;
                         }
                         break;
                     case "TRANS_TYPE_CODE_FOR_USER":
@@ -167,6 +167,7 @@ namespace Utilities
                                 sSelect1 += oDscriteria.Tables[0].Rows[z]["INTR_STAT_CODE"].ToString().Trim();
 
                             }
+                            sSelectedInternalValue = sSelect;
                         }
                         break;
                     case "AREA_CODE":

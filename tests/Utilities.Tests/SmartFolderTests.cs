@@ -321,5 +321,18 @@ namespace Utilities.Tests
             Assert.Equal(string.Join(",", oTools.Query("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME IN ('ADMIN', @p0) ORDER BY USER_ID", sLogin).Rows.Cast<DataRow>().Select(r => r[0])),
                 string.Join(",", sIds.Split(',').OrderBy(s => s.PadLeft(10))));
         }
+
+        // A rule's value list of internal status codes (or life-cycle codes) gives the codes found, joined with "#ENT#".
+        [Theory]
+        [InlineData("INT_STATUS_CODE")]
+        [InlineData("LCS_CODE")]
+        public void StatusCodesOfARuleGiveTheirKeyValue(string sField)
+        {
+            int iOrder = Uid();
+            string sA = "IA" + iOrder, sB = "IB" + iOrder, sKey = string.Empty, sErr = string.Empty;
+            oTools.Execute("INSERT INTO ORDER_INT_STATUS_CODES (ORDER_ID, INT_STATUS_CODE) VALUES (@p0, @p1), (@p0, @p2)", iOrder, sA, sB);
+            Assert.Equal(1, new ALRAROPublicTools(ref oTools).GettingPropertKeyValue(sField, sA + "," + sB, ref sKey, ref sErr));
+            Assert.Equal(new[] { sA, sB }, sKey.Split(new[] { "#ENT#" }, StringSplitOptions.None).OrderBy(s => s));
+        }
     }
 }
