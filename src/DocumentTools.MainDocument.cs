@@ -191,11 +191,11 @@ namespace Utilities
                         oAutoVueTools.PartRevNo = sPartRevNo;
                     }
                     iRetVal = oAutoVueTools.SetAutoViewWaterMark(sWaterMarkText, ds, ref rsErr);
-                    // A failure from the viewer call returns -1 with its message. An exception
-                    // caught below, by contrast, still falls through to return 1, with only rsErr
-                    // set.
+                    // A failure from the viewer call, like an exception caught below, returns -1
+                    // with its message.
                     if (iRetVal != 1) goto ExitControl;
                 }
+                else goto ExitControl;
             }
             catch (Exception ex)
             {
@@ -207,9 +207,8 @@ namespace Utilities
                 catch
                 {
                 }
+                goto ExitControl;
             }
-            // This line is reached both on success and when GetData returns something other than
-            // 1, so a failed fetch also reports 1.
             iReturn = 1;
         ExitControl:
             sSql = null;
