@@ -145,14 +145,17 @@ namespace Utilities
                                 // itself rather than the copy.
                                 roDsResults = dsFileRecords;
                             }
+                            else
+                                return -1;
                         }
 
                     }
                     else
                         roDsResults = null;
                 }
-                // Returns 1 even when DesktopSearch fails or no id was parsed. In those cases
-                // roDsResults is left unchanged.
+                else
+                    return -1;
+                // Returns 1 also when no id was parsed; roDsResults is then left unchanged.
                 return 1;
             }
             catch (Exception exp)
