@@ -187,10 +187,10 @@ namespace Utilities
                             // update does not insert it a second time.
                             roDs.AcceptChanges();
 
-                            // Recalculation only happens when LINK_OBJECT_TYPE reads "DOC" and the
+                            // Recalculation only happens when LINK_OBJECT_TYPE is 0 (a document) and the
                             // type is one of the four content associations. Any other type leaves
                             // the status unchanged.
-                            if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                            if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                             {
                                 //Recalculate the association status.
                                 switch (lAssociationType)
@@ -669,7 +669,7 @@ namespace Utilities
                                         roDs.Tables[0].Rows[0]["LAST_EDITED_ON"] = Convert.ToDateTime(sDate);
                                         roDs.AcceptChanges();
 
-										if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+										if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
 										{
 											//Recalculate the association status.
                                             switch (lAssociationType)
@@ -686,11 +686,11 @@ namespace Utilities
 										}
                                         string sMsg = string.Empty;
                                         string sRepReqErr = string.Empty;
-                                        // "WF" links replicate without a project reference. Every
+                                        // Workflow links (type 12) replicate without a project reference. Every
                                         // other link type goes through
                                         // CheckAndRaiseReplicationRequest keyed on the linked
                                         // object.
-                                        if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("WF"))
+                                        if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("12"))
                                         {
                                             iRet = oFileMgr.RaiseReplicationRequestWithoutProjectRef(lFileID, vsAssociatedFilePath, ref sRepReqErr);
                                         }
