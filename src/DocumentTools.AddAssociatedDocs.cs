@@ -427,8 +427,11 @@ namespace Utilities
                         if (iRetVal < 1)
                         {
                             rsErr = errFromDll.ToString();
-                            // Returns without undoing AddDocument, so a failed upload leaves a
-                            // document with no file.
+                            // The document added above has no file: it is taken out again, with
+                            // the file entry AddDocument made for it.
+                            sSql2[0] = "DELETE FROM DOC_INFO WHERE IDOC_ID = " + oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+                            oTools.ExecuteSQL(oTools.Native, sSql2, ref sSql3, ref sErr);
+                            oFileMgr.Delete(oTools.ConvertToInt(oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]), ref sErr);
                             return -1;
                         }
 
@@ -448,6 +451,11 @@ namespace Utilities
                         if (oDocument.ManageFile(ref iFileId, Path.GetFileName(sFilePath), sFullFilePath, sFilePath, iRevId, ref sErr, sResTransType) != NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                         {
                             rsErr = sErr.ToString();
+                            // The document added above is taken out again with its file, as after
+                            // a failed upload.
+                            sSql2[0] = "DELETE FROM DOC_INFO WHERE IDOC_ID = " + oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+                            oTools.ExecuteSQL(oTools.Native, sSql2, ref sSql3, ref sErr);
+                            oFileMgr.Delete(iFileId, ref sErr);
                             return -1;
                         }
                         #endregion
