@@ -768,7 +768,10 @@ namespace Utilities
                     throw new Exception(sErr);
                 }
 
-                
+                // The file is replaced in place: the association and its FILE_ID stay as they were.
+                iDocIdAsso = oTools.ConvertToInt(roDs.Tables[0].Rows[0]["DOC_ID_ASSO"]);
+                iAssoID = oTools.ConvertToInt(roDs.Tables[0].Rows[0]["ASSO_ID"]);
+                iOriginalFileID = iFileId;
 
 				//END RE-ORG
 				roDs.Tables[0].Rows[0]["DOC_ID_ASSO"] = iDocIdAsso;
