@@ -393,6 +393,35 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void SpecterAndAttachmentAddedToADocumentShowInItsAssociationStatus()
+        {
+            int iFileId, iStored = -1;
+            int iDocId = NewDocument("isometric", out iFileId);
+            Ok(oDocTools.Add_File(ref iStored, NewFile("iso3.pdf", "%PDF-1.4 iso 3"), ref sErr));
+            Ok(oDocTools.Add_Specter(iDocId, 0, iStored, "iso3.pdf", ref sErr));
+            Assert.Equal(1, oTools.ConvertToInt(Val("SELECT ASSOCIATION_STATUS FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+            DataSet oAsso = AssociationRequest(iDocId, 6, "calculation");
+            Ok(oDocTools.Add_Associated(NewFile("calc3.txt", "load calc"), ref oAsso, false, ref sErr));
+            Assert.Equal(3, oTools.ConvertToInt(Val("SELECT ASSOCIATION_STATUS FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId)));
+        }
+
+        [Fact]
+        public void AnAssociatedFileReplacedFromTheCallersRowKeepsItsIdsInThatRow()
+        {
+            int iFileId;
+            int iDocId = NewDocument("main drawing", out iFileId);
+            DataSet oAsso = AssociationRequest(iDocId, 6, "calculation");
+            Ok(oDocTools.Add_Associated(NewFile("calc4.txt", "load calc v1"), ref oAsso, ref sErr));
+            int iAsso = oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]), iAssoFile = oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["FILE_ID"]);
+            Ok(oDocTools.Replace_Associated(NewFile("calc5.txt", "load calc v2"), ref oAsso, ref sErr));
+            Assert.Equal(iAsso, oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]));
+            Assert.Equal(iAssoFile, oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["FILE_ID"]));
+            string sOut = Path.Combine(sDir, "calc-out5.txt");
+            Ok(oDocTools.Copy_File(iAssoFile, ref sOut, ref sErr));
+            Assert.Equal("load calc v2", File.ReadAllText(sOut));
+        }
+
+        [Fact]
         public void ACorrespondenceReplyIsDueAfterItsProjectsWorkingDaysLeavingOutAHoliday()
         {
             int iCalendar = Convert.ToInt32(Val("INSERT INTO CALENDAR_MASTER (CALENDAR_NAME, WEEK_STARTS_ON, HOURS_DAY, HOURS_WEEK) VALUES (@p0, 2, 8, 40) " +

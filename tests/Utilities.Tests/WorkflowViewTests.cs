@@ -137,6 +137,35 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ACustomersCommentFileThatCannotBeUploadedLeavesNoCommentDocument()
+        {
+            int iFile;
+            string sOrderNo = "P28-" + Uid();
+            int iDoc = NewDocument(Released, out iFile, iOrderId: oTools.ConvertToInt(Val("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", sOrderNo)));
+            string sPath = Path.Combine(sDir, "remarks.txt"), sVault = oTools.VaultPath;
+            File.WriteAllText(sPath, "client remarks");
+            // The vault folder cannot be reached (a file stands where it should be).
+            oTools.VaultPath = Path.Combine(sPath, "vault");
+            try { Assert.Equal(-1, oDocTools.AddCommentsfromCustomerWorkspce(iDoc, "", "DOC", sPath, "Comments", null, ref sErr)); }
+            finally { oTools.VaultPath = sVault; }
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = @p0", sOrderNo + "/CC/1")));
+        }
+
+        [Fact]
+        public void ACustomersCommentFileThatCannotBeStoredLeavesNoCommentDocumentOrFile()
+        {
+            int iFile;
+            string sOrderNo = "P28-" + Uid();
+            int iDoc = NewDocument(Released, out iFile, iOrderId: oTools.ConvertToInt(Val("INSERT INTO ORDER_MASTER (ORDER_NO) VALUES (@p0) RETURNING ORDER_ID", sOrderNo)));
+            // A long name that fits its folder but not the vault, where the file id goes before it.
+            string sName = new string('\u00e9', 125) + ".txt", sPath = Path.Combine(sDir, sName);
+            File.WriteAllText(sPath, "client remarks");
+            Assert.Equal(-1, oDocTools.AddCommentsfromCustomerWorkspce(iDoc, "", "DOC", sPath, "Comments", null, ref sErr));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = @p0", sOrderNo + "/CC/1")));
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM FILE_INDEX WHERE ORIGINAL_F_NAME = @p0", sName)));
+        }
+
+        [Fact]
         public void ThePdfViewerIsNotOpenedOnAMachineWithoutIt()
         {
             // The copy-complete window that follows is closed.
