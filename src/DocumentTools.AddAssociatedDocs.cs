@@ -429,8 +429,7 @@ namespace Utilities
                             rsErr = errFromDll.ToString();
                             // The document added above has no file: it is taken out again, with
                             // the file entry AddDocument made for it.
-                            sSql2[0] = "DELETE FROM DOC_INFO WHERE IDOC_ID = " + oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
-                            oTools.ExecuteSQL(oTools.Native, sSql2, ref sSql3, ref sErr);
+                            oTools.Execute("DELETE FROM DOC_INFO WHERE IDOC_ID = @p0", oTools.ConvertToInt(oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
                             oFileMgr.Delete(oTools.ConvertToInt(oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]), ref sErr);
                             return -1;
                         }
@@ -453,8 +452,7 @@ namespace Utilities
                             rsErr = sErr.ToString();
                             // The document added above is taken out again with its file, as after
                             // a failed upload.
-                            sSql2[0] = "DELETE FROM DOC_INFO WHERE IDOC_ID = " + oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
-                            oTools.ExecuteSQL(oTools.Native, sSql2, ref sSql3, ref sErr);
+                            oTools.Execute("DELETE FROM DOC_INFO WHERE IDOC_ID = @p0", oTools.ConvertToInt(oDsNucleus_DocSchema.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
                             oFileMgr.Delete(iFileId, ref sErr);
                             return -1;
                         }
