@@ -32,7 +32,7 @@ namespace Utilities
             string sProjectIdText = string.Empty, sProjectDescText = string.Empty, sStageText = string.Empty;
             string sStageName = string.Empty;
 
-            int iWfTeamID = -1, iStageId = -1, iMailObjectType = -1, iBattached = 0;
+            int iWfTeamID = -1, iStageId = -1, iMailObjectType = -1, iBattached = 0, iExtId = 0;
             bool IsOutputSent = false;
 
             try
@@ -308,9 +308,9 @@ namespace Utilities
                     }
                     for (int i = 0; i < oDsMailDetails.Tables[0].Rows.Count; i++)
                     {
-                        // An empty or DBNull EXT_MAIL_ID makes Convert.ToInt32 throw. The catch
-                        // then returns false, but rows already added to oDsInputSchema stay there.
-                        if (oDsMailDetails.Tables[0].Columns.Contains("EXT_MAIL_ID") && Convert.ToInt32(oDsMailDetails.Tables[0].Rows[i]["EXT_MAIL_ID"].ToString()) == 1)
+                        // Only an EXT_MAIL_ID that parses to exactly 1 makes the recipient
+                        // external; an empty one, as on the CC rows added above, is internal.
+                        if (oDsMailDetails.Tables[0].Columns.Contains("EXT_MAIL_ID") && int.TryParse(oDsMailDetails.Tables[0].Rows[i]["EXT_MAIL_ID"].ToString(), out iExtId) && iExtId == 1)
                         {
 
                             oDr = oDsInputSchema.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].NewRow();    //3. Add rows to mail recipients external

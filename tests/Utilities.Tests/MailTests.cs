@@ -248,6 +248,30 @@ namespace Utilities.Tests
             Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
         }
 
+        /// <summary>An empty batch of mails to queue, as cMail hands it out.</summary>
+        private DataSet Batch()
+        {
+            DataSet oBatch = null;
+            string[] asMessages = null;
+            new Nucleus_GateWay.cMail(ref oTools).GetSchema(Shared.NucleusEnumerators.Mail.Operations.QueueExt, ref oBatch, ref asMessages);
+            return oBatch;
+        }
+
+        [Fact]
+        public void CcUserIsComposedIntoTheBatchBesideAToUserWithTheExternalFlag()
+        {
+            string sCc = "CC" + Uid();
+            DataSet oBatch = Batch(), oDs = MailInfo(new[] { "ADMIN" });
+            oDs.Tables["TO"].Columns.Add("EXT_MAIL_ID", typeof(int));
+            oDs.Tables["TO"].Rows[0]["EXT_MAIL_ID"] = 0;
+            oDs.Tables["CC"].Rows.Add(sCc);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, NewDocument("D12-" + Uid(), "ADMIN", "ADMIN"),
+                Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, oDs, "ADMIN", "", "", null, 0, ref lsErrors, ref oBatch, 0), string.Join(";", lsErrors));
+            Assert.Equal(new[] { "ADMIN|1", sCc + "|2" }, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"] + "|" + r["PROCESS_ID"]).ToArray());
+        }
+
         [Fact]
         public void RevisionMailFillsTheRoutingPlaceholderFromTheWorkflowOfTheDocumentsTask()
         {
