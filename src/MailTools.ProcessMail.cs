@@ -393,10 +393,10 @@ namespace Utilities
                         if (oDsMailDetails.Tables[0].Columns.Contains("CC") && oDsMailDetails.Tables[0].Select("CC=1").Length > 0)
                         {
                             oDsINSAttachment = new DataSet();
-                            // The copy holds the normal mail's attachment rows. They are
-                            // renumbered to the CC mail's PROCESS_ID, so the CC mail carries the
-                            // same attachments.
-                            oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Copy());
+                            // The copy holds this call's normal mail attachment rows, not those
+                            // of earlier calls on the same schema. They are renumbered to the CC
+                            // mail's PROCESS_ID, so the CC mail carries the same attachments.
+                            oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Select("PROCESS_ID = " + (iProcessID * 3 + 0 + 1)).CopyToDataTable());
                             for (int i = 0; i < oDsINSAttachment.Tables[0].Rows.Count; i++)
                             {
                                 oDsINSAttachment.Tables[0].Rows[i]["PROCESS_ID"] = iProcessID * 3 + 1 + 1;
@@ -410,11 +410,11 @@ namespace Utilities
                         {
                             // If the CC step already built the copy, it is reused. Its rows are
                             // renumbered again from the CC id to the BCC id. Otherwise a fresh
-                            // copy of the schema's attachment table is taken.
+                            // copy of this call's normal mail attachment rows is taken.
                             if (oDsINSAttachment == null || oDsINSAttachment.Tables.Count == 0)
                             {
                                 oDsINSAttachment = new DataSet();
-                                oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Copy());
+                                oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Select("PROCESS_ID = " + (iProcessID * 3 + 0 + 1)).CopyToDataTable());
                             }
                             for (int i = 0; i < oDsINSAttachment.Tables[0].Rows.Count; i++)
                             {

@@ -273,6 +273,25 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void MailsWithACcUserComposedIntoOneBatchCarryOnlyTheirOwnAttachment()
+        {
+            DataSet oBatch = Batch();
+            int[] aiDocs = { NewDocument("D12-" + Uid(), "ADMIN", "ADMIN"), NewDocument("D12-" + Uid(), "ADMIN", "ADMIN") };
+            List<string> lsErrors = new List<string>();
+            for (int k = 0; k < 2; k++)
+            {
+                DataSet oDs = MailInfo(new[] { "ADMIN" }), oAttach = new DataSet();
+                oDs.Tables["CC"].Rows.Add("CC" + Uid());
+                oAttach.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
+                oAttach.Tables[0].Rows.Add(aiDocs[k]);
+                Assert.True(new MailTools(ref oTools).SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, aiDocs[k],
+                    Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, oDs, "ADMIN", "", "", oAttach, 0, ref lsErrors, ref oBatch, k), string.Join(";", lsErrors));
+            }
+            Assert.Equal(new[] { 1, 2, 4, 5 }.Select(p => p + "|" + aiDocs[p / 3]).ToArray(),
+                oBatch.Tables["INPUT_MAIL_ATTACHMENT"].Rows.Cast<DataRow>().Select(r => r["PROCESS_ID"] + "|" + r["IDOC_ID"]).ToArray());
+        }
+
+        [Fact]
         public void RevisionMailFillsTheRoutingPlaceholderFromTheWorkflowOfTheDocumentsTask()
         {
             int iUid = Uid();
