@@ -828,7 +828,8 @@ namespace Utilities
 
         /// <summary>
         /// Copies the main document of odr into MAILTEMP. Unlike the other helpers, the final path
-        /// stays inside MAILTEMP, and errors are reported through rsErr as well as the log.
+        /// stays inside MAILTEMP, and a failure is logged and passed on, so the caller returns -1
+        /// with the error in rsErr.
         /// </summary>
         private void CopyMainFileToTempPath(string[] strAttPath, int[] iAttach, ref string rsErr, ref string sOrginalFileName, ref int FileID, ref int ctr, DocumentTools odTools, DataRow odr, string sStrcucturedFileName)
         {
@@ -871,8 +872,7 @@ namespace Utilities
                     throw new Exception(rsErr);
                 }
 
-                // ctr advances only after a successful copy. On failure the slot is reused by the
-                // next attachment.
+                // ctr advances only after a successful copy.
                 ctr = ctr + 1;
             }
 
@@ -886,6 +886,7 @@ namespace Utilities
                 catch (Exception e1)
                 {
                 }
+                throw;
             }
         }
 

@@ -292,6 +292,21 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void FilesOfAMailAreNotGatheredWhenTheMainFileOfItsDocumentIsNotYetUploaded()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, 1, 0)", iGeno);
+            int iFile = Id("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, UPLOAD_STATUS) VALUES (@p0, 0) RETURNING FILE_ID", "pump" + iUid + ".txt");
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, FILE_ID, CREATED_BY) VALUES (@p0, @p1, @p2, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno, iFile);
+            string[] asPaths = null;
+
+            Assert.Equal(-1, new MailTools(ref oTools).CopyFilesLocally(MailInfo(new string[0], iDoc), ref asPaths, ref sErr));
+            Assert.Equal("The file is not yet uploaded.", sErr);
+        }
+
+        [Fact]
         public void RevisionMailFillsTheRoutingPlaceholderFromTheWorkflowOfTheDocumentsTask()
         {
             int iUid = Uid();
