@@ -695,6 +695,8 @@ CREATE TABLE DOC_REF_DOC (IDOC_ID int NOT NULL, REF_IDOC_ID int NOT NULL, REF_IN
   LAST_EDITED_ON timestamp,
   -- The revision of the document that refers to another and the referred revision's user revision.
   DOC_INT_REV_NO int NOT NULL DEFAULT 0, REF_USER_REV_NO_VALUE citext,
+  -- The referred version, listed with the references whose files a mail gathers (MailTools.CopyFilesLocally).
+  REF_VERSION_NO int,
   -- A reference is made once (Add_Referenced takes a failed insert as a refusal).
   PRIMARY KEY (IDOC_ID, REF_IDOC_ID, REF_INT_REV_NO));
 -- What was done to documents (cDocument) and to objects (Tools.WriteLog).

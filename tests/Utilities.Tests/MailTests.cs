@@ -307,6 +307,19 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void FilesOfAMailAreGatheredWhereReferencedDocumentsAreDistributed()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, -1, 0)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, CREATED_BY) VALUES (@p0, @p1, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            string[] asPaths = null;
+
+            Assert.Equal(1, new MailTools(ref oTools).CopyFilesLocally(MailInfo(new string[0], iDoc), ref asPaths, ref sErr));
+        }
+
+        [Fact]
         public void RevisionMailFillsTheRoutingPlaceholderFromTheWorkflowOfTheDocumentsTask()
         {
             int iUid = Uid();
