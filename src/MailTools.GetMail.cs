@@ -163,11 +163,14 @@ namespace Utilities
                                         if ((iRetVal > 0) && (oDSNotificationUsr != null) && (oDSNotificationUsr.Tables.Count > 0) && (oDSNotificationUsr.Tables[0].Rows.Count > 0))
                                         {
                                             // With a login name, only that user's row is copied
-                                            // into the recipient table. Without one, the whole
-                                            // user list becomes the recipient set.
+                                            // into the emptied recipient table. Without one, the
+                                            // whole user list becomes the recipient set.
                                             if (sLoginName.Trim().Length > 0 &&
                                                 oDSNotificationUsr.Tables[0].Select("LOGIN_NAME = '" + sLoginName.Replace("'", "''") + "'").Length != 0)
+                                            {
+                                                dsMainGroup.Tables[0].Rows.Clear();
                                                 dsMainGroup.Tables[0].ImportRow(oDSNotificationUsr.Tables[0].Select("LOGIN_NAME = '" + sLoginName.Replace("'", "''") + "'")[0]);
+                                            }
                                             else
                                                 dsMainGroup = oDSNotificationUsr;
 

@@ -578,6 +578,24 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void TwoCorrespondencesAwaitingTheirReplyAreEscalatedInOneMailEachToTheirUser()
+        {
+            string sUser = NewUser("@example.com");
+            for (int k = 0; k < 2; k++)
+            {
+                int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE()) " +
+                    "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+                oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, SEND_MAIL_ON_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 1, 'Reply due', 'Due today.')", iCorr);
+                oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            }
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
         public void DelayedMeetingItemIsMailedAsOftenAsItsEscalationAllows()
         {
             string sUser = NewUser("@example.com");
