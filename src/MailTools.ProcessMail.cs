@@ -32,7 +32,7 @@ namespace Utilities
             string sProjectIdText = string.Empty, sProjectDescText = string.Empty, sStageText = string.Empty;
             string sStageName = string.Empty;
 
-            int iWfTeamID = -1, iStageId = -1, iMailObjectType = -1, iBattached = 0;
+            int iWfTeamID = -1, iStageId = -1, iMailObjectType = -1, iBattached = 0, iExtId = 0;
             bool IsOutputSent = false;
 
             try
@@ -308,9 +308,9 @@ namespace Utilities
                     }
                     for (int i = 0; i < oDsMailDetails.Tables[0].Rows.Count; i++)
                     {
-                        // An empty or DBNull EXT_MAIL_ID makes Convert.ToInt32 throw. The catch
-                        // then returns false, but rows already added to oDsInputSchema stay there.
-                        if (oDsMailDetails.Tables[0].Columns.Contains("EXT_MAIL_ID") && Convert.ToInt32(oDsMailDetails.Tables[0].Rows[i]["EXT_MAIL_ID"].ToString()) == 1)
+                        // Only an EXT_MAIL_ID that parses to exactly 1 makes the recipient
+                        // external; an empty one, as on the CC rows added above, is internal.
+                        if (oDsMailDetails.Tables[0].Columns.Contains("EXT_MAIL_ID") && int.TryParse(oDsMailDetails.Tables[0].Rows[i]["EXT_MAIL_ID"].ToString(), out iExtId) && iExtId == 1)
                         {
 
                             oDr = oDsInputSchema.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].NewRow();    //3. Add rows to mail recipients external
@@ -393,10 +393,10 @@ namespace Utilities
                         if (oDsMailDetails.Tables[0].Columns.Contains("CC") && oDsMailDetails.Tables[0].Select("CC=1").Length > 0)
                         {
                             oDsINSAttachment = new DataSet();
-                            // The copy holds the normal mail's attachment rows. They are
-                            // renumbered to the CC mail's PROCESS_ID, so the CC mail carries the
-                            // same attachments.
-                            oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Copy());
+                            // The copy holds this call's normal mail attachment rows, not those
+                            // of earlier calls on the same schema. They are renumbered to the CC
+                            // mail's PROCESS_ID, so the CC mail carries the same attachments.
+                            oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Select("PROCESS_ID = " + (iProcessID * 3 + 0 + 1)).CopyToDataTable());
                             for (int i = 0; i < oDsINSAttachment.Tables[0].Rows.Count; i++)
                             {
                                 oDsINSAttachment.Tables[0].Rows[i]["PROCESS_ID"] = iProcessID * 3 + 1 + 1;
@@ -410,11 +410,11 @@ namespace Utilities
                         {
                             // If the CC step already built the copy, it is reused. Its rows are
                             // renumbered again from the CC id to the BCC id. Otherwise a fresh
-                            // copy of the schema's attachment table is taken.
+                            // copy of this call's normal mail attachment rows is taken.
                             if (oDsINSAttachment == null || oDsINSAttachment.Tables.Count == 0)
                             {
                                 oDsINSAttachment = new DataSet();
-                                oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Copy());
+                                oDsINSAttachment.Merge(oDsInputSchema.Tables["INPUT_MAIL_ATTACHMENT"].Select("PROCESS_ID = " + (iProcessID * 3 + 0 + 1)).CopyToDataTable());
                             }
                             for (int i = 0; i < oDsINSAttachment.Tables[0].Rows.Count; i++)
                             {

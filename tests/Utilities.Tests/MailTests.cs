@@ -248,6 +248,77 @@ namespace Utilities.Tests
             Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
         }
 
+        /// <summary>An empty batch of mails to queue, as cMail hands it out.</summary>
+        private DataSet Batch()
+        {
+            DataSet oBatch = null;
+            string[] asMessages = null;
+            new Nucleus_GateWay.cMail(ref oTools).GetSchema(Shared.NucleusEnumerators.Mail.Operations.QueueExt, ref oBatch, ref asMessages);
+            return oBatch;
+        }
+
+        [Fact]
+        public void CcUserIsComposedIntoTheBatchBesideAToUserWithTheExternalFlag()
+        {
+            string sCc = "CC" + Uid();
+            DataSet oBatch = Batch(), oDs = MailInfo(new[] { "ADMIN" });
+            oDs.Tables["TO"].Columns.Add("EXT_MAIL_ID", typeof(int));
+            oDs.Tables["TO"].Rows[0]["EXT_MAIL_ID"] = 0;
+            oDs.Tables["CC"].Rows.Add(sCc);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, NewDocument("D12-" + Uid(), "ADMIN", "ADMIN"),
+                Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, oDs, "ADMIN", "", "", null, 0, ref lsErrors, ref oBatch, 0), string.Join(";", lsErrors));
+            Assert.Equal(new[] { "ADMIN|1", sCc + "|2" }, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"] + "|" + r["PROCESS_ID"]).ToArray());
+        }
+
+        [Fact]
+        public void MailsWithACcUserComposedIntoOneBatchCarryOnlyTheirOwnAttachment()
+        {
+            DataSet oBatch = Batch();
+            int[] aiDocs = { NewDocument("D12-" + Uid(), "ADMIN", "ADMIN"), NewDocument("D12-" + Uid(), "ADMIN", "ADMIN") };
+            List<string> lsErrors = new List<string>();
+            for (int k = 0; k < 2; k++)
+            {
+                DataSet oDs = MailInfo(new[] { "ADMIN" }), oAttach = new DataSet();
+                oDs.Tables["CC"].Rows.Add("CC" + Uid());
+                oAttach.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
+                oAttach.Tables[0].Rows.Add(aiDocs[k]);
+                Assert.True(new MailTools(ref oTools).SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, aiDocs[k],
+                    Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, oDs, "ADMIN", "", "", oAttach, 0, ref lsErrors, ref oBatch, k), string.Join(";", lsErrors));
+            }
+            Assert.Equal(new[] { 1, 2, 4, 5 }.Select(p => p + "|" + aiDocs[p / 3]).ToArray(),
+                oBatch.Tables["INPUT_MAIL_ATTACHMENT"].Rows.Cast<DataRow>().Select(r => r["PROCESS_ID"] + "|" + r["IDOC_ID"]).ToArray());
+        }
+
+        [Fact]
+        public void FilesOfAMailAreNotGatheredWhenTheMainFileOfItsDocumentIsNotYetUploaded()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, 1, 0)", iGeno);
+            int iFile = Id("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, UPLOAD_STATUS) VALUES (@p0, 0) RETURNING FILE_ID", "pump" + iUid + ".txt");
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, FILE_ID, CREATED_BY) VALUES (@p0, @p1, @p2, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno, iFile);
+            string[] asPaths = null;
+
+            Assert.Equal(-1, new MailTools(ref oTools).CopyFilesLocally(MailInfo(new string[0], iDoc), ref asPaths, ref sErr));
+            Assert.Equal("The file is not yet uploaded.", sErr);
+        }
+
+        [Fact]
+        public void FilesOfAMailAreGatheredWhereReferencedDocumentsAreDistributed()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, -1, 0)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, CREATED_BY) VALUES (@p0, @p1, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            string[] asPaths = null;
+
+            Assert.Equal(1, new MailTools(ref oTools).CopyFilesLocally(MailInfo(new string[0], iDoc), ref asPaths, ref sErr));
+        }
+
         [Fact]
         public void RevisionMailFillsTheRoutingPlaceholderFromTheWorkflowOfTheDocumentsTask()
         {
@@ -504,6 +575,24 @@ namespace Utilities.Tests
 
             Assert.StartsWith("The reply is due today.", Val("SELECT MB.MESSAGE FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID " +
                 "WHERE R.LOGIN_NAME = @p0 AND MB.SUBJECT = 'Reply due'", sUser).ToString());
+        }
+
+        [Fact]
+        public void TwoCorrespondencesAwaitingTheirReplyAreEscalatedInOneMailEachToTheirUser()
+        {
+            string sUser = NewUser("@example.com");
+            for (int k = 0; k < 2; k++)
+            {
+                int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE()) " +
+                    "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+                oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, SEND_MAIL_ON_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 1, 'Reply due', 'Due today.')", iCorr);
+                oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            }
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
         }
 
         [Fact]
