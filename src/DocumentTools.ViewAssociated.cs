@@ -99,7 +99,7 @@ namespace Utilities
             try
             {
                 // bRevise becomes true when that matching revision row exists. When it is true,
-                // the Native and PDFViewer branches skip their access checks.
+                // the Native, AutoVue and PDFViewer branches skip their access checks.
                 iRetVal = oTools.GetData(oTools.Native, aFields, ref oDSDocument, ref rsErr);
 
                 // Check the status randomly from SQL.
@@ -163,9 +163,9 @@ namespace Utilities
                         // is passed on to GetFileAvilableServer.
                         sDocName = oTools.RemoveIllegalCharacters_In_FileNames(sDocName);
 
-                        // Only links of type "DOC" are access checked here. Any other link type
+                        // Only document links (type 0) are access checked here. Any other link type
                         // goes straight to file lookup with iLinkObjectId left at 0.
-                        if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                        if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                         {
                             iLinkObjectId = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
 
@@ -289,7 +289,7 @@ namespace Utilities
                         {
                             iLinkObjectId = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
 
-                            if (bRevise == false && oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                            if (bRevise == false && oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                             {
                                 int iAssoType = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["ASSOCIATION_TYPE"].ToString());
                                 if (oNucSecurity == null) oNucSecurity = new CSecurity(ref oTools);
@@ -477,7 +477,7 @@ namespace Utilities
                                 return iRetVal;
                             }
 
-                            if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                            if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                             {
                                 iLinkObjectId = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
 
@@ -720,7 +720,7 @@ namespace Utilities
 
         /// <summary>
         /// This is the version-specific view. It reads the file from DOC_INFO_ASSO_VER for the
-        /// given ASSO_VER_NO. It has no revision lookup, so a "DOC" link is always access checked,
+        /// given ASSO_VER_NO. It has no revision lookup, so a document link is always access checked,
         /// and type 4 is not forced to eDrawings.
         /// </summary>
         public int View_Associated(int viAssociatedDocumentID, int iAssoVerNo, ref string rsErr)
@@ -804,7 +804,7 @@ namespace Utilities
                         sDocName = oDSAssociated.Tables[0].Rows[0]["ORIGINAL_F_NAME"].ToString();
                         sDocName = oTools.RemoveIllegalCharacters_In_FileNames(sDocName);
 
-                        if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                        if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                         {
                             iLinkObjectId = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
 
@@ -902,9 +902,8 @@ namespace Utilities
                             return iRetVal;
                         }
 
-                        // Unlike the single-ID overload, a link type of "0" is not treated as
-                        // "DOC" here, so such rows skip the access check.
-                        if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                        // Only document links (type 0) are access checked here.
+                        if (oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                         {
                             iLinkObjectId = Convert.ToInt32(oDSAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
 

@@ -574,5 +574,27 @@ namespace Utilities.Tests
             }
             Assert.StartsWith("M_17291", sErr);
         }
+
+        /// <summary>A file associated with a new document that only its group may use; the login is then a user outside that group.</summary>
+        private int AssociatedFileOfAGuardedDocument()
+        {
+            int iFileId, iAssoFile = -1;
+            int iDocId = NewDocument("pump curve data", out iFileId);
+            Ok(oDocTools.Add_File(ref iAssoFile, NewFile("calc" + Uid() + ".csv", "load calc"), ref sErr));
+            oTools.Execute("INSERT INTO OBJECT_SECURITY (OBJECT_TYPE, OBJECT_ID, GROUP_CODE, ACCESS_RIGHT) VALUES (0, @p0, -1, 'ViewDocObject')", iDocId);
+            oTools.LoginName = "u28_" + Uid();
+            oTools.Execute("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES (@p0, @p0)", oTools.LoginName);
+            return oTools.ConvertToInt(Val("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, ASSOCIATION_TYPE, FILE_ID) VALUES (@p0, 6, @p1) RETURNING DOC_ID_ASSO", iDocId, iAssoFile));
+        }
+
+        [Fact]
+        public void ADocumentsAssociatedFileIsNotShownToAUserWithoutTheRightOnTheDocument()
+        {
+            int iAsso = AssociatedFileOfAGuardedDocument();
+            Assert.Equal(-1, oDocTools.View_Associated(iAsso, ref sErr));
+            oTools.LoginName = "ADMIN";
+            Ok(oDocTools.View_Associated(iAsso, ref sErr));
+            foreach (Form f in Application.OpenForms.OfType<AutoVue.frmJview>().ToList()) f.Close();
+        }
     }
 }
