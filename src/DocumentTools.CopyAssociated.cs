@@ -573,12 +573,12 @@ namespace Utilities
                     return Return_Val;
                 }
                 // The permission check runs only when iCheckRight is exactly 1 and the link type
-                // is "DOC". Any other link type is copied without a rights check.
+                // is 0 (a document). Any other link type is copied without a rights check.
                 if (iCheckRight == 1)
                 {
                     // LINK_OBJECT_TYPE is ISNULL'd to 0 in the query, so a missing type reads as
-                    // "0" and never matches "DOC".
-                    if (oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                    // "0", a document.
+                    if (oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                     {
                         iLinkObjectID = Convert.ToInt32(oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
                         CSecurity oSec = new CSecurity(ref oTools);
@@ -763,9 +763,9 @@ namespace Utilities
 
                 
 
-                // This overload has no iCheckRight flag. A "DOC" link is always checked for
+                // This overload has no iCheckRight flag. A document link (type 0) is always checked for
                 // READ_WRITE before the file is copied to the caller-supplied path.
-                if (oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                if (oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                 {
                     iLinkObjectID = Convert.ToInt32(oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
                     // The security object is created lazily and kept in a field, so repeated
@@ -876,7 +876,7 @@ namespace Utilities
                 }
                 if (iCheckRight == 1)
                 {
-                    if (oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("DOC"))
+                    if (oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("0"))
                     {
                         iLinkObjectID = Convert.ToInt32(oDsAssociated.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString());
                         if (oCsecurity == null) oCsecurity = new CSecurity(ref oTools);

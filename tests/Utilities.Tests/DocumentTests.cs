@@ -596,5 +596,17 @@ namespace Utilities.Tests
             Ok(oDocTools.View_Associated(iAsso, ref sErr));
             foreach (Form f in Application.OpenForms.OfType<AutoVue.frmJview>().ToList()) f.Close();
         }
+
+        [Fact]
+        public void ADocumentsAssociatedFileIsNotCopiedForAUserWithoutTheRightOnTheDocument()
+        {
+            int iAsso = AssociatedFileOfAGuardedDocument();
+            string sOut = Path.Combine(sDir, "calc.csv");
+            Assert.Equal(-1, oDocTools.Copy_Associated(iAsso, sOut, ref sErr));
+            Assert.False(File.Exists(sOut));
+            oTools.LoginName = "ADMIN";
+            Ok(oDocTools.Copy_Associated(iAsso, sOut, ref sErr));
+            Assert.Equal("load calc", File.ReadAllText(sOut));
+        }
     }
 }
