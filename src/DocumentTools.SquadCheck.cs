@@ -730,7 +730,7 @@ namespace Utilities
 								// Workflow-linked attachments raise replication without a project
 								// reference; everything else goes through the document-based
 								// request.
-								if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("WF"))
+								if (roDs.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Trim().Equals("12"))
 								{
                                     iRetVal = objFileManager.RaiseReplicationRequestWithoutProjectRef(iThisFileId, vsAssociatedFilePath, ref strioasso_id);
 								}
