@@ -140,6 +140,8 @@ CREATE TABLE ORG_STRUCTURE (ORG_KEY int);
 CREATE TABLE CONFIG_DOC (ENABLE_PUBLISHING int DEFAULT 0, SHOW_UPLOAD_MANAGER int DEFAULT 0,
   -- The next id of a document, file or association (Tools.GetNextID, next_doc_id()).
   NEXT_DOC_ID int NOT NULL DEFAULT 1,
+  -- The next durable id of an association added from a caller's row (DocumentTools.Add_Associated).
+  NEXT_ASSO_ID int NOT NULL DEFAULT 1,
   -- The document level client comments are filed under where a document's own level names none.
   DEF_GENO_KEY_COMMENT int);
 CREATE TABLE CONFIG_INTEGRATION (
