@@ -183,6 +183,8 @@ namespace Utilities.Tests
             string sFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "folders_" + Uid() + ".xlsx"), sId = Uid().ToString();
             frmBulkImportPersonalFolder oForm = new frmBulkImportPersonalFolder(ref oTools, 0, -1, 0);
             oForm.Show();
+            // Mono's Open / Save As dialog starts in the Desktop folder, and where that is missing stops on a message box.
+            System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             // The template, saved where the user names it.
             using (new Dialogs<Form>(f => { if (f.GetType().Name == "DialogForm") FileName(f, sFile); else if (f is frmCopyComplete) f.Close(); }))
                 Call(oForm, "llbGenerateTemplate_LinkClicked", null, null);
