@@ -1039,8 +1039,9 @@ namespace Utilities
         {
             try
             {
-                // The login details open only while Shift is held during the double-click.
-                if (bShiftMasked)
+                // The login details of every user open only for an administrator, and only while
+                // Shift is held during the double-click.
+                if (bShiftMasked && (oTools.LoginName.ToUpper() == Constants.ADMIN || oTools.bAdminGroupUser))
                 {
                     DataSet dsUserDetails = new DataSet();
                     dsUserDetails = UserDetails();

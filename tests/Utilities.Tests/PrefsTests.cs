@@ -535,6 +535,27 @@ namespace Utilities.Tests
             Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT IMAGE_FILE_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName).Rows[0][0]));
         }
 
+        /// <summary>How often the login details open on a Shift double-click of the form's label.</summary>
+        private static int LoginDetailsShown(Tools oTools)
+        {
+            frmPreferences oForm = Shown(new frmPreferences(ref oTools));
+            using (new MessageBoxes())
+            using (Dialogs<frmLoginDetails> oShown = new Dialogs<frmLoginDetails>(f => f.Close()))
+            {
+                Call(oForm, "frmPreferences_KeyDown", oForm, new KeyEventArgs(Keys.ShiftKey | Keys.Shift));
+                Call(oForm, "label11_DoubleClick", oForm, EventArgs.Empty);
+                oForm.Dispose();
+                return oShown.Count;
+            }
+        }
+
+        [Fact]
+        public void OnlyAnAdministratorSeesEveryonesLoginDetails()
+        {
+            Assert.Equal(1, LoginDetailsShown(Admin()));
+            Assert.Equal(0, LoginDetailsShown(Session("logins")));
+        }
+
         [Fact]
         public void NetworkDriveDetailsAreWrittenAndTheMachineCannotMapIt()
         {
