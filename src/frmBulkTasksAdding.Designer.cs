@@ -621,7 +621,7 @@ namespace Utilities
             // 
             resources.ApplyResources(this.gcOriginName, "gcOriginName");
             this.gcOriginName.ColumnEdit = this.repBtnOrginName;
-            this.gcOriginName.FieldName = "T_ORGIN_NAME_CODE";
+            this.gcOriginName.FieldName = "T_ORGIN_NAME";
             this.gcOriginName.Name = "gcOriginName";
             this.gcOriginName.OptionsColumn.ReadOnly = true;
             // 

@@ -209,18 +209,18 @@ namespace Utilities
                     }
                     else if (sCode.ToString() == "1")
                     {
-                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["VENDOR_CODE"].ToString();
-                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["VENDOR_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["VENDOR_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["VENDOR_CODE"].ToString();
                     }
                     else if (sCode.ToString() == "2")
                     {
-                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_CODE"].ToString();
-                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_CODE"].ToString();
                     }
                     else if (sCode.ToString() == "3")
                     {
-                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["DISPLN_CODE"].ToString();
-                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["DISPLN_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["DISPLN_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["DISPLN_CODE"].ToString();
                     }
                     this.gvMulTask.RefreshRow(oiSelRows[0]);
                 }

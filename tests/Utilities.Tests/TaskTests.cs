@@ -625,6 +625,28 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AVendorPickedAsOriginGivesItsCodeAndName()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("INSERT INTO VENDOR_HDR_MST (VENDOR_CODE, VENDOR_NAME) VALUES (@p0, @p1)", "V" + oPlan.sId, "Valves " + oPlan.sId);
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            oDs.Tables[0].Columns.Add("T_ORIGIN_DESC");
+            oDs.Tables[0].Columns.Add("T_ORGIN_NAME");
+            DataRow oRow = oDs.Tables[0].Rows[0];
+            oRow["T_DOC_ORGIN_CODE"] = 1;
+            oRow["T_ORIGIN_DESC"] = "Vendor";
+            Tools oTools = oPlan.oTools;
+            frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
+            oForm.Show();
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask").SelectRow(0);
+            using (new Dialogs<Form>(f => { Dialogs.Find<TextBox>(f, "txtFilter").Text = "V" + oPlan.sId; Dialogs.PickFirstRow(f); Dialogs.Click(f, "btnOK"); }))
+                Call(oForm, "SelectOrginName");
+            Assert.Equal("V" + oPlan.sId, oRow["T_ORGIN_NAME_CODE"]);
+            Assert.Equal("Valves " + oPlan.sId, oRow["T_ORGIN_NAME"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void TheScheduleButtonSchedulesTheAddedTasks()
         {
             TaskPlan oPlan = new TaskPlan();
