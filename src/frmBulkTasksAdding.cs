@@ -2246,7 +2246,7 @@ namespace Utilities
 
                     if (drT["T_ORGIN_NAME_CODE"].ToString().Trim().Length > 0)
                     {
-                        drTski["ORGIN_NAME_CODE"] = drT["T_ORGIN_NAME"].ToString().Trim();
+                        drTski["ORGIN_NAME_CODE"] = drT["T_ORGIN_NAME_CODE"].ToString().Trim();
                     }
                     drTski["DOC_NO"] = drT["T_DOC_NO"].ToString().Trim();
                     if (drT["T_CLIENT_DOC_NO"].ToString().Trim().Length > 0)

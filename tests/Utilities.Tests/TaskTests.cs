@@ -647,6 +647,26 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void UpdatingATaskSavesItsOriginCode()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            oDs.Tables[0].Columns.Add("T_ORGIN_NAME");
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            DataRow oRow = oDs.Tables[0].Rows[0];
+            oRow["T_DOC_ORGIN_CODE"] = 1;
+            oRow["T_ORGIN_NAME_CODE"] = "V" + oPlan.sId;
+            oRow["T_ORGIN_NAME"] = "Valves " + oPlan.sId;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Call(oForm, "UpdateTsk");
+                Assert.Equal("", oBoxes.All);
+            }
+            Assert.Equal("V" + oPlan.sId, oPlan.Value("SELECT ORGIN_NAME_CODE FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oRow["TASK_ID"]));
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void TheScheduleButtonSchedulesTheAddedTasks()
         {
             TaskPlan oPlan = new TaskPlan();
