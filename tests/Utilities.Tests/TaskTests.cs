@@ -667,6 +667,23 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void RefreshShowsTheNameOfAnOtherUnitOrigin()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("INSERT INTO OTHUNIT_HDR_MSTR (OTHER_UNIT_CODE, OTHER_UNIT_NAME) VALUES (@p0, @p1)", "U" + oPlan.sId, "Utilities " + oPlan.sId);
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET DOC_ORGIN_CODE = 2, ORGIN_NAME_CODE = @p0 WHERE TASK_ID = @p1", "U" + oPlan.sId, oDs.Tables[0].Rows[0]["TASK_ID"]);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Call(oForm, "tsbRefresh_Click", oForm, EventArgs.Empty);
+                Assert.Equal("", oBoxes.All);
+            }
+            Assert.Equal("Utilities " + oPlan.sId, Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["T_ORGIN_NAME"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void TheScheduleButtonSchedulesTheAddedTasks()
         {
             TaskPlan oPlan = new TaskPlan();
