@@ -209,18 +209,18 @@ namespace Utilities
                     }
                     else if (sCode.ToString() == "1")
                     {
-                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["VENDOR_CODE"].ToString();
-                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["VENDOR_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["VENDOR_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["VENDOR_CODE"].ToString();
                     }
                     else if (sCode.ToString() == "2")
                     {
-                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_CODE"].ToString();
-                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["OTHER_UNIT_CODE"].ToString();
                     }
                     else if (sCode.ToString() == "3")
                     {
-                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["DISPLN_CODE"].ToString();
-                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["DISPLN_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME"] = oDs.Tables[0].Rows[0]["DISPLN_NAME"].ToString();
+                        ODrNew["T_ORGIN_NAME_CODE"] = oDs.Tables[0].Rows[0]["DISPLN_CODE"].ToString();
                     }
                     this.gvMulTask.RefreshRow(oiSelRows[0]);
                 }
@@ -2246,7 +2246,7 @@ namespace Utilities
 
                     if (drT["T_ORGIN_NAME_CODE"].ToString().Trim().Length > 0)
                     {
-                        drTski["ORGIN_NAME_CODE"] = drT["T_ORGIN_NAME"].ToString().Trim();
+                        drTski["ORGIN_NAME_CODE"] = drT["T_ORGIN_NAME_CODE"].ToString().Trim();
                     }
                     drTski["DOC_NO"] = drT["T_DOC_NO"].ToString().Trim();
                     if (drT["T_CLIENT_DOC_NO"].ToString().Trim().Length > 0)
@@ -2455,7 +2455,7 @@ namespace Utilities
                 SqlArray = new string[1];
                 // HAS_WF is 1 when the task has a workflow run and 2 when only a linked document
                 // (LINK_TYPE 0) has one. Otherwise it is 3, the same values TaskHasWorkFlow gives.
-                SqlArray[0] = "*,SELECT DISTINCT WD.TASK_NAME T_TASK_NAME,WD.TASK_ID,WD.TASK_CODE T_TASK_CODE,WD.GENO_KEY T_GENO_KEY,   WD.DOC_GENO_KEY T_DOC_GENO_KEY,PM.ORDER_NO  ,WD.TASK_REVNO,WD.STATUS T_TASK_STATUS,WH.ORDER_ID,G1.GENEALOGY_STRING AS T_GENEALOGY_STRING  ,G2.GENEALOGY_STRING AS DOC_GENEALOGY_STRING,WD.DOC_NO T_DOC_NO,WD.SHEET_NO T_SHEET_NO,WD.CLIENT_DOC_NO T_CLIENT_DOC_NO,WD.VENDOR_DOC_NO T_VENDOR_DOC_NO  ,WD.WF_TEAM_ID T_WF_TEAM_ID,WF_TEAM_NAME T_WF_TEAM_NAME,WD.REMARKS T_REMARKS  ,WD.APR_REQ_CODE T_APR_REQ_CODE ,ARC.APR_REQ_DESC T_APR_REQ_DESC ,WD.REMARKS T_REMARKS,WD.TASK_CODE,DOM.DESCR  T_ORIGIN_DESC,WD.DOC_ORGIN_CODE T_DOC_ORGIN_CODE,WD.ORGIN_NAME_CODE AS T_ORGIN_NAME_CODE  ,CASE WD.DOC_ORGIN_CODE WHEN 0 THEN  CM.NAME  WHEN 2 THEN  DM.DISPLN_NAME     WHEN 3 THEN  OM.OTHER_UNIT_NAME WHEN 1 THEN  VM.VENDOR_NAME  ELSE  ''  END  T_ORGIN_NAME  ,WD.SYSTEM_ID SYSTEM_ID,WD.AREACODE_ID,WD.ALRARO_ID  T_ALRARO_ID,WD.IS_SUMMARY   ,CASE WHEN ISNULL(WR.OBJECT_ID ,0) >0 THEN 1 ELSE CASE WHEN ISNULL(A.DOC_HAS_WF,0)>0 THEN 2 ELSE 3 END END HAS_WF"
+                SqlArray[0] = "*,SELECT DISTINCT WD.TASK_NAME T_TASK_NAME,WD.TASK_ID,WD.TASK_CODE T_TASK_CODE,WD.GENO_KEY T_GENO_KEY,   WD.DOC_GENO_KEY T_DOC_GENO_KEY,PM.ORDER_NO  ,WD.TASK_REVNO,WD.STATUS T_TASK_STATUS,WH.ORDER_ID,G1.GENEALOGY_STRING AS T_GENEALOGY_STRING  ,G2.GENEALOGY_STRING AS DOC_GENEALOGY_STRING,WD.DOC_NO T_DOC_NO,WD.SHEET_NO T_SHEET_NO,WD.CLIENT_DOC_NO T_CLIENT_DOC_NO,WD.VENDOR_DOC_NO T_VENDOR_DOC_NO  ,WD.WF_TEAM_ID T_WF_TEAM_ID,WF_TEAM_NAME T_WF_TEAM_NAME,WD.REMARKS T_REMARKS  ,WD.APR_REQ_CODE T_APR_REQ_CODE ,ARC.APR_REQ_DESC T_APR_REQ_DESC ,WD.REMARKS T_REMARKS,WD.TASK_CODE,DOM.DESCR  T_ORIGIN_DESC,WD.DOC_ORGIN_CODE T_DOC_ORGIN_CODE,WD.ORGIN_NAME_CODE AS T_ORGIN_NAME_CODE  ,CASE WD.DOC_ORGIN_CODE WHEN 0 THEN  CM.NAME  WHEN 2 THEN  OM.OTHER_UNIT_NAME     WHEN 3 THEN  DM.DISPLN_NAME WHEN 1 THEN  VM.VENDOR_NAME  ELSE  ''  END  T_ORGIN_NAME  ,WD.SYSTEM_ID SYSTEM_ID,WD.AREACODE_ID,WD.ALRARO_ID  T_ALRARO_ID,WD.IS_SUMMARY   ,CASE WHEN ISNULL(WR.OBJECT_ID ,0) >0 THEN 1 ELSE CASE WHEN ISNULL(A.DOC_HAS_WF,0)>0 THEN 2 ELSE 3 END END HAS_WF"
                     + sCInsert +
                     " FROM ALRARO_DETAILS WD " +
                     " INNER JOIN ALRARO_OBJECTS WO ON WO.TASK_ID=WD.TASK_ID AND WD.TASK_REVNO=WO.TASK_REV_NO  " +
@@ -2468,8 +2468,8 @@ namespace Utilities
                     "  LEFT JOIN DOC_ORG_MSTR DOM ON DOM.ID=WD.DOC_ORGIN_CODE " +
                     "  LEFT JOIN CUSTOMER_MSTR CM ON WD.DOC_ORGIN_CODE=0 AND CM.CUSTOMER_CODE=WD.ORGIN_NAME_CODE" +
                     "  LEFT JOIN VENDOR_HDR_MST VM ON WD.DOC_ORGIN_CODE=1 AND VM.VENDOR_CODE=WD.ORGIN_NAME_CODE" +
-                    "  LEFT JOIN OTHUNIT_HDR_MSTR OM ON WD.DOC_ORGIN_CODE=3 AND OM.OTHER_UNIT_CODE=WD.ORGIN_NAME_CODE" +
-                    "  LEFT JOIN DISCIPLINE_MSTR DM ON WD.DOC_ORGIN_CODE=2 AND DM.DISPLN_CODE=WD.ORGIN_NAME_CODE" +
+                    "  LEFT JOIN OTHUNIT_HDR_MSTR OM ON WD.DOC_ORGIN_CODE=2 AND OM.OTHER_UNIT_CODE=WD.ORGIN_NAME_CODE" +
+                    "  LEFT JOIN DISCIPLINE_MSTR DM ON WD.DOC_ORGIN_CODE=3 AND DM.DISPLN_CODE=WD.ORGIN_NAME_CODE" +
                     "        LEFT JOIN WF_RUN WR ON WR.OBJECT_TYPE = 'TSK' " +
                     " AND WD.TASK_ID=WR.OBJECT_ID " +
                    "    LEFT JOIN (SELECT WO.TASK_ID,COUNT(*) DOC_HAS_WF " +

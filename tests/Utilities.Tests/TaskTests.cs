@@ -625,6 +625,65 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AVendorPickedAsOriginGivesItsCodeAndName()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("INSERT INTO VENDOR_HDR_MST (VENDOR_CODE, VENDOR_NAME) VALUES (@p0, @p1)", "V" + oPlan.sId, "Valves " + oPlan.sId);
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            oDs.Tables[0].Columns.Add("T_ORIGIN_DESC");
+            oDs.Tables[0].Columns.Add("T_ORGIN_NAME");
+            DataRow oRow = oDs.Tables[0].Rows[0];
+            oRow["T_DOC_ORGIN_CODE"] = 1;
+            oRow["T_ORIGIN_DESC"] = "Vendor";
+            Tools oTools = oPlan.oTools;
+            frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
+            oForm.Show();
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask").SelectRow(0);
+            using (new Dialogs<Form>(f => { Dialogs.Find<TextBox>(f, "txtFilter").Text = "V" + oPlan.sId; Dialogs.PickFirstRow(f); Dialogs.Click(f, "btnOK"); }))
+                Call(oForm, "SelectOrginName");
+            Assert.Equal("V" + oPlan.sId, oRow["T_ORGIN_NAME_CODE"]);
+            Assert.Equal("Valves " + oPlan.sId, oRow["T_ORGIN_NAME"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void UpdatingATaskSavesItsOriginCode()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            oDs.Tables[0].Columns.Add("T_ORGIN_NAME");
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            DataRow oRow = oDs.Tables[0].Rows[0];
+            oRow["T_DOC_ORGIN_CODE"] = 1;
+            oRow["T_ORGIN_NAME_CODE"] = "V" + oPlan.sId;
+            oRow["T_ORGIN_NAME"] = "Valves " + oPlan.sId;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Call(oForm, "UpdateTsk");
+                Assert.Equal("", oBoxes.All);
+            }
+            Assert.Equal("V" + oPlan.sId, oPlan.Value("SELECT ORGIN_NAME_CODE FROM ALRARO_DETAILS WHERE TASK_ID = @p0", oRow["TASK_ID"]));
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void RefreshShowsTheNameOfAnOtherUnitOrigin()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.Execute("INSERT INTO OTHUNIT_HDR_MSTR (OTHER_UNIT_CODE, OTHER_UNIT_NAME) VALUES (@p0, @p1)", "U" + oPlan.sId, "Utilities " + oPlan.sId);
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            oPlan.oTools.Execute("UPDATE ALRARO_DETAILS SET DOC_ORGIN_CODE = 2, ORGIN_NAME_CODE = @p0 WHERE TASK_ID = @p1", "U" + oPlan.sId, oDs.Tables[0].Rows[0]["TASK_ID"]);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Call(oForm, "tsbRefresh_Click", oForm, EventArgs.Empty);
+                Assert.Equal("", oBoxes.All);
+            }
+            Assert.Equal("Utilities " + oPlan.sId, Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["T_ORGIN_NAME"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void TheScheduleButtonSchedulesTheAddedTasks()
         {
             TaskPlan oPlan = new TaskPlan();
