@@ -168,13 +168,20 @@ namespace Utilities.Tests
             return oDs;
         }
 
+        /// <summary>A genealogy (its number iUid) whose documents are mailed with the files of the given distribution DOC_TYPE.</summary>
+        private int DistributingGenealogy(int iUid, int iDocType)
+        {
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
+            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, @p1, 0)", iGeno, iDocType);
+            return iGeno;
+        }
+
         [Fact]
         public void DocumentWithTwoAttachmentsIsCopiedLocallyForOutlookWhichIsNotThere()
         {
             int iUid = Uid();
-            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
-            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
-            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, 6, 0)", iGeno);
+            int iGeno = DistributingGenealogy(iUid, 6);
             int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, CREATED_BY) VALUES (@p0, @p1, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno);
             DocumentTools oDocTools = new DocumentTools(ref oTools);
             string[] asNames = { "calc" + iUid + ".txt", "sketch" + iUid + ".txt" };
@@ -238,9 +245,7 @@ namespace Utilities.Tests
             Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_ATTACHMENTS WHERE IDOC_ID = @p0", iDoc));
 
             // The same mail composed into a batch of the caller (the other SendMail_Nucleus) rather than queued.
-            DataSet oBatch = null;
-            string[] asMessages = null;
-            new Nucleus_GateWay.cMail(ref oTools).GetSchema(Shared.NucleusEnumerators.Mail.Operations.QueueExt, ref oBatch, ref asMessages);
+            DataSet oBatch = Batch();
             List<string> lsErrors = new List<string>();
             Assert.True(oMailTools.SendMail_Nucleus(0, Shared.NucleusEnumerators.Nucleus_Objects.IDoc, iDoc, Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD,
                 MailInfo(new[] { sUser1 }), "ADMIN", "", "", null, 0, ref lsErrors, ref oBatch, 0), string.Join(";", lsErrors));
@@ -295,9 +300,7 @@ namespace Utilities.Tests
         public void FilesOfAMailAreNotGatheredWhenTheMainFileOfItsDocumentIsNotYetUploaded()
         {
             int iUid = Uid();
-            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
-            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
-            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, 1, 0)", iGeno);
+            int iGeno = DistributingGenealogy(iUid, 1);
             int iFile = Id("INSERT INTO FILE_INDEX (ORIGINAL_F_NAME, UPLOAD_STATUS) VALUES (@p0, 0) RETURNING FILE_ID", "pump" + iUid + ".txt");
             int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, FILE_ID, CREATED_BY) VALUES (@p0, @p1, @p2, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno, iFile);
             string[] asPaths = null;
@@ -310,9 +313,7 @@ namespace Utilities.Tests
         public void FilesOfAMailAreGatheredWhereReferencedDocumentsAreDistributed()
         {
             int iUid = Uid();
-            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
-            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 0, 0)", iGeno);
-            oTools.Execute("INSERT INTO DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY, DOC_TYPE, NEED_REF_DOC) VALUES (@p0, -1, 0)", iGeno);
+            int iGeno = DistributingGenealogy(iUid, -1);
             int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, GENO_KEY, CREATED_BY) VALUES (@p0, @p1, 'ADMIN') RETURNING IDOC_ID", "D12-" + iUid, iGeno);
             string[] asPaths = null;
 
