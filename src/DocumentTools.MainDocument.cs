@@ -1058,10 +1058,9 @@ namespace Utilities
         /// </summary>
         private static string FormatSheetSize(string vsSheetSize)
         {
-            // Null and blank input both become an empty string, which does not parse and throws.
-            // Only the word NULL, in any case, produces an SQL NULL.
+            // Null and blank input, like the word NULL in any case, produce an SQL NULL.
             string sValue = (vsSheetSize ?? string.Empty).Trim();
-            if (sValue.Equals("NULL", StringComparison.OrdinalIgnoreCase))
+            if (sValue.Length == 0 || sValue.Equals("NULL", StringComparison.OrdinalIgnoreCase))
                 return "NULL";
             decimal dValue;
             if (!decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dValue))

@@ -77,6 +77,16 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ADocumentWithoutASheetSizeIsAddedWithNone()
+        {
+            string sPath = NewFile("nosize" + Uid() + ".txt", "pump curve data");
+            int iFileId = -1, iDocId = -1;
+            Ok(oDocTools.Add_File(ref iFileId, sPath, ref sErr));
+            Ok(oDocTools.Add_MainDocument(ref iDocId, 0, "D9-" + Uid(), "Pump spec", "", "", "1", 1, -1, -1, "", 0, "A", iFileId, sPath, "", "", -1, 0, ref sErr));
+            Assert.Equal(DBNull.Value, Val("SELECT SHEET_SIZE FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId));
+        }
+
+        [Fact]
         public void CheckingOutADocumentAnotherUserHasCheckedOutIsRefused()
         {
             int iFileId;
