@@ -271,16 +271,22 @@ namespace Utilities
             sFileName = Path.GetFileName(oLink.sFilePath);//Returns the file name from full path
             iRetVal = oTools.GetDate(ref sCurrentTime, ref rsErr);
             if (iRetVal != 1)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_6009"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_6009");
+                goto ExitControl;
+            }
             sCurrentTime = Convert.ToDateTime(sCurrentTime).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
             // Nothing below reads this value; the REV_NO_VALUE column takes the external revision
             // from oLink.
             sExternalRevNo = iDocId.ToString();//Assign the first auto genereated Doc Id to externalRevno in order to maintain uniqueness
 
-            // Document numbers are limited to 99 characters. A longer one throws, and because this
-            // part has no try block the exception reaches the caller instead of coming back as -1.
+            // Document numbers are limited to 99 characters. A longer one comes back as -1 with
+            // M_17300.
             if (oLink.sDocNo.Length > 99)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_17300"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_17300");
+                goto ExitControl;
+            }
 
             sSql = null;
             sOutput = null;
@@ -404,11 +410,14 @@ namespace Utilities
             oTools.GenoKey = iGenoKey;
             sDocExt = Path.GetExtension(sFilePath);
             sFileName = Path.GetFileName(sFilePath);
-            // GetDate writes its error into the local sErr, so a failure here throws the M_6009
-            // message rather than returning the detail through rsErr.
+            // GetDate writes its error into the local sErr, so a failure here returns -1 with the
+            // M_6009 message rather than the detail in rsErr.
             iRetVal = oTools.GetDate(ref sCurrentTime, ref sErr);
             if (iRetVal != 1)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_6009"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_6009");
+                goto ExitControl;
+            }
             // The creation time is written in a fixed yyyy/MM/dd HH:mm en-US layout, so the text
             // stored is the same whatever the client's culture. For example, 2:05 pm becomes
             // 14:05.
@@ -417,7 +426,10 @@ namespace Utilities
             sExternalRevNo = iDocId.ToString();
 
             if (vsDocumentNo.Length > 99)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_17300"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_17300");
+                goto ExitControl;
+            }
 
             sSql = new string[1];
             sOutput = new string[1];

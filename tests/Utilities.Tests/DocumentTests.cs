@@ -87,6 +87,16 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ADocumentNumberOfMoreThan99CharactersIsRefused()
+        {
+            string sNo = "D9-" + Uid() + new string('0', 99);
+            int iDocId = -1;
+            Assert.Equal(-1, oDocTools.Add_MainDocument(ref iDocId, 0, sNo, "Pump spec", "", "", "1", 1, -1, -1, "NULL", 0, "A", -1, "pump.txt", "", "", -1, 0, ref sErr));
+            Assert.Equal("M_17300", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = @p0", sNo)));
+        }
+
+        [Fact]
         public void CheckingOutADocumentAnotherUserHasCheckedOutIsRefused()
         {
             int iFileId;
