@@ -514,6 +514,7 @@ namespace Utilities
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
     }

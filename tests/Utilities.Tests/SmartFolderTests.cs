@@ -314,6 +314,25 @@ namespace Utilities.Tests
             Assert.Equal("M_9559", sErr);
         }
 
+        [Fact]
+        public void AGenealogyFolderIsNotMadeWithoutACriterionWhoseDateDoesNotRead()
+        {
+            string sName = "Leaf " + Uid();
+            DataSet oDs = new DataSet(), oCriteria = new DataSet();
+            DataTable oDt = oDs.Tables.Add(), oRule = oCriteria.Tables.Add();
+            foreach (string sCol in new[] { "SL_NO", "PARENT_SL_NO", "PARENT_ID", "FOLDER_NAME", "IS_LEAF_LEVEL", "GENE_STRING" }) oDt.Columns.Add(sCol);
+            oDt.Rows.Add("1", "0", "", sName, "1", "PLANT");
+            foreach (string sCol in new[] { "SL_NO", "CONDITION1", "CONDITION2", "CONDITION3", "PROPERTY_ID", "PROPERTY_TYPE", "FIELD_TYPE", "DATA_TYPE", "OPERATOR", "PROPERTY_VALUE", "PROPERTY_KEY_VALUE" })
+                oRule.Columns.Add(sCol);
+            oRule.Rows.Add("1", "", "", "", "6", "1", "2", "", "4", "31/02/2024", "31/02/2024");
+            using (var oBoxes = new MessageBoxes())
+            {
+                new ALRAROPublicTools(ref oTools).BulkSmartFolderCreation(0, oDs, 0, 0, 0, 1, 4, null, oCriteria);
+                Assert.DoesNotContain("successfully", oBoxes.All);
+            }
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = @p0", sName).Rows[0][0]));
+        }
+
         // A rule's value list (login names) is turned into the users' ids.
         [Fact]
         public void LoginNamesOfARuleGiveTheirUserIds()
