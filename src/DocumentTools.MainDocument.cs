@@ -1054,11 +1054,11 @@ namespace Utilities
                 catch
                 {
                 }
+                // An exception, for example a null SPECTER_DISPOSITION that does not convert,
+                // returns -1 with riSpecterFileDisposition unchanged and the error in rsErr.
+                goto ExitControl;
             }
 
-            // An exception, for example a null SPECTER_DISPOSITION that does not convert, still
-            // returns 1. In that case riSpecterFileDisposition is left unchanged and the error is
-            // only in rsErr.
             iReturn = 1;
         ExitControl:
             return iReturn;

@@ -396,6 +396,16 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ALevelWithoutASpecterDispositionGivesAFailure()
+        {
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "G9-" + Uid()));
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION) VALUES (@p0, NULL)", iGeno);
+            int iDisposition = 5;
+            Assert.Equal(-1, oDocTools.Get_SpecterFileDisposition_Status(iGeno, ref iDisposition, ref sErr));
+            Assert.Equal(5, iDisposition);
+        }
+
+        [Fact]
         public void SpecterFilesAreAddedToARevisionOfADocumentFromAPathAndFromAStoredFile()
         {
             int iFileId, iStored = -1;
