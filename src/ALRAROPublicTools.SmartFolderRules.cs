@@ -138,11 +138,11 @@ namespace Utilities
                         break;
                     case "TRANS_TYPE_CODE_FOR_USER":
 
-                        sSQLs[0] = "*, SELECT PURPOSE_ID FROM ASSOCIATION_PURPOSE WHERE ASSOC_PURPOSE IN ( N'" + sEscapedString + "')";
+                        sSQLs[0] = "*, SELECT TRANS_TYPE_ID FROM TRANSMITTAL_TYPE_MSTR WHERE TRANS_CODE IN ( N'" + sEscapedString + "')";
                         intRetVal = oTools.GetData(oTools.Native, sSQLs, ref oDscriteria, ref sErr);
                         if (intRetVal == 1 && oDscriteria != null && oDscriteria.Tables.Count > 0 && oDscriteria.Tables[0].Rows.Count > 0)
                         {
-                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("PURPOSE_ID")));
+                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("TRANS_TYPE_ID")));
                         }
                         break;
                     case "LCS_CODE":
@@ -187,36 +187,36 @@ namespace Utilities
                         }
                         break;
                     case "RULE_DESCRIPTION":
-                        sSQLs[0] = "*, SELECT PURPOSE_ID FROM ASSOCIATION_PURPOSE WHERE ASSOC_PURPOSE IN ( N'" + sEscapedString + "')";
+                        sSQLs[0] = "*, SELECT DISTINCT RULE_ID FROM ALRARO_TASK_RULES WHERE RULE_DESCRIPTION IN ( N'" + sEscapedString + "')";
                         intRetVal = oTools.GetData(oTools.Native, sSQLs, ref oDscriteria, ref sErr);
                         if (intRetVal == 1 && oDscriteria != null && oDscriteria.Tables.Count > 0 && oDscriteria.Tables[0].Rows.Count > 0)
                         {
-                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("PURPOSE_ID")));
+                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("RULE_ID")));
                         }
                         break;
                     case "ORDER_TYPE_DESC":
-                        sSQLs[0] = "*, SELECT PURPOSE_ID FROM ASSOCIATION_PURPOSE WHERE ASSOC_PURPOSE IN ( N'" + sEscapedString + "')";
+                        sSQLs[0] = "*, SELECT ORDER_TYPE_ID FROM ORDER_TYPE_MSTR WHERE ORDER_TYPE_DESC IN ( N'" + sEscapedString + "')";
                         intRetVal = oTools.GetData(oTools.Native, sSQLs, ref oDscriteria, ref sErr);
                         if (intRetVal == 1 && oDscriteria != null && oDscriteria.Tables.Count > 0 && oDscriteria.Tables[0].Rows.Count > 0)
                         {
-                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("PURPOSE_ID")));
+                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("ORDER_TYPE_ID")));
                         }
                         break;
                     case "CATEGORY_DESCR":
-                        sSQLs[0] = "*, SELECT PURPOSE_ID FROM ASSOCIATION_PURPOSE WHERE ASSOC_PURPOSE IN ( N'" + sEscapedString + "')";
+                        sSQLs[0] = "*, SELECT CATEGORY_ID FROM CR_CATEGORY_MSTR WHERE CATEGORY_DESCR IN ( N'" + sEscapedString + "')";
                         intRetVal = oTools.GetData(oTools.Native, sSQLs, ref oDscriteria, ref sErr);
                         if (intRetVal == 1 && oDscriteria != null && oDscriteria.Tables.Count > 0 && oDscriteria.Tables[0].Rows.Count > 0)
                         {
-                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("PURPOSE_ID")));
+                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("CATEGORY_ID")));
                         }
                         break;
 
                     case "TRANS_DESC":
-                        sSQLs[0] = "*, SELECT PURPOSE_ID FROM ASSOCIATION_PURPOSE WHERE ASSOC_PURPOSE IN ( N'" + sEscapedString + "')";
+                        sSQLs[0] = "*, SELECT TRANS_TYPE_ID FROM TRANSMITTAL_TYPE_MSTR WHERE TRANS_DESC IN ( N'" + sEscapedString + "')";
                         intRetVal = oTools.GetData(oTools.Native, sSQLs, ref oDscriteria, ref sErr);
                         if (intRetVal == 1 && oDscriteria != null && oDscriteria.Tables.Count > 0 && oDscriteria.Tables[0].Rows.Count > 0)
                         {
-                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("PURPOSE_ID")));
+                            sSelectedInternalValue = string.Join(",", oDscriteria.Tables[0].AsEnumerable().Select(r => r.Field<Int32>("TRANS_TYPE_ID")));
                         }
                         break;
 

@@ -355,5 +355,20 @@ namespace Utilities.Tests
             Assert.Equal(1, new ALRAROPublicTools(ref oTools).GettingPropertKeyValue(sField, sA + "," + sB, ref sKey, ref sErr));
             Assert.Equal(new[] { sA, sB }, sKey.Split(new[] { "#ENT#" }, StringSplitOptions.None).OrderBy(s => s));
         }
+
+        // A rule's value (transmittal type, task rule, project type, change request category) gives the id from its own table.
+        [Theory]
+        [InlineData("TRANS_TYPE_CODE_FOR_USER", "INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE) VALUES (@p0) RETURNING TRANS_TYPE_ID")]
+        [InlineData("TRANS_DESC", "INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE, TRANS_DESC) VALUES ('T', @p0) RETURNING TRANS_TYPE_ID")]
+        [InlineData("RULE_DESCRIPTION", "INSERT INTO ALRARO_TASK_RULES (RULE_ID, TASK_ID, RULE_DESCRIPTION) VALUES (@p1, 1, @p0), (@p1, 2, @p0) RETURNING RULE_ID")]
+        [InlineData("ORDER_TYPE_DESC", "INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_DESC) VALUES (@p0) RETURNING ORDER_TYPE_ID")]
+        [InlineData("CATEGORY_DESCR", "INSERT INTO CR_CATEGORY_MSTR (CATEGORY_DESCR) VALUES (@p0) RETURNING CATEGORY_ID")]
+        public void ARulesValueGivesTheIdOfItsOwnTable(string sField, string sInsert)
+        {
+            string sName = "V" + Uid(), sKey = string.Empty, sErr = string.Empty;
+            object oId = oTools.Query(sInsert, sName, Uid()).Rows[0][0];
+            Assert.Equal(1, new ALRAROPublicTools(ref oTools).GettingPropertKeyValue(sField, sName, ref sKey, ref sErr));
+            Assert.Equal(oId.ToString(), sKey);
+        }
     }
 }
