@@ -40,7 +40,7 @@ namespace Utilities
             // The viewer is resolved for edit mode before anything else, because it decides which
             // of the two branches below runs. It starts as Autovue but is overwritten by
             // GetViewer; any non-1 result is passed straight back to the caller.
-            iRetVal = oFm.GetViewer(viDocID, viRevNo, viRevNo, ControlSettings.ViewMode.EDIT, ref eViewer, ref rsErr);
+            iRetVal = oFm.GetViewer(viDocID, viRevNo, viVerNo, ControlSettings.ViewMode.EDIT, ref eViewer, ref rsErr);
             if (iRetVal != 1) return iRetVal;
 
             #region Catia

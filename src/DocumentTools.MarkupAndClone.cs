@@ -25,7 +25,7 @@ namespace Utilities
             int             iReturn                     = -1;
             FileManager.FileManager         oTools_FileManagerServer    = new FileManager.FileManager(ref oTools);
             Shared.Enumerators.ControlSettings.ViewerSettings viewerType = Shared.Enumerators.ControlSettings.ViewerSettings.ActiveX;
-            iReturn     = oTools_FileManagerServer.GetViewer(viDocID, viRevNo, viRevNo, 
+            iReturn     = oTools_FileManagerServer.GetViewer(viDocID, viRevNo, viVerNo, 
                                                              Shared.Enumerators.ControlSettings.ViewMode.Open,
                                                              ref viewerType, ref rsErr);
             // Any result other than 1 from GetViewer is passed back unchanged, with rsErr as
