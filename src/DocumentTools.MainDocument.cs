@@ -271,16 +271,22 @@ namespace Utilities
             sFileName = Path.GetFileName(oLink.sFilePath);//Returns the file name from full path
             iRetVal = oTools.GetDate(ref sCurrentTime, ref rsErr);
             if (iRetVal != 1)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_6009"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_6009");
+                goto ExitControl;
+            }
             sCurrentTime = Convert.ToDateTime(sCurrentTime).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
             // Nothing below reads this value; the REV_NO_VALUE column takes the external revision
             // from oLink.
             sExternalRevNo = iDocId.ToString();//Assign the first auto genereated Doc Id to externalRevno in order to maintain uniqueness
 
-            // Document numbers are limited to 99 characters. A longer one throws, and because this
-            // part has no try block the exception reaches the caller instead of coming back as -1.
+            // Document numbers are limited to 99 characters. A longer one comes back as -1 with
+            // M_17300.
             if (oLink.sDocNo.Length > 99)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_17300"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_17300");
+                goto ExitControl;
+            }
 
             sSql = null;
             sOutput = null;
@@ -404,11 +410,14 @@ namespace Utilities
             oTools.GenoKey = iGenoKey;
             sDocExt = Path.GetExtension(sFilePath);
             sFileName = Path.GetFileName(sFilePath);
-            // GetDate writes its error into the local sErr, so a failure here throws the M_6009
-            // message rather than returning the detail through rsErr.
+            // GetDate writes its error into the local sErr, so a failure here returns -1 with the
+            // M_6009 message rather than the detail in rsErr.
             iRetVal = oTools.GetDate(ref sCurrentTime, ref sErr);
             if (iRetVal != 1)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_6009"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_6009");
+                goto ExitControl;
+            }
             // The creation time is written in a fixed yyyy/MM/dd HH:mm en-US layout, so the text
             // stored is the same whatever the client's culture. For example, 2:05 pm becomes
             // 14:05.
@@ -417,7 +426,10 @@ namespace Utilities
             sExternalRevNo = iDocId.ToString();
 
             if (vsDocumentNo.Length > 99)
-                throw new Exception(WMsg.MsgManager.GetMessage("M_17300"));
+            {
+                rsErr = WMsg.MsgManager.GetMessage("M_17300");
+                goto ExitControl;
+            }
 
             sSql = new string[1];
             sOutput = new string[1];
@@ -1042,11 +1054,11 @@ namespace Utilities
                 catch
                 {
                 }
+                // An exception, for example a null SPECTER_DISPOSITION that does not convert,
+                // returns -1 with riSpecterFileDisposition unchanged and the error in rsErr.
+                goto ExitControl;
             }
 
-            // An exception, for example a null SPECTER_DISPOSITION that does not convert, still
-            // returns 1. In that case riSpecterFileDisposition is left unchanged and the error is
-            // only in rsErr.
             iReturn = 1;
         ExitControl:
             return iReturn;
@@ -1058,10 +1070,9 @@ namespace Utilities
         /// </summary>
         private static string FormatSheetSize(string vsSheetSize)
         {
-            // Null and blank input both become an empty string, which does not parse and throws.
-            // Only the word NULL, in any case, produces an SQL NULL.
+            // Null and blank input, like the word NULL in any case, produce an SQL NULL.
             string sValue = (vsSheetSize ?? string.Empty).Trim();
-            if (sValue.Equals("NULL", StringComparison.OrdinalIgnoreCase))
+            if (sValue.Length == 0 || sValue.Equals("NULL", StringComparison.OrdinalIgnoreCase))
                 return "NULL";
             decimal dValue;
             if (!decimal.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dValue))

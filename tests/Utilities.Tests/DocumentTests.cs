@@ -77,6 +77,26 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ADocumentWithoutASheetSizeIsAddedWithNone()
+        {
+            string sPath = NewFile("nosize" + Uid() + ".txt", "pump curve data");
+            int iFileId = -1, iDocId = -1;
+            Ok(oDocTools.Add_File(ref iFileId, sPath, ref sErr));
+            Ok(oDocTools.Add_MainDocument(ref iDocId, 0, "D9-" + Uid(), "Pump spec", "", "", "1", 1, -1, -1, "", 0, "A", iFileId, sPath, "", "", -1, 0, ref sErr));
+            Assert.Equal(DBNull.Value, Val("SELECT SHEET_SIZE FROM DOC_INFO WHERE IDOC_ID = @p0", iDocId));
+        }
+
+        [Fact]
+        public void ADocumentNumberOfMoreThan99CharactersIsRefused()
+        {
+            string sNo = "D9-" + Uid() + new string('0', 99);
+            int iDocId = -1;
+            Assert.Equal(-1, oDocTools.Add_MainDocument(ref iDocId, 0, sNo, "Pump spec", "", "", "1", 1, -1, -1, "NULL", 0, "A", -1, "pump.txt", "", "", -1, 0, ref sErr));
+            Assert.Equal("M_17300", sErr);
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = @p0", sNo)));
+        }
+
+        [Fact]
         public void CheckingOutADocumentAnotherUserHasCheckedOutIsRefused()
         {
             int iFileId;
@@ -373,6 +393,16 @@ namespace Utilities.Tests
             Ok(oDocTools.Get_SpecterFileConfiguration(iDocId, -1, ref oSpecter, ref sErr));
             Assert.Equal(oTools.ConvertToInt(oAsso.Tables[0].Rows[0]["DOC_ID_ASSO"]), oTools.ConvertToInt(oSpecter.Tables[1].Rows[0]["DOC_ID_ASSO"]));
             Assert.Equal(1, oTools.ConvertToInt(oSpecter.Tables[0].Rows[0]["SPECTER_DISPOSITION"]));
+        }
+
+        [Fact]
+        public void ALevelWithoutASpecterDispositionGivesAFailure()
+        {
+            int iGeno = oTools.ConvertToInt(Val("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "G9-" + Uid()));
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION) VALUES (@p0, NULL)", iGeno);
+            int iDisposition = 5;
+            Assert.Equal(-1, oDocTools.Get_SpecterFileDisposition_Status(iGeno, ref iDisposition, ref sErr));
+            Assert.Equal(5, iDisposition);
         }
 
         [Fact]

@@ -314,6 +314,25 @@ namespace Utilities.Tests
             Assert.Equal("M_9559", sErr);
         }
 
+        [Fact]
+        public void AGenealogyFolderIsNotMadeWithoutACriterionWhoseDateDoesNotRead()
+        {
+            string sName = "Leaf " + Uid();
+            DataSet oDs = new DataSet(), oCriteria = new DataSet();
+            DataTable oDt = oDs.Tables.Add(), oRule = oCriteria.Tables.Add();
+            foreach (string sCol in new[] { "SL_NO", "PARENT_SL_NO", "PARENT_ID", "FOLDER_NAME", "IS_LEAF_LEVEL", "GENE_STRING" }) oDt.Columns.Add(sCol);
+            oDt.Rows.Add("1", "0", "", sName, "1", "PLANT");
+            foreach (string sCol in new[] { "SL_NO", "CONDITION1", "CONDITION2", "CONDITION3", "PROPERTY_ID", "PROPERTY_TYPE", "FIELD_TYPE", "DATA_TYPE", "OPERATOR", "PROPERTY_VALUE", "PROPERTY_KEY_VALUE" })
+                oRule.Columns.Add(sCol);
+            oRule.Rows.Add("1", "", "", "", "6", "1", "2", "", "4", "31/02/2024", "31/02/2024");
+            using (var oBoxes = new MessageBoxes())
+            {
+                new ALRAROPublicTools(ref oTools).BulkSmartFolderCreation(0, oDs, 0, 0, 0, 1, 4, null, oCriteria);
+                Assert.DoesNotContain("successfully", oBoxes.All);
+            }
+            Assert.Equal(0, oTools.ConvertToInt(oTools.Query("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = @p0", sName).Rows[0][0]));
+        }
+
         // A rule's value list (login names) is turned into the users' ids.
         [Fact]
         public void LoginNamesOfARuleGiveTheirUserIds()
@@ -335,6 +354,21 @@ namespace Utilities.Tests
             oTools.Execute("INSERT INTO ORDER_INT_STATUS_CODES (ORDER_ID, INT_STATUS_CODE) VALUES (@p0, @p1), (@p0, @p2)", iOrder, sA, sB);
             Assert.Equal(1, new ALRAROPublicTools(ref oTools).GettingPropertKeyValue(sField, sA + "," + sB, ref sKey, ref sErr));
             Assert.Equal(new[] { sA, sB }, sKey.Split(new[] { "#ENT#" }, StringSplitOptions.None).OrderBy(s => s));
+        }
+
+        // A rule's value (transmittal type, task rule, project type, change request category) gives the id from its own table.
+        [Theory]
+        [InlineData("TRANS_TYPE_CODE_FOR_USER", "INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE) VALUES (@p0) RETURNING TRANS_TYPE_ID")]
+        [InlineData("TRANS_DESC", "INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_CODE, TRANS_DESC) VALUES ('T', @p0) RETURNING TRANS_TYPE_ID")]
+        [InlineData("RULE_DESCRIPTION", "INSERT INTO ALRARO_TASK_RULES (RULE_ID, TASK_ID, RULE_DESCRIPTION) VALUES (@p1, 1, @p0), (@p1, 2, @p0) RETURNING RULE_ID")]
+        [InlineData("ORDER_TYPE_DESC", "INSERT INTO ORDER_TYPE_MSTR (ORDER_TYPE_DESC) VALUES (@p0) RETURNING ORDER_TYPE_ID")]
+        [InlineData("CATEGORY_DESCR", "INSERT INTO CR_CATEGORY_MSTR (CATEGORY_DESCR) VALUES (@p0) RETURNING CATEGORY_ID")]
+        public void ARulesValueGivesTheIdOfItsOwnTable(string sField, string sInsert)
+        {
+            string sName = "V" + Uid(), sKey = string.Empty, sErr = string.Empty;
+            object oId = oTools.Query(sInsert, sName, Uid()).Rows[0][0];
+            Assert.Equal(1, new ALRAROPublicTools(ref oTools).GettingPropertKeyValue(sField, sName, ref sKey, ref sErr));
+            Assert.Equal(oId.ToString(), sKey);
         }
     }
 }
