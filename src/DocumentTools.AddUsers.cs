@@ -453,10 +453,10 @@ namespace Utilities
                     }
                     if (!sValidFrom.Trim().Equals(string.Empty))
                     {
-                        sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
-                        sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                         try
                         {
+                            sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
+                            sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                             // Convert.ToDateTime uses the current culture. If the text does not
                             // parse, the first two parts are swapped and the parse is tried again,
                             // which lets day-first and month-first text both go through. For
@@ -487,9 +487,9 @@ namespace Utilities
                     else sValidFrom = "NULL";
                     if (!sValidTo.Trim().Equals(string.Empty))
                     {
-                        sValidTo = Convert.ToDateTime(sValidTo).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                         try
                         {
+                            sValidTo = Convert.ToDateTime(sValidTo).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                             sValidTo = Convert.ToDateTime(sValidTo).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                         }
                         catch (Exception)

@@ -886,6 +886,24 @@ namespace Utilities.Tests
             Assert.Contains(oActive.Tables[0].Rows.Cast<DataRow>(), r => r["DISPLAY_NAME"].ToString() == sLogin + "(Imported User)");
         }
 
+        // Day-first validity dates the current culture cannot read are read with day and month swapped.
+        [Fact]
+        public void ImportReadsDayFirstValidityDates()
+        {
+            Tools oTools = Admin();
+            string sLogin = "IMP_" + Uid(), sErr = string.Empty;
+            DataSet oDs = Import(new object[] { sLogin, "", "", "", "", "", "", "", "" });
+            oDs.Tables[0].Columns.Add("VALID_FROM");
+            oDs.Tables[0].Columns.Add("VALID_TO");
+            oDs.Tables[0].Rows[0]["VALID_FROM"] = "25/12/2024";
+            oDs.Tables[0].Rows[0]["VALID_TO"] = "31/12/2025";
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
+            Assert.Equal("", sErr);
+            Assert.Equal(new object[] { new DateTime(2024, 12, 25), new DateTime(2025, 12, 31) },
+                oTools.Query("SELECT VALID_FROM, VALID_TO FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
+        }
+
         // An imported row with its LOGIN_ID updates that user.
         [Fact]
         public void ImportedRowWithLoginIdUpdatesTheUser()
