@@ -946,11 +946,12 @@ namespace Utilities
                                 string sExternalURL = string.Empty;
                                 string sInternalURL = string.Empty;
 
-                                // A missing mail schema only raises a warning. The code still goes
-                                // on and uses odsSchema below.
+                                // A missing mail schema raises a warning, and this row's mail is
+                                // skipped; the import goes on with the next row.
                                 if (oMail.GetSchema(Shared.NucleusEnumerators.Mail.Operations.SendMail, ref odsSchema, ref arrAppErr) != Shared.NucleusEnumerators.ReturnCode_Nucleus.Success)
                                 {
                                     MessageBox.Show(MsgManager.GetMessage("M_1006"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    continue;
                                 }
 
                                 if (sPassword.Trim().Length > 0)
