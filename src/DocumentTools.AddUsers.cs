@@ -930,11 +930,12 @@ namespace Utilities
                         arrErrList = new ArrayList();
 
                         // Mail is sent only when this row's batch succeeded and the user has an
-                        // external address. That covers both generated and supplied passwords.
+                        // external address. That covers both generated and supplied passwords of
+                        // a new user; an update stores no password, so it mails none.
                         if (nRet == 1 && sExMailId.Length > 0)
                         {
                             //Write PWD to email.
-                            if (sPassword.Length > 0)
+                            if (sPassword.Length > 0 && nSetIndex != 1)
                             {
                                 DataSet odsExternalURL = new DataSet();
                                 String[] arrMOM = new string[2];

@@ -923,6 +923,24 @@ namespace Utilities.Tests
                 oTools.Query("SELECT USER_NAME, DESIGNATION, EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
         }
 
+        // An imported row that updates a user leaves the stored password, so it mails none.
+        [Fact]
+        public void ImportedUpdateMailsNoPassword()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools), sErr = string.Empty;
+            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = 4713 WHERE LOGIN_NAME = @p0", sLogin);
+            DataSet oDs = Import(new object[] { sLogin, "", "", "", "", "", "moved@example.com", "", "" });
+            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            oDs.Tables[0].Columns.Add("PASSWORD");
+            oDs.Tables[0].Rows[0]["LOGIN_ID"] = 4713;
+            oDs.Tables[0].Rows[0]["PASSWORD"] = "Other@123";
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
+            Assert.Equal("moved@example.com", Value(oTools, "SELECT EXT_MAIL_ID FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+            Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         // Contact details an imported row leaves out or blank keep their stored values, when updated or imported again.
         [Fact]
         public void ImportedRowKeepsTheContactDetailsItLeavesOut()
