@@ -749,7 +749,9 @@ namespace Utilities
                         }
                         else if (sPassword.Length > 0)
                         {
-                            if (sPassword.Contains("."))
+                            // Only a generated password has its dots replaced; a supplied one is
+                            // stored as given, so the user can log in with it.
+                            if (bTempPassword && sPassword.Contains("."))
                             {
                                 sPassword = sPassword.Replace(".", "a");
                             }
