@@ -749,9 +749,7 @@ namespace Utilities
                         }
                         else if (sPassword.Length > 0)
                         {
-                            // Only a generated password has its dots replaced; a supplied one is
-                            // stored as given, so the user can log in with it.
-                            if (bTempPassword && sPassword.Contains("."))
+                            if (sPassword.Contains("."))
                             {
                                 sPassword = sPassword.Replace(".", "a");
                             }

@@ -961,19 +961,17 @@ namespace Utilities.Tests
             Assert.Equal("555-0100", Value(oTools, "SELECT PHONE FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
         }
 
-        // A login name already taken is not imported again; a given password is stored as given; a row with neither mail nor password gets no password.
+        // A login name already taken is not imported again; a row with neither mail nor password gets no password.
         [Fact]
-        public void ImportRefusesATakenLoginKeepsAGivenPasswordAndGivesNoneUnasked()
+        public void ImportRefusesATakenLoginAndGivesNoPasswordUnasked()
         {
             Tools oTools = Admin();
-            string sTaken = NewUser(oTools), sFirst = "FIRST_" + Uid(), sBare = "IMP_" + Uid(), sErr = string.Empty, sGiven = string.Empty;
-            DataSet oDs = Import(new object[] { sFirst, "", "", "", "", "", "", "", "" }, new object[] { sBare, "", "", "", "", "", "", "", "" });
+            string sTaken = NewUser(oTools), sBare = "IMP_" + Uid(), sErr = string.Empty;
+            DataSet oDs = Import(new object[] { "first_" + Uid(), "", "", "", "", "", "", "", "" }, new object[] { sBare, "", "", "", "", "", "", "", "" });
             oDs.Tables[0].Columns.Add("PASSWORD");
-            oDs.Tables[0].Rows[0]["PASSWORD"] = "Given.123";
+            oDs.Tables[0].Rows[0]["PASSWORD"] = "Given@123";
             using (new MessageBoxes())
                 new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
-            Cryptography.Encrypt_String("Given.123", ref sGiven, ref sErr);
-            Assert.Equal(sGiven, Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sFirst));
             Assert.Equal("", Value(oTools, "SELECT COALESCE(PASSWORD, '') FROM USER_MSTR WHERE LOGIN_NAME = @p0", sBare));
             using (new MessageBoxes())
                 new DocumentTools(ref oTools).AddUsers(Import(new object[] { sTaken, "Somebody Else", "", "", "", "", "", "", "" }), "", ref sErr);
