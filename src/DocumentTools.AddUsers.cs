@@ -453,10 +453,10 @@ namespace Utilities
                     }
                     if (!sValidFrom.Trim().Equals(string.Empty))
                     {
-                        sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
-                        sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                         try
                         {
+                            sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
+                            sValidFrom = Convert.ToDateTime(sValidFrom).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                             // Convert.ToDateTime uses the current culture. If the text does not
                             // parse, the first two parts are swapped and the parse is tried again,
                             // which lets day-first and month-first text both go through. For
@@ -487,9 +487,9 @@ namespace Utilities
                     else sValidFrom = "NULL";
                     if (!sValidTo.Trim().Equals(string.Empty))
                     {
-                        sValidTo = Convert.ToDateTime(sValidTo).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                         try
                         {
+                            sValidTo = Convert.ToDateTime(sValidTo).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                             sValidTo = Convert.ToDateTime(sValidTo).ToString("yyyy/MM/dd HH:mm", CultureInfo.CreateSpecificCulture("en-US"));
                         }
                         catch (Exception)
@@ -930,11 +930,12 @@ namespace Utilities
                         arrErrList = new ArrayList();
 
                         // Mail is sent only when this row's batch succeeded and the user has an
-                        // external address. That covers both generated and supplied passwords.
+                        // external address. That covers both generated and supplied passwords of
+                        // a new user; an update stores no password, so it mails none.
                         if (nRet == 1 && sExMailId.Length > 0)
                         {
                             //Write PWD to email.
-                            if (sPassword.Length > 0)
+                            if (sPassword.Length > 0 && nSetIndex != 1)
                             {
                                 DataSet odsExternalURL = new DataSet();
                                 String[] arrMOM = new string[2];
@@ -946,11 +947,12 @@ namespace Utilities
                                 string sExternalURL = string.Empty;
                                 string sInternalURL = string.Empty;
 
-                                // A missing mail schema only raises a warning. The code still goes
-                                // on and uses odsSchema below.
+                                // A missing mail schema raises a warning, and this row's mail is
+                                // skipped; the import goes on with the next row.
                                 if (oMail.GetSchema(Shared.NucleusEnumerators.Mail.Operations.SendMail, ref odsSchema, ref arrAppErr) != Shared.NucleusEnumerators.ReturnCode_Nucleus.Success)
                                 {
                                     MessageBox.Show(MsgManager.GetMessage("M_1006"), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    continue;
                                 }
 
                                 if (sPassword.Trim().Length > 0)
