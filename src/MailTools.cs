@@ -424,7 +424,7 @@ namespace Utilities
                     }
                 }
             }
-            catch (Exception e) { try { oTools.ErrorLog(e.ToString(), e.Message, "", "MailTools", "Utilities"); } catch { } }
+            catch (Exception e) { try { oTools.ErrorLog(e.ToString(), e.Message, "", "MailTools", "Utilities"); } catch { } throw; }
         }
         /// <summary>
         /// Reads whether sFrom may send internal and external mail for one operation. Returns 1 on

@@ -253,6 +253,20 @@ namespace Utilities.Tests
             Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
         }
 
+        [Fact]
+        public void DocumentMailFailsUnsentWhereItsGenealogySendsSpectreFilesAndItHasNone()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 2, 1)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, GENO_KEY) VALUES (@p0, 'Valve list', @p1) RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            string sUser = NewUser("@example.com");
+
+            Assert.Equal(-1, new MailTools(ref oTools).SendMail("ADMIN", MailInfo(new[] { sUser }, iDoc), "", "", 0, "DOC", iDoc,
+                Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, ref sErr));
+            Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
         /// <summary>An empty batch of mails to queue, as cMail hands it out.</summary>
         private DataSet Batch()
         {
