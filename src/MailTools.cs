@@ -669,6 +669,11 @@ namespace Utilities
                 bool iResult = false;
 
                 iResult = SendMail_Nucleus(iRoutingID, (Shared.NucleusEnumerators.Nucleus_Objects)Nucleus_GateWay.CNucleusTools.GetObjectTypeCode(ObjectType), ObjectID, eMailFrom, oDsMail, From, sSubject, sMessage, null, 0, ref lErrorList, true);
+                if (!iResult)
+                {
+                    rsErr = string.Join("; ", lErrorList.ToArray());
+                    return iRet;
+                }
             }
             catch (Exception e)
             {

@@ -611,6 +611,19 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void MeetingMailThatCannotBeQueuedFailsUnsent()
+        {
+            string sUser = NewUser("@example.com");
+            int iMom = Id("INSERT INTO MOM_MASTER (MOM_REF_NO) VALUES (@p0) RETURNING MOM_ID", "MOM-" + Uid());
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add().Columns.AddRange(new[] { new DataColumn("LOGIN_NAME"), new DataColumn("SUBJECT"), new DataColumn("MESSAGE") });
+            oDs.Tables[0].Rows.Add(sUser, "Minutes", "");
+
+            Assert.Equal(-1, new MailTools(ref oTools).SendMail(oDs, "ADMIN", "MOM", iMom, ref sErr));
+            Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
         public void DelayedMeetingItemIsMailedAsOftenAsItsEscalationAllows()
         {
             string sUser = NewUser("@example.com");
