@@ -142,7 +142,10 @@ namespace Utilities
                                         bSecurity = true;
                                     }
 
-                                    if (dtScheduledDate.Date.CompareTo(DateTime.Now.Date) > 1)
+                                    // Sends once, on the day that is exactly
+                                    // DAYS_BEFORE_REPLY_DATE days before a reply date still to
+                                    // come. A missing value is 0, which never matches.
+                                    if ((dtScheduledDate.Date.CompareTo(DateTime.Now.Date) > 0) && (DateTime.Now.Date.Equals(dtScheduledDate.AddDays(-double.Parse(oDSTalmetor.Tables[0].Rows[j]["DAYS_BEFORE_REPLY_DATE"].ToString() ?? "0")))))
                                     {
                                         bSecurity = true;
                                     }

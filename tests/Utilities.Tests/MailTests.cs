@@ -611,6 +611,21 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void CorrespondenceAwaitingItsReplyIsEscalatedItsDaysBeforeTheReplyDate()
+        {
+            string sUser = NewUser("@example.com");
+            int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE() + interval '2 days') " +
+                "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, DAYS_BEFORE_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 2, 'Reply soon', 'Due in two days.')", iCorr);
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
         public void MeetingMailThatCannotBeQueuedFailsUnsent()
         {
             string sUser = NewUser("@example.com");
