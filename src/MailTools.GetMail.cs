@@ -151,7 +151,7 @@ namespace Utilities
                                     }
 
                                     // bSecurity is set by any of the three date rules above. It is
-                                    // cleared again only after a mail attempt.
+                                    // cleared again once the row is handled.
                                     if (bSecurity)
                                     {
                                           #region LoginName
@@ -186,11 +186,11 @@ namespace Utilities
                                                                        oDSTalmetor.Tables[0].Rows[j]["SUBJECT"].ToString(),
                                                                        oDSTalmetor.Tables[0].Rows[j]["MESSGE"].ToString(), null, 0,
                                                                        ref sRetError, false);
-
-                                            // Cleared so the next correspondence row is judged
-                                            // only by its own dates.
-                                            bSecurity = false;
                                         }
+
+                                        // Cleared so the next correspondence row is judged
+                                        // only by its own dates.
+                                        bSecurity = false;
                                     }
                                     
                                 }

@@ -626,6 +626,25 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void CorrespondenceNotYetDueIsNotEscalatedAfterADueOneWithoutUsers()
+        {
+            string sUser = NewUser("@example.com");
+            // The rows come sorted by their DISTINCT columns: the one due today (a day after its reply date) first.
+            for (int iDaysAfter = 1; iDaysAfter <= 2; iDaysAfter++)
+            {
+                int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE() - interval '1 day') " +
+                    "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+                oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, DAYS_AFTER_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, @p1, 'Reply late', 'Overdue.')", iCorr, iDaysAfter);
+                if (iDaysAfter == 2) oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            }
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, "", lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
         public void MeetingMailThatCannotBeQueuedFailsUnsent()
         {
             string sUser = NewUser("@example.com");
