@@ -142,13 +142,16 @@ namespace Utilities
                                         bSecurity = true;
                                     }
 
-                                    if (dtScheduledDate.Date.CompareTo(DateTime.Now.Date) > 1)
+                                    // Sends once, on the day that is exactly
+                                    // DAYS_BEFORE_REPLY_DATE days before a reply date still to
+                                    // come. A missing value is 0, which never matches.
+                                    if ((dtScheduledDate.Date.CompareTo(DateTime.Now.Date) > 0) && (DateTime.Now.Date.Equals(dtScheduledDate.AddDays(-double.Parse(oDSTalmetor.Tables[0].Rows[j]["DAYS_BEFORE_REPLY_DATE"].ToString() ?? "0")))))
                                     {
                                         bSecurity = true;
                                     }
 
                                     // bSecurity is set by any of the three date rules above. It is
-                                    // cleared again only after a mail attempt.
+                                    // cleared again once the row is handled.
                                     if (bSecurity)
                                     {
                                           #region LoginName
@@ -183,11 +186,11 @@ namespace Utilities
                                                                        oDSTalmetor.Tables[0].Rows[j]["SUBJECT"].ToString(),
                                                                        oDSTalmetor.Tables[0].Rows[j]["MESSGE"].ToString(), null, 0,
                                                                        ref sRetError, false);
-
-                                            // Cleared so the next correspondence row is judged
-                                            // only by its own dates.
-                                            bSecurity = false;
                                         }
+
+                                        // Cleared so the next correspondence row is judged
+                                        // only by its own dates.
+                                        bSecurity = false;
                                     }
                                     
                                 }

@@ -253,6 +253,20 @@ namespace Utilities.Tests
             Assert.Equal(sUser1, oBatch.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows[0]["LOGIN_NAME"]);
         }
 
+        [Fact]
+        public void DocumentMailFailsUnsentWhereItsGenealogySendsSpectreFilesAndItHasNone()
+        {
+            int iUid = Uid();
+            int iGeno = Id("INSERT INTO GENEALOGY (OBJECT, GENEALOGY_STRING) VALUES (0, @p0) RETURNING GENO_KEY", "DOCS/" + iUid);
+            oTools.Execute("INSERT INTO DP_LEVEL_DOC (GENO_KEY, SPECTER_DISPOSITION, DISTRIBUTION_OPTION) VALUES (@p0, 2, 1)", iGeno);
+            int iDoc = Id("INSERT INTO DOC_INFO (DOC_NO, DOC_DESCRIPTION, GENO_KEY) VALUES (@p0, 'Valve list', @p1) RETURNING IDOC_ID", "D12-" + iUid, iGeno);
+            string sUser = NewUser("@example.com");
+
+            Assert.Equal(-1, new MailTools(ref oTools).SendMail("ADMIN", MailInfo(new[] { sUser }, iDoc), "", "", 0, "DOC", iDoc,
+                Shared.Enumerators.Mail.ExternalMailList.DOCUMENT_DOWNLOAD, ref sErr));
+            Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
         /// <summary>An empty batch of mails to queue, as cMail hands it out.</summary>
         private DataSet Batch()
         {
@@ -594,6 +608,53 @@ namespace Utilities.Tests
             Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
 
             Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
+        public void CorrespondenceAwaitingItsReplyIsEscalatedItsDaysBeforeTheReplyDate()
+        {
+            string sUser = NewUser("@example.com");
+            int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE() + interval '2 days') " +
+                "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, DAYS_BEFORE_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 2, 'Reply soon', 'Due in two days.')", iCorr);
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal(1, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
+        public void CorrespondenceNotYetDueIsNotEscalatedAfterADueOneWithoutUsers()
+        {
+            string sUser = NewUser("@example.com");
+            // The rows come sorted by their DISTINCT columns: the one due today (a day after its reply date) first.
+            for (int iDaysAfter = 1; iDaysAfter <= 2; iDaysAfter++)
+            {
+                int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE() - interval '1 day') " +
+                    "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+                oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, DAYS_AFTER_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, @p1, 'Reply late', 'Overdue.')", iCorr, iDaysAfter);
+                if (iDaysAfter == 2) oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+            }
+            List<string> lsErrors = new List<string>();
+
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, "", lsErrors), string.Join(";", lsErrors));
+
+            Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
+        }
+
+        [Fact]
+        public void MeetingMailThatCannotBeQueuedFailsUnsent()
+        {
+            string sUser = NewUser("@example.com");
+            int iMom = Id("INSERT INTO MOM_MASTER (MOM_REF_NO) VALUES (@p0) RETURNING MOM_ID", "MOM-" + Uid());
+            DataSet oDs = new DataSet();
+            oDs.Tables.Add().Columns.AddRange(new[] { new DataColumn("LOGIN_NAME"), new DataColumn("SUBJECT"), new DataColumn("MESSAGE") });
+            oDs.Tables[0].Rows.Add(sUser, "Minutes", "");
+
+            Assert.Equal(-1, new MailTools(ref oTools).SendMail(oDs, "ADMIN", "MOM", iMom, ref sErr));
+            Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
         }
 
         [Fact]
