@@ -494,7 +494,7 @@ namespace Utilities
                     MessageBox.Show("Please select a task", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return 0;
                 }
-                ods.Tables[0].PrimaryKey = new DataColumn[] { ods.Tables[0].Columns["IDOC_ID"] };
+                ods.Tables[0].PrimaryKey = new DataColumn[] { ods.Tables[0].Columns["TASK_ID"] };
                 frmTaskProperties ofrm = new frmTaskProperties(ref oTools);
                 // The dialog gets a copy, so cancelling leaves the selection and the grid
                 // untouched. Only an OK result brings rows back.

@@ -610,12 +610,14 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
-        [Fact]
-        public void TaskPropertiesTypedInTheDialogComeBackToTheGrid()
+        [Theory]
+        [InlineData(false)]  // the task rows of Refer_Link_Doc, as the Host shows them
+        [InlineData(true)]   // proposals for documents, with their IDOC_ID, as a caller hands them
+        public void TaskPropertiesTypedInTheDialogComeBackToTheGrid(bool bDocuments)
         {
             TaskPlan oPlan = new TaskPlan();
             DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
-            oDs.Tables[0].Columns.Remove("IDOC_ID");  // the task rows of Refer_Link_Doc, as the Host shows them
+            if (!bDocuments) oDs.Tables[0].Columns.Remove("IDOC_ID");
             Tools oTools = oPlan.oTools;
             frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
             oForm.Show();
