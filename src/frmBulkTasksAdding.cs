@@ -1282,6 +1282,7 @@ namespace Utilities
                                 MessageBox.Show(WMsg.MsgManager.GetMessage("M_8061"), this.oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 return;
                             }
+                            iOrderId = oTools.ConvertToInt(odrTask["ORDER_ID"].ToString());
                             // Only the start operation collects rows here. Scheduling builds its
                             // request from the grid selection below.
                             oDsSelRows.Tables[0].ImportRow(odrTask);

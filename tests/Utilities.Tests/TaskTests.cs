@@ -750,5 +750,24 @@ namespace Utilities.Tests
             Assert.Equal("Task is scheduled and sent successfully.", Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
             oForm.Dispose();
         }
+
+        [Fact]
+        public void StartingTasksOfTwoOrdersTogetherIsRefused()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId, "Sections " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            foreach (DataRow oRow in oDs.Tables[0].Rows) oRow["T_TASK_STATUS"] = 1;
+            oDs.Tables[0].Rows[1]["ORDER_ID"] = new TaskPlan().iOrderId;
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask");
+            oView.SelectRow(0);
+            oView.SelectRow(1);
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.No))
+            {
+                Call(oForm, "cmnuStartWF_Click", oForm, EventArgs.Empty);
+                Assert.Equal(new[] { "M_8066", "M_8061" }, oBoxes.Texts);
+            }
+            oForm.Dispose();
+        }
     }
 }
