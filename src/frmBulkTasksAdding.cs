@@ -1307,7 +1307,7 @@ namespace Utilities
                         if (iOperation == 3)
                         {
                             // For the combined operation bErrorPW starts true and is cleared only
-                            // when the dialog below returns 1. It is passed to
+                            // when the answer, asked below or cached, is 1. It is passed to
                             // TaskScheduleAndStartWorkflow and also decides below whether tasks
                             // without a workflow are bypassed or StartWF is called.
                             bErrorPW = true;
@@ -1337,6 +1337,8 @@ namespace Utilities
                                     orPTtool.SetCachedOperationForTaskScheduleStartCombined(iPreAss);
                                 }
                             }
+                            if (iPreAss == 1)
+                                bErrorPW = false;
                         }
                         nRetScheduleStart = oBWS.TaskScheduleAndStartWorkflow(bErrorPW, ref odsTaskSch, ref sWFTs);
                         if (nRetScheduleStart == NucleusEnumerators.ReturnCode_Nucleus.Error)

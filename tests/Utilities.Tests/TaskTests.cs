@@ -752,6 +752,18 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void ARememberedAnswerToAssignResourcesNowIsTaken()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.LoginName = "PLANNER_" + oPlan.sId;
+            oPlan.TaskTools().SetCachedOperationForTaskScheduleStartCombined(1);
+            int iTaskId, iTeam;
+            frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnNo", out iTaskId, out iTeam);
+            Assert.Equal("Task is sent successfully.", Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
         public void StartingTasksOfTwoOrdersTogetherIsRefused()
         {
             TaskPlan oPlan = new TaskPlan();
