@@ -1201,6 +1201,11 @@ namespace Utilities
               oMsgDialog.LoginName = suser;
               oMsgDialog.oDsDetails = ds3;
               oMsgDialog.ShowDialog();
+              if (oMsgDialog.DialogResult != "Yes")
+              {
+                iRetValue = -1;
+                goto Exit;
+              }
             }
             else if (ds3.Tables.Count == 0)
             {

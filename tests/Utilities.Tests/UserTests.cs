@@ -598,6 +598,25 @@ namespace Utilities.Tests
             Assert.Equal("Pune", Value(oTools, "SELECT CITY FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
         }
 
+        // A user waiting in a workflow stage: the administrator declines to disable the user anyway.
+        [Fact]
+        public void AUserWithPendingWorkflowStagesStaysEnabledOnNo()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "busy@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I' WHERE LOGIN_NAME = @p0", sLogin);
+            object oTeam = Value(oTools, "INSERT INTO WF_TEAM_MST (WF_TEAM_NAME) VALUES (@p0) RETURNING WF_TEAM_ID", "Team " + sLogin);
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, APPROVAL_OF_STAGE) VALUES (@p0, 1, 'Approve', 1)", oTeam);
+            object oRun = Value(oTools, "INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID) VALUES (1, 'TSK', @p0) RETURNING RUN_ID", oTeam);
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, 1, @p1)", oRun, sLogin);
+            frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+            Field<CheckBox>(oForm, "chkDisableUser").Checked = true;
+            using (new Dialogs<frmMessageDetails>(f => Dialogs.Click(f, "btnNo")))
+            using (new MessageBoxes(DialogResult.Yes))
+                Dialogs.Click(oForm, "button5");
+            Assert.Equal(0, Count(oTools, "SELECT USERDISABLED FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
         // A user made by frmBasicDetails has WITH_VALID_FROM: it opens with no message and is kept on OK.
         [Fact]
         public void AdvancedPropertiesOpenAndKeepAnEffectiveDate()
