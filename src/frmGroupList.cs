@@ -261,9 +261,8 @@ namespace Utilities
                         }
                     }
                 }
-                // Setting DialogResult closes a modal dialog with OK, whether or not a group was
-                // added.
-                DialogResult = DialogResult.OK;
+                // The dialog stays open, so the new group can be ticked and confirmed with OK.
+                DialogResult = DialogResult.None;
             }
             catch
             {

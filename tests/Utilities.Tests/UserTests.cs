@@ -264,6 +264,36 @@ namespace Utilities.Tests
             Assert.Equal(1, Convert.ToInt32(oForm.oRow[0]["IS_PRIMARY"]));
         }
 
+        // A group added from the list stays in the list, to be ticked and confirmed there.
+        [Fact]
+        public void AGroupAddedFromTheListIsTickedThere()
+        {
+            Tools oTools = Admin();
+            string sDesc = "New " + Uid(), sLogin = "U6_NEW" + Uid(), sOrigin = string.Empty;
+            frmGroupList oForm = new frmGroupList(ref oTools, ref sLogin, ref sOrigin)
+            {
+                EditUpdate = sLogin, sCallFrom = "User Details", eCalledFor = frmGroupList.eCalledForOperation.SelectionAndUpdation, bFilterGrp = true, FromBasicDetails = true
+            };
+            Dialogs<frmGroupList> oThen = null;  // the list, once the group is added
+            using (new Dialogs<frmAddNewGroup>(f => { Dialogs.Find<TextBox>(f, "txtgrp").Text = sDesc; Call(f, "btnk_Click"); }))
+            using (new Dialogs<frmGroupList>(f =>
+            {
+                Dialogs.Click(f, "btnAddnwGroup");
+                oThen = new Dialogs<frmGroupList>(g =>
+                {
+                    DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(g, "gvGroups");
+                    int iRow = RowOf(oView, "GROUP_DESC", sDesc);
+                    oView.FocusedRowHandle = iRow;
+                    ClickCell(Field<DevExpress.XtraGrid.GridControl>(g, "grdGroups"), iRow, 0);
+                    Dialogs.Click(g, "btnok");
+                });
+            }))
+                oForm.ShowDialog();
+            oThen.Dispose();
+            Assert.True(oForm.bOkclick);
+            Assert.Equal(sDesc, oForm.sGrpsend);
+        }
+
         [Fact]
         public void GroupsWithoutAPrimaryOneAreRefused()
         {
