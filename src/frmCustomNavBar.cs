@@ -76,7 +76,7 @@ namespace Utilities
 
         /// <summary>
         /// Leaves the NavBar control, form name and module unset, although Remove builds its menu
-        /// item query from them.
+        /// item query from them; Remove then finds no menu items to restore.
         /// </summary>
         public frmCustomNavBar(ref Tools roTools)
         {
@@ -256,7 +256,7 @@ namespace Utilities
                         sb.Append(" FROM MENU_ITEM_DETAILS MID inner join FORM_MENU_MSTR FMM ON FMM.MENU_ID=MID.MENU_ID ");
                         sb.Append(" WHERE FMM.FORM_NAME=N'" + oTools.CompileSQL(sSelectedForm) + "' AND FMM.OBJECT= " + iObjectType.ToString());
                         sb.Append(" AND FMM.PROJECT=N'" + oTools.CompileSQL(sSelectedModule) + "' and ");
-                        sb.Append(" FMM.IS_NAVBAR=1 and FMM.MENU_NAME=N'" + oTools.CompileSQL(nbiControl.Name) + "' AND ");
+                        sb.Append(" FMM.IS_NAVBAR=1 and FMM.MENU_NAME=N'" + oTools.CompileSQL(nbiControl?.Name) + "' AND ");
                         sb.Append("NAVBAR_GROUP_NAME=N'" + oTools.CompileSQL(sNavBarGrpName) + "' ORDER BY VISIBLE DESC, MENU_ORDER ASC ");
 
                         s[0] = sb.ToString();
@@ -304,7 +304,7 @@ namespace Utilities
                         sb.Append(" FROM MENU_ITEM_DETAILS MID inner join FORM_MENU_MSTR FMM ON FMM.MENU_ID=MID.MENU_ID ");
                         sb.Append(" WHERE FMM.FORM_NAME=N'" + oTools.CompileSQL(sSelectedForm) + "' AND FMM.OBJECT= " + iObjectType.ToString());
                         sb.Append(" AND FMM.PROJECT=N'" + oTools.CompileSQL(sSelectedModule) + "' and ");
-                        sb.Append(" FMM.IS_NAVBAR=1 and FMM.MENU_NAME=N'" + oTools.CompileSQL(nbiControl.Name) + "' AND LOGIN_NAME=N'" + oTools.CompileSQL(oTools.LoginName) + "' AND ");
+                        sb.Append(" FMM.IS_NAVBAR=1 and FMM.MENU_NAME=N'" + oTools.CompileSQL(nbiControl?.Name) + "' AND LOGIN_NAME=N'" + oTools.CompileSQL(oTools.LoginName) + "' AND ");
                         sb.Append("NAVBAR_GROUP_NAME=N'" + oTools.CompileSQL(sNavBarGrpName) + "' ORDER BY VISIBLE DESC, MENU_ORDER ASC ");
 
                         s[0] = sb.ToString();

@@ -146,7 +146,7 @@ namespace Utilities.Tests
             Assert.Equal(1, oTools.ConvertToInt(Value(oTools, "SELECT IS_DENIED FROM MENU_ITEM_DETAILS WHERE MENU_ID = @p0 AND MENU_ITEM_NAME = 'Edit'", iUsers)));
         }
 
-        /// <summary>frmCustomNavBar as frmConfigureOperations opens it: the user's groups of the object type, with IS_NEW.</summary>
+        /// <summary>frmCustomNavBar as frmConfigureOperations opens it (no nav bar: the short constructor): the user's groups of the object type, with IS_NEW.</summary>
         private static frmCustomNavBar NavBarGroups(Tools oTools, DevExpress.XtraNavBar.NavBarControl oNavBar, int iObjectType)
         {
             DataSet oDs = new DataSet();
@@ -154,7 +154,9 @@ namespace Utilities.Tests
             oTools.GetData(oTools.Native, new[] { "*,SELECT DISTINCT NAVBAR_ID, NAVBAR_GROUP_NAME ,NAVBAR_GROUP_NAME as NAVBAR_GROUP_CAPTION  FROM NAVBAR_GROUP_CUSTOMISATION WHERE LOGIN_NAME=N'"
                 + oTools.CompileSQL(oTools.LoginName) + "' AND OBJECT_TYPE=" + iObjectType }, ref oDs, ref sErr);
             oDs.Tables[0].Columns.Add("IS_NEW", typeof(int));
-            frmCustomNavBar oForm = new frmCustomNavBar(ref oTools, oNavBar, "frmNav" + sRun, "Documents", iObjectType) { iObjectType = iObjectType, oDs_GroupDetails = oDs };
+            frmCustomNavBar oForm = oNavBar == null ? new frmCustomNavBar(ref oTools) : new frmCustomNavBar(ref oTools, oNavBar, "frmNav" + sRun, "Documents", iObjectType);
+            oForm.iObjectType = iObjectType;
+            oForm.oDs_GroupDetails = oDs;
             return Shown(oForm);
         }
 
@@ -184,6 +186,24 @@ namespace Utilities.Tests
             Press(oForm, "btnDelete");
             Assert.Equal(0, fGroups().Rows.Count);
             Assert.Equal(1, oForm.RemovedNavbarGroupIds.Count);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void NavBarGroupIsDeletedWithoutANavBar()
+        {
+            Tools oTools = Session("navshort");
+            frmCustomNavBar oForm = NavBarGroups(oTools, null, 3);
+            Field<TextBox>(oForm, "txtGroupName").Text = "Mine";
+            Press(oForm, "btnSave");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdNavBar"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "grvNavBar"), "NAVBAR_GROUP_NAME", "Mine"), 0);
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Press(oForm, "btnDelete");
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal(0, oForm.oDs_GroupDetails.Tables[0].Rows.Count);
+            Assert.Single(oForm.RemovedNavbarGroupIds);
             oForm.Dispose();
         }
 
