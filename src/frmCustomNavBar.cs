@@ -278,9 +278,10 @@ namespace Utilities
                                 string sNavBarGroupNameOriginal = ds_MenuItemDetails.Tables[0].Rows[i]["NAVBAR_GROUP_NAME_ORIGINAL"].ToString();
 
                                 // Keeping the current group name in the WHERE leaves alone any
-                                // item already moved to another group.
+                                // item already moved to another group; the item name keeps each
+                                // item's own original group.
                                 s[i] = "UPDATE MENU_ITEM_DETAILS SET NAVBAR_GROUP_NAME=N'" + oTools.CompileSQL(sNavBarGroupNameOriginal) + "' WHERE MENU_ID=" + iMenuId.ToString() + " AND NAVBAR_GROUP_NAME=N'"+
-                                    oTools.CompileSQL(sNavBarGrpName) + "'";
+                                    oTools.CompileSQL(sNavBarGrpName) + "' AND MENU_ITEM_NAME=N'" + oTools.CompileSQL(ds_MenuItemDetails.Tables[0].Rows[i]["MENU_ITEM_NAME"].ToString()) + "'";
 
                                 iReturn = oTools.ExecuteSQL(oTools.Native, new string[] { s[i] }, ref sMessage, ref sReturn_Message);
 
@@ -326,7 +327,7 @@ namespace Utilities
                                 string sNavBarGroupNameOriginal = ds_MenuItemDetails.Tables[0].Rows[i]["NAVBAR_GROUP_NAME_ORIGINAL"].ToString();
 
                                 s[i] = "UPDATE MENU_ITEM_DETAILS SET NAVBAR_GROUP_NAME=N'" + oTools.CompileSQL(sNavBarGroupNameOriginal) + "' WHERE MENU_ID=" + iMenuId.ToString() + " AND NAVBAR_GROUP_NAME=N'" +
-                                    oTools.CompileSQL(sNavBarGrpName) + "'";
+                                    oTools.CompileSQL(sNavBarGrpName) + "' AND MENU_ITEM_NAME=N'" + oTools.CompileSQL(ds_MenuItemDetails.Tables[0].Rows[i]["MENU_ITEM_NAME"].ToString()) + "'";
 
                                 iReturn = oTools.ExecuteSQL(oTools.Native, new string[] { s[i] }, ref sMessage, ref sReturn_Message);
 

@@ -207,6 +207,25 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
+        // Items moved into a group of the default layout go back each to its own group when the group is deleted.
+        [Fact]
+        public void ItemsOfADeletedNavBarGroupGoBackToTheirOwnGroups()
+        {
+            Tools oTools = Session("navback");
+            int iMenuId = DefaultMenu(oTools, "frmNav" + sRun, "nbiDocs", "Documents", 1, "nbiOpen", "nbiPrint");
+            oTools.Execute("UPDATE MENU_ITEM_DETAILS SET NAVBAR_GROUP_NAME = 'Mine', NAVBAR_GROUP_NAME_ORIGINAL = CASE MENU_ITEM_NAME WHEN 'nbiOpen' THEN 'nbgFile' ELSE 'nbgTools' END "
+                + "WHERE MENU_ID = @p0", iMenuId);
+            frmCustomNavBar oForm = NavBarGroups(oTools, new DevExpress.XtraNavBar.NavBarControl { Name = "nbiDocs" }, 0);
+            oForm.isDefault = 1;
+            Field<TextBox>(oForm, "txtGroupName").Text = "Mine";
+            Press(oForm, "btnSave");
+            ClickCell(Field<DevExpress.XtraGrid.GridControl>(oForm, "grdNavBar"), Row(Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "grvNavBar"), "NAVBAR_GROUP_NAME", "Mine"), 0);
+            Press(oForm, "btnDelete");
+            Assert.Equal(new object[] { "nbgFile", "nbgTools" }, oTools.Query("SELECT NAVBAR_GROUP_NAME FROM MENU_ITEM_DETAILS WHERE MENU_ID = @p0 ORDER BY MENU_ORDER", iMenuId)
+                .Rows.Cast<DataRow>().Select(r => r[0]));
+            oForm.Dispose();
+        }
+
         [Fact]
         public void EmptyNavBarGroupNameIsRefused()
         {
