@@ -494,7 +494,7 @@ namespace Utilities
                     MessageBox.Show("Please select a task", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return 0;
                 }
-                ods.Tables[0].PrimaryKey = new DataColumn[] { ods.Tables[0].Columns["IDOC_ID"] };
+                ods.Tables[0].PrimaryKey = new DataColumn[] { ods.Tables[0].Columns["TASK_ID"] };
                 frmTaskProperties ofrm = new frmTaskProperties(ref oTools);
                 // The dialog gets a copy, so cancelling leaves the selection and the grid
                 // untouched. Only an OK result brings rows back.
@@ -1282,6 +1282,7 @@ namespace Utilities
                                 MessageBox.Show(WMsg.MsgManager.GetMessage("M_8061"), this.oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 return;
                             }
+                            iOrderId = oTools.ConvertToInt(odrTask["ORDER_ID"].ToString());
                             // Only the start operation collects rows here. Scheduling builds its
                             // request from the grid selection below.
                             oDsSelRows.Tables[0].ImportRow(odrTask);
@@ -1306,7 +1307,7 @@ namespace Utilities
                         if (iOperation == 3)
                         {
                             // For the combined operation bErrorPW starts true and is cleared only
-                            // when the dialog below returns 1. It is passed to
+                            // when the answer, asked below or cached, is 1. It is passed to
                             // TaskScheduleAndStartWorkflow and also decides below whether tasks
                             // without a workflow are bypassed or StartWF is called.
                             bErrorPW = true;
@@ -1336,6 +1337,8 @@ namespace Utilities
                                     orPTtool.SetCachedOperationForTaskScheduleStartCombined(iPreAss);
                                 }
                             }
+                            if (iPreAss == 1)
+                                bErrorPW = false;
                         }
                         nRetScheduleStart = oBWS.TaskScheduleAndStartWorkflow(bErrorPW, ref odsTaskSch, ref sWFTs);
                         if (nRetScheduleStart == NucleusEnumerators.ReturnCode_Nucleus.Error)

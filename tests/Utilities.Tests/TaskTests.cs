@@ -610,12 +610,14 @@ namespace Utilities.Tests
             oForm.Dispose();
         }
 
-        [Fact]
-        public void TaskPropertiesTypedInTheDialogComeBackToTheGrid()
+        [Theory]
+        [InlineData(false)]  // the task rows of Refer_Link_Doc, as the Host shows them
+        [InlineData(true)]   // proposals for documents, with their IDOC_ID, as a caller hands them
+        public void TaskPropertiesTypedInTheDialogComeBackToTheGrid(bool bDocuments)
         {
             TaskPlan oPlan = new TaskPlan();
             DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId);
-            oDs.Tables[0].Columns.Remove("IDOC_ID");  // the task rows of Refer_Link_Doc, as the Host shows them
+            if (!bDocuments) oDs.Tables[0].Columns.Remove("IDOC_ID");
             Tools oTools = oPlan.oTools;
             frmBulkTasksAdding oForm = new frmBulkTasksAdding(ref oTools, oDs);
             oForm.Show();
@@ -746,6 +748,37 @@ namespace Utilities.Tests
             int iTaskId, iTeam;
             frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnNo", out iTaskId, out iTeam);
             Assert.Equal("Task is scheduled and sent successfully.", Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void ARememberedAnswerToAssignResourcesNowIsTaken()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            oPlan.oTools.LoginName = "PLANNER_" + oPlan.sId;
+            oPlan.TaskTools().SetCachedOperationForTaskScheduleStartCombined(1);
+            int iTaskId, iTeam;
+            frmBulkTasksAdding oForm = ScheduleAndStart(oPlan, "btnNo", out iTaskId, out iTeam);
+            Assert.Equal("Task is sent successfully.", Field<DataSet>(oForm, "oDsDetails").Tables[0].Rows[0]["Comments"]);
+            oForm.Dispose();
+        }
+
+        [Fact]
+        public void StartingTasksOfTwoOrdersTogetherIsRefused()
+        {
+            TaskPlan oPlan = new TaskPlan();
+            DataSet oDs = Proposals(oPlan, "Layout " + oPlan.sId, "Sections " + oPlan.sId);
+            frmBulkTasksAdding oForm = AddAll(oPlan, oDs);
+            foreach (DataRow oRow in oDs.Tables[0].Rows) oRow["T_TASK_STATUS"] = 1;
+            oDs.Tables[0].Rows[1]["ORDER_ID"] = new TaskPlan().iOrderId;
+            DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(oForm, "gvMulTask");
+            oView.SelectRow(0);
+            oView.SelectRow(1);
+            using (MessageBoxes oBoxes = new MessageBoxes(DialogResult.No))
+            {
+                Call(oForm, "cmnuStartWF_Click", oForm, EventArgs.Empty);
+                Assert.Equal(new[] { "M_8066", "M_8061" }, oBoxes.Texts);
+            }
             oForm.Dispose();
         }
     }

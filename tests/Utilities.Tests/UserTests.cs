@@ -264,6 +264,36 @@ namespace Utilities.Tests
             Assert.Equal(1, Convert.ToInt32(oForm.oRow[0]["IS_PRIMARY"]));
         }
 
+        // A group added from the list stays in the list, to be ticked and confirmed there.
+        [Fact]
+        public void AGroupAddedFromTheListIsTickedThere()
+        {
+            Tools oTools = Admin();
+            string sDesc = "New " + Uid(), sLogin = "U6_NEW" + Uid(), sOrigin = string.Empty;
+            frmGroupList oForm = new frmGroupList(ref oTools, ref sLogin, ref sOrigin)
+            {
+                EditUpdate = sLogin, sCallFrom = "User Details", eCalledFor = frmGroupList.eCalledForOperation.SelectionAndUpdation, bFilterGrp = true, FromBasicDetails = true
+            };
+            Dialogs<frmGroupList> oThen = null;  // the list, once the group is added
+            using (new Dialogs<frmAddNewGroup>(f => { Dialogs.Find<TextBox>(f, "txtgrp").Text = sDesc; Call(f, "btnk_Click"); }))
+            using (new Dialogs<frmGroupList>(f =>
+            {
+                Dialogs.Click(f, "btnAddnwGroup");
+                oThen = new Dialogs<frmGroupList>(g =>
+                {
+                    DevExpress.XtraGrid.Views.Grid.GridView oView = Field<DevExpress.XtraGrid.Views.Grid.GridView>(g, "gvGroups");
+                    int iRow = RowOf(oView, "GROUP_DESC", sDesc);
+                    oView.FocusedRowHandle = iRow;
+                    ClickCell(Field<DevExpress.XtraGrid.GridControl>(g, "grdGroups"), iRow, 0);
+                    Dialogs.Click(g, "btnok");
+                });
+            }))
+                oForm.ShowDialog();
+            oThen.Dispose();
+            Assert.True(oForm.bOkclick);
+            Assert.Equal(sDesc, oForm.sGrpsend);
+        }
+
         [Fact]
         public void GroupsWithoutAPrimaryOneAreRefused()
         {
@@ -596,6 +626,25 @@ namespace Utilities.Tests
             Field<TextBox>(oForm, "txtcity").Text = "Pune";
             using (new MessageBoxes()) Dialogs.Click(oForm, "button5");
             Assert.Equal("Pune", Value(oTools, "SELECT CITY FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
+        }
+
+        // A user waiting in a workflow stage: the administrator declines to disable the user anyway.
+        [Fact]
+        public void AUserWithPendingWorkflowStagesStaysEnabledOnNo()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools, "busy@example.com");
+            oTools.Execute("UPDATE USER_MSTR SET ORIGIN_CODE = 'I' WHERE LOGIN_NAME = @p0", sLogin);
+            object oTeam = Value(oTools, "INSERT INTO WF_TEAM_MST (WF_TEAM_NAME) VALUES (@p0) RETURNING WF_TEAM_ID", "Team " + sLogin);
+            oTools.Execute("INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, APPROVAL_OF_STAGE) VALUES (@p0, 1, 'Approve', 1)", oTeam);
+            object oRun = Value(oTools, "INSERT INTO WF_RUN (OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID) VALUES (1, 'TSK', @p0) RETURNING RUN_ID", oTeam);
+            oTools.Execute("INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, 1, @p1)", oRun, sLogin);
+            frmUserDetails oForm = AdvancedOf(oTools, sLogin);
+            Field<CheckBox>(oForm, "chkDisableUser").Checked = true;
+            using (new Dialogs<frmMessageDetails>(f => Dialogs.Click(f, "btnNo")))
+            using (new MessageBoxes(DialogResult.Yes))
+                Dialogs.Click(oForm, "button5");
+            Assert.Equal(0, Count(oTools, "SELECT USERDISABLED FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin));
         }
 
         // A user made by frmBasicDetails has WITH_VALID_FROM: it opens with no message and is kept on OK.
