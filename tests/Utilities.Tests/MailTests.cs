@@ -575,18 +575,30 @@ namespace Utilities.Tests
                 (int)Shared.Enumerators.Mail.ExternalMailList.xTransmittal).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
         }
 
+        // A correspondence awaiting its reply by sReplyDate (SQL), whose notification sets its date rule sRule to iValue
+        // and, where sUser is given, goes to that user.
+        private void Correspondence(string sReplyDate, string sRule, int iValue, string sUser)
+        {
+            int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, " + sReplyDate + ") " +
+                "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
+            oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, " + sRule + ", SUBJECT, MESSGE) VALUES (@p0, @p1, 'Reply due', 'The reply is due today.')", iCorr, iValue);
+            if (sUser != null) oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
+        }
+
+        // Runs the reply-date escalation for sLoginName ("" for every user).
+        private void EscalateReplyDates(string sLoginName)
+        {
+            List<string> lsErrors = new List<string>();
+            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sLoginName, lsErrors), string.Join(";", lsErrors));
+        }
+
         [Fact]
         public void CorrespondenceAwaitingItsReplyIsEscalatedToItsUsersOnTheReplyDate()
         {
             string sUser = NewUser("@example.com");
-            int iDoc = NewDocument("C12-" + Uid(), "ADMIN", "ADMIN");
-            int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE()) " +
-                "RETURNING CORR_ID", iDoc);
-            oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, SEND_MAIL_ON_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 1, 'Reply due', 'The reply is due today.')", iCorr);
-            oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
-            List<string> lsErrors = new List<string>();
+            Correspondence("GETDATE()", "SEND_MAIL_ON_REPLY_DATE", 1, sUser);
 
-            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+            EscalateReplyDates(sUser);
 
             Assert.StartsWith("The reply is due today.", Val("SELECT MB.MESSAGE FROM MAIL_BOX MB INNER JOIN MAIL_BOX_RECIPIENTS R ON R.MAIL_ID = MB.MAIL_ID " +
                 "WHERE R.LOGIN_NAME = @p0 AND MB.SUBJECT = 'Reply due'", sUser).ToString());
@@ -596,16 +608,9 @@ namespace Utilities.Tests
         public void TwoCorrespondencesAwaitingTheirReplyAreEscalatedInOneMailEachToTheirUser()
         {
             string sUser = NewUser("@example.com");
-            for (int k = 0; k < 2; k++)
-            {
-                int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE()) " +
-                    "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
-                oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, SEND_MAIL_ON_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 1, 'Reply due', 'Due today.')", iCorr);
-                oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
-            }
-            List<string> lsErrors = new List<string>();
+            for (int k = 0; k < 2; k++) Correspondence("GETDATE()", "SEND_MAIL_ON_REPLY_DATE", 1, sUser);
 
-            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+            EscalateReplyDates(sUser);
 
             Assert.Equal(2, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
         }
@@ -614,13 +619,9 @@ namespace Utilities.Tests
         public void CorrespondenceAwaitingItsReplyIsEscalatedItsDaysBeforeTheReplyDate()
         {
             string sUser = NewUser("@example.com");
-            int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE() + interval '2 days') " +
-                "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
-            oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, DAYS_BEFORE_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, 2, 'Reply soon', 'Due in two days.')", iCorr);
-            oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
-            List<string> lsErrors = new List<string>();
+            Correspondence("GETDATE() + interval '2 days'", "DAYS_BEFORE_REPLY_DATE", 2, sUser);
 
-            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, sUser, lsErrors), string.Join(";", lsErrors));
+            EscalateReplyDates(sUser);
 
             Assert.Equal(1, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
         }
@@ -630,16 +631,10 @@ namespace Utilities.Tests
         {
             string sUser = NewUser("@example.com");
             // The rows come sorted by their DISTINCT columns: the one due today (a day after its reply date) first.
-            for (int iDaysAfter = 1; iDaysAfter <= 2; iDaysAfter++)
-            {
-                int iCorr = Id("INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, REPLY_REQUIRED, REPLY_STATUS, EXPECTED_REPLY_RECEIPT_DATE) VALUES (@p0, 1, 0, GETDATE() - interval '1 day') " +
-                    "RETURNING CORR_ID", NewDocument("C12-" + Uid(), "ADMIN", "ADMIN"));
-                oTools.Execute("INSERT INTO CORR_NOTIFICATION (CORR_ID, DAYS_AFTER_REPLY_DATE, SUBJECT, MESSGE) VALUES (@p0, @p1, 'Reply late', 'Overdue.')", iCorr, iDaysAfter);
-                if (iDaysAfter == 2) oTools.Execute("INSERT INTO CORR_NOTIFICATION_USERS (CORR_ID, LOGIN_NAME) VALUES (@p0, @p1)", iCorr, sUser);
-            }
-            List<string> lsErrors = new List<string>();
+            Correspondence("GETDATE() - interval '1 day'", "DAYS_AFTER_REPLY_DATE", 1, null);
+            Correspondence("GETDATE() - interval '1 day'", "DAYS_AFTER_REPLY_DATE", 2, sUser);
 
-            Assert.True(new MailTools(ref oTools).GetMail_Nucleus(Shared.Enumerators.Mail.GetMailParameters.CheckEscalationForReplyDate, "", lsErrors), string.Join(";", lsErrors));
+            EscalateReplyDates("");
 
             Assert.Equal(0, Id("SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sUser));
         }

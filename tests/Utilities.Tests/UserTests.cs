@@ -908,6 +908,16 @@ namespace Utilities.Tests
             return oDs;
         }
 
+        // An import of one row for the existing user sLogin, matched by the LOGIN_ID iLoginId it is given.
+        private static DataSet UpdateImport(Tools oTools, string sLogin, int iLoginId, params object[] oRow)
+        {
+            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = @p1 WHERE LOGIN_NAME = @p0", sLogin, iLoginId);
+            DataSet oDs = Import(oRow);
+            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            oDs.Tables[0].Rows[0]["LOGIN_ID"] = iLoginId;
+            return oDs;
+        }
+
         // Users imported from a table (group, default plant, sign-on, mailed password), then listed as active.
         [Fact]
         public void ImportedUsersGetGroupPlantSignOnAndMail()
@@ -959,11 +969,8 @@ namespace Utilities.Tests
         {
             Tools oTools = Admin();
             string sLogin = NewUser(oTools), sErr = string.Empty;
-            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = 4711 WHERE LOGIN_NAME = @p0", sLogin);
-            DataSet oDs = Import(new object[] { sLogin, "Renamed User", "Manager", "", "", "", "moved@example.com", "", "" });
-            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            DataSet oDs = UpdateImport(oTools, sLogin, 4711, sLogin, "Renamed User", "Manager", "", "", "", "moved@example.com", "", "");
             oDs.Tables[0].Columns.Add("EMAIL_ID");
-            oDs.Tables[0].Rows[0]["LOGIN_ID"] = 4711;
             oDs.Tables[0].Rows[0]["EMAIL_ID"] = "moved@example.com";
             using (new MessageBoxes())
                 new DocumentTools(ref oTools).UpdateUsers(oDs, "", ref sErr);
@@ -978,11 +985,8 @@ namespace Utilities.Tests
         {
             Tools oTools = Admin();
             string sLogin = NewUser(oTools), sErr = string.Empty;
-            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = 4713 WHERE LOGIN_NAME = @p0", sLogin);
-            DataSet oDs = Import(new object[] { sLogin, "", "", "", "", "", "moved@example.com", "", "" });
-            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            DataSet oDs = UpdateImport(oTools, sLogin, 4713, sLogin, "", "", "", "", "", "moved@example.com", "", "");
             oDs.Tables[0].Columns.Add("PASSWORD");
-            oDs.Tables[0].Rows[0]["LOGIN_ID"] = 4713;
             oDs.Tables[0].Rows[0]["PASSWORD"] = "Other@123";
             using (new MessageBoxes())
                 new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
@@ -996,11 +1000,9 @@ namespace Utilities.Tests
         {
             Tools oTools = Admin();
             string sLogin = NewUser(oTools), sErr = string.Empty;
-            oTools.Execute("UPDATE USER_MSTR SET LOGIN_ID = 4712, PHONE = '555-0100', EXT_MAIL_ID = 'kept@example.com' WHERE LOGIN_NAME = @p0", sLogin);
-            DataSet oDs = Import(new object[] { sLogin, "Renamed User", "", "", "", "", "", "", "" });
-            oDs.Tables[0].Columns.Add("LOGIN_ID", typeof(int));
+            oTools.Execute("UPDATE USER_MSTR SET PHONE = '555-0100', EXT_MAIL_ID = 'kept@example.com' WHERE LOGIN_NAME = @p0", sLogin);
+            DataSet oDs = UpdateImport(oTools, sLogin, 4712, sLogin, "Renamed User", "", "", "", "", "", "", "");
             oDs.Tables[0].Columns.Add("Phone");
-            oDs.Tables[0].Rows[0]["LOGIN_ID"] = 4712;
             using (new MessageBoxes())
                 new DocumentTools(ref oTools).UpdateUsers(oDs, "", ref sErr);
             Assert.Equal(new object[] { "Renamed User", "555-0100", "kept@example.com" },
