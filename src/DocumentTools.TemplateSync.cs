@@ -1914,10 +1914,9 @@ namespace Utilities
                             iAssoID = Convert.ToInt32(dsPrtDocs.Tables[0].Rows[0]["ASSO_ID"]);
                             if (iAssoID > 0)
                             {
-                                // This throw is outside the try block, so a failed removal reaches
-                                // the caller as an exception rather than as -1.
+                                // A failed removal returns -1, with Remove_Associated's message in rsErr.
                                 if (Remove_Associated(iAssoID, ref rsErr) != 1)
-                                    throw new Exception(rsErr);
+                                    return -1;
                             }
                         }
                     }

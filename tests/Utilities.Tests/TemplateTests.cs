@@ -55,6 +55,32 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AnAutoAttachedFileThatCannotBeRemovedAfterASyncIsReportedAsAFailure()
+        {
+            int iFile, iAssoFile = -1;
+            int iDoc = NewDocument(0, out iFile);
+            int iTemplate = oTools.ConvertToInt(Val("INSERT INTO TEMPLATE_HDR (TEMPLATE_NAME, TEMPLATE_TYPE) VALUES ('Cover', '.HTML') RETURNING TEMPLATE_ID"));
+            oTools.Execute("INSERT INTO TEMPLATE_DTL (TEMPLATE_ID, WRENCH_TABLE, WRENCH_FIELD, CHAR_MODE, OBJECT_TYPE, INTEGRATED_OBJECT, QUERY_NAME, QUERY_FIELD, BOOKMARK_MSG) "
+                + "VALUES (@p0, 'DOC_INFO', 'DOC_NO', 1, 0, 0, 'DOC_INFO.DOC_NO', 'DOC_NO', 'docno')", iTemplate);
+            oTools.Execute("UPDATE DOC_INFO SET TEMPLATE_ID = @p0 WHERE IDOC_ID = @p1", iTemplate, iDoc);
+            oTools.Execute("UPDATE DP_LEVEL_DOC SET CHAR_UPDATION_MODE = 1 WHERE GENO_KEY = (SELECT GENO_KEY FROM DOC_INFO WHERE IDOC_ID = @p0)", iDoc);
+            string sFile = Path.Combine(sDir, "cover.html"), sPrint = Path.Combine(sDir, "print.pdf");
+            File.WriteAllText(sFile, "<html><body><a name=\"docno\"></a></body></html>");
+            File.WriteAllText(sPrint, "print");
+            // The document's auto-attached print (association type 4), checked out, so that it cannot be removed.
+            Ok(oDocTools.Add_File(ref iAssoFile, sPrint, ref sErr));
+            oTools.Execute("UPDATE FILE_INDEX SET COUT_BY = 'ADMIN' WHERE FILE_ID = @p0", iAssoFile);
+            oTools.Execute("INSERT INTO DOC_INFO_ASSO (LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO, ASSOCIATION_TYPE, FILE_ID, AUTO_ATTACH) "
+                + "SELECT IDOC_ID, INT_REV_NO, VERSION_NO, 4, @p1, 1 FROM DOC_INFO WHERE IDOC_ID = @p0", iDoc, iAssoFile);
+            oTools.Execute("UPDATE DOC_INFO_ASSO SET ASSO_ID = DOC_ID_ASSO WHERE FILE_ID = @p0", iAssoFile);
+            bool bMapping = false;
+            using (new Dialogs<frmMappMessage>(f => { f.miMapp = 1; f.Close(); }))
+            using (new Dialogs<frmTemplateAttributeValues>(f => { f.iContinue = 1; f.Close(); }))
+                Assert.Equal(-1, oDocTools.Synchronize_With_DocumentTemplate(iDoc, sFile, false, "", null, ref bMapping, ref sErr));
+            Assert.Equal("'ADMIN' has checked out this file. Cannot proceed.", sErr);
+        }
+
+        [Fact]
         public void PropertiesAreNotWrittenIntoAWordFileWithoutWord()
         {
             string sFile = Path.Combine(sDir, "spec.docx");
