@@ -347,8 +347,8 @@ namespace Utilities
                         {
                             if (iFile == 1)
                             {
-                                // The archive is deleted after unzipping, so the File.Exists check
-                                // below is false and no commenting record is written on this path.
+                                // The archive is deleted after unzipping, so the commenting record
+                                // below names the extracted folder instead.
                                 iRv = oTools.UnZipFolder(sFolderPath, Path.GetFullPath(filePath), ref strError);
                                 System.IO.File.Delete(sFolderPath);
                             }
@@ -368,9 +368,10 @@ namespace Utilities
 
                 if (sFolderPath.Length > 0)
                 {
-                    // The record is written only when a file sits at the final path, so cancelled
-                    // or failed downloads leave the database untouched.
-                    if (System.IO.File.Exists(sFolderPath))
+                    // The record is written only when a file sits at the final path, or a zip was
+                    // extracted into its folder, so cancelled or failed downloads leave the
+                    // database untouched.
+                    if (System.IO.File.Exists(sFolderPath) || (iRv == 1 && System.IO.Directory.Exists(filePath)))
                     {
                         // Deleting before inserting keeps at most one row per login and document;
                         // both statements go in one batch.
@@ -378,7 +379,7 @@ namespace Utilities
                             "' AND IDOC_ID=" + iDocID +
                             " INSERT INTO DOCUMENT_COMMENTING (LOGIN_NAME, PATH, IDOC_ID, MACHINE_NAME,VERSION_NO)  VALUES(  N'" +
                             oTools.CompileSQL(oTools.LoginName) +
-                            "', N'" + oTools.CompileSQL(sFolderPath) + "'," + iDocID + ", N'" + oTools.CompileSQL(sIp) +
+                            "', N'" + oTools.CompileSQL(System.IO.File.Exists(sFolderPath) ? sFolderPath : filePath) + "'," + iDocID + ", N'" + oTools.CompileSQL(sIp) +
                             "'," + iVersionNo + "  )";
 
                         iRv = oTools.ExecuteSQL(oTools.Native, sqlText2, ref sFilePath, ref strError);

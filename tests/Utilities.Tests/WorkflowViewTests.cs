@@ -207,6 +207,39 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void AZipDocumentOpenedForCommentingIsExtractedAndItsFolderRecorded()
+        {
+            MemoryStream oZip = new MemoryStream();
+            using (System.IO.Compression.ZipArchive oArchive = new System.IO.Compression.ZipArchive(oZip, System.IO.Compression.ZipArchiveMode.Create))
+            using (StreamWriter oWriter = new StreamWriter(oArchive.CreateEntry("sheet1.txt").Open()))
+                oWriter.Write("first sheet");
+            int iFile;
+            int iDoc = NewDocument(Released, out iFile, "drawings.zip", oZip.ToArray());
+            oTools.Execute("UPDATE DOC_INFO SET FILE_COMPOSITION = 1 WHERE IDOC_ID = @p0", iDoc);
+            DataTable oFiles = new DataTable();
+            oFiles.Columns.Add("FILE_ID", typeof(int));
+            oFiles.Columns.Add("VERSION_NO", typeof(int));
+            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
+            oFiles.Rows.Add(iFile, 0, "A");
+            string sFolder = Path.Combine(sDir, "comments") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(sFolder);
+            oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
+            string sMsg = string.Empty;
+            // The copy-complete window that follows is closed.
+            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
+                finally { oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'ADMIN'"); }
+                Assert.Empty(oBoxes.Texts);
+            }
+            Assert.Equal("first sheet", File.ReadAllText(Path.Combine(sFolder, "drawings", "sheet1.txt")));
+            DataTable oRows = oTools.Query("SELECT PATH FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc);
+            Assert.Single(oRows.Rows);
+            Assert.Equal("drawings", Path.GetFileName(Convert.ToString(oRows.Rows[0]["PATH"]).Replace('\\', '/')));
+        }
+
+        [Fact]
         public void AFileNotYetUploadedIsNotOpenedForCommenting()
         {
             int iFile;
