@@ -16,9 +16,10 @@ namespace Utilities
         #region Auther Tools
         /// <summary>
         /// Imports every row of the first table in oDsData as a user: rows with a positive LOGIN_ID
-        /// update an existing user, the rest insert a new one. Errors are returned through sErr,
-        /// and some failures are also shown to the operator. Custom properties are saved in a
-        /// second pass, and only when the last executed batch returned 1.
+        /// update an existing user, the rest insert a new one. Errors are returned through sErr
+        /// (the first failed row's batch error when any row's batch failed), and some failures
+        /// are also shown to the operator. Custom properties are saved in a second pass, and only
+        /// when every executed batch returned 1.
         /// </summary>
         public void AddUsers(DataSet oDsData, string sDomainName, ref string sErr)
         {
@@ -87,6 +88,7 @@ namespace Utilities
             string sErr1 = string.Empty;
             string sLookupErr = string.Empty;
             string sIdErr = string.Empty;
+            string sBatchErr = string.Empty;
             int nRet = -1;
             int decLogId = -1;
             int decCalendarId = -1;
@@ -926,6 +928,9 @@ namespace Utilities
                         arrErr = new string[arrErrList.Count];
                         arrErrList.CopyTo(arrData);
                         nRet = oTools.ExecuteSQL(oTools.Native, arrData, ref arrErr, ref sErr);
+                        // The first failed batch's error is kept, so that neither a later row's
+                        // batch nor the clearing of sErr for a later new user hides it.
+                        if (nRet != 1 && sBatchErr.Length == 0) sBatchErr = sErr;
                         arrList.Add(arrErr);
                         arrErrList = new ArrayList();
 
@@ -1015,7 +1020,10 @@ namespace Utilities
                         }
                     }
                 }
-                // nRet here holds the result of the last executed batch only.
+                // A failed batch of any row fails the import as a failed last batch does.
+                if (sBatchErr.Length > 0) { sErr = sBatchErr; nRet = -1; }
+                // nRet here holds the result of the last executed batch, or -1 when any batch
+                // failed.
                 if (arrList.Count > 0)
                 {
                     if (nRet != 1)
@@ -1038,7 +1046,7 @@ namespace Utilities
                     }
                 }
                 // Second pass: the custom properties of every row are saved in a single call. This
-                // runs only when the last batch succeeded.
+                // runs only when every batch succeeded.
                 if (nRet == 1)
                 {
                     string arrErr1 = string.Empty;

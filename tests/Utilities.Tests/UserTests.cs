@@ -1029,5 +1029,20 @@ namespace Utilities.Tests
             Assert.NotEqual("", sErr);
             Assert.Equal("User " + sTaken, Value(oTools, "SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", sTaken));
         }
+
+        // A row refused before a later row that is imported still fails the import: its error comes back in sErr.
+        [Fact]
+        public void ImportReportsAnEarlierRowsFailure()
+        {
+            Tools oTools = Admin();
+            string sTaken = NewUser(oTools), sNew = "IMP_" + Uid(), sErr = string.Empty;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                new DocumentTools(ref oTools).AddUsers(Import(new object[] { sTaken, "Somebody Else", "", "", "", "", "", "", "" }, new object[] { sNew, "", "", "", "", "", "", "", "" }), "", ref sErr);
+                Assert.DoesNotContain("M_9446", oBoxes.Texts);
+            }
+            Assert.NotEqual("", sErr);
+            Assert.Equal(1, Count(oTools, "SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME = @p0", sNew));
+        }
     }
 }
