@@ -541,7 +541,7 @@ namespace Utilities
             }
             catch (Exception ex)
             {
-
+                iRv = -1;
                 MessageBox.Show(ex.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
 

@@ -240,6 +240,28 @@ namespace Utilities.Tests
         }
 
         [Fact]
+        public void FilesOneOfWhichIsMissingFromTheVaultAreNotReportedOpenedForCommenting()
+        {
+            int iFile, iFile2;
+            int iDoc = NewDocument(Released, out iFile, "gasket.txt");
+            NewDocument(Released, out iFile2, "flange.txt");
+            File.Delete(Shared.Manager.LocalPath(Convert.ToString(Val("SELECT VAULT_PATH FROM FILE_INDEX WHERE FILE_ID = @p0", iFile2))));
+            DataTable oFiles = new DataTable();
+            oFiles.Columns.Add("FILE_ID", typeof(int));
+            oFiles.Columns.Add("VERSION_NO", typeof(int));
+            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
+            oFiles.Rows.Add(iFile, 0, "A");
+            oFiles.Rows.Add(iFile2, 0, "A");
+            string sMsg = string.Empty;
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                Assert.Equal(-1, oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg));
+                Assert.Equal(new[] { "The vault copy of file " + iFile2 + " is missing." }, oBoxes.Texts.ToArray());
+            }
+            Assert.Equal(0, oTools.ConvertToInt(Val("SELECT COUNT(*) FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc)));
+        }
+
+        [Fact]
         public void AFileNotYetUploadedIsNotOpenedForCommenting()
         {
             int iFile;
