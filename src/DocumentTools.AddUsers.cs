@@ -287,9 +287,9 @@ namespace Utilities
                     // LOGIN_NAME always uses the upper-case form.
                     if (oDsData.Tables[0].Columns.Contains("LOGIN_NAME")) sLoginName = oDsData.Tables[0].Rows[i]["LOGIN_NAME"].ToString().ToUpper();
                     if (oDsData.Tables[0].Columns.Contains("USER_NAME")) sUpdatedName = oDsData.Tables[0].Rows[i]["USER_NAME"].ToString();
-                    // A blank user name falls back to the login name, so USER_NAME is never
-                    // written empty on insert.
-                    if (sUpdatedName.Trim().Length <= 0) sUpdatedName = sLoginName;
+                    // A blank user name of a new row falls back to the login name, so USER_NAME is
+                    // never written empty on insert; an update leaves the stored name.
+                    if (sUpdatedName.Trim().Length <= 0 && oTools.ConvertToInt(oDsData.Tables[0].Rows[i]["LOGIN_ID"].ToString()) <= 0) sUpdatedName = sLoginName;
                     if (oDsData.Tables[0].Columns.Contains("DESIGNATION")) sDesg = oDsData.Tables[0].Rows[i]["DESIGNATION"].ToString();
                     if (oDsData.Tables[0].Columns.Contains("ORIGIN_CODE")) sOriginCode = oDsData.Tables[0].Rows[i]["ORIGIN_CODE"].ToString();
                     if (oDsData.Tables[0].Columns.Contains("ORIGIN_NAME")) sOriginName = oDsData.Tables[0].Rows[i]["ORIGIN_NAME"].ToString();
@@ -982,8 +982,8 @@ namespace Utilities
                                     // name and the plain-text password.
                                     sMessage = sMessage.Replace("<<Internal Web Access Link>>", "<a href='" + sInternalURL + "' target='_blank'>" + "Internal URL to access SmartProject" + " </a>");
                                     sMessage = sMessage.Replace("<<External Web Access Link>>", "<a href='" + sExternalURL + "' target='_blank'>" + "External URL to access SmartProject" + " </a>");
-                                    sMessage = sMessage.Replace("<<Login Name>>", oTools.CompileSQL(sLoginName.ToString().Trim()));
-                                    sMessage = sMessage.Replace("<<Temporary Password>>", oTools.CompileSQL(sPassword.ToString().Trim()));
+                                    sMessage = sMessage.Replace("<<Login Name>>", sLoginName.ToString().Trim());
+                                    sMessage = sMessage.Replace("<<Temporary Password>>", sPassword.ToString().Trim());
                                 }
                                 // The message row and the recipient row are tied together by
                                 // PROCESS_ID 1. The recipient is the internal login name, not the
@@ -1001,7 +1001,7 @@ namespace Utilities
 
                                 inputMailrow = odsSchema.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].NewRow();
                                 inputMailrow["PROCESS_ID"] = 1;
-                                inputMailrow["LOGIN_NAME"] = oTools.CompileSQL(sLoginName.ToString().Trim());
+                                inputMailrow["LOGIN_NAME"] = sLoginName.ToString().Trim();
                                 inputMailrow["MAIL_MODE"] = 0;
                                 odsSchema.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Add(inputMailrow);
 

@@ -994,6 +994,34 @@ namespace Utilities.Tests
             Assert.Equal(0, Count(oTools, "SELECT COUNT(*) FROM MAIL_BOX_RECIPIENTS WHERE LOGIN_NAME = @p0", sLogin));
         }
 
+        // An imported row that updates a user with a blank user name keeps the stored name.
+        [Fact]
+        public void ImportedUpdateWithABlankNameKeepsTheName()
+        {
+            Tools oTools = Admin();
+            string sLogin = NewUser(oTools), sErr = string.Empty;
+            using (new MessageBoxes())
+                new DocumentTools(ref oTools).AddUsers(UpdateImport(oTools, sLogin, 4714, sLogin, "", "Manager", "", "", "", "", "", ""), "", ref sErr);
+            Assert.Equal(new object[] { "User " + sLogin, "Manager" }, oTools.Query("SELECT USER_NAME, DESIGNATION FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin).Rows[0].ItemArray);
+        }
+
+        // A new user's login name and supplied password are mailed to it as given, apostrophes and all.
+        [Fact]
+        public void ImportMailsTheLoginAndPasswordAsGiven()
+        {
+            Tools oTools = Admin();
+            string sLogin = "O'N_" + Uid(), sErr = string.Empty;
+            DataSet oDs = Import(new object[] { sLogin, "", "", "", "", "", "oneil@example.com", "", "" });
+            oDs.Tables[0].Columns.Add("PASSWORD");
+            oDs.Tables[0].Rows[0]["PASSWORD"] = "Pa'ss@123";
+            using (Smtp oSmtp = new Smtp(oTools))
+            using (new MessageBoxes())
+            {
+                new DocumentTools(ref oTools).AddUsers(oDs, "", ref sErr);
+                Assert.Contains("Your login name is " + sLogin + " and your temporary password Pa'ss@123.", oSmtp.Mails(1));
+            }
+        }
+
         // Contact details an imported row leaves out or blank keep their stored values, when updated or imported again.
         [Fact]
         public void ImportedRowKeepsTheContactDetailsItLeavesOut()
