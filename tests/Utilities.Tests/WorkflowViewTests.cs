@@ -13,6 +13,38 @@ namespace Utilities.Tests
     {
         private const int Released = (int)Shared.NucleusEnumerators.Document_Status.DOCUMENT_RELEASED;
 
+        /// <summary>The files as OpenDocForCommenting takes them, each at version 0 of revision A.</summary>
+        private static DataTable CommentingFiles(params int[] iFiles)
+        {
+            DataTable oFiles = new DataTable();
+            oFiles.Columns.Add("FILE_ID", typeof(int));
+            oFiles.Columns.Add("VERSION_NO", typeof(int));
+            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
+            foreach (int iFile in iFiles) oFiles.Rows.Add(iFile, 0, "A");
+            return oFiles;
+        }
+
+        /// <summary>
+        /// Opens the file for commenting into ADMIN's check-out folder, comments/ under the test folder, which it returns; the
+        /// copy-complete window that follows is closed, and no message box may show.
+        /// </summary>
+        private string CopyOutForCommenting(int iDoc, int iFile)
+        {
+            DataTable oFiles = CommentingFiles(iFile);
+            string sFolder = Path.Combine(sDir, "comments") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(sFolder);
+            oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
+            string sMsg = string.Empty;
+            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
+            using (MessageBoxes oBoxes = new MessageBoxes())
+            {
+                try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
+                finally { oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'ADMIN'"); }
+                Assert.Empty(oBoxes.Texts);
+            }
+            return sFolder;
+        }
+
         /// <summary>A running workflow of the document whose open step (stage 1) is with sSentTo, with the access given.</summary>
         private int NewRunWithStepFor(int iDoc, string sSentTo, int iAccess)
         {
@@ -182,23 +214,7 @@ namespace Utilities.Tests
         {
             int iFile;
             int iDoc = NewDocument(Released, out iFile, "pump.txt");
-            DataTable oFiles = new DataTable();
-            oFiles.Columns.Add("FILE_ID", typeof(int));
-            oFiles.Columns.Add("VERSION_NO", typeof(int));
-            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
-            oFiles.Rows.Add(iFile, 0, "A");
-            string sFolder = Path.Combine(sDir, "comments") + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(sFolder);
-            oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
-            string sMsg = string.Empty;
-            // The copy-complete window that follows is closed.
-            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
-            using (MessageBoxes oBoxes = new MessageBoxes())
-            {
-                try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
-                finally { oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'ADMIN'"); }
-                Assert.Empty(oBoxes.Texts);
-            }
+            CopyOutForCommenting(iDoc, iFile);
             DataRow oRow = oTools.Query("SELECT LOGIN_NAME, PATH, VERSION_NO FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc).Rows[0];
             string sCopy = Convert.ToString(oRow["PATH"]).Replace('\\', '/');
             Assert.Equal("pump_Comment_ADMIN_A.0.txt", Path.GetFileName(sCopy));
@@ -216,23 +232,7 @@ namespace Utilities.Tests
             int iFile;
             int iDoc = NewDocument(Released, out iFile, "drawings.zip", oZip.ToArray());
             oTools.Execute("UPDATE DOC_INFO SET FILE_COMPOSITION = 1 WHERE IDOC_ID = @p0", iDoc);
-            DataTable oFiles = new DataTable();
-            oFiles.Columns.Add("FILE_ID", typeof(int));
-            oFiles.Columns.Add("VERSION_NO", typeof(int));
-            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
-            oFiles.Rows.Add(iFile, 0, "A");
-            string sFolder = Path.Combine(sDir, "comments") + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(sFolder);
-            oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = @p0 WHERE LOGIN_NAME = 'ADMIN'", sFolder);
-            string sMsg = string.Empty;
-            // The copy-complete window that follows is closed.
-            using (new Dialogs<frmCopyComplete>(f => Dialogs.Click(f, "btnclose")))
-            using (MessageBoxes oBoxes = new MessageBoxes())
-            {
-                try { Ok(oDocTools.OpenDocForCommenting(oFiles, iDoc, ref sMsg)); }
-                finally { oTools.Execute("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'ADMIN'"); }
-                Assert.Empty(oBoxes.Texts);
-            }
+            string sFolder = CopyOutForCommenting(iDoc, iFile);
             Assert.Equal("first sheet", File.ReadAllText(Path.Combine(sFolder, "drawings", "sheet1.txt")));
             DataTable oRows = oTools.Query("SELECT PATH FROM DOCUMENT_COMMENTING WHERE IDOC_ID = @p0", iDoc);
             Assert.Single(oRows.Rows);
@@ -246,12 +246,7 @@ namespace Utilities.Tests
             int iDoc = NewDocument(Released, out iFile, "gasket.txt");
             NewDocument(Released, out iFile2, "flange.txt");
             File.Delete(Shared.Manager.LocalPath(Convert.ToString(Val("SELECT VAULT_PATH FROM FILE_INDEX WHERE FILE_ID = @p0", iFile2))));
-            DataTable oFiles = new DataTable();
-            oFiles.Columns.Add("FILE_ID", typeof(int));
-            oFiles.Columns.Add("VERSION_NO", typeof(int));
-            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
-            oFiles.Rows.Add(iFile, 0, "A");
-            oFiles.Rows.Add(iFile2, 0, "A");
+            DataTable oFiles = CommentingFiles(iFile, iFile2);
             string sMsg = string.Empty;
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
@@ -267,11 +262,7 @@ namespace Utilities.Tests
             int iFile;
             int iDoc = NewDocument(Released, out iFile, "valve.txt");
             oTools.Execute("UPDATE FILE_INDEX SET UPLOAD_STATUS = 0 WHERE FILE_ID = @p0", iFile);
-            DataTable oFiles = new DataTable();
-            oFiles.Columns.Add("FILE_ID", typeof(int));
-            oFiles.Columns.Add("VERSION_NO", typeof(int));
-            oFiles.Columns.Add("REV_NO_VALUE", typeof(string));
-            oFiles.Rows.Add(iFile, 0, "A");
+            DataTable oFiles = CommentingFiles(iFile);
             string sMsg = string.Empty;
             using (MessageBoxes oBoxes = new MessageBoxes())
             {
