@@ -1669,7 +1669,7 @@ namespace Utilities
                                 sMailBody = sMailBody.Replace("<<External Web Access Link>>", "<a href='" + sExtramilURL + "' target='_blank'>" + "External URL to access SmartProject" + " </a>");
                                 sMailBody = sMailBody.Replace("<<Internal Web Access Link>>", "<a href='" + sInternalURL + "' target='_blank'>" + "Internal URL to access SmartProject" + " </a>");
                                 sMailBody = sMailBody.Replace("<<Login Name>>", oTools.CompileSQL(txtlginname.Text.ToString().Trim()));
-                                sMailBody = sMailBody.Replace("<<Temporary Password>>", oTools.CompileSQL(sDecryptPwd.ToString().Trim()));
+                                sMailBody = sMailBody.Replace("<<Temporary Password>>", sDecryptPwd.ToString().Trim());
                             }
                             DataRow ODrEmailMain = OEmailSchema.Tables["INPUT_MAIN"].NewRow();
                             ODrEmailMain["PROCESS_ID"] = 1;
@@ -2193,7 +2193,7 @@ namespace Utilities
                         sEmailBody = sEmailBody.Replace("<<Internal Web Access Link>>", "<a href='" + sInternalURL + "' target='_blank'>" + "Internal URL to access SmartProject" + " </a>");
                         sEmailBody = sEmailBody.Replace("<<External Web Access Link>>", "<a href='" + sExtramilURL + "' target='_blank'>" + "External URL to access SmartProject" + " </a>");
                         sEmailBody = sEmailBody.Replace("<<Login Name>>", oTools.CompileSQL(txtlginname.Text.ToString().Trim()));
-                        sEmailBody = sEmailBody.Replace("<<Temporary Password>>", oTools.CompileSQL(sDecryptPwd.ToString().Trim()));
+                        sEmailBody = sEmailBody.Replace("<<Temporary Password>>", sDecryptPwd.ToString().Trim());
                     }
                     DataRow ODrEmailMain = OEmailSchema.Tables["INPUT_MAIN"].NewRow();
                     ODrEmailMain["PROCESS_ID"] = 1;

@@ -788,6 +788,38 @@ namespace Utilities.Tests
             Assert.Equal(Value(oTools, "SELECT PASSWORD FROM USER_MSTR WHERE LOGIN_NAME = @p0", sLogin), Value(oTools, "SELECT PASSWORD FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME = @p0", sLogin));
         }
 
+        /// <summary>Types the password in frmChangeUserPassword from the user's Password button, then saves the user.</summary>
+        private static void TypePasswordAndSave(frmBasicDetails oForm, string sPassword)
+        {
+            using (new Dialogs<frmChangeUserPassword>(f =>
+            {
+                Dialogs.Find<CheckBox>(f, "chkCreatePassword").Checked = false;
+                Dialogs.Find<TextBox>(f, "txtNewPwd").Text = Dialogs.Find<TextBox>(f, "txtConfirmPwd").Text = sPassword;
+                Dialogs.Click(f, "btnOk");
+            }))
+                Dialogs.Click(oForm, "btnpwd");
+            using (new MessageBoxes())
+                Dialogs.Click(oForm, "btnOk");
+        }
+
+        // A password typed for a new user, and one typed for it later, are mailed as given, apostrophes and all.
+        [Fact]
+        public void TypedPasswordsAreMailedAsGiven()
+        {
+            Tools oTools = Admin();
+            string sLogin = "U8_" + Uid();
+            frmBasicDetails oForm = new frmBasicDetails(ref oTools);
+            oForm.Show();
+            FillNewUser(oForm, sLogin, "Pat Neil", "pneil@example.com", NewGroup(oTools), "Main Plant");
+            using (Smtp oSmtp = new Smtp(oTools))
+            {
+                TypePasswordAndSave(oForm, "Pa'ss@123");
+                Assert.Contains("temporary password Pa'ss@123.", oSmtp.Mails(1));
+                TypePasswordAndSave(EditUser(oTools, sLogin), "Pa'ss@456");
+                Assert.Contains("temporary password Pa'ss@456.", oSmtp.Mails(2));
+            }
+        }
+
         [Fact]
         public void EmptyUserNameAndTakenLoginNameAreRefused()
         {
